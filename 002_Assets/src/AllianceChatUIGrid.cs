@@ -1,0 +1,35 @@
+using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+using SampleClassLibrary;
+
+public class AllianceChatUIGrid : UIGrid
+{
+
+    /// <summary>
+    /// Callback to sort the items by.
+    /// </summary>
+    protected override void Sort(List<Transform> list)
+    {
+        List<Transform> __list = new List<Transform>();
+
+        // Children are reordered by ascending message time; each child's name must parse as an int
+        // index into the alliance channel list.
+        foreach (Jalberel.Shared.Models.Shared.SharedChatMessage cm in Chat.ChatMessages[(int)ChatMessageChannels.Alliance].OrderBy(x => x.Time))
+        {
+            foreach (Transform _transform in list)
+            {
+                int tmp = int.Parse(_transform.name);
+                if (tmp == Chat.ChatMessages[(int)ChatMessageChannels.Alliance].IndexOf(cm))
+                {
+                    __list.Add(_transform);
+                    break;
+                }
+            }
+        }
+
+        // Children whose index matches no message are dropped from the list.
+        list.Clear();
+        list.AddRange(__list);
+    }
+}

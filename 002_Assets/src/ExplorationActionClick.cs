@@ -1,0 +1,10 @@
+using WelveRix.CoreUi.Data;
+
+public class ExplorationActionClick : InputDetector
+{
+    public override void OnClick()
+    {
+        // Clicking only switches the view; no state is checked first.
+        ViewManager.Instance.SwitchView(ViewType.Exploration);
+    }    
+}
