@@ -32,6 +32,7 @@ namespace Jalberel.Shared.Enums
         LivingQuarters = 34,
         RadioTower = 35,
         StorageVault = 36,
+        ExploringCamp = 37,
 
         // Units
         Jeep = 50,

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Util;
-using Jalberel.Shared.Utils;
 
 namespace Jalberel.Shared.Models.Dto {
 

@@ -18,7 +18,7 @@ namespace Jalberel.Shared.Models.Shared {
                                    && this.Currency == a.Currency && this.Country == a.Country
                                    && this.IsDev == a.IsDev && this.GameRound.Id == a.GameRound.Id
                                    && this.GameRound.Num == a.GameRound.Num
-                                   && this.GameRound.Id == a.GameRound.Id
+                                   && this.GameRound.GameWorldId == a.GameRound.GameWorldId
                                    && this.GameRound.WorldRadius == a.GameRound.WorldRadius
                                    && this.GameRound.StartDate == a.GameRound.StartDate
                                    && this.GameRound.EndDate == a.GameRound.EndDate;
