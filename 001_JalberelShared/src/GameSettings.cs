@@ -48,7 +48,7 @@ namespace Jalberel.Shared
         /// <summary>
         /// Xp needed for each level; level 1 starts at 0.
         /// </summary>
-        public static readonly int[] XpLevels = { 0, 100, 300, 600, 1000, 1500, 2100, 2800, 3600, 4500 };
+        public static readonly int[] XpLevels = { 0, 10, 30, 60, 110, 190, 290, 420, 590, 800 };
 
         public const int WorldAreaSize = 100;
         public const int NoRadarViewDistance = 100;
