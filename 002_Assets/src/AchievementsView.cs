@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.MarkUX.ViewModels.Models;
 using Assets.Script.Game.Managers;
 using MarkUX.Views;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Shared;
 
 public class AchievementsView : CustomView

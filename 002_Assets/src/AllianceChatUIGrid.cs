@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using SampleClassLibrary;
 
 public class AllianceChatUIGrid : UIGrid
 {
@@ -15,12 +14,12 @@ public class AllianceChatUIGrid : UIGrid
 
         // Children are reordered by ascending message time; each child's name must parse as an int
         // index into the alliance channel list.
-        foreach (Jalberel.Shared.Models.Shared.SharedChatMessage cm in Chat.ChatMessages[(int)ChatMessageChannels.Alliance].OrderBy(x => x.Time))
+        foreach (Jalberel.Shared.Models.Shared.SharedChatMessage cm in Chat.ChatMessages[(int)Chat.ChatType.Alliance].OrderBy(x => x.Time))
         {
             foreach (Transform _transform in list)
             {
                 int tmp = int.Parse(_transform.name);
-                if (tmp == Chat.ChatMessages[(int)ChatMessageChannels.Alliance].IndexOf(cm))
+                if (tmp == Chat.ChatMessages[(int)Chat.ChatType.Alliance].IndexOf(cm))
                 {
                     __list.Add(_transform);
                     break;

@@ -101,9 +101,7 @@ public class AmbienceManager : GameStateAudio
             "ambience_loop"
         };
         var rand = new Random();
-        // With the exclusive upper bound of Length - 1, this can only pick index 0; that works for
-        // the single clip but would never pick the last clip if more were added.
-        var newClip = rand.Next(0, clips.Length - 1);
+        var newClip = rand.Next(0, clips.Length);
         return clips[newClip];
     }
 

@@ -1,5 +1,4 @@
 using GameAnalyticsSDK;
-using Jalberel.Shared.Models.Shared.Globals;
 using UnityEngine;
 
 /// <summary>

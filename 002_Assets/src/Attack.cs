@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets._Scripts.Models;
 using WelveRix.Network;
 using GameAnalyticsSDK;
 using Newtonsoft.Json.Linq;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
@@ -317,7 +316,7 @@ public class Attack : MonoBehaviour
 
         foreach (ClientWorldObject building in _targetBase.Buildings())
         {
-            if (GameObjects.Buildings[building.ObjectId].Category == ObjectCategory.Defense)
+            if (GameObjects.Buildings[building.ObjectId].Category == ObjectCategory.DefenseBuilding)
             {
                 // The first defence building always starts a new entry. Later ones either bump the
                 // count of an existing type and skip creating another icon, or add a new type and
@@ -424,7 +423,7 @@ public class Attack : MonoBehaviour
         _attackUiObject.gameObject.SetActive(false);
         // MenuPanel is always restored, and AttackWarning is left hidden unless it was visible
         // when the view opened.
-        UIManager.Instance.ShowUi(HidableGroupType.AttackView, "MenuPanel", _attackWarningCond ? string.Empty : "AttackWarning");
+        UIManager.Instance.ShowUi(HidableGroupType.AttackView, new[] { "MenuPanel", _attackWarningCond ? string.Empty : "AttackWarning" });
         Clear();
         IsInPlanningView = false;
         Scrolling.Instance.CanScroll = true;
@@ -571,7 +570,7 @@ public class Attack : MonoBehaviour
             return;
         }
 
-        List<GraphicalBaseObject> goList = World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.BarracksMessenger);
+        List<GraphicalBaseObject> goList = World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.RadioTower);
 
         // Each BarracksMessenger building allows one concurrent movement. The attack is refused
         // once the number of current movements reaches the number of messengers.
@@ -607,7 +606,7 @@ public class Attack : MonoBehaviour
             ArrivalTime = Server.TimeStamp + GetTravelTime(),
             SourceBase = _baseFrom,
             TargetBase = _targetBase,
-            AttackType = AttackType.Troop,
+            AttackType = AttackType.Normal,
             PlayersInAttack = new List<ClientUser> {UserObject.MyUser, _targetUser}
         };
 
@@ -703,7 +702,7 @@ public class Attack : MonoBehaviour
         }
         // Supercharge needs a WarUnitGeneral in the current base; without one the toggle is
         // undone.
-        if (!World.Instance.CurrentBase.Units().Any(unit => unit.ObjectId == GameObjectId.WarUnitGeneral))
+        if (!World.Instance.CurrentBase.Units().Any(unit => unit.ObjectId == GameObjectId.General))
         {
             _isGeneralSelected = false;
             AlertsManager.Instance.Add(LanguageManager.getText(317), HudAlertType.Info, HudAlertDuration.Normal);

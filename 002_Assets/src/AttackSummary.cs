@@ -3,9 +3,8 @@
 using Assets.MarkUX.ViewModels.Models;
 using Jalberel.Shared;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
-using Jalberel.Shared.Models;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Models.Shared.Attacks;
@@ -249,12 +248,12 @@ public class AttackSummary : MonoBehaviour
         // Conquered goes to the attacking user, lost and destroyed to the defending user. The
         // conquered and destroyed markers also check the report's own AttackType, which is
         // separate from AttackContext.AttackType, and hide when it is Recon.
-        var isBaseTaken = report.AttackContext.AttackType == AttackType.Base;
+        var isBaseTaken = report.AttackContext.AttackType == AttackType.Conquer;
 
-        _baseConquered.gameObject.SetActive(isBaseTaken && _isUserAttacker && report.AttackType != AttackType.Recon);
+        _baseConquered.gameObject.SetActive(isBaseTaken && _isUserAttacker && report.AttackType != AttackType.Zombies);
 
         _baseLost.gameObject.SetActive(isBaseTaken && !_isUserAttacker);
-        _baseDestroyed.gameObject.SetActive(isBaseTaken && !_isUserAttacker && report.AttackType != AttackType.Recon);
+        _baseDestroyed.gameObject.SetActive(isBaseTaken && !_isUserAttacker && report.AttackType != AttackType.Zombies);
 
         UpdateLoot(defender, attacker);
         SetupUnits(report);
@@ -287,7 +286,7 @@ public class AttackSummary : MonoBehaviour
                 case Currency.Mutagen:
                     _defMutagen.text = Util.FormatComma((int) lootItem.Amount);
                     break;
-                case Currency.Money:
+                case Currency.Metal:
                     _defMoney.text = Util.FormatComma((int) lootItem.Amount);
                     break;
                 case Currency.Oil:
@@ -312,7 +311,7 @@ public class AttackSummary : MonoBehaviour
                 case Currency.Mutagen:
                     _attMutagen.text = Util.FormatComma((int) lootItem.Amount);
                     break;
-                case Currency.Money:
+                case Currency.Metal:
                     _attMoney.text = Util.FormatComma((int) lootItem.Amount);
                     break;
                 case Currency.Oil:

@@ -94,10 +94,10 @@ public class AudioHandler : MonoBehaviour
         var sourceId = requestedSourceId ?? GetFreeAudioSource(audioChannel);
 
         // An explicitly requested id beyond the pool grows it, and that new source is registered
-        // to Fx.
+        // to the requested channel.
         if (GetComponents<AudioSource>().Length <= sourceId)
         {
-            CreateAudioSources(sourceId);
+            CreateAudioSources(sourceId, audioChannel);
         }
 
         if (!AudioClips.ContainsKey(clip))

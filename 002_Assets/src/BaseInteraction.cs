@@ -129,23 +129,23 @@ public class BaseInteraction : InputDetector
 
         // Zombie zones pick a size-suffixed sprite; a WorldBaseSize outside Iron1x1 to Iron5x5
         // leaves the previous sprite in place.
-        if (TheBase.BaseType == BaseType.ZombieZone)
+        if (TheBase.BaseType == BaseType.Meteorite)
         {
             switch (TheBase.WorldBaseSize)
             {
-                case WorldBaseSize.Iron1x1:
+                case WorldBaseSize.Tiny:
                     _baseIcon.SetSprite(iconString + "_1");
                     break;
-                case WorldBaseSize.Iron2x2:
+                case WorldBaseSize.Small:
                     _baseIcon.SetSprite(iconString + "_2");
                     break;
-                case WorldBaseSize.Iron3x3:
+                case WorldBaseSize.Medium:
                     _baseIcon.SetSprite(iconString + "_3");
                     break;
-                case WorldBaseSize.Iron4x4:
+                case WorldBaseSize.Large:
                     _baseIcon.SetSprite(iconString + "_4");
                     break;
-                case WorldBaseSize.Iron5x5:
+                case WorldBaseSize.Huge:
                     _baseIcon.SetSprite(iconString + "_5");
                     break;
             }
@@ -155,7 +155,7 @@ public class BaseInteraction : InputDetector
             _baseIcon.SetSprite(iconString);
         }
 
-        if (TheBase.OccupationState == BaseOccupationState.CurrentlyOccupied)
+        if (TheBase.OccupationState == BaseOccupationState.Occupied)
         {
             EnableOccupationFigure();
         }
@@ -182,13 +182,13 @@ public class BaseInteraction : InputDetector
     {
         // Empty zones only set the player name; the other labels keep whatever the pooled icon
         // showed before.
-        if (theBase.BaseType == BaseType.EmptyZone)
+        if (theBase.BaseType == BaseType.City)
         {
             _playerNameLabel.text = "Abandoned Zone";
             return;
         }
 
-        if (theBase.BaseType == BaseType.ClientBase)
+        if (theBase.BaseType == BaseType.PlayerBase)
         {
             var baseToSetup = (ClientPlayerBase)theBase;
             _playerNameLabel.text = baseToSetup.UserName;
@@ -265,7 +265,7 @@ public class BaseInteraction : InputDetector
         var gamebalancehandler = ServiceLocator<IGameBalanceHandler>.Service;
         // State is set to Empty and the marker hidden before the server answers, and neither is
         // restored on failure.
-        TheBase.OccupationState = BaseOccupationState.Empty;
+        TheBase.OccupationState = BaseOccupationState.None;
         DisableOccupationFigure();
         
         ClientRequestQueue.AddItem(new ReturnUnitsRequest(TheBase.Id, UserObject.MyUser.Id),

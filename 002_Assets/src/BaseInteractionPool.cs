@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using FreeZone;
 using Jalberel.Shared;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
@@ -232,25 +231,25 @@ public class BaseInteractionPool : MonoBehaviour
         currentBaseInteraction.DisableOccupationFigure();
         switch (theBase.BaseType)
         {
-            case BaseType.ClientBase:
+            case BaseType.PlayerBase:
                 currentBaseInteraction.SetupOtherPlayerBase();
                 break;
-            case BaseType.ZombieZone:
+            case BaseType.Meteorite:
                 currentBaseInteraction.SetupResourceTile(BaseIconType.ZombieIcon, "icon_crater");
                 break;
-            case BaseType.OilZone:
+            case BaseType.OilTile:
                 currentBaseInteraction.SetupResourceTile(BaseIconType.OilIcon, "icon_oil");
                 break;
-            case BaseType.FoodZone:
+            case BaseType.FoodTile:
                 currentBaseInteraction.SetupResourceTile(BaseIconType.FoodIcon, "icon_food");
                 break;
-            case BaseType.GoldZone:
+            case BaseType.GoldTile:
                 currentBaseInteraction.SetupResourceTile(BaseIconType.GoldIcon, "icon_gold");
                 break;
-            case BaseType.MoneyZone:
+            case BaseType.MetalTile:
                 currentBaseInteraction.SetupResourceTile(BaseIconType.MoneyIcon, "icon_money");
                 break;
-            case BaseType.EmptyZone:
+            case BaseType.City:
                 currentBaseInteraction.SetupEmptySpot();
                 break;
         }
@@ -262,7 +261,7 @@ public class BaseInteractionPool : MonoBehaviour
         for (int i = 0; i < BaseInteractions.Length; i++)
         {
             var currentInteraction = BaseInteractions[i];
-            if (currentInteraction.TheBase != null && currentInteraction.TheBase.BaseType == BaseType.ClientBase)
+            if (currentInteraction.TheBase != null && currentInteraction.TheBase.BaseType == BaseType.PlayerBase)
                 currentInteraction.UpdateInfo(currentInteraction.TheBase);
         }
     }

@@ -1,6 +1,4 @@
 using System.Linq;
-using WelveRix.ResourceManagement;
-using Jalberel.Debugging;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
@@ -171,7 +169,7 @@ public class Building : MonoBehaviour
         if (Jalberel.Shared.Globals.GameObjects.Buildings.Values.Any(x => x.Id == type && x.IsUnitProductionBuilding()))
         {
             // Counts every Production-category building in the base, not only those of this type.
-            if (((Jalberel.Shared.Models.Dto.ClientBase)World.Instance.CurrentBase).Buildings().Count(x => x.GetCategory() == Jalberel.Shared.Enums.ObjectCategory.Production) > 1)
+            if (((Jalberel.Shared.Models.Dto.ClientBase)World.Instance.CurrentBase).Buildings().Count(x => x.GetCategory() == Jalberel.Shared.Enums.ObjectCategory.UnitProductionBuilding) > 1)
                 return;
         }
         // Only the first building of the type gets the indicator; having none is allowed.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Assets.Script.UI.InfoBars;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Handlers.Modifiers;
 using Jalberel.Shared.Handlers.Modifiers.Models;
@@ -286,7 +286,7 @@ public class BuildingInfo : MonoBehaviour
 
         switch (_building.ObjectId)
         {
-            case GameObjectId.OilMine:
+            case GameObjectId.OilPump:
                 _bars.Add(_productionSpeedBar);
                 if (_isUpgrade)
                 {
@@ -297,7 +297,7 @@ public class BuildingInfo : MonoBehaviour
                     _bars.Add(_oilAmountBar);   
                 }
                 break;
-            case GameObjectId.FoodMill:
+            case GameObjectId.Farm:
                 _bars.Add(_productionSpeedBar);
                 if (_isUpgrade)
                 {
@@ -308,7 +308,7 @@ public class BuildingInfo : MonoBehaviour
                     _bars.Add(_foodAmountBar);
                 }
                 break;
-            case GameObjectId.MetalMine:
+            case GameObjectId.Metalworks:
                 _bars.Add(_productionSpeedBar);
                 if (_isUpgrade)
                 {
@@ -319,7 +319,7 @@ public class BuildingInfo : MonoBehaviour
                     _bars.Add(_metalAmountBar);   
                 }
                 break;
-            case GameObjectId.RefineryOil:
+            case GameObjectId.OilTank:
                 if (_isUpgrade)
                 {
                     _bars.Add(_oilStorageBar);
@@ -329,7 +329,7 @@ public class BuildingInfo : MonoBehaviour
                     _bars.Add(_oilAmountBar);
                 }
                 break;
-            case GameObjectId.RefineryFood:
+            case GameObjectId.FoodSilo:
                 if (_isUpgrade)
                 {
                     _bars.Add(_foodStorageBar);
@@ -339,7 +339,7 @@ public class BuildingInfo : MonoBehaviour
                     _bars.Add(_foodAmountBar);
                 }
                 break;
-            case GameObjectId.RefineryMetal:
+            case GameObjectId.Warehouse:
                 if (_isUpgrade)
                 {
                     _bars.Add(_metalStorageBar);
@@ -352,24 +352,24 @@ public class BuildingInfo : MonoBehaviour
             case GameObjectId.CommandCenter:
                 _bars.Add(_valueBar);
                 break;
-            case GameObjectId.Sam:
+            case GameObjectId.Bunker:
                 _bars.Add(_attackAgainstInfantryBar);
                 _bars.Add(_attackAgainstVehicleBar);
                 break;
-            case GameObjectId.GunTurret:
+            case GameObjectId.GuardTower:
                 _bars.Add(_attackAgainstInfantryBar);
                 _bars.Add(_attackAgainstVehicleBar);
                 break;
-            case GameObjectId.RadarTower:
+            case GameObjectId.AaTower:
                 _bars.Add(_attackAgainstAirBar);
                 break;
-            case GameObjectId.BunkerMedium:
+            case GameObjectId.Radar:
                 _bars.Add(_rangeBar);
                 break;
-            case GameObjectId.CivilianBuilding:
+            case GameObjectId.Embassy:
                 _bars.Add(_availableSlotsBar);
                 break;
-            case GameObjectId.CivilianBuildingEx:
+            case GameObjectId.LivingQuarters:
                 if (_isUpgrade)
                 {
                     // The upgrade view leaves out the current base count and shows only the
@@ -384,11 +384,11 @@ public class BuildingInfo : MonoBehaviour
                     _bars.Add(_potentialCiviliansInBaseBar);
                 }
                 break;
-            case GameObjectId.StartingBase:
+            case GameObjectId.Wall:
                 break;
-            case GameObjectId.WarMachineFactory:
+            case GameObjectId.Factory:
                 break;
-            case GameObjectId.Vault:
+            case GameObjectId.StorageVault:
                 _bars.Add(_vaultBar);
                 break;
         }

@@ -2,16 +2,13 @@ using System;
 using WelveRix.Network;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
+using static Jalberel.Shared.Globals;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Assets.Scripts.Tween;
-using Assets.Tutorial.Resources;
 using Assets.Tutorial.Scripts;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Handlers.Modifiers;
 using Jalberel.Shared.Handlers.Modifiers.Models;
-using Jalberel.Shared.Helpers.Extensions;
-using Jalberel.Shared.Models.BattleLogic;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Services;
@@ -232,7 +229,7 @@ public class Button : MonoBehaviour
         var buildingObject = GameObjects.Buildings[building.ObjectId];
         uiBuildingInfo.UpdateBuildingGraphics(true);
 
-        if (building.ObjectId == GameObjectId.CommandCenter)
+        if (building.ObjectId == GameObjectId.Refinery)
         {
             uiBuildingInfo.transform.GetComponent<Refinery>().DestroySmokeParticles();
         }

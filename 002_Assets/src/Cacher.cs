@@ -5,7 +5,7 @@ using Assets.Script.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Shared;
 using UnityEngine;
 
@@ -93,7 +93,7 @@ public class Cacher : MonoBehaviour
 
         // The indexer throws when either store platform is missing from StoreItems; the catch
         // blocks above then only log it.
-        Store.GooglePlayItems = assets.StoreItems[PlatformStore.Google];
+        Store.GooglePlayItems = assets.StoreItems[PlatformStore.GooglePlay];
         Store.AppStoreItems = assets.StoreItems[PlatformStore.AppStore];
 
         SetupAllGameObjects();

@@ -1,13 +1,10 @@
 using DG.Tweening;
-using WelveRix;
-using WelveRix.Models;
 using WelveRix.Network;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Util;
-using SampleClassLibrary;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -288,7 +285,7 @@ public class Cam : MonoBehaviour
 
         WorldBaseManager.Instance.SetupGround(theBase);
 
-        if (theBase.BaseType == BaseType.CommandCenter)
+        if (theBase.BaseType == BaseType.PlayerBase)
         {
             // A command centre with fewer than 3 world objects is treated as incomplete and
             // fetched again from the server.

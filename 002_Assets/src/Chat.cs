@@ -248,7 +248,7 @@ public class Chat : MonoBehaviour
 			UserId = UserObject.MyUser.Id,
 			UserName = UserObject.MyUser.Name,
             UserXp = UserObject.MyUser.Xp,
-			AllianceId = GameSettings.IdNotSet,
+			AllianceId = null,
 			AllianceName = string.Empty
 		};
 
@@ -321,11 +321,11 @@ public class Chat : MonoBehaviour
 					message.Text = string.Format("{0} left the alliance", message.UserName);
 					break;
 
-				case AllianceAction.Remove:
+				case AllianceAction.Disband:
 					message.Text = "Alliance was disbanded";
 					break;
 
-				case AllianceAction.Attack:
+				case AllianceAction.WasAttacked:
 					message.Text = string.Format("An alliance member was attacked by {0}", message.UserName);
 					break;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Jalberel.Shared;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Handlers;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Models.Util;
@@ -34,57 +34,57 @@ public static class ClientBaseExtension
     {
         switch (clientBase.BaseType)
         {
-            case BaseType.ZombieBase:
+            case BaseType.Meteorite:
                 return LanguageManager.getText(2841);
-            case BaseType.BlackMarketBase:
+            case BaseType.GoldTile:
                 switch (clientBase.WorldBaseSize)
                 {
-                    case WorldBaseSize.Level1:
-                    case WorldBaseSize.Level2:
+                    case WorldBaseSize.Tiny:
+                    case WorldBaseSize.Small:
                         return LanguageManager.getText(2881);
-                    case WorldBaseSize.Level3:
+                    case WorldBaseSize.Medium:
                         return LanguageManager.getText(2881);
-                    case WorldBaseSize.Level4:
-                    case WorldBaseSize.Level5:
+                    case WorldBaseSize.Large:
+                    case WorldBaseSize.Huge:
                         return LanguageManager.getText(2881);
                 }
                 break;
-            case BaseType.BanditBase:
+            case BaseType.MetalTile:
                 switch (clientBase.WorldBaseSize)
                 {
-                    case WorldBaseSize.Level1:
-                    case WorldBaseSize.Level2:
+                    case WorldBaseSize.Tiny:
+                    case WorldBaseSize.Small:
                         return LanguageManager.getText(2875);
-                    case WorldBaseSize.Level3:
+                    case WorldBaseSize.Medium:
                         return LanguageManager.getText(2875);
-                    case WorldBaseSize.Level4:
-                    case WorldBaseSize.Level5:
+                    case WorldBaseSize.Large:
+                    case WorldBaseSize.Huge:
                         return LanguageManager.getText(2875);
                 }
                 break;
-            case BaseType.EvilNpcBase:
+            case BaseType.OilTile:
                 switch (clientBase.WorldBaseSize)
                 {
-                    case WorldBaseSize.Level1:
-                    case WorldBaseSize.Level2:
+                    case WorldBaseSize.Tiny:
+                    case WorldBaseSize.Small:
                         return LanguageManager.getText(2878);
-                    case WorldBaseSize.Level3:
+                    case WorldBaseSize.Medium:
                         return LanguageManager.getText(2878);
-                    case WorldBaseSize.Level4:
-                    case WorldBaseSize.Level5:
+                    case WorldBaseSize.Large:
+                    case WorldBaseSize.Huge:
                         return LanguageManager.getText(2878);
                 }
                 break;
-            case BaseType.GoodNpcBase:
+            case BaseType.FoodTile:
                 switch (clientBase.WorldBaseSize)
                 {
-                    case WorldBaseSize.Level1:
-                    case WorldBaseSize.Level2:
+                    case WorldBaseSize.Tiny:
+                    case WorldBaseSize.Small:
                         return LanguageManager.getText(2872);
-                    case WorldBaseSize.Level3:
+                    case WorldBaseSize.Medium:
                         return LanguageManager.getText(2872);
-                    case WorldBaseSize.Level4:
-                    case WorldBaseSize.Level5:
+                    case WorldBaseSize.Large:
+                    case WorldBaseSize.Huge:
                         return LanguageManager.getText(2872);
                 }
                 break;
@@ -101,19 +101,19 @@ public static class ClientBaseExtension
         var level = "1";
         switch (clientBase.WorldBaseSize)
         {
-            case WorldBaseSize.Level1:
+            case WorldBaseSize.Tiny:
                 level = "1";
                 break;
-            case WorldBaseSize.Level2:
+            case WorldBaseSize.Small:
                 level = "2";
                 break;
-            case WorldBaseSize.Level3:
+            case WorldBaseSize.Medium:
                 level = "3";
                 break;
-            case WorldBaseSize.Level4:
+            case WorldBaseSize.Large:
                 level = "4";
                 break;
-            case WorldBaseSize.Level5:
+            case WorldBaseSize.Huge:
                 level = "5";
                 break;
             default:
@@ -131,7 +131,7 @@ public static class ClientBaseExtension
     /// </summary>
     public static String UserName(this ClientBase clientBase)
     {
-        if (clientBase.BaseType == BaseType.Player)
+        if (clientBase.BaseType == BaseType.PlayerBase)
         {
             // The cast relies on every Player base type being a ClientPlayerBase instance,
             // otherwise it throws.
@@ -149,7 +149,7 @@ public static class ClientBaseExtension
     /// </summary>
     public static String AllianceName(this ClientBase clientBase)
     {
-        if (clientBase.BaseType == BaseType.Player)
+        if (clientBase.BaseType == BaseType.PlayerBase)
         {
             var theBase = (ClientPlayerBase)clientBase;
             if (theBase.AllianceName != null)

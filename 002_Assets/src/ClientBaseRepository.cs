@@ -4,7 +4,6 @@ using WelveRix.Network;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Dto;
-using Jalberel.Shared.Models.Interfaces;
 using Jalberel.Shared.Models.Util;
 
 /// <summary>
@@ -281,20 +280,21 @@ public class ClientBaseRepository
         {
             for (int y = -1; y <= 1; y++)
             {
-                // Every pass checks and updates the centre area only. So either all nine
-                // neighbours are requested or none are, at most once per 30 seconds.
-                var localAreaTimeStamp = GetLocalTimeStampForArea(currentLocation);
+                // Every pass checks and updates its own neighbour area, so each of the nine is
+                // requested at most once per 30 seconds.
+                var areaLocation = new Point(currentLocation.X + x, currentLocation.Y + y);
+                var localAreaTimeStamp = GetLocalTimeStampForArea(areaLocation);
                 if (Server.TimeStamp - localAreaTimeStamp > AreaRefreshTime)
                 {
-                    if (_areas.ContainsKey(currentLocation))
+                    if (_areas.ContainsKey(areaLocation))
                     {
-                        _areas[currentLocation].LocalTimeStamp = Server.TimeStamp;
+                        _areas[areaLocation].LocalTimeStamp = Server.TimeStamp;
                     }
 
                     var area = new AreaInfo
                     {
                         TimeStamp = serverAreaTimeStamp,
-                        Location = new Point(currentLocation.X + x, currentLocation.Y + y)
+                        Location = areaLocation
                     };
                     areasToRequest.Add(area);
                 }

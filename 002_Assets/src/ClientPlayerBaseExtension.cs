@@ -9,7 +9,7 @@ public static class ClientPlayerBaseExtension
         return new OwnBase
         {
             Bounds = theBase.Bounds,
-            BaseType = Jalberel.Shared.Enums.BaseType.Player,
+            BaseType = Jalberel.Shared.Enums.BaseType.PlayerBase,
             Name = theBase.Name,
             Id = theBase.Id,
             AvailableFrom = theBase.AvailableFrom,

@@ -28,10 +28,10 @@ static class ClientSettings
         new Dictionary<Currency, string>
         {
             { Currency.Food, "base" + Currency.Food },
-            { Currency.Stone, "base" + Currency.Stone },
+            { Currency.Metal, "base" + Currency.Metal },
             { Currency.Oil, "base" + Currency.Oil },
             { Currency.Gold, Currency.Gold + "_Small" },
-            { Currency.Killtokens, "Gold_Small"}
+            { Currency.Mutagen, "Gold_Small"}
         };
 
 	public const float ProductionBuildingUpdateTimer = 5f;

@@ -1,6 +1,6 @@
 using System;
 using Jalberel.Shared;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Models.Util;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Script.Animation;
 using Jalberel.Shared.Enums;
 using TMPro;
 using UnityEngine;

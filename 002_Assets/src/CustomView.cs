@@ -1,9 +1,8 @@
 using DG.Tweening;
-using WelveRix.Base;
 using MarkUX;
 using MarkUX.Views;
-using RAUIAction;
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Base for screens with optional click and open tweens and optional registration by key.
@@ -73,7 +72,7 @@ public class CustomView : View
 
     protected void PlayTween(MarkTweenClick tweenClickType, bool tweenSet, View view)
     {
-        MarkTweener.Instance.PlayClickTween(TweenClickType, tweenSet, GetComponent<RectTransform>(), view);
+        MarkTweener.Instance.PlayClickTween(tweenClickType, tweenSet, GetComponent<RectTransform>(), view);
     }
 
     protected void OpenWithAnimation(Action callback = null)

@@ -4,13 +4,10 @@ using System.Text.RegularExpressions;
 using Assets.MarkUX.ViewModels.Models;
 using Assets.Script.Game.Alliance;
 using Assets.Script.Game.Managers;
-using Assets.Script.Game.Static_Classes.Alliance;
-using Assets.Script.Game.Static_Classes.Translation;
-using Assets.Script.Utility.Messaging;
 using Assets.Script.Utility.Messaging.MessageTypes;
 using Newtonsoft.Json;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 
@@ -72,7 +69,7 @@ public class EventFacade
                     {
                         Debugger.Info("New attack/defence report received!", Debugger.LogCategory.EventService);
 
-                        AlertsManager.Instance.Add(LanguageManager.getText(TID.TID_ALERT_A_D_REPORT), HudAlertType.Info, HudAlertDuration.Normal);
+                        AlertsManager.Instance.Add(LanguageManager.getText((int)TID.TID_ALERT_A_D_REPORT), HudAlertType.Info, HudAlertDuration.Normal);
                         AudioHandler.Instance.FxManager.PlayOneShot("new_mail");
 
                         var jsonObject = JsonConvert.DeserializeObject<SharedAttackReport>(serverEvent.Data.ToString());
@@ -200,7 +197,7 @@ public class EventFacade
                                 AchievementsManager.Instance.CompleteTaskAtLevel(achievementId, levelCompletedId);
 
                                 var achievement = Achievements.AchievementsList[achievementId];
-                                var title = LanguageManager.getText((TID)achievement.TitleTextId);
+                                var title = LanguageManager.getText(achievement.TitleTextId);
 
                                 // Disabled achievements still record completion above but show no
                                 // alert.
@@ -242,7 +239,7 @@ public class EventFacade
                         {
                             //Session end
                             Debugger.Info("Got logged out!", Debugger.LogCategory.EventService);
-                            JalberelGame.Instance.DisplayError(LanguageManager.getText(TID.TID_YOU_GOT_LOGGED_OUT), true);
+                            JalberelGame.Instance.DisplayError(LanguageManager.getText((int)TID.TID_YOU_GOT_LOGGED_OUT), true);
                             // The session hash is cleared after the error is shown.
                             Server.Instance.SessionHash = null;
                         }

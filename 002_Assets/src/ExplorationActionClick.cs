@@ -1,4 +1,3 @@
-using WelveRix.CoreUi.Data;
 
 public class ExplorationActionClick : InputDetector
 {

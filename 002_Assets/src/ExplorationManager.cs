@@ -12,13 +12,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using JalberelViews;
-using Assets.MarkUX.UI.Views;
 using Assets.MarkUX.ViewModels.Models;
-using Assets.Script.Configs;
 using Assets.Script.Utility;
-using Assets.Script.Utility.Debug;
 using Assets.Script.Utility.Messaging.MessageTypes;
-using Assets.Script.Utility.Ui;
 using Newtonsoft.Json;
 using UnityEngine.Serialization;
 
@@ -174,7 +170,7 @@ public class ExplorationManager : MonoBehaviour
 
         UpdateExplorationHud();
         UserObject.Instance.UserBaseUiValues.UpdateCiviliansUi();
-        Building.HideIdleIndicatorForBuilding(GameObjectId.ExplorationHut);
+        Building.HideIdleIndicatorForBuilding(GameObjectId.ExploringCamp);
     }
 
     private void BeginExplorationFailed(Response response)
@@ -219,7 +215,7 @@ public class ExplorationManager : MonoBehaviour
             // Only currency rewards are added here; civilian rewards only set presentation
             // quantities.
             World.Instance.CurrentBase.IncreaseResources(task.Rewards
-                .Where(p => p.Type == RewardType.Currency)
+                .Where(p => p.Type == RewardType.CurrencyReward)
                 .Select((p) =>
                 {
                     var reward = ((SharedCurrencyReward) p);
@@ -236,7 +232,7 @@ public class ExplorationManager : MonoBehaviour
         if (!HasCompletedTasks)
         {
             ExploreCollectButton.SetActive(false);
-            Building.ShowIdleIndicatorForBuilding(GameObjectId.ExplorationHut);
+            Building.ShowIdleIndicatorForBuilding(GameObjectId.ExploringCamp);
 
         }
     }
@@ -266,7 +262,7 @@ public class ExplorationManager : MonoBehaviour
         task = ExploreTasks.Find(x => x.Id == task.Id);
         task.StartTime = start;
         task.AvailableFrom = end;
-        var hud = ((PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExplorationHut).First()).GetHudOfType(ProgressType.Explore);
+        var hud = ((PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExploringCamp).First()).GetHudOfType(ProgressType.Explore);
 
         if (hud != null)
         {
@@ -300,7 +296,7 @@ public class ExplorationManager : MonoBehaviour
         {
             ItemId = skillId,
             Delay = TimeSpan.FromSeconds(duration),
-            Message = new TinyExplorationMessage
+            Message = new TinyExplorationMessage(this)
             {
                 ExplorationSkillId = skillId
             }
@@ -329,7 +325,7 @@ public class ExplorationManager : MonoBehaviour
         UpdateExplorationHud();
 
         if (!HasCompletedTasks)
-            Building.ShowIdleIndicatorForBuilding(GameObjectId.ExplorationHut);
+            Building.ShowIdleIndicatorForBuilding(GameObjectId.ExploringCamp);
     }
 
     public void CancelExplorationTask(int explorationTaskId)
@@ -356,7 +352,7 @@ public class ExplorationManager : MonoBehaviour
     public void UpdateExplorationHud()
     {
         var assignedWorkers = GetAssignedCivilians();
-        var tinyBuilding = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExplorationHut).First();
+        var tinyBuilding = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExploringCamp).First();
         tinyBuilding.Item.AssignedWorkers = assignedWorkers;
         var building = tinyBuilding.GetHudOfType(ProgressType.Explore);
         if (building != null)
@@ -374,7 +370,7 @@ public class ExplorationManager : MonoBehaviour
         else
         {
             if (!HasCompletedTasks)
-                Building.ShowIdleIndicatorForBuilding(GameObjectId.ExplorationHut);
+                Building.ShowIdleIndicatorForBuilding(GameObjectId.ExploringCamp);
         }
 
         // Zero exploring tasks means no workers, so the building's civilian assignment is cleared.
@@ -386,7 +382,7 @@ public class ExplorationManager : MonoBehaviour
     {
         foreach (var r in task.Rewards)
         {
-            if(r.Type == RewardType.Civilian)
+            if(r.Type == RewardType.CivilianReward)
                 return true;
         }
         return false;
@@ -419,7 +415,7 @@ public class ExplorationManager : MonoBehaviour
         for (var i = 0; i < task.Rewards.Count; i++)
         {
             var p = task.Rewards[i];
-            if (p.Type == RewardType.Civilian)
+            if (p.Type == RewardType.CivilianReward)
                 return ((SharedCivilianReward)p).Count;
         }
         return -1;
@@ -445,10 +441,10 @@ public class ExplorationManager : MonoBehaviour
         {
             switch (sharedRewardList[i].Type)
             {
-                case RewardType.Civilian:
+                case RewardType.CivilianReward:
                     rewardListPresentation[i].Quantity = ((SharedCivilianReward)sharedRewardList[i]).Count;
                     break;
-                case RewardType.Currency:
+                case RewardType.CurrencyReward:
                     // Currency amount is truncated to int for display.
                     rewardListPresentation[i].Quantity = (int)((SharedCurrencyReward)sharedRewardList[i]).Resource.Amount;
                     break;

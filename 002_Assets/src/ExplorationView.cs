@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.MarkUX.ViewModels.Models;
-using Assets.Scripts.Localization;
-using Assets.Scripts.Tools;
 using Assets.Tutorial.Scripts;
 using WelveRix.Network;
 using MarkUX;
@@ -500,10 +498,10 @@ public class ExplorationView : CustomView
     {
         switch (task.Grade)
         {
-            case ExplorationGrade.Challenging:
+            case ExplorationGrade.Common:
                 task.CompletedOutlineColor = (Color)ColorHelper.Convert("255,133,88");
                 break;
-            case ExplorationGrade.Advanced:
+            case ExplorationGrade.Rare:
                 task.CompletedOutlineColor = (Color)ColorHelper.Convert("231,229,255");
                 break;
             case ExplorationGrade.Epic:
@@ -519,11 +517,11 @@ public class ExplorationView : CustomView
     {
         switch (task.Grade)
         {
-            case ExplorationGrade.Challenging:
+            case ExplorationGrade.Common:
                 task.NormalPinSprite = SpriteManager.Instance.Sprites["explore_regular"];
                 break;
 
-            case ExplorationGrade.Advanced:
+            case ExplorationGrade.Rare:
                 task.NormalPinSprite = SpriteManager.Instance.Sprites["explore_special"];
                 break;
 
@@ -670,8 +668,8 @@ public class ExplorationView : CustomView
         var duration = GetModifiedDuration(task);
 
         task.TimeFontColor = InactiveFontColor;
-        task.TitleString = string.Format(LanguageManager.getText(task.Title), task.Type);
-        task.DescriptionString = LanguageManager.getText(task.Description);
+        task.TitleString = string.Format(LanguageManager.getText(ExplorationSettings.ExplorationTypesData[task.Type].Title), task.Type);
+        task.DescriptionString = LanguageManager.getText(ExplorationSettings.ExplorationTypesData[task.Type].Description);
         task.TypeString = task.Grade.ToString();
         task.TaskFormattedTime = FormatTime.GetTwoMostSignificant(duration, "Now");
         task.TaskFormattedTimeLeft = FormatTime.GetTwoMostSignificant(duration, "Now");

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Jalberel.Shared.Models.Util;
 using Random = UnityEngine.Random;
+using Bounds = UnityEngine.Bounds;
 
 public static class Extensions
 {

@@ -1,10 +1,9 @@
 using Facebook.Unity;
-using WelveRix;
 using WelveRix.Network;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Models.Dto;
-using Stores;
+using Jalberel.Shared.Util;
 using TMPro;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using WelveRix.ResourceManagement;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
 using UnityEngine;
@@ -16,7 +15,7 @@ public class Farm : ResourceProductionBuilding
     {
         SetupBarPositions();
 
-        MyStorageBuilding = GameObjectId.Food;
+        MyStorageBuilding = GameObjectId.FoodSilo;
         CollectIconFullName = "collectFoodFull";
         CollectIconName = "collectFood";
         CollectSuccessAudioClip = "farm_collect";

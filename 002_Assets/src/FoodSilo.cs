@@ -1,4 +1,3 @@
-using WelveRix.ResourceManagement;
 using Jalberel.Shared.Enums;
 using UnityEngine;
 

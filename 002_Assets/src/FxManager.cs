@@ -49,6 +49,22 @@ public partial class FxManager : GameStateAudio
         }
     }
 
+    private void DisableWaterfalls()
+    {
+        foreach (var waterfall in _waterfalls)
+        {
+            waterfall.Stop();
+        }
+    }
+
+    private void EnableWaterfalls()
+    {
+        foreach (var waterfall in _waterfalls)
+        {
+            waterfall.Play();
+        }
+    }
+
     public override void GameStateChanged(GameState state)
     {
         getWaterfalls();
@@ -183,11 +199,11 @@ public partial class FxManager : GameStateAudio
         {
             case GameObjectId.Airfield:
                 return "airfield_select";
-            case GameObjectId.Barracks:
+            case GameObjectId.Barrack:
                 return "barrack_select";
-            case GameObjectId.DefenseTower:
+            case GameObjectId.GuardTower:
             case GameObjectId.Bunker:
-            case GameObjectId.AntiAir:
+            case GameObjectId.AaTower:
                 return "defense_building_select";
             case GameObjectId.Factory:
                 return "factory_select";
@@ -197,9 +213,9 @@ public partial class FxManager : GameStateAudio
                 return "radar_select";
             case GameObjectId.OilPump:
             case GameObjectId.OilTank:
-            case GameObjectId.OilRefinery:
+            case GameObjectId.Refinery:
                 return "oiltank_select";
-            case GameObjectId.EngineerWorkshop:
+            case GameObjectId.ResearchCenter:
                 return "engineer_workshop_select";
             default:
                 return "ui_click";
@@ -214,11 +230,11 @@ public partial class FxManager : GameStateAudio
                 return "farm_loop";
             case GameObjectId.Airfield:
                 return "airfield_loop";
-            case GameObjectId.Barracks:
+            case GameObjectId.Barrack:
                 return "barrack_loop";
-            case GameObjectId.DefenseTower:
+            case GameObjectId.GuardTower:
             case GameObjectId.Bunker:
-            case GameObjectId.AntiAir:
+            case GameObjectId.AaTower:
                 return "defense_building_loop";
             case GameObjectId.Factory:
                 return "factory_loop";
@@ -228,9 +244,9 @@ public partial class FxManager : GameStateAudio
                 return "radar_loop";
             case GameObjectId.OilPump:
             case GameObjectId.OilTank:
-            case GameObjectId.OilRefinery:
+            case GameObjectId.Refinery:
                 return "oiltank_loop";
-            case GameObjectId.EngineerWorkshop:
+            case GameObjectId.ResearchCenter:
                 return "engineer_workshop_loop";
             default:
                 return null;

@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.Script.Extension_methods;
 using Assets.Script.Game.Managers;
 using Assets.Script.Game.Research;
-using Assets.Script.Utility.Messaging;
 using Assets.Script.Utility.Messaging.MessageTypes;
 using Assets.Tutorial.Scripts;
 using WelveRix.Network;
@@ -136,10 +135,10 @@ public class GameInitializer : Server
         JalberelSettings.Instance.UpdateWorldInfo();
 
         // The world's default language is applied only when the player has never stored one.
-        if (PlayerPrefsManager.GetString("Language Key", string.Empty) == string.Empty)
+        if (PlayerPrefs.GetString("Language Key", string.Empty) == string.Empty)
         {
             Debugger.Info("Setting language to " + gameworld.DefaultLanguage, Debugger.LogCategory.Assets);
-            PlayerPrefsManager.SetString("Language Key", gameworld.DefaultLanguage);
+            PlayerPrefs.SetString("Language Key", gameworld.DefaultLanguage);
             Init.UserLanguage = gameworld.DefaultLanguage;
         }
 
@@ -293,7 +292,7 @@ public class GameInitializer : Server
     void GetAllianceInviteRequestsSuccess(Response response)
     {
         var requests = JsonConvert.DeserializeObject<List<ClientAllianceRequest>>(response.DataJToken.ToString());
-        MessageHub.Instance.Publish(new TinyInviteRequestMessage {Messages = requests});
+        MessageHub.Instance.Publish(new TinyInviteRequestMessage(this) {Messages = requests});
     }
 
     void GetStorageSuccess(Response response)
@@ -376,7 +375,7 @@ public class GameInitializer : Server
         ShopManager.Instance.LoadNewTags();
 
         // Exploration
-        if (((ClientBase)World.Instance.CurrentBase).Buildings().Any(p => p.ObjectId == GameObjectId.ObserveTower))
+        if (((ClientBase)World.Instance.CurrentBase).Buildings().Any(p => p.ObjectId == GameObjectId.ExploringCamp))
             ExplorationManager.Instance.RequestExplorationTasks();
 
         //Research

@@ -1,31 +1,15 @@
-using Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Script.Game.Attack;
-using WelveRix;
 using WelveRix.Network;
-using Jalberel.Game.Models;
-using Assets.Script.Game.NewCardList;
-using Defender;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
-using Jalberel.Shared.Game;
 using Jalberel.Shared.Handlers;
-using Jalberel.Shared.Models.Game;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Services;
-using Jalberel.Shared.Services.Asset;
 using UnityEngine;
-using Attack;
-using Jalberel.Client.Services;
-using StrategyGameEngine;
-using Jalberel.Shared.Logger;
 using BestHTTP;
 using BestHTTP.Extensions;
-using Buildings;
-using Shared.PlayerAttributes;
-using Attributes;
 using MarkUX.Views;
 
 

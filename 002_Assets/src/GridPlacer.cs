@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using Assets.Tutorial.Scripts;
 using WelveRix.Network;
-using WelveRix.Unity.Language;
 using GameAnalyticsSDK;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
@@ -864,7 +863,7 @@ public class GridPlacer : MonoBehaviour
                     price.text = LanguageManager.getText(86);
                 }
                 // Affordability is checked against Minerals, whatever currency the sprite shows.
-                price.color = repairCost.Amount > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Minerals) ? Color.red : Color.white;
+                price.color = repairCost.Amount > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse) ? Color.red : Color.white;
                 half.GetComponent<UISprite>().spriteName = ClientSettings.CurrencySpriteNameMap[repairCost.Currency];
             }
             else
@@ -875,17 +874,17 @@ public class GridPlacer : MonoBehaviour
                     enableButton(_upgrade);
                 }
                 // Training button
-                if (Selected.Item.GetCategory() == ObjectCategory.Military)
+                if (Selected.Item.GetCategory() == ObjectCategory.UnitProductionBuilding)
                 {
                     enableButton(_training);
                 }
                 // View troops button
-                if (Selected.Item.ObjectId == GameObjectId.ConquestFactory)
+                if (Selected.Item.ObjectId == GameObjectId.CommandCenter)
                 {
                     enableButton(_viewTroops);
                 }
                 // Explore button
-                if (Selected.Item.ObjectId == GameObjectId.ExpeditionBase)
+                if (Selected.Item.ObjectId == GameObjectId.ExploringCamp)
                 {
                     enableButton(_explore);
                 }
@@ -894,7 +893,7 @@ public class GridPlacer : MonoBehaviour
                 var resource = string.Empty;
                 switch (Selected.Item.ObjectId)
                 {
-                    case GameObjectId.Headquarters:
+                    case GameObjectId.CommandCenter:
                         {
                             if (UserObject.MyUser.HasAlliance)
                             {
@@ -907,7 +906,7 @@ public class GridPlacer : MonoBehaviour
                             enableButton(_researchCenter);
                             break;
                         }
-                    case GameObjectId.BitcoinMine:
+                    case GameObjectId.Refinery:
                         {
                             _sellmoney.GetComponent<UIButton>().onClick.Clear();
                             method.Set(Selected.GetComponent<Refinery>(), "sell");
@@ -915,19 +914,19 @@ public class GridPlacer : MonoBehaviour
                             enableButton(_sellmoney);
                             break;
                         }
-                    case GameObjectId.TowerOfEnergy:
+                    case GameObjectId.Metalworks:
                         {
                             resource = ClientSettings.CurrencySpriteNameMap[Currency.Gold];
                             break;
                         }
-                    case GameObjectId.CommunicationObservatory:
+                    case GameObjectId.Farm:
                         {
                             resource = ClientSettings.CurrencySpriteNameMap[Currency.Food];
                             break;
                         }
-                    case GameObjectId.SatelliteCommunicationSystem:
+                    case GameObjectId.OilPump:
                         {
-                            resource = ClientSettings.CurrencySpriteNameMap[Currency.Datacrystal];
+                            resource = ClientSettings.CurrencySpriteNameMap[Currency.Oil];
                             break;
                         }
                 }
@@ -1012,7 +1011,7 @@ public class GridPlacer : MonoBehaviour
         // Only the first cost entry counts, and it is compared with CivilianWorkers.
         var cost_season1 = Jalberel.Shared.Globals.GameObjects.Obstacles[Selected.Item.ObjectId].Costs[0].Amount;
         price.text = cost_season1.ToString();
-        if (cost_season1 > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.CivilianWorkers))
+        if (cost_season1 > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse))
         {
             price.color = Color.red;
             var method = new EventDelegate();

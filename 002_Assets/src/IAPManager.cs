@@ -1,17 +1,13 @@
 using System;
 using System.Linq;
-using Assets.Script.Graphics.Audio;
-using Assets.Script.Graphics.Effects;
-using Assets.Script.Graphics.Hud;
-using Assets.Script.Graphics.Hud.Menus;
-using Assets.Script.Graphics.Hud.Notifications;
 using Assets.Script.Utility;
 using WelveRix.Network;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Shared;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
@@ -120,22 +116,29 @@ public class IAPManager : MonoBehaviour, IStoreListener {
                 addGoldRequest,
                 response => {
                     PendingRequestsManager.DeleteRequest(addGoldRequest);
-                    World.Instance.CurrentBase.IncreaseResources(resources.ToArray(), source: GoldChangeSource.Purchase);
-                    AnalyticsManager.SendBusinessEvent(_controller.products.all.First().metadata.isoCurrencyCode, 1, "Gold", e.purchasedProduct.definition.id, "CartType", e.purchasedProduct.receipt);
+                    World.Instance.CurrentBase.IncreaseResources(resources.ToArray(), changeSource: GoldChangeSource.Purchase);
+                    AnalyticsManager.SendBusinessEvent(_controller.products.all.First().metadata.isoCurrencyCode, 1, "Gold", e.purchasedProduct.definition.id, "CartType", e.purchasedProduct.receipt, GetReceiptSignature(e.purchasedProduct.receipt));
                 },
                 response => {
                     PendingRequestsManager.DeleteRequest(addGoldRequest);
                     JalberelGame.Instance.DisplayError(string.Format("Purchase failed: {0}", response.Message));
                 });
-            // Lets do the good stuff and add the gold without asking. We will see what happens here.
             AlertsManager.Instance.Add(string.Format(LanguageManager.getText(2948), firstResource.Amount), HudAlertType.Success);
-            World.Instance.CurrentBase.IncreaseResources(resources.ToArray(), source: GoldChangeSource.Purchase);
 
         } catch (IAPSecurityException security) {
             AlertsManager.Instance.Add(string.Format("Purchase failed: {0}", security.Message), HudAlertType.Failure);
         }
 
         return PurchaseProcessingResult.Complete;
+    }
+
+    /// <summary>
+    /// Unity's receipt is JSON whose Payload, for Google Play, is JSON holding the purchase and its
+    /// signature. Other stores' payloads carry no signature: null.
+    /// </summary>
+    private static string GetReceiptSignature(string receipt) {
+        var payload = (string)JObject.Parse(receipt)["Payload"];
+        return payload != null && payload.TrimStart().StartsWith("{") ? (string)JObject.Parse(payload)["signature"] : null;
     }
 
 
@@ -180,7 +183,7 @@ public class IAPManager : MonoBehaviour, IStoreListener {
         ClientRequestQueue.AddItem(
             addGoldRequest,
             response => {
-                World.Instance.CurrentBase.IncreaseResources(resources.ToArray(), source: GoldChangeSource.Purchase);
+                World.Instance.CurrentBase.IncreaseResources(resources.ToArray(), changeSource: GoldChangeSource.Purchase);
             },
             null);
     }

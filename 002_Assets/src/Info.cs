@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Assets.Script.UI.InfoBars;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Handlers.Modifiers;
 using Jalberel.Shared.Models.Shared;

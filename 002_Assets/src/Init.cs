@@ -31,7 +31,7 @@ public partial class Init : MonoBehaviour
     public bool PublishInEditor = false;
 
     public string loginUnique = string.Empty;
-    public AzureHost AzureHost = AzureHost.Production;
+    public AzureHost AzureHost = AzureHost.ServiceFabricProduction;
     public Camera mainCamera;
     public List<GraphicsLayer> CurrentGraphicsLayers = new List<GraphicsLayer>();
     public Camera uiCamera;
@@ -129,13 +129,13 @@ public partial class Init : MonoBehaviour
         if (PlayerPrefsManager.HasKey("NewDevUser")) {
             if (PlayerPrefsManager.GetString("NewDevUser") != this.loginUnique) {
                 this.RemoveShopTagMemory();
-                PlayerPrefsManager.DeleteKey("Level");
+                PlayerPrefs.DeleteKey("Level");
             }
         } else {
 
             PlayerPrefsManager.SetString("NewDevUser", this.loginUnique);
             this.RemoveShopTagMemory();
-            PlayerPrefsManager.DeleteKey("Level");
+            PlayerPrefs.DeleteKey("Level");
         }
     }
     private void InitializeServiceLocator() {
@@ -193,9 +193,9 @@ public partial class Init : MonoBehaviour
     /// </summary>
     private void CheckIfLeveledUp()
     {
-        if (PlayerPrefsManager.HasKey("Level"))
+        if (PlayerPrefs.HasKey("Level"))
         {
-            if (PlayerPrefsManager.GetInt("Level") != UserObject.MyUser.Level())
+            if (PlayerPrefs.GetInt("Level") != UserObject.MyUser.Level())
                 this.Invoke("LevelUp", 2);
         }
     }
@@ -396,7 +396,7 @@ public partial class Init : MonoBehaviour
         if (UserObject.MyUser != null) {
             // A level of 0 is never stored.
             if (UserObject.MyUser.Level() != 0) {
-                PlayerPrefsManager.SetInt("Level", UserObject.MyUser.Level());
+                PlayerPrefs.SetInt("Level", UserObject.MyUser.Level());
                 PlayerPrefsManager.Save();
             }
 

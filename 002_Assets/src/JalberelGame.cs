@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Script.Map;
-using Assets.Script.Utility.Messaging;
 using Assets.Script.Utility.Messaging.MessageTypes;
 using WelveRix.Network;
 using PixelCrushers.DialogueSystem;
@@ -206,7 +204,7 @@ public class JalberelGame : MonoBehaviour
     {
         // Publish alliance request
         MessageHub.Instance.Publish(
-            new TinyInviteRequestMessage()
+            new TinyInviteRequestMessage(this)
             {
                 Messages = new List<ClientAllianceRequest>()
                 {
@@ -215,7 +213,7 @@ public class JalberelGame : MonoBehaviour
                         // Ids are random from 1 to 999999, since the int Range excludes its upper
                         // bound, so separate calls can produce the same id.
                         Id = UnityEngine.Random.Range(1, 1000000),
-                        Type = AllianceRequestType.Outgoing,
+                        Type = AllianceRequestType.Invitation,
                         Message = "Join or die!",
                         AllianceId = UnityEngine.Random.Range(1, 1000000),
                         AllianceName = "AllianceName",
@@ -236,14 +234,14 @@ public class JalberelGame : MonoBehaviour
             {
                 Id = UnityEngine.Random.Range(1, 1000000),
                 Content = "Test message",
-                Type = MessageType.UserToUser,
+                Type = MessageType.Info,
                 IsRead = false
             }
         };
 
         // Publish inbox message
         MessageHub.Instance.Publish(
-            new TinyInboxMessage
+            new TinyInboxMessage(this)
             {
                 Messages = new List<SharedMessage>(messages)
             }
@@ -261,8 +259,8 @@ public class JalberelGame : MonoBehaviour
             {
                 Id = UnityEngine.Random.Range(1, 1000000),
                 TargetBaseId = UserObject.MyUser.Bases[0].Id,
-                TargetBaseType = BaseType.Home,
-                AttackType = AttackType.Basic,
+                TargetBaseType = BaseType.PlayerBase,
+                AttackType = AttackType.Normal,
                 AttackId = UnityEngine.Random.Range(1, 100000),
                 AttackDepartureTime = 123456789,
                 AttackArrivalTime = 123456790,
@@ -298,7 +296,7 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackUnit()
                         {
-                            Id = GameObjectId.Worker,
+                            Id = GameObjectId.Zombie1,
                             Count = 100
                         }
                     },
@@ -306,7 +304,7 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackUnit()
                         {
-                            Id = GameObjectId.Infantry,
+                            Id = GameObjectId.Soldier,
                             Count = 100
                         }
                     },
@@ -314,11 +312,11 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackBuilding
                         {
-                            Id = GameObjectId.Lab,
+                            Id = GameObjectId.ResearchCenter,
                             Count = 100
                         }
                     },
-                    AttackType = AttackType.Basic,
+                    AttackType = AttackType.Normal,
                     IsTargetBaseConquered = false,
                     FightToLastManStanding = true
                 }
@@ -327,7 +325,7 @@ public class JalberelGame : MonoBehaviour
 
         // Publish defence report
         MessageHub.Instance.Publish(
-            new TinyAttDefReportMessage
+            new TinyAttDefReportMessage(this)
             {
                 Reports = new List<SharedAttackReport>(reports)
             }
@@ -342,8 +340,8 @@ public class JalberelGame : MonoBehaviour
             {
                 Id = UnityEngine.Random.Range(1, 1000000),
                 TargetBaseId = UnityEngine.Random.Range(1, 100000),
-                TargetBaseType = BaseType.Home,
-                AttackType = AttackType.Basic,
+                TargetBaseType = BaseType.PlayerBase,
+                AttackType = AttackType.Normal,
                 AttackId = UnityEngine.Random.Range(1, 100000),
                 AttackDepartureTime = 123456789,
                 AttackArrivalTime = 123456790,
@@ -375,7 +373,7 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackUnit()
                         {
-                            Id = GameObjectId.Worker,
+                            Id = GameObjectId.Zombie1,
                             Count = 100
                         }
                     },
@@ -383,7 +381,7 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackUnit()
                         {
-                            Id = GameObjectId.Infantry,
+                            Id = GameObjectId.Soldier,
                             Count = 100
                         }
                     },
@@ -391,11 +389,11 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackBuilding
                         {
-                            Id = GameObjectId.Lab,
+                            Id = GameObjectId.ResearchCenter,
                             Count = 100
                         }
                     },
-                    AttackType = AttackType.Basic,
+                    AttackType = AttackType.Normal,
                     IsTargetBaseConquered = false,
                     FightToLastManStanding = true
                 }
@@ -404,7 +402,7 @@ public class JalberelGame : MonoBehaviour
 
         // Publish defence report
         MessageHub.Instance.Publish(
-            new TinyAttDefReportMessage
+            new TinyAttDefReportMessage(this)
             {
                 Reports = new List<SharedAttackReport>(reports)
             }
@@ -420,8 +418,8 @@ public class JalberelGame : MonoBehaviour
             {
                 Id = UnityEngine.Random.Range(1, 1000000),
                 TargetBaseId = UnityEngine.Random.Range(1, 100000),
-                TargetBaseType = BaseType.Home,
-                AttackType = AttackType.Basic,
+                TargetBaseType = BaseType.PlayerBase,
+                AttackType = AttackType.Normal,
                 AttackId = UnityEngine.Random.Range(1, 100000),
                 AttackDepartureTime = 123456789,
                 AttackArrivalTime = 123456790,
@@ -453,7 +451,7 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackUnit()
                         {
-                            Id = GameObjectId.Worker,
+                            Id = GameObjectId.Zombie1,
                             Count = 100
                         }
                     },
@@ -461,7 +459,7 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackUnit()
                         {
-                            Id = GameObjectId.Infantry,
+                            Id = GameObjectId.Soldier,
                             Count = 100
                         }
                     },
@@ -469,17 +467,17 @@ public class JalberelGame : MonoBehaviour
                     {
                         new AttackBuilding
                         {
-                            Id = GameObjectId.Lab,
+                            Id = GameObjectId.ResearchCenter,
                             Count = 100
                         }
                     },
-                    AttackType = AttackType.Basic,
+                    AttackType = AttackType.Normal,
                     IsTargetBaseConquered = false,
                     FightToLastManStanding = true
                 }
             }
         };
-        TinyAttDefReportMessage attackReportMessage = new TinyAttDefReportMessage
+        TinyAttDefReportMessage attackReportMessage = new TinyAttDefReportMessage(this)
         {
             Reports = new List<SharedAttackReport>(reports)
         };
@@ -493,12 +491,12 @@ public class JalberelGame : MonoBehaviour
             {
                 Id = UnityEngine.Random.Range(1, 1000000),
                 Content = "Test message",
-                Type = MessageType.UserToUser,
+                Type = MessageType.Info,
                 IsRead = false,
                 AttackReportId = reports[0].Id
             }
         };
-        TinyInboxMessage inboxMessage = new TinyInboxMessage()
+        TinyInboxMessage inboxMessage = new TinyInboxMessage(this)
         {
             Messages = new List<SharedMessage>(messages)
         };
@@ -516,7 +514,7 @@ public class JalberelGame : MonoBehaviour
         bounds.Center.Y = UnityEngine.Random.Range(-100, 100);
         ClientAttack attack = new ClientAttack
         {
-            AttackType = AttackType.Stationed,
+            AttackType = AttackType.Normal,
             DepartureTime = Server.TimeStamp - 1000,
             ArrivalTime = Server.TimeStamp + 100,
             TargetBase = UserObject.MyUser.Bases[0],

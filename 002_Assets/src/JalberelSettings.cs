@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using TMPro;
-using Assets.Script;
 using Assets.Script.Utility;
 using WelveRix.Network;
 using Newtonsoft.Json;
@@ -165,7 +164,7 @@ public class JalberelSettings : MonoBehaviour
         _notificationsOffLabel.gameObject.SetActive(!_notifications);
 
         // Keeps the current language when nothing has been stored yet.
-        Init.UserLanguage = PlayerPrefsManager.GetString("Language Key", Init.UserLanguage);        
+        Init.UserLanguage = PlayerPrefs.GetString("Language Key", Init.UserLanguage);        
 
         _versionLabel.GetComponent<TextMeshPro>().text = "Version: " + JalberelGame.AppVersion;
     }
@@ -187,7 +186,7 @@ public class JalberelSettings : MonoBehaviour
     private void GetLanguageDataSuccess(Response response)
     {
         ResponseParser.GetLanguageStrings(response);
-        PlayerPrefsManager.SetString("Language Key", Init.UserLanguage);
+        PlayerPrefs.SetString("Language Key", Init.UserLanguage);
         // The language is stored locally before the server request; the game restarts only once
         // the server confirms.
         ClientRequestQueue.AddItem(new ChangeLanguageRequest(UserObject.MyUser.Id, Init.UserLanguage), success => JalberelGame.Instance.Restart());

@@ -1,5 +1,3 @@
-using WelveRix.Base;
-using Jalberel.Shared.Domain.Dto;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Util;
 using UnityEngine;

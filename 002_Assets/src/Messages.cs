@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.MarkUX.ViewModels.Interfaces;
 using Assets.MarkUX.ViewModels.Models;
 using Assets.Script.Utility;
 using Assets.Script.Utility.Messaging.MessageTypes;
@@ -15,7 +14,6 @@ using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Services;
 using UnityEngine;
 using System.Linq.Expressions;
-using Jalberel;
 
 /// <summary>
 /// Singleton that fills a fixed pool of list rows with alliance requests first and inbox messages
@@ -67,6 +65,9 @@ public class Messages : MonoBehaviour
         {
             Debugger.Error("Instance already declared, that's not right. Fix it or suffer the consequences...", Debugger.LogCategory.None);
         }
+
+        // The pooled rows are this object's children in the scene.
+        foreach (Transform child in transform) _poolItems.Add(child.gameObject);
     }
 
     #endregion
@@ -118,7 +119,7 @@ public class Messages : MonoBehaviour
             for (int i = 0; i < InviteRequests.Count; i++)
             {
                 var req = InviteRequests[i];
-                if (req.Type == AllianceRequestType.Invite && req.AllianceId == UserObject.MyUser.Alliance.Id)
+                if (req.Type == AllianceRequestType.Invitation && req.AllianceId == UserObject.MyUser.Alliance.Id)
                 {
                     InviteRequests.RemoveAt(i);
                     i--;
@@ -138,7 +139,7 @@ public class Messages : MonoBehaviour
 
         for (int i = inboxMessageIndex; i < Inbox.Count; i++)
         {
-            if (Inbox[i].Type != MessageType.QuestComplete)
+            if (Inbox[i].Type != MessageType.Report)
             {
                 inboxMessageIndex = i + 1;
                 return Inbox[i];
@@ -230,7 +231,7 @@ public class Messages : MonoBehaviour
         template.Find("allianceIcon").gameObject.SetActive(false);// hide allianceIcon - not used in inbox messages.
 
         // Set title
-        if (message.Type == MessageType.Reinforcement)
+        if (message.Type == MessageType.Alliance)
             template.Find("subject").gameObject.GetComponent<TMPro.TextMeshPro>().text = LanguageManager.getText(314);
         else
             template.Find("subject").gameObject.GetComponent<TMPro.TextMeshPro>().text = LanguageManager.getText(316);
@@ -284,7 +285,7 @@ public class Messages : MonoBehaviour
             refuse.GetOrAddComponent<DataContainer>().SetValue(valPair);
 
             // Any type other than Invite is treated as a join request and names the sender.
-            if (req.Type == AllianceRequestType.Invite)
+            if (req.Type == AllianceRequestType.Invitation)
             {
                 subject.GetComponent<TMPro.TextMeshPro>().text = LanguageManager.getText(241);
                 message.GetComponent<TMPro.TextMeshPro>().text = string.Format(LanguageManager.getText(240), req.AllianceName);

@@ -1,4 +1,3 @@
-using WelveRix.ResourceManagement;
 using Jalberel.Shared.Enums;
 using UnityEngine;
 
@@ -13,7 +12,7 @@ public class Metalworks : ResourceProductionBuilding
     /// </summary>
     public override void Load()
     {
-        MyStorageBuilding = GameObjectId.Gold;
+        MyStorageBuilding = GameObjectId.Warehouse;
         CollectIconFullName = "collectMoneyFull";
         CollectIconName = "collectMoney";
         CollectSuccessAudioClip = "money_collect";

@@ -1,4 +1,3 @@
-using Assets.Script.Game.Static_Classes.Network;
 using Jalberel.Shared.Models.Dto;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using WelveRix.ResourceManagement;
 using Jalberel.Shared.Enums;
 using UnityEngine;
 
@@ -9,8 +8,8 @@ public class OilPump : ResourceProductionBuilding
 
     public override void Load()
     {
-        // Oil pumps store into oil tanks, which share the HeavyOil id.
-        MyStorageBuilding = GameObjectId.HeavyOil;
+        // Oil pumps store into oil tanks, listed by the OilTank id.
+        MyStorageBuilding = GameObjectId.OilTank;
         CollectIconFullName = "collectOilFull";
         CollectIconName = "collectOil";
         CollectSuccessAudioClip = "oil_collect";

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Backend.Requests;
-using Assets.Scripts.UI.UserBase;
 using DG.Tweening;
 using WelveRix.Network;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
@@ -91,13 +89,13 @@ public class OwnBase : PlayerBase
         switch (currency)
         {
             case Currency.Oil:
-                return GetResourceAmount(GameObjectId.OilStorage);
+                return GetResourceAmount(GameObjectId.OilTank);
 
             case Currency.Food:
-                return GetResourceAmount(GameObjectId.FoodStorage);
+                return GetResourceAmount(GameObjectId.FoodSilo);
 
             case Currency.Metal:
-                return GetResourceAmount(GameObjectId.MetalStorage);
+                return GetResourceAmount(GameObjectId.Warehouse);
 
             case Currency.Gold:
                 return UserObject.MyUser.Gold;
@@ -124,7 +122,7 @@ public class OwnBase : PlayerBase
 
     public int GetMaxUnitCapacity()
     {
-        var buildings = GetBuildingObjectsOfType(GameObjectId.HQ);
+        var buildings = GetBuildingObjectsOfType(GameObjectId.CommandCenter);
 
         // Only built HQs add capacity, and the float sum is rounded once at the end.
         float totalCapacity = buildings.Where(p => p.isBuilt()).Sum(p => GameObjects.Buildings[p.Item.ObjectId].MaxStorageAtLevel(p.Item.CurrentLevel()));
@@ -135,7 +133,7 @@ public class OwnBase : PlayerBase
     public int GetMaxCivilianCapacity()
     {
         IGameBalanceHandler iGameBalanceHandler = ServiceLocator<IGameBalanceHandler>.Service;
-        var buildings = GetBuildingObjectsOfType(GameObjectId.CitizenDormitory);
+        var buildings = GetBuildingObjectsOfType(GameObjectId.LivingQuarters);
 
         // Unlike the storage totals, this counts every dormitory whether or not it is built.
         return buildings.Sum(p => iGameBalanceHandler.GetLivingQuarterCivilianCapacityByLevel(p.Item.CurrentLevel()));
@@ -143,17 +141,17 @@ public class OwnBase : PlayerBase
 
     public int GetMaxOilStorage()
     {
-        return GetMaxStorage(GameObjectId.OilStorage);
+        return GetMaxStorage(GameObjectId.OilTank);
     }
 
     public int GetMaxMetalStorage()
     {
-        return GetMaxStorage(GameObjectId.MetalStorage);
+        return GetMaxStorage(GameObjectId.Warehouse);
     }
 
     public int GetMaxFoodStorage()
     {
-        return GetMaxStorage(GameObjectId.FoodStorage);
+        return GetMaxStorage(GameObjectId.FoodSilo);
     }
 
     public int GetMaxStorage(GameObjectId type)
@@ -201,15 +199,15 @@ public class OwnBase : PlayerBase
 
     public float GetProductionRateForBuildingAtLevel(GameObjectId buildingType, int level)
     {
-        if (buildingType == GameObjectId.OilRig)
+        if (buildingType == GameObjectId.OilPump)
         {
             return ServiceLocator<IGameBalanceHandler>.Service.OilIncreaseAtLevel(level);
         }
-        if (buildingType == GameObjectId.IndoorFarm)
+        if (buildingType == GameObjectId.Farm)
         {
             return ServiceLocator<IGameBalanceHandler>.Service.FoodIncreaseAtLevel(level);
         }
-        if (buildingType == GameObjectId.MetalMine)
+        if (buildingType == GameObjectId.Metalworks)
         {
             return ServiceLocator<IGameBalanceHandler>.Service.MetalIncreaseAtLevel(level);
         }
@@ -219,7 +217,7 @@ public class OwnBase : PlayerBase
 
     public void IncreaseOil(int oil)
     {
-        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.OilStorage);
+        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.OilTank);
 
         IncreaseResource(buildings, oil);
         UserObject.Instance.UserBaseUiValues.UpdateOilValueUi();
@@ -227,7 +225,7 @@ public class OwnBase : PlayerBase
 
     public void IncreaseMetal(int metal)
     {
-        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.MetalStorage);
+        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.Warehouse);
 
         IncreaseResource(buildings, metal);
         UserObject.Instance.UserBaseUiValues.UpdateMetalValueUi();
@@ -235,7 +233,7 @@ public class OwnBase : PlayerBase
 
     public void IncreaseFood(int food)
     {
-        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.FoodStorage);
+        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.FoodSilo);
 
         IncreaseResource(buildings, food);
         UserObject.Instance.UserBaseUiValues.UpdateFoodValueUi();
@@ -270,7 +268,7 @@ public class OwnBase : PlayerBase
 
     private void ReduceOil(int oil)
     {
-        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.OilStorage);
+        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.OilTank);
 
         ReduceResource(buildings, oil);
         UserObject.Instance.UserBaseUiValues.UpdateOilValueUi();
@@ -278,7 +276,7 @@ public class OwnBase : PlayerBase
 
     private void ReduceMetal(int metal)
     {
-        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.MetalStorage);
+        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.Warehouse);
 
         ReduceResource(buildings, metal);
         UserObject.Instance.UserBaseUiValues.UpdateMetalValueUi();
@@ -286,7 +284,7 @@ public class OwnBase : PlayerBase
 
     private void ReduceFood(int food)
     {
-        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.FoodStorage);
+        List<GraphicalBaseObject> buildings = GetBuildingObjectsOfType(GameObjectId.FoodSilo);
 
         ReduceResource(buildings, food);
         UserObject.Instance.UserBaseUiValues.UpdateFoodValueUi();
@@ -410,7 +408,7 @@ public class OwnBase : PlayerBase
     {
         // Each HQ's capacity is truncated to an int before summing, and unbuilt HQs are included,
         // so this can differ from GetMaxUnitCapacity.
-        return Buildings().Where(building => building.ObjectId == GameObjectId.HQ).Sum(building => (int)GameObjects.Buildings[building.ObjectId].MaxStorageAtLevel(building.CurrentLevel()));
+        return Buildings().Where(building => building.ObjectId == GameObjectId.CommandCenter).Sum(building => (int)GameObjects.Buildings[building.ObjectId].MaxStorageAtLevel(building.CurrentLevel()));
     }
 
     /// <summary>
@@ -570,7 +568,7 @@ public class OwnBase : PlayerBase
         var buildingObject = (PlayerBuildingObject)response.QueueItem.PassedOnObject;
 
         // Finishing an Agent Hub unlocks new exploration tasks, so they are fetched again.
-        if (buildingObject.Item.ObjectId == GameObjectId.AgentHub)
+        if (buildingObject.Item.ObjectId == GameObjectId.ExploringCamp)
         {
             ExplorationManager.Instance.RequestExplorationTasks();
         }

@@ -3,7 +3,7 @@ using System.Linq;
 using WelveRix.Network;
 using Newtonsoft.Json;
 using Jalberel.Shared.ApiRequests;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
-using Stores;
 
 public class PlayerBase : ClientPlayerBase
 {
@@ -58,27 +57,27 @@ public class PlayerBase : ClientPlayerBase
     /// </summary>
     public ClientWorldObject[] OilStorageBuildings
     {
-        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.OilStorage).ToArray(); }
+        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.OilTank).ToArray(); }
     }
 
     public ClientWorldObject[] OilProductionBuildings
     {
-        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.OilMine).ToArray(); }
+        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.OilPump).ToArray(); }
     }
 
     public ClientWorldObject[] FoodStorageBuildings
     {
-        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.FoodStorage).ToArray(); }
+        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.FoodSilo).ToArray(); }
     }
 
     public ClientWorldObject[] FoodProductionBuildings
     {
-        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.FarmBuilding).ToArray(); }
+        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.Farm).ToArray(); }
     }
 
     public ClientWorldObject[] MoneyStorageBuildings
     {
-        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.MoneyStorage).ToArray(); }
+        get { return WorldObjects.Where(p => p.ObjectId == GameObjectId.Warehouse).ToArray(); }
     }
 
     /// <summary>
@@ -89,7 +88,7 @@ public class PlayerBase : ClientPlayerBase
         get
         {
             return WorldObjects
-                .Where(p => p.ObjectId == GameObjectId.MicrochipFab)
+                .Where(p => p.ObjectId == GameObjectId.Metalworks)
                 .OrderByDescending(p => p.InternalLevel)
                 .ToArray();
         }

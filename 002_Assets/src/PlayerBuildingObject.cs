@@ -5,8 +5,7 @@ using WelveRix.Network;
 using Newtonsoft.Json.Linq;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
-using Jalberel.Shared.Models;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Models.Util;
@@ -37,7 +36,7 @@ public class PlayerBuildingObject : GraphicalBaseObject
 		civiliansButtonMinus = Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianMinus").GetComponent<UIButton>();
 		civiliansButtonPlus = Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus").GetComponent<UIButton>();
 
-		if (Item.ObjectId == GameObjectId.XplorationArea)
+		if (Item.ObjectId == GameObjectId.ExploringCamp)
 		{
 			Transform collectButtonPrefab = Resources.Load<Transform>("Prefabs/collectExploration");
 			Transform prefabInstanced = Instantiate(collectButtonPrefab);
@@ -70,7 +69,7 @@ public class PlayerBuildingObject : GraphicalBaseObject
                     oilPump.Load();
                     break;
                 }
-            case GameObjectId.OilFuelTank:
+            case GameObjectId.OilTank:
                 {
                     var comp = gameObject.AddComponent<OilTank>();
                     comp.BuildingObj = this;
@@ -98,7 +97,7 @@ public class PlayerBuildingObject : GraphicalBaseObject
                     comp.Load();
                     break;
                 }
-            case GameObjectId.Granary:
+            case GameObjectId.FoodSilo:
                 {
                     var comp = gameObject.AddComponent<FoodSilo>();
                     comp.BuildingObj = this;
@@ -284,15 +283,15 @@ public class PlayerBuildingObject : GraphicalBaseObject
 
 		// Types not listed keep the marker at the local origin.
 		Vector3 idleIndicatorPos = new Vector3();
-		if (Item.ObjectId == GameObjectId.XplorationArea)
+		if (Item.ObjectId == GameObjectId.ExploringCamp)
 			idleIndicatorPos = new Vector3(3.9f, 1f, 5.36f);
-		if (Item.ObjectId == GameObjectId.Barracks)
+		if (Item.ObjectId == GameObjectId.Barrack)
 			idleIndicatorPos = new Vector3(4.85f, 1f, 5.56f);
-		if (Item.ObjectId == GameObjectId.AnimalFarm)
+		if (Item.ObjectId == GameObjectId.DogCage)
 			idleIndicatorPos = new Vector3(3.9f, 1f, 3.1f);
-		if (Item.ObjectId == GameObjectId.Stables)
+		if (Item.ObjectId == GameObjectId.Factory)
 			idleIndicatorPos = new Vector3(2.9f, 1f, 3.1f);
-		if (Item.ObjectId == GameObjectId.StormCanon)
+		if (Item.ObjectId == GameObjectId.Airfield)
 			idleIndicatorPos = new Vector3(8.8f, 1f, 7.4f);
 
         idleIndicator.transform.localPosition = idleIndicatorPos;

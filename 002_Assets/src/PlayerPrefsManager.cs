@@ -38,7 +38,7 @@ public class PlayerPrefsManager : MonoBehaviour
         PlayerPrefs.SetString(key, value);
     }
 
-    public static void SetFloat(string key, int value)
+    public static void SetFloat(string key, float value)
     {
         key = KeyPrefix + key;
 

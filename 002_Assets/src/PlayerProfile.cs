@@ -1,12 +1,10 @@
 using System.Collections;
 using System.Linq;
-using Assets.Script.Game.Base;
 using Assets.Script.Game.Alliance;
 using Assets.Script.Utility;
 using WelveRix.Network;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Models.Dto;
-using Jalberel.Shared.Models.Shared.Users;
 using UnityEngine;
 
 /// <summary>

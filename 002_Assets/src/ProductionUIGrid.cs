@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using UnityEngine;
 
 public class ProductionUIGrid : UIGrid

@@ -1,13 +1,9 @@
 using System.Linq;
 using WelveRix.Network;
-using WelveRix.ResourceManagement;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Dto;
-using Jalberel.Shared.Networking.Commands.BaseCommands;
-using Jalberel.Shared.Networking.Responses.BaseResponses;
 using Jalberel.Shared.Services;
-using WelveRix.Administration;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -38,7 +34,7 @@ public class Refinery : MonoBehaviour
         }
 
         // Less than one unit of oil counts as nothing to sell.
-        float itemsCount = _thisBase.GetResourceAmount(GameObjectId.HeavyOil);
+        float itemsCount = _thisBase.GetResourceAmount(GameObjectId.OilTank);
 
         if (itemsCount < 1)
         {
@@ -65,9 +61,9 @@ public class Refinery : MonoBehaviour
         // The sound plays before the tanks are drained.
         AudioHandler.Instance.FxManager.PlayOneShot("oil_collect", 1);
 
-        // Tanks are listed by the HeavyOil id, the same id oil pumps store into.
+        // Tanks are listed by the OilTank id, the same id oil pumps store into.
         List<GraphicalBaseObject> allOilTanks =
-            _thisBase.GetBuildingObjectsOfType(GameObjectId.HeavyOil);
+            _thisBase.GetBuildingObjectsOfType(GameObjectId.OilTank);
 
         // Empty oiltanks
         foreach (OilTank ot in allOilTanks.Where(ot => ot.isBuilt()).Select(graphicalBaseObject => graphicalBaseObject.GetComponent<OilTank>()))

@@ -40,7 +40,7 @@ public class ResearchSequence1_3 : ITutorialSequence
 
         // The base must contain at least one Building_ResearcherYoung; the first one found is the
         // target.
-        var destination = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_ResearcherYoung)[0];
+        var destination = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.ResearchCenter)[0];
         _camScript.goTo(destination.transform.position + 0 * new Vector3());
     }
 
@@ -69,7 +69,7 @@ public class ResearchSequence1_3 : ITutorialSequence
         // The poll is cancelled before the button is built so that it is not created twice.
         TutorialManager.Instance.CancelSequenceAction();
         {
-            var researchCenterObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_ResearcherYoung)[0];
+            var researchCenterObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.ResearchCenter)[0];
             // The building needs a child named "graph"; its renderer is the area that gets
             // mirrored.
             var graphColliderGameobject = researchCenterObject.transform.FindChild("graph").gameObject;
@@ -88,7 +88,7 @@ public class ResearchSequence1_3 : ITutorialSequence
             mirroredButtonRectTrans.anchoredPosition += new Vector2(mirroredButtonRectTrans.sizeDelta.x, mirroredButtonRectTrans.sizeDelta.y) * 0.75f;
 
 
-            var buildingObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_ResearcherYoung)[0];
+            var buildingObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.ResearchCenter)[0];
             TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.World, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.Building), buildingObject.gameObject);
         }
 
@@ -99,7 +99,7 @@ public class ResearchSequence1_3 : ITutorialSequence
     void ClickActions()
     {
         // The building is selected directly because the mirrored button covers the real collider.
-        GridPlacer.Instance.ForceSelection((PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_ResearcherYoung)[0]);
+        GridPlacer.Instance.ForceSelection((PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.ResearchCenter)[0]);
         TutorialManager.Instance.PlaySequenceInvoke();
     }
 }

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.MarkUX.ViewModels.Models;
 using Assets.Script.Game.Research;
-using Assets.Script.Game.Special_Offers;
-using Assets.Script.Menu.Login;
-using Assets.Script.UI;
 using Assets.Script.Utility.Messaging.MessageTypes;
-using Assets.Script.Utility.Toolbox;
 using MarkUX;
 using MarkUX.Views;
-using Jalberel.Audio;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
@@ -18,7 +13,6 @@ using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Services;
-using Jalberel.Ui.Elements;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -369,12 +363,12 @@ public class ResearchView : CustomView
     _canAfford = World.Instance.CurrentBase.CanAfford(cost);
     // Only mutagen and food costs are displayed. Any other currency leaves the previous visibility
     // flags in place.
-    if (cost.Currency == Currency.Global_BuildingMutagen)
+    if (cost.Currency == Currency.Mutagen)
     {
       ShowCostFood = false;
       ShowCostMutagen = true;
     }
-    else if (cost.Currency == Currency.Global_BuildingFood)
+    else if (cost.Currency == Currency.Food)
     {
       ShowCostFood = true;
       ShowCostMutagen = false;
@@ -390,13 +384,13 @@ public class ResearchView : CustomView
   private void UpdateResources()
   {
     SharedResource resource = _selectedSkill.Skill.CostsPerLevel[_selectedSkillLevelIndex][0];
-    if (resource.Currency == Currency.Global_BuildingMutagen)
+    if (resource.Currency == Currency.Mutagen)
     {
       SetValue(() => ResourceFoodOrMutagen, Util.FormatComma(UserObject.MyUser.Mutagen));
     }
-    else if (resource.Currency == Currency.Global_BuildingFood)
+    else if (resource.Currency == Currency.Food)
     {
-      int num = (int) World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Base_ResourceFood);
+      int num = (int) World.Instance.CurrentBase.GetResourceAmount(GameObjectId.FoodSilo);
       SetValue(() => ResourceFoodOrMutagen, Util.FormatComma(num));
     }
 
@@ -470,7 +464,7 @@ public class ResearchView : CustomView
         Points = points
       }
     };
-    ScheduleManager.Instance.QueueItem(ScheduleType.Research, queueItem);
+    ScheduleManager.Instance.QueueItem((int)ScheduleType.Research, queueItem);
   }
 
   /// <summary>
@@ -601,7 +595,7 @@ public class ResearchView : CustomView
     if (_skillBeingResearched == _selectedSkill)
       UpdateBeginResearchButton();
     PlayerBuildingObject researchCenter = (PlayerBuildingObject)
-      World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Base_ResearchCenter).First();
+      World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
     SharedResearchStatus statusBySkillId = ResearchManager.Instance.GetStatusBySkillId(_skillBeingResearched.Skill.Id);
     UIBase.SetBuildingHuds(researchCenter, statusBySkillId.StartTime, statusBySkillId.AvailableFrom,
       ProgressType.Research);
@@ -633,9 +627,9 @@ public class ResearchView : CustomView
       sharedResource
     }, 1, GoldChangeSource.None);
     PlayerBuildingObject playerBuildingObject = (PlayerBuildingObject)
-      World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Base_ResearchCenter).First();
+      World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
     playerBuildingObject.GetHudOfType(ProgressType.Research).FinishNow();
-    ScheduleManager.Instance.CompleteNow(ScheduleType.Research,
+    ScheduleManager.Instance.CompleteNow((int)ScheduleType.Research,
       _skillBeingResearched.Skill.Id);
   }
 

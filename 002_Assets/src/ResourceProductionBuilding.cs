@@ -151,11 +151,11 @@ public class ResourceProductionBuilding : StorageBuilding
         effectFrameCount = Mathf.Clamp(effectFrameCount, 1, 10);
 
         var screenPos = (Vector2)Init.Instance.mainCamera.WorldToScreenPoint(CollectIcon.transform.position);
-        if (BuildingObj.Item.ObjectId == GameObjectId.Oil)
+        if (BuildingObj.Item.ObjectId == GameObjectId.OilPump)
             StartCoroutine(CollectionManager.CollectOilEffect.PlayEffect(Init.Instance.uiCamera.ScreenToWorldPoint(screenPos), CollectIcon.transform, Mathf.RoundToInt(effectFrameCount), collected));
-        if (BuildingObj.Item.ObjectId == GameObjectId.Metal)
+        if (BuildingObj.Item.ObjectId == GameObjectId.Metalworks)
             StartCoroutine(CollectionManager.CollectMetalEffect.PlayEffect(Init.Instance.uiCamera.ScreenToWorldPoint(screenPos), CollectIcon.transform, Mathf.RoundToInt(effectFrameCount), collected));
-        if (BuildingObj.Item.ObjectId == GameObjectId.Food)
+        if (BuildingObj.Item.ObjectId == GameObjectId.Farm)
             StartCoroutine(CollectionManager.CollectFoodEffect.PlayEffect(Init.Instance.uiCamera.ScreenToWorldPoint(screenPos), CollectIcon.transform, Mathf.RoundToInt(effectFrameCount), collected));
 
     }
@@ -347,7 +347,7 @@ public class ResourceProductionBuilding : StorageBuilding
 
     private void AllowIconVisibility()
     {
-        CancelInvoke("IconVisibility");
+        CancelInvoke("AllowIconVisibility");
         ForceHiddenCollectIcon = false;
     }
 

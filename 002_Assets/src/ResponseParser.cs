@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Script.Game.Stats;
 using WelveRix.Network;
-using MilaBex.Script.Game.Stats;
 using Newtonsoft.Json.Linq;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Models.Util;
@@ -169,11 +167,11 @@ public static class ResponseParser
                     token.ToObject<OwnBase>() :
                     token.ToObject<ClientPlayerBase>();
                 break;
-            case BaseType.Fishery:
-            case BaseType.Forest:
-            case BaseType.MetalExtractor:
-            case BaseType.OilExtractor:
-            case BaseType.Quarry:
+            case BaseType.FoodTile:
+            case BaseType.Meteorite:
+            case BaseType.MetalTile:
+            case BaseType.OilTile:
+            case BaseType.GoldTile:
                 clientBase = token.ToObject<ClientResourceTile>();
                 break;
             default:
@@ -196,7 +194,7 @@ public static class ResponseParser
             case BaseType.City:
                 clientBase = response.DataJToken.ToObject<ClientPlayerBase>();
                 break;
-            case BaseType.MetalExtractor:
+            case BaseType.MetalTile:
                 clientBase = response.DataJToken.ToObject<ClientResourceTile>();
                 break;
         }

@@ -1,4 +1,3 @@
-using Assets.Script;
 using Assets.Script.Utility;
 using WelveRix.Network;
 using Newtonsoft.Json;

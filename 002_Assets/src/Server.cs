@@ -36,7 +36,7 @@ public class Server : Cacher
             _currentWorld = value;
             // Persisting here means the chosen world survives a restart; only the setter writes
             // it, so Awake does not read it back.
-            PlayerPrefs.SetString("gameworld", value);
+            PlayerPrefsManager.SetString("gameworld", value);
         }
     }
 

@@ -10,7 +10,7 @@ public class ShopImageMapper
     {
         switch (currency)
         {
-            case Currency.Money:
+            case Currency.Metal:
                 return Resources.Load<Sprite>(_currencyPaths[0]);
             case Currency.Food:
                 return Resources.Load<Sprite>(_currencyPaths[1]);

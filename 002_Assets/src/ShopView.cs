@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.MarkUX.ViewModels.Models;
-using Assets.Source.MarkUX.ViewModels.Models.Shop;
 using Assets.Tutorial.Scripts;
 using BestHTTP.Extensions;
 using MarkUX;
 using MarkUX.Views;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Shared;
 using TMPro;
 using UnityEngine;
@@ -50,10 +49,10 @@ public class ShopView : CustomView
 
     public List<ShopItemPresentation> ShopContentItems = new List<ShopItemPresentation>();
 
-    public ShopTab CurrentTab = ShopTab.Unset;
-    private ShopTab _preselectedTab = ShopTab.Unset;
+    public ShopTab CurrentTab = ShopTab.None;
+    private ShopTab _preselectedTab = ShopTab.None;
 
-    private ShopTab _previousTab = ShopTab.Unset;
+    private ShopTab _previousTab = ShopTab.None;
 
     private List<GameObjectId> _shopTags;
 
@@ -63,8 +62,8 @@ public class ShopView : CustomView
     }
 
     /// <summary>
-    /// Opening with ShopTab.IAP fills the IAP list at once. Any other tab value is dropped, because
-    /// _preselectedTab is reset to Unset before Setup runs.
+    /// Opening with ShopTab.Packages fills the IAP list at once. Any other tab value is dropped, because
+    /// _preselectedTab is reset to None before Setup runs.
     /// </summary>
     public override void SetData(object data)
     {
@@ -73,7 +72,7 @@ public class ShopView : CustomView
             _preselectedTab = (ShopTab) data;
 
 
-            if (_preselectedTab == ShopTab.IAP)
+            if (_preselectedTab == ShopTab.Packages)
             {
                 CurrentTab = _preselectedTab;
                 SetValue(() => CurrentTab, _preselectedTab);
@@ -91,11 +90,11 @@ public class ShopView : CustomView
 
                 // Marking IAP as the previous tab makes UpdateList skip rebuilding the IAP list a
                 // second time during Setup.
-                _previousTab = ShopTab.IAP;
+                _previousTab = ShopTab.Packages;
             }
         }
 
-        _preselectedTab = ShopTab.Unset;
+        _preselectedTab = ShopTab.None;
     }
 
     public override void Setup()
@@ -110,7 +109,7 @@ public class ShopView : CustomView
 
     private void InitializePreselectedTab()
     {
-        if (_preselectedTab == ShopTab.Unset)
+        if (_preselectedTab == ShopTab.None)
             return;
     }
 
@@ -152,7 +151,7 @@ public class ShopView : CustomView
     /// </summary>
     private void OnDisable()
     {
-        SetValue(() => CurrentTab, ShopTab.Unset);
+        SetValue(() => CurrentTab, ShopTab.None);
         SetValue(() => CategoryView, true);
         SetValue(() => ContentView, false);
         SetValue(() => IapView, false);
@@ -166,7 +165,7 @@ public class ShopView : CustomView
 
     private void UpdateShop()
     {
-        if (CurrentTab == ShopTab.Unset)
+        if (CurrentTab == ShopTab.None)
         {
             SetValue(() => CategoryView, true);
             SetValue(() => ContentView, false);
@@ -226,7 +225,7 @@ public class ShopView : CustomView
                     SpecialNewAmount++;
                     SetChanged(() => SpecialNewAmount);
                     break;
-                case ShopTab.Defence:
+                case ShopTab.Defences:
                     SetValue(() => DefenceIsNew, true);
                     DefenceNewAmount++;
                     SetChanged(() => DefenceNewAmount);
@@ -243,15 +242,15 @@ public class ShopView : CustomView
 
     private void UpdateList()
     {
-        if (CurrentTab == ShopTab.Unset)
+        if (CurrentTab == ShopTab.None)
             return;
 
 
-        if (CurrentTab == ShopTab.IAP)
+        if (CurrentTab == ShopTab.Packages)
         {
             // Products do not change between visits, so re-entering the IAP tab reuses the list
             // already built.
-            if (_previousTab == ShopTab.IAP)
+            if (_previousTab == ShopTab.Packages)
                 return;
 
             var iapData = UpdateIAPList();
@@ -459,7 +458,7 @@ public class ShopView : CustomView
                 case ShopTab.Special:
                     SetValue(() => SpecialIsNew, false);
                     break;
-                case ShopTab.Defence:
+                case ShopTab.Defences:
                     SetValue(() => DefenceIsNew, false);
                     break;
                 case ShopTab.Resources:
@@ -489,7 +488,7 @@ public class ShopView : CustomView
         switch (id)
         {
             case 1:
-                CurrentTab = ShopTab.Unset;
+                CurrentTab = ShopTab.None;
                 break;
 
                 // Production
@@ -504,7 +503,7 @@ public class ShopView : CustomView
 
                 // Defence
             case 4:
-                CurrentTab = ShopTab.Defence;
+                CurrentTab = ShopTab.Defences;
                 break;
                 
                 // Special
@@ -514,7 +513,7 @@ public class ShopView : CustomView
 
                 //IAP
             case 6:
-                CurrentTab = ShopTab.IAP;
+                CurrentTab = ShopTab.Packages;
                 Categories.DeselectAll();
                 SetValue(() => IapView, true);
                 SetValue(() => CategoryView, false);
@@ -525,7 +524,7 @@ public class ShopView : CustomView
 
             // An unknown id leaves the visible panels as they are.
             default:
-                CurrentTab = ShopTab.Unset;
+                CurrentTab = ShopTab.None;
                 return;
         }
 
@@ -654,7 +653,7 @@ public class ShopView : CustomView
     private void UpdateResources()
     {
         SetValue(() => Gold, Util.FormatComma(UserObject.MyUser.Gold));
-        SetValue(() => Money, Util.FormatComma((int) World.Instance.CurrentBase.GetResourceAmount(Structure.Money)));
+        SetValue(() => Money, Util.FormatComma((int) World.Instance.CurrentBase.GetResourceAmount(Structure.Warehouse)));
     }
 
 
@@ -666,7 +665,7 @@ public class ShopView : CustomView
             SetValue(() => CategoryView, true);
             SetValue(() => ContentView, false);
             SetValue(() => IapView, false);
-            SetValue(() => CurrentTab, ShopTab.Unset);
+            SetValue(() => CurrentTab, ShopTab.None);
         }
         else
         {
@@ -695,7 +694,7 @@ public class ShopView : CustomView
     {
         ShopManager.Instance.UpdateShopNewTag();
 
-        SetValue(() => CurrentTab, ShopTab.Unset);
+        SetValue(() => CurrentTab, ShopTab.None);
 
         ViewManager.Instance.CloseView();
     }

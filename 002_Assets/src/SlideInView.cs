@@ -1,4 +1,3 @@
-using Assets.Script.Game.Alliance.UI.Views;
 using DG.Tweening;
 using MarkUX;
 using MarkUX.Views;

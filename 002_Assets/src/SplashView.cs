@@ -72,7 +72,7 @@ public class SplashView : View
         StartSettings.LoginUnique = Util.GetDeviceUnique();
 
         // Production
-        StartSettings.Host = Jalberel.Shared.Enums.AzureHost.AzureProduction;
+        StartSettings.Host = Jalberel.Shared.Enums.AzureHost.ServiceFabricProduction;
 
         // Keep the screen awake.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;

@@ -1,6 +1,6 @@
 using System;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using UnityEngine;
 
 public class StorageBuilding : PlayerBuilding
@@ -39,13 +39,13 @@ public class StorageBuilding : PlayerBuilding
 
             switch (BuildingObj.Item.ObjectId)
             {
-                case GameObjectId.OilStorage:
+                case GameObjectId.OilTank:
                     selectedBase.LastOil = actualData;
                     break;
-                case GameObjectId.MetalStorage:
+                case GameObjectId.Warehouse:
                     selectedBase.LastMetal = actualData;
                     break;
-                case GameObjectId.FoodStorage:
+                case GameObjectId.FoodSilo:
                     selectedBase.LastFood = actualData;
                     break;
             }
@@ -79,9 +79,9 @@ public class StorageBuilding : PlayerBuilding
 
     public void CreateBuildingBars()
     {
-        if (BuildingObj.Item.ObjectId == GameObjectId.Food
-            || BuildingObj.Item.ObjectId == GameObjectId.MetalStorage
-            || BuildingObj.Item.ObjectId == GameObjectId.Metal)
+        if (BuildingObj.Item.ObjectId == GameObjectId.Farm
+            || BuildingObj.Item.ObjectId == GameObjectId.Warehouse
+            || BuildingObj.Item.ObjectId == GameObjectId.Metalworks)
             _barAtlas = SpriteCollectionDictionary.Instance.SpriteCollection["farmbars"];
         else
             _barAtlas = SpriteCollectionDictionary.Instance.SpriteCollection["bars"];
@@ -142,7 +142,7 @@ public class StorageBuilding : PlayerBuilding
             }
         }
 
-        if (BuildingObj.Item.ObjectId == GameObjectId.Food)
+        if (BuildingObj.Item.ObjectId == GameObjectId.Farm)
         {
             // A food bar that was never moved from the origin is treated as unused and hidden.
             if (Bars[2].transform.localPosition == Vector3.zero)
@@ -158,9 +158,9 @@ public class StorageBuilding : PlayerBuilding
         if (level == 0)
         {
             // These types always show at least the first bar when nearly empty.
-            if (BuildingObj.Item.ObjectId == GameObjectId.Oil
-                || BuildingObj.Item.ObjectId == GameObjectId.OilStorage
-                || BuildingObj.Item.ObjectId == GameObjectId.FoodStorage)
+            if (BuildingObj.Item.ObjectId == GameObjectId.OilPump
+                || BuildingObj.Item.ObjectId == GameObjectId.OilTank
+                || BuildingObj.Item.ObjectId == GameObjectId.FoodSilo)
                 level = 1;
         }
 

@@ -47,7 +47,7 @@ public class TestView : CustomView
                         {
                             // For fixed rewards the Span has equal bounds matching
                             // Resource.Amount. For example, 150 to 150 for 150 gold.
-                            Type = RewardType.FixedValue,
+                            Type = RewardType.CurrencyReward,
                             Span = new Jalberel.Shared.Models.Util.Span(150f, 150f),
                             Resource = new SharedResource {Amount = 150f, Currency = Currency.Gold}
                         }
@@ -62,9 +62,9 @@ public class TestView : CustomView
                     {
                         new SharedCurrencyReward
                         {
-                            Type = RewardType.FixedValue,
+                            Type = RewardType.CurrencyReward,
                             Span = new Jalberel.Shared.Models.Util.Span(1500f, 1500f),
-                            Resource = new SharedResource {Amount = 1500f, Currency = Currency.Gems }
+                            Resource = new SharedResource {Amount = 1500f, Currency = Currency.Gold }
                         }
                     }
                 },
@@ -77,9 +77,9 @@ public class TestView : CustomView
                     {
                         new SharedCurrencyReward
                         {
-                            Type = RewardType.FixedValue,
+                            Type = RewardType.CurrencyReward,
                             Span = new Jalberel.Shared.Models.Util.Span(1500000f, 1500000f),
-                            Resource = new SharedResource {Amount = 1500000f, Currency = Currency.Journalists }
+                            Resource = new SharedResource {Amount = 1500000f, Currency = Currency.Metal }
                         }
                     }
                 },

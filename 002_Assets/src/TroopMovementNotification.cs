@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Tutorial.Scripts;
 using Jalberel.Shared;
-using Jalberel.Shared.Util;
 using UnityEngine;
 using Point = Jalberel.Shared.Models.Util.Point;
 

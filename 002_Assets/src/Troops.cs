@@ -298,10 +298,10 @@ public class Troops : MonoBehaviour
 			{
 				var currentAttack = Attacks.SingleOrDefault(p => p.Id == troopMovement.AttackId);
 
-				if (currentAttack.AttackType == AttackType.ZombieAttack)
+				if (currentAttack.AttackType == AttackType.Zombies)
 					return "zombie";
 
-				if (currentAttack.AttackingItems.ContainsKey(GameObjectId.DeathKnight))
+				if (currentAttack.AttackingItems.ContainsKey(GameObjectId.General))
 					return "general";
 			}
 			return "infantry";

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Jalberel.Shared.Models.Dto;
-using Jalberel.Shared.Models.Interfaces;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using Assets.Tutorial.Scripts;
 using Jalberel.Shared.Enums;
 using UnityEngine;
-using Debugger = SampleClassLibrary.Debugger;
 
 public class TutorialTriggerConditions : MonoBehaviour
 {
@@ -142,8 +141,8 @@ public class TutorialTriggerConditions : MonoBehaviour
         {
             case ExtendedTutorial.Main:
                 //if the main building has already been repaired
-                if (World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Headquarters).Count > 0
-                    && !World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Headquarters)[0].Item.IsDamaged)
+                if (World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter).Count > 0
+                    && !World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0].Item.IsDamaged)
                 {
                     return true;
                 }
@@ -155,7 +154,7 @@ public class TutorialTriggerConditions : MonoBehaviour
                 break;
             case ExtendedTutorial.TrainUnits:
                 //if the user has barracks, he already knows how to do this
-                if (World.Instance.CurrentBase.HasBuilding(GameObjectId.Barracks))
+                if (World.Instance.CurrentBase.HasBuilding(GameObjectId.Barrack))
                 {
                     return true;
                 }
@@ -203,7 +202,7 @@ public class TutorialTriggerConditions : MonoBehaviour
         
         // Clicks on a research center, barracks or warehouse never start the Workers tutorial.
         if (_building.Item.ObjectId == GameObjectId.ResearchCenter
-            || _building.Item.ObjectId == GameObjectId.Barracks
+            || _building.Item.ObjectId == GameObjectId.Barrack
             || _building.Item.ObjectId == GameObjectId.Warehouse)
         {
             Debugger.Info("#Tutorial# Increase Workers Tutorial Has Been Played");
@@ -263,14 +262,14 @@ public class TutorialTriggerConditions : MonoBehaviour
         
         // With less than 70 gold the train tutorial is not offered, and the check is repeated on
         // later clicks.
-        if (PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.TrainUnits.ToString()) || World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Gold) < 70)
+        if (PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.TrainUnits.ToString()) || World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse) < 70)
         {
             Debugger.Info("#Tutorial# Train Units Tutorial Has Been Played");
             return;
         }
 
         // Barracks without a command center plays a prompt instead of the tutorial.
-        if (!HasCommandCenter() && _building.Item.ObjectId == GameObjectId.Barracks)
+        if (!HasCommandCenter() && _building.Item.ObjectId == GameObjectId.Barrack)
         {
             Debugger.Info("#Tutorial# Train Units Tutorial Requires Command Center Prompt");
             TutorialManager.Instance.PerformSequenceAction(CommanderPrompt());
@@ -285,7 +284,7 @@ public class TutorialTriggerConditions : MonoBehaviour
             return;
         }
         
-        if (_building.Item.ObjectId == GameObjectId.Barracks && HasCommandCenter())
+        if (_building.Item.ObjectId == GameObjectId.Barrack && HasCommandCenter())
         {
             Debugger.Info("#Tutorial# Train Units PLAYING");
             TriggerTutorial(ExtendedTutorial.TrainUnits);
@@ -305,7 +304,7 @@ public class TutorialTriggerConditions : MonoBehaviour
     
     static bool HasBarrack()
     {
-        return World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Barracks).Count > 0;        
+        return World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Barrack).Count > 0;        
     }
     
     /// <summary>

@@ -81,7 +81,7 @@ public class UIBase : MonoBehaviour
             return;
 
         OwnBase activeBase = World.Instance.CurrentBase;
-        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Oil);
+        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.OilTank);
 
         // Two fills per resource: one counts up the amount label from the last value, the other
         // fills the meter against max storage.
@@ -89,7 +89,7 @@ public class UIBase : MonoBehaviour
         filler.add(activeBase.LastOil, totalResourceAmount, null, _oilLevel, activeBase.GetMaxOilStorage());
 
         // Production count
-        _oilProduceLabel.text = string.Format(LanguageManager.getText(153), activeBase.GetProductionRate(GameObjectId.OilDelivery));
+        _oilProduceLabel.text = string.Format(LanguageManager.getText(153), activeBase.GetProductionRate(GameObjectId.OilPump));
 
         // Quick Information
         Init.Instance.UiObjectsRoot.FindChild("resourcesHud/Oil/label").GetComponent<TMPro.TextMeshPro>().text = Util.FormatComma(Mathf.RoundToInt(totalResourceAmount));
@@ -102,7 +102,7 @@ public class UIBase : MonoBehaviour
     {
         // Unlike the value updates, the storage updates do not check for a missing current base.
         OwnBase activeBase = World.Instance.CurrentBase;
-        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Oil);
+        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.OilTank);
 
         // Start and end are both the current amount, so the meter is redrawn for the new maximum
         // with no count-up.
@@ -121,13 +121,13 @@ public class UIBase : MonoBehaviour
             return;
 
         OwnBase activeBase = World.Instance.CurrentBase;
-        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Metal);
+        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Warehouse);
 
         filler.add(activeBase.LastMetal, totalResourceAmount, _money);
         filler.add(activeBase.LastMetal, totalResourceAmount, null, _moneyLevel, activeBase.GetMaxMetalStorage());
 
         // Production count
-        _moneyProduceLabel.text = string.Format(LanguageManager.getText(153), activeBase.GetProductionRate(GameObjectId.MoneyDelivery));
+        _moneyProduceLabel.text = string.Format(LanguageManager.getText(153), activeBase.GetProductionRate(GameObjectId.Metalworks));
 
         // Quick Information
         Init.Instance.UiObjectsRoot.FindChild("Unit/resources/labelCash").GetComponent<TMPro.TextMeshPro>().text = Util.FormatComma(Mathf.RoundToInt(totalResourceAmount));
@@ -140,7 +140,7 @@ public class UIBase : MonoBehaviour
     public void UpdateMetalStorageUi()
     {
         OwnBase activeBase = World.Instance.CurrentBase;
-        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Metal);
+        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Warehouse);
 
         filler.add(totalResourceAmount, totalResourceAmount, null, _moneyLevel, activeBase.GetMaxMetalStorage());
 
@@ -158,12 +158,12 @@ public class UIBase : MonoBehaviour
 
         OwnBase activeBase = World.Instance.CurrentBase;
 
-        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Food);
+        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.FoodSilo);
         filler.add(activeBase.LastFood, totalResourceAmount, _food);
         filler.add(activeBase.LastFood, totalResourceAmount, null, _foodLevel, activeBase.GetMaxFoodStorage());
 
         // Production count
-        _foodProduceLabel.text = string.Format(LanguageManager.getText(153), activeBase.GetProductionRate(GameObjectId.FoodDelivery));
+        _foodProduceLabel.text = string.Format(LanguageManager.getText(153), activeBase.GetProductionRate(GameObjectId.Farm));
 
         Init.Instance.UiObjectsRoot.FindChild("resourcesHud/Food/label").GetComponent<TMPro.TextMeshPro>().text = Util.FormatComma(Mathf.RoundToInt(totalResourceAmount));
     }
@@ -174,7 +174,7 @@ public class UIBase : MonoBehaviour
     public void UpdateFoodStorageUi()
     {
         OwnBase activeBase = World.Instance.CurrentBase;
-        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.Food);
+        float totalResourceAmount = activeBase.GetResourceAmount(GameObjectId.FoodSilo);
 
         filler.add(totalResourceAmount, totalResourceAmount, null, _foodLevel, activeBase.GetMaxFoodStorage());
 

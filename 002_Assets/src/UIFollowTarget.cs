@@ -178,7 +178,7 @@ public class UIFollowTarget : MonoBehaviour
 
                 // Only strategy targets need a BaseInteraction; annex bases are pushed further,
                 // e.g. size 100 gives 100.
-                if (target.GetComponent<BaseInteraction>().TheBase.BaseType == BaseType.Annex)
+                if (target.GetComponent<BaseInteraction>().TheBase.BaseType == BaseType.PlayerBase)
                 {
                     pushlefttwotiles = (300 - gameCamera.orthographicSize) * 0.5f;
                 }

@@ -1,15 +1,13 @@
 using System;
 using System.Collections;
 using System.Linq;
-using Assets.Script.Helpers;
 using Assets.Script.Utility.Messaging.MessageTypes;
 using Assets.Tutorial.Scripts;
 using DG.Tweening;
 using GameAnalyticsSDK;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
-using Jalberel.Shared.Helpers;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Services;
@@ -457,11 +455,11 @@ public class UiUser : MonoBehaviour
             case Currency.Oil:
                 // Oil needs both the level threshold and at least one oil rig in the current base.
                 // Mutagen needs only the level.
-                return UserObject.MyUser.Level() >= ServiceLocator<IGameBalanceHandler>.Service.GetPlayerLevelWhenOilUnlocks() && World.Instance.CurrentBase.WorldObjects.Any(p => p.ObjectId == GameObjectId.OilRig);
+                return UserObject.MyUser.Level() >= ServiceLocator<IGameBalanceHandler>.Service.GetPlayerLevelWhenOilUnlocks() && World.Instance.CurrentBase.WorldObjects.Any(p => p.ObjectId == GameObjectId.OilPump);
             case Currency.Food:
-                return World.Instance.CurrentBase.WorldObjects.Any(p => p.ObjectId == GameObjectId.FoodOutpost);
+                return World.Instance.CurrentBase.WorldObjects.Any(p => p.ObjectId == GameObjectId.Farm);
             case Currency.Metal:
-                return World.Instance.CurrentBase.WorldObjects.Any(p => p.ObjectId == GameObjectId.MetalExtractor);
+                return World.Instance.CurrentBase.WorldObjects.Any(p => p.ObjectId == GameObjectId.Metalworks);
             // Any other currency counts as always unlocked.
             default:
                 return true;

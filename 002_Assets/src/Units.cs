@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WelveRix.Network;
-using Jalberel.Shared.Actions;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Services;
 using UnityEngine;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Handlers.Modifiers;
 using Jalberel.Shared.Models.Shared;
@@ -296,9 +295,7 @@ public class Units : MonoBehaviour
         unitItem.GetComponent<UIButton>().enabled = true;
 
         var unlockLevel = SharedGameObjects.Buildings[_thisBuilding.Item.ObjectId].UnitsProducedInBuilding[unitItem.Data.ObjectId].UnlockAtLevel;
-        // Compares against the level of the building selected in GridPlacer, not against
-        // _thisBuilding.
-        if (unlockLevel > GridPlacer.Selected.Item.CurrentLevel())
+        if (unlockLevel > _thisBuilding.Item.CurrentLevel())
         {
             unitItem.count.text = "LEVEL " + unlockLevel;
             unitItem.count.color = Color.red;
@@ -444,7 +441,7 @@ public class Units : MonoBehaviour
 
         // The local Id is set from the request queue now. ProduceUnitsSuccess replaces it with the
         // server id on the same object, which was passed as PassedOnObject.
-        unitItem.Data.Id = ClientRequestQueue.AddItem(new ProduceUnitsRequest(unitItem.Data, GridPlacer.Selected.Item.Id),
+        unitItem.Data.Id = ClientRequestQueue.AddItem(new ProduceUnitsRequest(unitItem.Data, _thisBuilding.Item.Id),
                                                              ProduceUnitsSuccess, null, unitItem.Data);
 
         UiUser.Instance.UpdateUiPower();
@@ -457,7 +454,7 @@ public class Units : MonoBehaviour
 
     private void SetPendingUnitAvailableFrom()
     {
-        var time = Server.TimeStamp;
+        long time = Server.TimeStamp;
         // A new batch starts when the last queued batch ends, not at the current time, so the
         // finish times line up one after another.
         if (_productionQueue.Any()) { time = _productionQueue.Last().Data.AvailableFrom; }
@@ -512,6 +509,8 @@ public class Units : MonoBehaviour
 
     public void ShowCancelUnitPopup()
     {
+        _lastHitObject = UICamera.lastHit.collider.gameObject.GetComponent<UnitItem>();
+        WarningPopup.Instance.CancelUnitWarning();
     }
 
     public void HideCancelUnitPopup()
@@ -531,7 +530,7 @@ public class Units : MonoBehaviour
         var cancelUnitItem = _lastHitObject;
 
         var cancelMessage = new CancelUnitProductionRequest(World.Instance.CurrentBase.Id,
-                                                            GridPlacer.Selected.Item.Id, cancelUnitItem.Data.Id);
+                                                            _thisBuilding.Item.Id, cancelUnitItem.Data.Id);
         ClientRequestQueue.AddItem(cancelMessage, CancelUnitSuccess, null, cancelUnitItem.Data);
 
         // Calls Units() again on every pass while removing from WorldObjects, so the bound and the
@@ -650,7 +649,7 @@ public class Units : MonoBehaviour
         {
             // Uses the non-short-circuit & operator, so all three conditions are always evaluated.
             // When several units match, the last one in the list wins.
-            if (currentUnit.BuiltIn == GridPlacer.Selected.Item.Id &
+            if (currentUnit.BuiltIn == _thisBuilding.Item.Id &
                 currentUnit.BuiltIn != null &
                 currentUnit.AvailableFrom > Server.TimeStamp)
             {

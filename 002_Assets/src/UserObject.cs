@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.MarkUX.Components.Units;
 using Assets.Script.Game.Alliance;
-using Assets.Script.Game.Static_Classes.Managers;
-using Assets.Script.Game.Static_Classes.Map;
-using Assets.Script.Game.Static_Classes.Translation;
 using Jalberel.Shared.Extensions;
 using Jalberel.Shared.Models.Dto;
 using TMPro;
 using UnityEngine;
-using Util = Assets.Script.Game.Static_Classes.Util;
 
 /// <summary>
 /// Singleton holding the signed-in user and the scene handles used to show that user's resources,
@@ -150,7 +145,7 @@ public class UserObject : MonoBehaviour
             _allianceChat.transform.FindChild("deactive").gameObject.SetActive(true);
 
             _allianceNameLabel.transform.parent.gameObject.SetActive(false);
-            _allianceSliderName.text = LanguageManager.getText(TID.TID_NO_ALLIANCE);
+            _allianceSliderName.text = LanguageManager.getText((int)TID.TID_NO_ALLIANCE);
         }
 
         AllianceObject.Instance.UpdateTheScreen();
@@ -265,7 +260,7 @@ public class UserObject : MonoBehaviour
                 // The y position is fixed after the object is added to BaseSceneObjects.
                 GridPlacer.Instance.FixYpositionForBuilding(obj.Item, obj.transform);
 
-                if (obj.Item.GetCategory() == global::Jalberel.Shared.Enums.ObjectCategory.Unit)
+                if (obj.Item.IsUnit())
                 {
                     Units.Instance.SetGameStartVisibility(obj);
                 }

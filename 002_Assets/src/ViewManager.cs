@@ -9,6 +9,7 @@ using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
 using UnityEngine;
 using UnityEngine.UI;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// Switches full-screen views. The four transition callbacks do the tinting, data handoff, setup

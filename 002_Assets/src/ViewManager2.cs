@@ -1,5 +1,4 @@
 using Assets.MarkUX.ViewModels;
-using UI.Popups;
 using UnityEngine;
 
 /// <summary>

@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 using UnityEngine;
+using Assets.Tutorial.Scripts;
 
 /// <summary>
 /// Confirmation popups for dropping a shield and for cancelling a building or unit. The first

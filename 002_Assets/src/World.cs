@@ -339,7 +339,7 @@ public class World : MonoBehaviour
         var user = ((ClientUser) UserObject.MyUser);
         // Only bases on tiles in the scene get hidden; missing tiles are skipped in
         // HideEnvironmentOnBaseSite.
-        for (int i = 0; i < user.Bases.Length; ++i)
+        for (int i = 0; i < user.Bases.Count; ++i)
         {
             ClientPlayerBase userBase = user.Bases[i];
             Vector3 basePos = Map.GridToWorldPos(new Point(userBase.X(), userBase.Y()));
@@ -350,7 +350,7 @@ public class World : MonoBehaviour
     public void UpdateStrategyIconInfo()
     {
         var user = ((ClientUser)UserObject.MyUser);
-        for (int i = 0; i < user.Bases.Length; ++i)
+        for (int i = 0; i < user.Bases.Count; ++i)
         {
             OwnBase base_ = user.Bases[i].ToOwnBase();
             if (base_.BaseInteractionInstance != null)

@@ -151,13 +151,13 @@ public class WorldBaseBuildingObject : GraphicalBaseObject
 
         switch (Item.ObjectId)
         {
-            case GameObjectId.OilPump1:
+            case GameObjectId.OilPump:
                 ShowBars("bar_empty_pump", OilPump.BarPositions);
                 break;
-            case GameObjectId.OilWTank1:
+            case GameObjectId.OilTank:
                 ShowBars("bar_empty_tank", OilTank.BarPositions);
                 break;
-            case GameObjectId.FoodSilo1:
+            case GameObjectId.FoodSilo:
                 ShowBars("bar_empty_silo", FoodSilo.BarPositions);
                 break;
         }

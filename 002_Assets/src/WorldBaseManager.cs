@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ultimate;
 using UnityEngine;
-using Stores;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
-using Jalberel.Shared.Utilities;
 
 /// <summary>
 /// Shows up to NumberOfBasesToTrack nearby bases on the world map by reusing one fixed set of scene
@@ -91,7 +88,7 @@ public class WorldBaseManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Slots whose base is not Npc, Player or SafeStation only get their ground refreshed.
+    /// Slots whose base is not City, PlayerBase or None only get their ground refreshed.
     /// Player-type slots take buildings from the matching entry in clientBases, matched by Id.
     /// </summary>
     public void ShowAllBases(List<ClientBase> clientBases)
@@ -101,9 +98,9 @@ public class WorldBaseManager : MonoBehaviour
             WorldBasePoolItem poolItem = _poolItems[i];
             ClientBase clientBase = poolItem.ClientBase;
 
-            if (clientBase.BaseType != BaseType.Npc &&
-                clientBase.BaseType != BaseType.Player &&
-                clientBase.BaseType != BaseType.SafeStation)
+            if (clientBase.BaseType != BaseType.City &&
+                clientBase.BaseType != BaseType.PlayerBase &&
+                clientBase.BaseType != BaseType.None)
             {
                 SetupGround(poolItem.ClientBase);
                 continue;
@@ -115,7 +112,7 @@ public class WorldBaseManager : MonoBehaviour
 
                 if (clientBase.Id == baseToShow.Id)
                 {
-                    clientBase = baseToShow;
+                    poolItem.ClientBase = baseToShow;
                     SetupBaseObjects(baseToShow);
                 }
             }
@@ -152,23 +149,23 @@ public class WorldBaseManager : MonoBehaviour
         // type not listed falls to the player-ground case.
         switch ((BaseType) clientBase.BaseType)
         {
-            case BaseType.OilHorde:
+            case BaseType.Meteorite:
                 poolItem.ZombieHorde.transform.position = new Vector3(pos.x, 100f, pos.z);
                 poolItem.ZombieHorde.SetActive(true);
                 break;
-            case BaseType.Oil:
+            case BaseType.OilTile:
                 poolItem.OilGround.transform.position = new Vector3(pos.x, 100f, pos.z);
                 poolItem.OilGround.SetActive(true);
                 break;
-            case BaseType.Food:
+            case BaseType.FoodTile:
                 poolItem.FoodGround.transform.position = new Vector3(pos.x, 100f, pos.z);
                 poolItem.FoodGround.SetActive(true);
                 break;
-            case BaseType.Money:
+            case BaseType.GoldTile:
                 poolItem.GoldGround.transform.position = new Vector3(pos.x, 100f, pos.z);
                 poolItem.GoldGround.SetActive(true);
                 break;
-            case BaseType.MetalMountain:
+            case BaseType.MetalTile:
                 poolItem.MetalGround.transform.position = new Vector3(pos.x, 100f, pos.z);
                 poolItem.MetalGround.SetActive(true);
                 break;

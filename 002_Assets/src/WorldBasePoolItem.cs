@@ -1,11 +1,7 @@
-using WelveRix.Pooling;
-using Jalberel.Shared.Constants;
-using Jalberel.Shared.Exceptions;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Util;
 using System.Collections.Generic;
 using UnityEngine;
-using Jalberel.Shared.Models.Enums;
 
 /// <summary>
 /// Holds the pooled scene objects for one world base slot, with a ground object for each base type.

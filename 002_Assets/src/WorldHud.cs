@@ -6,7 +6,7 @@ using DG.Tweening;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Shared;
 
@@ -274,7 +274,7 @@ public class WorldHud : MonoBehaviour
         GameObjectId gameObjectId = _building.Item.ObjectId;
         ObjectCategory category = _building.Item.GetCategory();
 
-        if (gameObjectId == GameObjectId.ExplorationHq)
+        if (gameObjectId == GameObjectId.ExploringCamp)
         {
             ExplorationManager.Instance.RequestExplorationTasks();
         }
@@ -302,7 +302,7 @@ public class WorldHud : MonoBehaviour
         //Upgrade the graphics (just for the very rare case where the timer isn't being executed!).
         _building.UpdateBuildingGraphics(false);
 
-        if (category == ObjectCategory.Storage)
+        if (category == ObjectCategory.ResourceBuilding)
         {
             StorageBuilding storageBuilding = _building.GetComponent<StorageBuilding>();
 
@@ -317,7 +317,7 @@ public class WorldHud : MonoBehaviour
                 storageBuilding.BuildingUpgrade();
             }
         }
-        if (gameObjectId == GameObjectId.ExplorationHq || gameObjectId == GameObjectId.Train || category == ObjectCategory.Research)
+        if (gameObjectId == GameObjectId.ExploringCamp || gameObjectId == GameObjectId.Barrack || category == ObjectCategory.ResearchBuilding)
             Building.ShowIdleIndicatorForBuilding(gameObjectId);
 
         _building.ClearAssignedCivilians();
@@ -337,7 +337,7 @@ public class WorldHud : MonoBehaviour
             case 0:
                 break;
             case 1:
-                if (buildingObject.Item.ObjectId == GameObjectId.ExplorationHq)
+                if (buildingObject.Item.ObjectId == GameObjectId.ExploringCamp)
                 {
                     buildingObject.myHuds[0].transform.localPosition = new Vector3(buildingBound.x * 0.5f, 50, buildingBound.z / 2);
                 }
@@ -350,7 +350,7 @@ public class WorldHud : MonoBehaviour
                 for (int hudIndex = 0; hudIndex < hudCount; hudIndex++)
                 {
                     var hud = buildingObject.myHuds[hudIndex];
-                    if (buildingObject.Item.ObjectId == GameObjectId.ExplorationHq)
+                    if (buildingObject.Item.ObjectId == GameObjectId.ExploringCamp)
                     {
                         hud.transform.localPosition = new Vector3(buildingBound.x * 0.5f, 50, buildingBound.z / (1 + hudIndex));
                     }

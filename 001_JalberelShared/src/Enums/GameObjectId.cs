@@ -25,7 +25,7 @@ namespace Jalberel.Shared.Enums
         Wall = 23,
 
         // Special Buildings Building IDs range from 30 - 39
-        Mansion = 30,
+        GeneralsMansion = 30,
         Embassy = 31,
         Radar = 32,
         CommandCenter = 33,

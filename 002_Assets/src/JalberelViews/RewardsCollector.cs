@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.MarkUX.ViewModels.Models;
 using DG.Tweening;
-using Newtonsoft.Json.Utilities;
 using Jalberel.Shared.Models.Shared;
 using TMPro;
 using UnityEngine;
@@ -131,14 +130,14 @@ namespace JalberelViews
                 }
 
 		        var quantity = 0;
-                if (reward.Type == SharedRewardType.Currency)
+                if (reward.Type == SharedRewardType.CurrencyReward)
                 {
                     quantity = (int) ((SharedCurrencyReward)reward).Resource.Amount;
                 }
 
 		        temp.Add(new RewardPresentation
 		        {
-		            Text = reward.Type == SharedRewardType.Currency ? Util.FormatComma(quantity) : "1",
+		            Text = reward.Type == SharedRewardType.CurrencyReward ? Util.FormatComma(quantity) : "1",
 		            Quantity = quantity,
                     RewardItemSprite = sprite,
                     RewardBackgroundSprite = SpriteManager.Instance.Sprites["reward_standard"]
@@ -266,7 +265,7 @@ namespace JalberelViews
             // Chains the count-up to the next reward in order. After the last one, a tap is
             // allowed to close.
             if (GetIndexOf(reward.Key) < _totalRewardsCount - 1)
-				StartCoroutine(AnimateQuantity(_collectedRewards[_collectedRewards.IndexOf(x => x.Key == reward.Key) + 1]));
+				StartCoroutine(AnimateQuantity(_collectedRewards[GetIndexOf(reward.Key) + 1]));
 			else
 				_collectionState = CollectionState.ShowingCollect;
 

@@ -8,6 +8,7 @@ namespace Jalberel.Shared.Models.Shared {
     public class SharedAchievementTask {
         public int Level;
         public int DescriptionTextId;
+        public string Requirement;
         public List<ISharedReward> Rewards;
     }
 }

@@ -10,6 +10,7 @@ namespace Jalberel.Shared.Models.Shared {
     /// </summary>
     public class SharedBuilding : SharedGameObject {
         public TileSize TileSize;
+        public ShopTab ShopTab;
         public int MaxLevel;
         public SharedResource[][] Costs;
         public int[] BuildTimes;
@@ -28,6 +29,18 @@ namespace Jalberel.Shared.Models.Shared {
 
         public SharedResource[] CostsAtLevel(int level) {
             return Costs[level];
+        }
+
+        /// <summary>
+        /// True when constructing the building (its first level) costs nothing in any currency.
+        /// </summary>
+        public bool IsFreeAtLevelOne() {
+            foreach(var cost in CostsAtLevel(0)) {
+                if (cost.Amount != 0) {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ namespace Jalberel.Shared.Models.Shared {
         public ExplorationType Type;
         public ExplorationGrade Grade;
         public int Duration;
+        public long Created;
         public long StartTime;
         public long AvailableFrom;
         public bool IsCollected;

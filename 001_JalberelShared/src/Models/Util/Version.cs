@@ -32,6 +32,16 @@ namespace Jalberel.Shared.Models.Util
             return Minor != other.Minor ? Minor.CompareTo(other.Minor) : Build.CompareTo(other.Build);
         }
 
+        public static bool operator <(Version a, Version b)
+        {
+            return a.CompareTo(b) < 0;
+        }
+
+        public static bool operator >(Version a, Version b)
+        {
+            return a.CompareTo(b) > 0;
+        }
+
         public override string ToString()
         {
             return string.Format("{0}.{1}.{2}", Major, Minor, Build);

@@ -13,9 +13,6 @@ using UnityEngine;
 using System.Net;
 using System.Threading;
 using Timer = System.Threading.Timer;
-using Assets.Scripts.Game.Common;
-using WelveRix.Common;
-using Assets.Scripts.Game.Managers;
 
 /// <summary>
 /// Hands work from other threads to Unity's main thread; items run in FIFO order, at most one per

@@ -15,10 +15,6 @@ using Jalberel.Shared.Models.Shared;
 using UnityEngine;
 using Timer = System.Threading.Timer;
 using UnityEngine.SceneManagement;
-using Assets.Scripts.Game.Common;
-using Jalberel.Shared.Models.Enums;
-using Jalberel.Shared.Models;
-using WelveRix.Common;
 
 namespace WelveRix.Network
 {
@@ -39,7 +35,7 @@ namespace WelveRix.Network
 
             // An explicit host in the start settings overrides the host chosen by Init; Auto keeps
             // the one already set.
-            if (StartSettings.Host != NetworkHost.Auto)
+            if (StartSettings.Host != AzureHost.None)
             {
                 Init.Instance.AzureHost = StartSettings.Host;
             }

@@ -82,7 +82,7 @@ namespace Assets.MarkUX.ViewModels
             ClearContent();
             switch (_clientBase.BaseType)
             {
-                case BaseType.Block:
+                case BaseType.PlayerBase:
                     // The cast assumes every Block base is a ClientPlayerBase; any other type
                     // throws InvalidCastException.
                     var playerBase = (ClientPlayerBase) _clientBase;
@@ -102,11 +102,11 @@ namespace Assets.MarkUX.ViewModels
                     BaseNameLabel.SetValue(() => Offset, SecondRowOffset);
                     Background.SetValue(() => Height, new ElementSize(12, ElementSizeUnit.Elements));
                     break;
-                case BaseType.Minerals:
-                case BaseType.Ruins:
-                case BaseType.Creatures:
-                case BaseType.Wallet:
-                case BaseType.Surroundings:
+                case BaseType.MetalTile:
+                case BaseType.OilTile:
+                case BaseType.Meteorite:
+                case BaseType.GoldTile:
+                case BaseType.FoodTile:
                     // The cast assumes these resource types are always ClientResourceTile
                     // instances.
                     var resourceTile = (ClientResourceTile) _clientBase;

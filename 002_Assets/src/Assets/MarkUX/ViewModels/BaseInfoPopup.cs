@@ -11,7 +11,7 @@ using Jalberel.Shared.Services;
 using UnityEngine;
 using MarkUX.Views;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Models.Util;
 
@@ -80,7 +80,7 @@ namespace Assets.MarkUX.ViewModels
 		    // Only a tile occupied by the player ticks; player bases and abandoned bases are
 		    // excluded because the cast below needs a resource tile. While a collect request is
 		    // pending, _canCollect is false so the "CALCULATING..." text is not overwritten.
-		    if (_canCollect && _clientBase != null && _clientBase.BaseType != BaseType.Filler && _clientBase.BaseType != BaseType.Player && _baseOccupier == BaseOccupier.You)
+		    if (_canCollect && _clientBase != null && _clientBase.BaseType != BaseType.City && _clientBase.BaseType != BaseType.PlayerBase && _baseOccupier == BaseOccupier.You)
 		    {
 			    // Refreshes carrying and time-until-full roughly once per second instead of every
 			    // frame.
@@ -220,12 +220,12 @@ namespace Assets.MarkUX.ViewModels
 
 			_baseOccupier = clientBase.GetOccupier();
 
-			if (clientBase.BaseType == BaseType.Player)
+			if (clientBase.BaseType == BaseType.PlayerBase)
 			{
 				var clientPlayerBase = (ClientPlayerBase)clientBase;
 				HandlePlayerBase(clientPlayerBase);
 			}
-			else if (clientBase.BaseType == BaseType.Filler)
+			else if (clientBase.BaseType == BaseType.City)
 			{
 				var clientPlayerBase = (ClientPlayerBase)clientBase;
 				HandleAbandonedBase(clientPlayerBase);
@@ -550,27 +550,27 @@ namespace Assets.MarkUX.ViewModels
 		{
 			switch (clientResourceTile.BaseType)
 			{
-				case BaseType.MutagenFiller:
+				case BaseType.Meteorite:
 					resourceName = "MUTAGEN";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Mutagen).Amount.ToString();
 					resourceSpriteName = SpriteManager.Instance.Sprites["Mutagen_Small"];
 					break;
-				case BaseType.FoodFiller:
+				case BaseType.FoodTile:
 					resourceName = "FOOD";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Food).Amount.ToString();
 					resourceSpriteName = SpriteManager.Instance.Sprites["Food_Small"];
 					break;
-				case BaseType.MetalFiller:
+				case BaseType.MetalTile:
 					resourceName = "METAL";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Metal).Amount.ToString();
 					resourceSpriteName = SpriteManager.Instance.Sprites["Money_Small"];
 					break;
-				case BaseType.GoldFiller:
+				case BaseType.GoldTile:
 					resourceName = "GOLD";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Gold).Amount.ToString();
 					resourceSpriteName = SpriteManager.Instance.Sprites["Gold"];
 					break;
-				case BaseType.OilFiller:
+				case BaseType.OilTile:
 					resourceName = "OIL";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Oil).Amount.ToString();
 					resourceSpriteName = SpriteManager.Instance.Sprites["Oil"];
@@ -786,12 +786,12 @@ namespace Assets.MarkUX.ViewModels
 		/// </summary>
 		public void OccupyResourceTile()
 		{
-			if ((_clientBase.BaseType == BaseType.MutagenFiller) && (ClientUserExtension.Level(UserObject.MyUser) < ServiceLocator<IGameBalanceHandler>.Service.GetPlayerLevelWhenMutagenUnlocks()))
+			if ((_clientBase.BaseType == BaseType.Meteorite) && (ClientUserExtension.Level(UserObject.MyUser) < ServiceLocator<IGameBalanceHandler>.Service.GetPlayerLevelWhenMutagenUnlocks()))
 			{
 				AlertsManager.Instance.Add("You need to unlock Mutagen for this action", HudAlertType.Failure, HudAlertDuration.Normal);
 				return;
 			}
-			if ((_clientBase.BaseType == BaseType.OilFiller) && (ClientUserExtension.Level(UserObject.MyUser) < ServiceLocator<IGameBalanceHandler>.Service.GetPlayerLevelWhenOilUnlocks()))
+			if ((_clientBase.BaseType == BaseType.OilTile) && (ClientUserExtension.Level(UserObject.MyUser) < ServiceLocator<IGameBalanceHandler>.Service.GetPlayerLevelWhenOilUnlocks()))
 			{
 				AlertsManager.Instance.Add("You need to unlock Oil for this action", HudAlertType.Failure, HudAlertDuration.Normal);
 				return;

@@ -46,7 +46,7 @@ namespace Assets.Script.Extension_methods
         }
 
         /// <summary>
-        /// Any platform not listed maps to Platform.None.
+        /// Any platform not listed maps to Platform.Unknown.
         /// </summary>
         public static Platform ToPlatform(this RuntimePlatform runtimePlatform)
         {
@@ -56,7 +56,7 @@ namespace Assets.Script.Extension_methods
                 case RuntimePlatform.OSXEditor:
                     return Platform.Editor;
                 case RuntimePlatform.IPhonePlayer:
-                    return Platform.IOS;
+                    return Platform.Ios;
                 case RuntimePlatform.Android:
                     return Platform.Android;
                 case RuntimePlatform.WindowsPlayer:
@@ -64,7 +64,7 @@ namespace Assets.Script.Extension_methods
                     return Platform.Windows;
             }
 
-            return Platform.None;
+            return Platform.Unknown;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Assets.Tutorial.Scripts
             SetContinueCondition();
 
             // The base must contain a Building_Barracks; the first one is used.
-            var barracksObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_Barracks)[0];
+            var barracksObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Barrack)[0];
             _camScript.goTo(barracksObject.transform.position + 0 * new Vector3());
 
             // Reveal, wave and speak are issued in that order so the line follows the greeting.

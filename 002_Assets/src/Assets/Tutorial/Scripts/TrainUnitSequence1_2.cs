@@ -39,7 +39,7 @@ namespace Assets.Tutorial.Scripts
             AnalyticsManager.SendProgressionEvent(GAProgressionStatus.Start, "TutorialTrainUnit", GetType().Name);
             SetContinueCondition();
 
-            var barracksObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_Barracks)[0];
+            var barracksObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Barrack)[0];
             // The arrow is added at once in Play, so it shows while the camera is still moving.
             TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.World, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.Building), barracksObject.gameObject);
         }
@@ -66,7 +66,7 @@ namespace Assets.Tutorial.Scripts
 
             TutorialManager.Instance.CancelSequenceAction();
             {
-                var barracksObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_Barracks)[0];
+                var barracksObject = World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Barrack)[0];
                 // The barracks needs a "graph" child, or this line throws.
                 var graphColliderGameobject = barracksObject.transform.FindChild("graph").gameObject;
                 var settings = new MirroredButtonSettings
@@ -88,7 +88,7 @@ namespace Assets.Tutorial.Scripts
         {
             // Forces the barracks to be selected because the mirrored button sits over the real
             // collider.
-            GridPlacer.Instance.ForceSelection((PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Building_Barracks)[0]);
+            GridPlacer.Instance.ForceSelection((PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.Barrack)[0]);
             TutorialManager.Instance.PlaySequenceInvoke();
         }
     }

@@ -38,7 +38,7 @@ namespace Assets.Tutorial.Scripts
             // class renames the analytics step.
             AnalyticsManager.SendProgressionEvent(GAProgressionStatus.Start, "TutorialTrainUnit", GetType().Name);
 
-            TutorialManager.Instance.PerformSequenceAction(SetContinueCondition);
+            TutorialManager.Instance.PerformSequenceAction(SetContinueCondition, 0f);
 
             TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.Manual, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.ExploreNgui), null, false, 0f);
         }

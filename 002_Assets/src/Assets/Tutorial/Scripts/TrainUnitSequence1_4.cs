@@ -52,7 +52,7 @@ namespace Assets.Tutorial.Scripts
         {
             // Run through the manager rather than at once, so the mirrored buttons are made in its
             // sequence action, not in Play.
-            TutorialManager.Instance.PerformSequenceAction(Delay1);
+            TutorialManager.Instance.PerformSequenceAction(Delay1, 0f);
         }
 
         private void Delay1()
@@ -85,7 +85,7 @@ namespace Assets.Tutorial.Scripts
             // the soldier without a real list item.
             var config = new UnitItem();
             config.Data = new ClientWorldObject();
-            config.Data.ObjectId = GameObjectId.Unit_Egypt_Ground_Soldier_Lvl80;
+            config.Data.ObjectId = GameObjectId.Soldier;
 
             Units.Instance.SelectSpecificUnit(config);
         }

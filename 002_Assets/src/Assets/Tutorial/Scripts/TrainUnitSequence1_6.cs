@@ -52,7 +52,7 @@ namespace Assets.Tutorial.Scripts
 
         private void SetContinueCondition()
         {
-            TutorialManager.Instance.PerformSequenceAction(Delay1);
+            TutorialManager.Instance.PerformSequenceAction(Delay1, 0f);
 
             // Input unblocks 1.5 seconds after the buttons are created, the same as
             // BlockActionTime, so the popup can open first.

@@ -41,7 +41,7 @@ namespace Assets.Tutorial.Scripts
 
         private void SetContinueCondition()
         {
-            TutorialManager.Instance.PerformSequenceAction(Delay1);
+            TutorialManager.Instance.PerformSequenceAction(Delay1, 0f);
         }
 
         private void Delay1()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using Assets.Scripts;
 using Jalberel.Shared;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
@@ -42,10 +41,10 @@ namespace Assets.Tutorial.Scripts
                 Bounds bounds = new Bounds((int)(TutorialInstanceMain.LargeBase.X() + ZombieAttackPositions[i].x),
                     (int)(TutorialInstanceMain.LargeBase.Y() + ZombieAttackPositions[i].y), 1);
 
-                ClientBase sourceBase = new ClientBase() {BaseType = BaseType.Zombie, Bounds = bounds, UserId = GameSettings.ZombieUserId};
+                ClientBase sourceBase = new ClientBase() {BaseType = BaseType.Meteorite, Bounds = bounds, UserId = GameSettings.ZombieUserId};
 
                 Dictionary<GameObjectId, int> troops = new Dictionary<GameObjectId, int>()
-                {{GameObjectId.Worker, 50}};
+                {{GameObjectId.Zombie1, 50}};
                 
                 // ZombieAttackPositions needs at least as many entries as ZombieAttack, or
                 // indexing throws.
@@ -54,7 +53,7 @@ namespace Assets.Tutorial.Scripts
                     Id = i + 1,
                     DepartureTime = Server.TimeStamp - 1000,
                     ArrivalTime = (Server.TimeStamp + 10 * (i + 1) * (i + 1) * (i + 1) * (i + 1)),
-                    AttackType = AttackType.Fight,
+                    AttackType = AttackType.Zombies,
                     SourceBase = sourceBase,
                     TargetBase = TutorialInstanceMain.LargeBase,
                 };
@@ -66,7 +65,7 @@ namespace Assets.Tutorial.Scripts
             }
 
             // The attack warning is hidden so the scripted attacks do not show the normal alert.
-            UiUser.HideItems(UiUser.Instance.UiAttackWarning);
+            UiUser.HideItems(new[] { UiUser.Instance.UiAttackWarning });
         }
 
         public void RemoveAttacks() 

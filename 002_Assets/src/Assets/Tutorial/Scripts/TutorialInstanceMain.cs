@@ -82,7 +82,7 @@ namespace Assets.Tutorial.Scripts
         {
             // Throws on an empty base list, since First has no default.
             StartBase = (OwnBase) UserObject.MyUser.Bases.First();
-            StartBase.BaseType = BaseType.Start;
+            StartBase.BaseType = BaseType.City;
             // Refreshes the first own-base interaction with the new base type before the base
             // leaves the list.
             BaseInteractionPool.OwnBaseInteractions.First().UpdateInfo(StartBase);
@@ -222,7 +222,7 @@ namespace Assets.Tutorial.Scripts
                 int counter = Random.Range(0, 10);
 
                 // Obstacles and the gate are never damaged.
-                if (item.Item.IsObstacle() || counter > 5 || item.Item.ObjectId == GameObjectId.BaseGate)
+                if (item.Item.IsObstacle() || counter > 5 || item.Item.ObjectId == GameObjectId.Wall)
                     continue;
 
                 item.SetDamaged(true);

@@ -6,8 +6,6 @@ using WelveRix.Network;
 using GameAnalyticsSDK;
 using Jalberel.Shared;
 using Jalberel.Shared.ApiRequests;
-using Jalberel.Shared.Definitions;
-using Jalberel.Shared.Models.Buildings;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Util;
 using UnityEngine;

@@ -25,7 +25,7 @@ namespace Assets.Tutorial.Scripts
             AnalyticsManager.SendProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, "Tutorial", GetType().Name);
             SetContinueCondition();
 
-            TutorialUtilityVisualAids.ShowFingerZoom();
+            TutorialUtilityVisualAids.ShowFingerZoom(true);
             TutorialInstanceMain.Instance.DamageAllBuildings(TutorialInstanceMain.LargeBase);
             // Zoom is unlocked only for this step; Reset locks it again.
             Scrolling.Instance.LockZoom = false;

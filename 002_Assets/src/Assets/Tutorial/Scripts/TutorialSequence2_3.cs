@@ -25,7 +25,7 @@ namespace Assets.Tutorial.Scripts {
             // animation is already caught.
             SetContinueCondition();
 
-            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[3], "Idle", animationFade: true);
+            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[3], "Idle", showContinueVisual: true);
         }
 
         public void Reset() {

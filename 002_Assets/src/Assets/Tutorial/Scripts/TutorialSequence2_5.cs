@@ -1,4 +1,3 @@
-using Assets.MarkUX;
 
 using MarkUX.Views;
 

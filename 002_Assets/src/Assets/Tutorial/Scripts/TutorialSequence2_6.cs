@@ -30,7 +30,7 @@ namespace Assets.Tutorial.Scripts {
             UiUser.Instance.ShowBaseConqueredScreen();
 
             // Conqueror Start Base
-            TutorialInstanceMain.StartBase.BaseType = BaseType.Player;
+            TutorialInstanceMain.StartBase.BaseType = BaseType.PlayerBase;
 
             // Skip CollectResourceAction Action
             TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.Metalworks)[0].GetComponent<Metalworks>().SetHiddenCollectIcon(true);

@@ -19,7 +19,7 @@ namespace Assets.Tutorial.Scripts {
             SetContinueCondition();
 
             // This uses the same GeneralLines_Main[5] entry as 2_9, only with the Idle animation.
-            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[5], "Idle", animationFade: true);
+            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[5], "Idle", showContinueVisual: true);
         }
 
         public void Reset() {

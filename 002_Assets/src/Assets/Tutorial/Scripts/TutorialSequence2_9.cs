@@ -23,7 +23,7 @@ namespace Assets.Tutorial.Scripts {
 
             SetContinueCondition();
 
-            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[5], "Action_Talk", animationFade: true);
+            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[5], "Action_Talk", showContinueVisual: true);
             // The character's exit is queued 3 s after the line, and Reset still hides the
             // character and text in case the press comes first.
             ConversationManager.Instance.QueueExitAction(3f);

@@ -3,6 +3,7 @@ using MarkUX.Views;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using InputField = UnityEngine.UI.InputField;
 
 namespace Assets.Tutorial.Scripts {
     /// <summary>

@@ -31,7 +31,7 @@ namespace Assets.Tutorial.Scripts {
             UiUser.ShowItems(badge);
 
             ConversationManager.Instance.RevealCharacter();
-            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[6], "Action_AngryTalk", animationFade: true);
+            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[6], "Action_AngryTalk", showContinueVisual: true);
             // The main tutorial is recorded as played here, before the last StartBase steps, so
             // quitting after this point still counts it as done.
             PlayerPrefsManager.SetTutorialPlayed(ExtendedTutorial.Main);

@@ -1,5 +1,7 @@
 using MarkUX.Extentions;
 
+using Jalberel.Shared.Enums;
+
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -29,7 +31,7 @@ namespace Assets.Tutorial.Scripts {
         public void Play() {
             AnalyticsManager.SendProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, "Tutorial", GetType().Name);
 
-            var dragger = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.Dragger)[0];
+            var dragger = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0];
             _camScript.goTo(dragger.transform.position + new Vector3(0f, 0f, 0f));
 
             SetContinueCondition();
@@ -67,7 +69,7 @@ namespace Assets.Tutorial.Scripts {
         private void CreateContinueConditions() {
             // The button is fitted to the dragger's child named graph instead of to the building
             // root.
-            var dragger = ((GraphicalBaseObject) TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.Dragger)[0]).transform.FindChild("graph").gameObject;
+            var dragger = ((GraphicalBaseObject) TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0]).transform.FindChild("graph").gameObject;
 
             // Create Mirrored Button for Continue Condition
             MirroredButtonSettings mbSetting = new MirroredButtonSettings {
@@ -86,14 +88,14 @@ namespace Assets.Tutorial.Scripts {
             mbTransform.anchoredPosition += new Vector2(mbTransform.sizeDelta.x, mbTransform.sizeDelta.y) * .5f;
 
             // Add Arrow to the Dragger
-            GraphicalBaseObject targetObject = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.Dragger)[0];
+            GraphicalBaseObject targetObject = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0];
             TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.World, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.Building), targetObject.gameObject);
         }
 
         private void ClickDragger() {
             // ForceSelection selects the dragger as if the player had tapped it, which the repair
             // button in 3_3 needs.
-            GridPlacer.Instance.ForceSelection((PlayerBuildingObject) TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.Dragger)[0]);
+            GridPlacer.Instance.ForceSelection((PlayerBuildingObject) TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0]);
             TutorialManager.Instance.PlaySequenceInvoke();
         }
     }

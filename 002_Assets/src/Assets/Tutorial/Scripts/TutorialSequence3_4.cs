@@ -25,7 +25,7 @@ namespace Assets.Tutorial.Scripts {
             // The arrival condition is armed before the line and the item reveal.
             SetContinueCondition();
 
-            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[7], "Action_Talk", animationFade: true);
+            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[7], "Action_Talk", showContinueVisual: true);
 
             GameObject[] achievement = { UiUser.Instance.UiAchievement };
             // This shows only the achievement item, wrapped in a one-element array.

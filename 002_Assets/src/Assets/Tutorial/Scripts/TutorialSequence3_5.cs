@@ -2,6 +2,7 @@ using DG.Tweening;
 
 using MarkUX.Extentions;
 
+using Jalberel.Shared.Enums;
 using Jalberel.Shared.Extensions;
 
 using UnityEngine;

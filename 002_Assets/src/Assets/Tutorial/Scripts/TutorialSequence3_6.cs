@@ -26,7 +26,7 @@ namespace Assets.Tutorial.Scripts {
 
             SetContinueCondition();
 
-            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[8], "Action_Talk", animationFade: true);
+            ConversationManager.Instance.SpeakLine(CharacterLines.GeneralLines_Main[8], "Action_Talk", showContinueVisual: true);
         }
 
         /// <summary>

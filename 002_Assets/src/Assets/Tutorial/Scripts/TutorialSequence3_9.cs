@@ -1,7 +1,6 @@
 using System.Collections;
 using MarkUX;
 using UnityEngine;
-using Assets.Scripts.ViewObject.Buildings;
 
 namespace Assets.Tutorial.Scripts
 {

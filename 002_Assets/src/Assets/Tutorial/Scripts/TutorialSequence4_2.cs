@@ -1,5 +1,3 @@
-using Assets.Scripts.HUD;
-using Assets.Scripts.ViewObject.Buildings;
 using UnityEngine;
 using System.Linq;
 using Jalberel.Shared.Enums;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using Assets.Tutorial.Scripts.Events;
 using MarkUX;
 
 namespace Assets.Tutorial.Scripts

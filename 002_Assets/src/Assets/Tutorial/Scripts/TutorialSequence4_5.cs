@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.ViewObject.Buildings;
 using UnityEngine;
 using UnityEngine.Events;
 using Jalberel.Shared.Enums;

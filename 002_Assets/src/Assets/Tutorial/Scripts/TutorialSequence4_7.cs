@@ -2,7 +2,6 @@ using System.Collections;
 using MarkUX;
 using MarkUX.ViewModel;
 using MarkUX.Views;
-using Jalberel.Architecture.DataBinding;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.ViewObject.Buildings;
 using UnityEngine;
 
 namespace Assets.Tutorial.Scripts

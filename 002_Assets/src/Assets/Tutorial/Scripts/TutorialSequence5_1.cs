@@ -61,7 +61,7 @@ namespace Assets.Tutorial.Scripts
 
         void ClickButton()
         {
-            ViewManager.ViewReferences["FinishExploreButton"].GetComponent<MarkUX.Views.CustomButton>().Click.Trigger();
+            ViewManager.ViewReferences["FinishExploreButton"].GetComponent<global::MarkUX.Views.CustomButton>().Click.Trigger();
             TutorialManager.Instance.PlaySequenceInvoke();
         }
 

@@ -116,7 +116,7 @@ namespace Assets.MarkUX.ViewModels.Models
             this.SliderText = (int)(Status.CompletionPercentage * 100) + "%";
             this.CompletionPercentage = Status.CompletionPercentage;
 
-            if (reward.Type == RewardType.Currency)
+            if (reward.Type == RewardType.CurrencyReward)
             {
                 ShowRewardFood = reward.Resource.Currency == Currency.Food;
                 ShowRewardMetal = reward.Resource.Currency == Currency.Metal;

@@ -4,6 +4,7 @@ using Assets.Script.Utility;
 using WelveRix.Network;
 using Jalberel.Shared;
 using Jalberel.Shared.Enums;
+using ApiRequests = Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Models.Dto;
 using TMPro;
 using UnityEngine;
@@ -237,11 +238,11 @@ namespace Assets.Script.Game.Alliance
             {
                 _type0.value = true;
             }
-            else if (UserObject.MyUser.Alliance.Type == AllianceType.Request)
+            else if (UserObject.MyUser.Alliance.Type == AllianceType.ByRequest)
             {
                 _type1.value = true;
             }
-            else if (UserObject.MyUser.Alliance.Type == AllianceType.Invite)
+            else if (UserObject.MyUser.Alliance.Type == AllianceType.InviteOnly)
             {
                 _type2.value = true;
             }
@@ -263,7 +264,7 @@ namespace Assets.Script.Game.Alliance
         {
             if (!HasEmbassy())
             {
-                AlertsManager.Instance.Add(LanguageManager.getText(216));
+                AlertsManager.Instance.Add(LanguageManager.getText(216), HudAlertType.Info);
                 return;
             }
 
@@ -368,36 +369,36 @@ namespace Assets.Script.Game.Alliance
                 return;
             }
             // Converts the slider fraction back to a step index, e.g. 0.6 on a 6-step slider gives
-            // 3. It stays a float, so the lookup name becomes "valuer3" only when the product is a
+            // 3. It stays a float, so the lookup name becomes "value3" only when the product is a
             // whole number.
             var rate = (_minLevelSlider.value * (_minLevelSlider.numberOfSteps - 1));
             // The level actually stored is read from the label under the selected step rather than
             // computed, so the labels decide the step-to-level mapping. If no child with that name
             // exists, FindChild returns null and this line throws.
-            var tempText = _minLevelSlider.transform.parent.FindChild("valuer" + rate).GetComponent<TextMeshPro>().text;
+            var tempText = _minLevelSlider.transform.parent.FindChild("value" + rate).GetComponent<TextMeshPro>().text;
             rate = int.Parse(tempText);
             // Checked before the name length, so a player below the chosen level sees the level
             // alert even when the name is also invalid.
             if (rate > UserObject.MyUser.Level())
             {
-                AlertsManager.Instance.Add(string.Format(LanguageManager.getText(232), UserObject.MyUser.Level()));
+                AlertsManager.Instance.Add(string.Format(LanguageManager.getText(232), UserObject.MyUser.Level()), HudAlertType.Info);
                 return;
             }
             // Both bounds are inclusive; names of exactly the minimum or maximum length pass.
             if (aname.value.Length < GameSettings.MinAllianceNameLength || aname.value.Length > GameSettings.MaxAllianceNameLength)
             {
-                AlertsManager.Instance.Add(LanguageManager.getText(212));
+                AlertsManager.Instance.Add(LanguageManager.getText(212), HudAlertType.Info);
                 return;
             }
             // The open type is the fallback when neither of the other toggles is on.
             var aType = AllianceType.Open;
             if (_type1.value)
             {
-                aType = AllianceType.Request;
+                aType = AllianceType.ByRequest;
             }
             else if (_type2.value)
             {
-                aType = AllianceType.Invite;
+                aType = AllianceType.InviteOnly;
             }
             // Without an alliance, a fresh alliance is built with the player as the only member
             // and as the leader. Otherwise the player's own alliance object is edited in place, so
@@ -527,13 +528,13 @@ namespace Assets.Script.Game.Alliance
             // Full and level checks are done on the client before any request is sent.
             if (_currentAlliance.IsFull())
             {
-                AlertsManager.Instance.Add(LanguageManager.getText(2808));
+                AlertsManager.Instance.Add(LanguageManager.getText(2808), HudAlertType.Failure);
                 return;
             }
 
             if (_currentAlliance.RequiredLevel > UserObject.MyUser.Level())
             {
-                AlertsManager.Instance.Add(LanguageManager.getText(427));
+                AlertsManager.Instance.Add(LanguageManager.getText(427), HudAlertType.Info);
                 return;
             }
             // Open alliances are joined directly; other types send a join request instead.
@@ -600,9 +601,10 @@ namespace Assets.Script.Game.Alliance
         {
             var data = UICamera.selectedObject.GetComponent<DataContainer>();
             var reqid = data.GetValue<int>();
-            // Priority is always 0 here.
-            var priority = 0;
-            ClientRequestQueue.AddItem(new ApiRequests.AcceptNewAllianceMemberRequest(reqid, priority), LeaderAcceptInviteRequestSuccess);
+            // The request names the alliance and the joining user; its id rides along for the
+            // success handler.
+            var request = Messages.Instance.InviteRequests.First(x => x.Id == reqid);
+            ClientRequestQueue.AddItem(new ApiRequests.AcceptNewAllianceMemberRequest(request.AllianceId, request.FromUserId), LeaderAcceptInviteRequestSuccess, null, reqid);
         }
 
         private void LeaderAcceptInviteRequestSuccess(Response response)
@@ -638,7 +640,7 @@ namespace Assets.Script.Game.Alliance
             if (currentInvite == null) return;
 
             //If invite to your alliance
-            if (currentInvite.Type == AllianceRequestType.IncomingAllianceJoinInvite)
+            if (currentInvite.Type == AllianceRequestType.JoinRequest)
             {
                 if (!UserObject.MyUser.HasAlliance)
                 {
@@ -651,7 +653,7 @@ namespace Assets.Script.Game.Alliance
                     AlertsManager.Instance.Add(LanguageManager.getText(2813), HudAlertType.Failure);
                     return;
                 }
-                ClientRequestQueue.AddItem(new ApiRequests.AcceptNewAllianceMemberRequest(currentInvite.AllianceId, currentInvite.FromUserId), LeaderAcceptInviteRequestSuccess);
+                ClientRequestQueue.AddItem(new ApiRequests.AcceptNewAllianceMemberRequest(currentInvite.AllianceId, currentInvite.FromUserId), LeaderAcceptInviteRequestSuccess, null, currentInvite.Id);
             }
             else
             {
@@ -661,8 +663,8 @@ namespace Assets.Script.Game.Alliance
                     AlertsManager.Instance.Add(LanguageManager.getText(2814), HudAlertType.Info);
                     return;
                 }
-                // The invite's sender is passed as the second argument.
-                ClientRequestQueue.AddItem(new ApiRequests.JoinAllianceRequest(currentInvite.AllianceId, currentInvite.FromUserId), JoinAllianceByInviteSuccess, AcceptInviteFailure);
+                // The invited player, the one joining, is passed as the second argument.
+                ClientRequestQueue.AddItem(new ApiRequests.JoinAllianceRequest(currentInvite.AllianceId, UserObject.MyUser.Id), JoinAllianceByInviteSuccess, AcceptInviteFailure, currentInvite);
             }
         }
 
@@ -806,10 +808,10 @@ namespace Assets.Script.Game.Alliance
                 case AllianceType.Open:
                     _type.text = string.Format(LanguageManager.getText(378), LanguageManager.getText(199));
                     break;
-                case AllianceType.Request:
+                case AllianceType.ByRequest:
                     _type.text = string.Format(LanguageManager.getText(378), LanguageManager.getText(201));
                     break;
-                case AllianceType.Invite:
+                case AllianceType.InviteOnly:
                     _type.text = string.Format(LanguageManager.getText(378), LanguageManager.getText(200));
                     break;
             }
@@ -828,10 +830,10 @@ namespace Assets.Script.Game.Alliance
 
             // A join button shows only to players without an alliance and never for invite-only
             // alliances; its label depends on whether joining needs a request.
-            if (_currentAlliance.Type != AllianceType.Invite && !UserObject.MyUser.HasAlliance)
+            if (_currentAlliance.Type != AllianceType.InviteOnly && !UserObject.MyUser.HasAlliance)
             {
                 var childTransform = _joinButton.transform.FindChild("label");
-                if (_currentAlliance.Type == AllianceType.Request)
+                if (_currentAlliance.Type == AllianceType.ByRequest)
                 {
                     childTransform.GetComponent<TextMeshPro>().text = LanguageManager.getText(290);
                 }
@@ -1039,7 +1041,7 @@ namespace Assets.Script.Game.Alliance
                     case AllianceType.Open:
                         typetext.text = LanguageManager.getText(199);
                         break;
-                    case AllianceType.Request:
+                    case AllianceType.ByRequest:
                         typetext.text = LanguageManager.getText(201);
                         break;
                     default:
@@ -1209,7 +1211,7 @@ namespace Assets.Script.Game.Alliance
 
         private bool HasEmbassy()
         {
-            var objects = World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.FortEmbassy);
+            var objects = World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Embassy);
             foreach (var o in objects)
             {
                 // An embassy counts only once it has reached level 1; a level-0 building does not.

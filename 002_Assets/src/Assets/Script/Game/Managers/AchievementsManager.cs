@@ -176,7 +176,7 @@ namespace Assets.Script.Game.Managers
             // Only resource-type rewards are added to the base; the cast assumes every Resource
             // reward is a SharedCurrencyReward.
             World.Instance.CurrentBase.IncreaseResources(task.Rewards
-                    .Where(p => p.Type == RewardType.Resource)
+                    .Where(p => p.Type == RewardType.CurrencyReward)
                     .Select(p => ((SharedCurrencyReward)p).Resource).ToArray(),
                 1,
                 GoldChangeSource.None

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Script.Enums;
-using Assets.Script.Tutorials;
 using Assets.Script.Utility.Messaging.MessageTypes;
 using WelveRix.Network;
 using Newtonsoft.Json.Linq;
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers.Modifiers;
 using Jalberel.Shared.Models.Shared;
 using Jalberel.Shared.Services;
@@ -48,7 +46,7 @@ namespace Assets.Script.Game.Research
             // higher.
             var points = message.Points + 1;
 
-            var skill = Research.Skills[skillId];
+            var skill = Jalberel.Shared.Globals.Research.Skills[skillId];
             var title = LanguageManager.getText(skill.TitleTextId);
 
             // Assumes that a status already exists for this skill. If it doesn't, setting its
@@ -64,7 +62,7 @@ namespace Assets.Script.Game.Research
             }
 
             AlertsManager.Instance.Add(string.Format(LanguageManager.getText(2905), title), HudAlertType.Info, HudAlertDuration.Normal);
-            Building.ShowIdleIndicatorForBuilding(GameObjectId.Research);
+            Building.ShowIdleIndicatorForBuilding(GameObjectId.ResearchCenter);
 
             // The modifier for the level just reached is at index message.Points, which is the old
             // count. For example, going from 2 to 3 points applies ModifierItemAtLevel[2].
@@ -120,7 +118,7 @@ namespace Assets.Script.Game.Research
             var active = GetActiveResearchStatus();
             if (active == null)
             {
-                Building.ShowIdleIndicatorForBuilding(GameObjectId.Research);
+                Building.ShowIdleIndicatorForBuilding(GameObjectId.ResearchCenter);
             }
         }
 
@@ -139,7 +137,7 @@ namespace Assets.Script.Game.Research
                     continue;
                 }
 
-                var skill = Research.Skills[status.ResearchSkillId];
+                var skill = Jalberel.Shared.Globals.Research.Skills[status.ResearchSkillId];
                 // Levels 0 to Points-1 are applied. A status with more points than there are
                 // levels gets no modifiers at all.
                 if (status.Points <= skill.ModifierItemAtLevel.Count)
@@ -164,7 +162,7 @@ namespace Assets.Script.Game.Research
                 // if its timer had fired.
                 if (status.IsResearching && status.AvailableFrom <= now) //is finished
                 {
-                    MessageHub.Instance.Publish(new TinyResearchCompletedMessage()
+                    MessageHub.Instance.Publish(new TinyResearchCompletedMessage(this)
                     {
                         ResearchSkillId = status.ResearchSkillId,
                         Points = status.Points
@@ -172,11 +170,11 @@ namespace Assets.Script.Game.Research
                 }
                 else if (status.AvailableFrom > now) //Preparing for next research
                 {
-                    ScheduleManager.Instance.QueueItem(ScheduleType.Research, new QueueItem()
+                    ScheduleManager.Instance.QueueItem((int)ScheduleType.Research, new QueueItem()
                     {
                         ItemId = status.ResearchSkillId,
                         Delay = TimeSpan.FromSeconds(status.AvailableFrom - now),
-                        Message = new TinyResearchCompletedMessage()
+                        Message = new TinyResearchCompletedMessage(this)
                         {
                             ResearchSkillId = status.ResearchSkillId,
                             Points = status.Points
@@ -186,7 +184,7 @@ namespace Assets.Script.Game.Research
                     var stat = GetStatusBySkillId(status.ResearchSkillId);
                     // Expects the current base to have at least one Research building, or First
                     // throws.
-                    var building = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.Research).First();
+                    var building = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
                     UIBase.SetBuildingHuds(building, stat.StartTime, stat.AvailableFrom, ProgressType.Research);
                 }
             }                        
@@ -202,7 +200,7 @@ namespace Assets.Script.Game.Research
         public void BeginResearch(int skillId, long completionTime)
         {
             AnalyticsManager.SendProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, "Research", skillId.ToString());
-            Building.HideIdleIndicatorForBuilding(GameObjectId.Research);
+            Building.HideIdleIndicatorForBuilding(GameObjectId.ResearchCenter);
             var status = GetStatusBySkillId(skillId);
             if (status == null)
             {

@@ -1,5 +1,5 @@
 using Jalberel.Shared.Enums;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Models.Dto;
 using System.Linq;
 using UnityEngine;

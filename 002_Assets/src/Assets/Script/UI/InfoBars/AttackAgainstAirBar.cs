@@ -1,5 +1,5 @@
 using System.Linq;
-using Jalberel.Shared.Globals;
+using static Jalberel.Shared.Globals;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Handlers.Modifiers;
@@ -20,7 +20,7 @@ namespace Assets.Script.UI.InfoBars
             var gameValues = ServiceLocator<IGameBalanceHandler>.Service;
             var modifierHandler = ServiceLocator<IModifierHandler>.Service;
             var building = GameObjects.Buildings[clientWorldObject.ObjectId];
-            var attackValue = gameValues.GetBuildingAttackValueAgainstCategory(building.Id, clientWorldObject.CurrentLevel(), ObjectCategory.Aircraft, modifierHandler).ResultValue;
+            var attackValue = gameValues.GetBuildingAttackValueAgainstCategory(building.Id, clientWorldObject.CurrentLevel(), ObjectCategory.Air, modifierHandler).ResultValue;
 
             // The bar's full scale is the level-10 air attack of the first building with the
             // highest base AttackAgainstAir, truncated by the cast. It must be above zero for the
@@ -28,7 +28,7 @@ namespace Assets.Script.UI.InfoBars
             var maxAttackValue = GameObjects.Buildings.Max(x => x.Value.AttackAgainstAir);
             var buildingWithMax = GameObjects.Buildings.First(x => x.Value.AttackAgainstAir == maxAttackValue).Value;
 
-            maxAttackValue = (int) gameValues.GetBuildingAttackValueAgainstCategory(buildingWithMax.Id, 10, ObjectCategory.Aircraft, modifierHandler).ResultValue;
+            maxAttackValue = (int) gameValues.GetBuildingAttackValueAgainstCategory(buildingWithMax.Id, 10, ObjectCategory.Air, modifierHandler).ResultValue;
 
             var infoText = string.Format(LanguageManager.getText(2804),Mathf.RoundToInt(attackValue), string.Empty);
             // The fill is the share of that scale, e.g. 45 against 150 gives 0.3.
@@ -39,7 +39,7 @@ namespace Assets.Script.UI.InfoBars
 
             if (isUpgrade)
             {
-                var upgradedValue = gameValues.GetBuildingAttackValueAgainstCategory(building.Id, clientWorldObject.CurrentLevel() + 1, ObjectCategory.Aircraft, modifierHandler).ResultValue;
+                var upgradedValue = gameValues.GetBuildingAttackValueAgainstCategory(building.Id, clientWorldObject.CurrentLevel() + 1, ObjectCategory.Air, modifierHandler).ResultValue;
                 // The suffix shows the gain to the next level, e.g. 40 to 52 gives "(+12)".
                 infoText = string.Format(LanguageManager.getText(2804), 
                     Mathf.RoundToInt(attackValue),

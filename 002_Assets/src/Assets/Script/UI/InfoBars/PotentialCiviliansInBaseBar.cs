@@ -20,7 +20,7 @@ namespace Assets.Script.UI.InfoBars
             var gameBalance = ServiceLocator<IGameBalanceHandler>.Service;
             // The capacity of the selected building is needed only for the upgrade gain.
             int capacity = gameBalance.GetLivingQuarterCivilianCapacityByLevel(building.CurrentLevel());
-            List<ClientWorldObject> livingQuarters = World.Instance.CurrentBase.Buildings().Where(p => p.ObjectId == GameObjectId.LivingQuarter).ToList();
+            List<ClientWorldObject> livingQuarters = World.Instance.CurrentBase.Buildings().Where(p => p.ObjectId == GameObjectId.LivingQuarters).ToList();
 
             int sum = 0;
             // Sums every living quarter at its own level; with none the total is 0.

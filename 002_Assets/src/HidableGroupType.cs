@@ -1,0 +1,8 @@
+/// <summary>
+/// Groups of HUD objects that UIManager hides and shows together.
+/// </summary>
+public enum HidableGroupType
+{
+    AttackView,
+    BaseAndStrategyView
+}

@@ -1,0 +1,18 @@
+namespace MarkUX
+{
+    /// <summary>
+    /// The named tweens MarkTweener plays; none means no transition.
+    /// </summary>
+    public enum MarkTweenSpecific
+    {
+        none,
+        ExplorationPinsTransitionIn,
+        ExplorationPinsTransitionOut,
+        SlideInViewTransitionIn,
+        SlideInViewTransitionOut,
+        ExplorationSliderIn,
+        ExplorationSliderOut,
+        GenericRotation,
+        FadeIn
+    }
+}

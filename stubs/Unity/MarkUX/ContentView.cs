@@ -1,0 +1,17 @@
+// Stand-in for MarkUX's ContentView and ViewPresenter (outside Unity asset).
+namespace MarkUX
+{
+    /// <summary>A view that holds other views as its content.</summary>
+    public class ContentView : View
+    {
+    }
+
+    /// <summary>The root of a MarkUX view tree in a scene: when it wakes, it initializes every view below it.</summary>
+    public class ViewPresenter : View
+    {
+        private void Awake()
+        {
+            InitializeViews();
+        }
+    }
+}

@@ -1,0 +1,194 @@
+// Stand-in for Unity's physics queries (Unity engine): Collider, BoxCollider, Rigidbody, Physics.Raycast/RaycastAll, RaycastHit, LayerMask.
+// Raycasts test the ray against the world-space boxes of enabled box colliders on active objects.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 size { get; set; } = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                Vector3 half = size * 0.5f;
+                for (int i = 0; i < 8; i++)
+                {
+                    Vector3 corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
+                    b.Encapsulate(transform.TransformPoint(center + corner));
+                }
+                return b;
+            }
+        }
+    }
+
+    public sealed class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+
+        public Vector3 position
+        {
+            get => transform.position;
+            set => transform.position = value;
+        }
+
+        public Quaternion rotation
+        {
+            get => transform.rotation;
+            set => transform.rotation = value;
+        }
+
+        public void MovePosition(Vector3 position) => transform.position = position;
+
+        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+
+        public void AddForce(Vector3 force) => velocity += force / (mass <= 0f ? 1f : mass) * Time.fixedDeltaTime;
+
+        public void AddRelativeTorque(Vector3 torque) => angularVelocity += transform.rotation * torque / (mass <= 0f ? 1f : mass) * Time.fixedDeltaTime;
+
+        public void AddRelativeTorque(float x, float y, float z) => AddRelativeTorque(new Vector3(x, y, z));
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform => collider?.transform;
+        public Rigidbody rigidbody => collider?.attachedRigidbody;
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+        public const int IgnoreRaycastLayer = 4;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
+            hitInfo = default(RaycastHit);
+            if (hits.Length == 0) return false;
+            hitInfo = hits[0];
+            for (int i = 1; i < hits.Length; i++)
+            {
+                if (hits[i].distance < hitInfo.distance) hitInfo = hits[i];
+            }
+            return true;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers);
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, DefaultRaycastLayers);
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (Object o in EngineState.FindObjects(typeof(Collider), false))
+            {
+                Collider c = (Collider)o;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (c.bounds.IntersectRay(ray, out float distance) && distance <= maxDistance)
+                {
+                    hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction });
+                }
+            }
+            return hits.ToArray();
+        }
+    }
+
+    public struct LayerMask
+    {
+        private static readonly string[] s_Names = new string[32];
+
+        static LayerMask()
+        {
+            Reset();
+        }
+
+        internal static void Reset()
+        {
+            lock (s_Names)
+            {
+                System.Array.Clear(s_Names, 0, s_Names.Length);
+            }
+            s_Names[0] = "Default";
+            s_Names[1] = "TransparentFX";
+            s_Names[2] = "Ignore Raycast";
+            s_Names[4] = "Water";
+            s_Names[5] = "UI";
+        }
+
+        private int m_Mask;
+
+        public int value
+        {
+            get => m_Mask;
+            set => m_Mask = value;
+        }
+
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        /// <summary>Built-in layers keep Unity's numbers; any other name gets the next free user layer (8 and up) the first time it is asked for.</summary>
+        public static int NameToLayer(string layerName)
+        {
+            lock (s_Names)
+            {
+                for (int i = 0; i < 32; i++)
+                {
+                    if (s_Names[i] == layerName) return i;
+                }
+                for (int i = 8; i < 32; i++)
+                {
+                    if (s_Names[i] == null)
+                    {
+                        s_Names[i] = layerName;
+                        return i;
+                    }
+                }
+            }
+            return -1;
+        }
+
+        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? string.Empty : string.Empty;
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames)
+            {
+                int layer = NameToLayer(n);
+                if (layer >= 0) mask |= 1 << layer;
+            }
+            return mask;
+        }
+    }
+}
