@@ -61,6 +61,10 @@ namespace Jalberel.Stubs.Server
             r.Add(Verb.Patch, "/bases/{baseId}", ChangeBaseName);
 
             RegisterBuildings(r);
+            RegisterResearch(r);
+            RegisterWorld(r);
+            RegisterAlliance(r);
+            RegisterAdmin(r);
             return r;
         }
 

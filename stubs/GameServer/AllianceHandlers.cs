@@ -1,0 +1,12 @@
+// Stand-in for the game's server (the real server is not rebuilt): the handlers for alliances, toplists and player profiles.
+using Newtonsoft.Json.Linq;
+
+namespace Jalberel.Stubs.Server
+{
+    public static partial class Handlers
+    {
+        private static void RegisterAlliance(Router r)
+        {
+        }
+    }
+}

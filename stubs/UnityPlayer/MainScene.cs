@@ -1,0 +1,213 @@
+// The host's part (stand-in for what the Unity player does with the main scene): creates the scene's
+// start objects with the components and inspector-set fields that the start path reads. No scene file
+// is read: the objects are those of SceneSpec, named as the client looks them up.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Jalberel.Shared;
+using UnityEngine;
+
+namespace UnityPlayer
+{
+    public static class MainScene
+    {
+        private static readonly Assembly[] ComponentAssemblies =
+        {
+            typeof(Init).Assembly,       // the client scripts
+            typeof(GameObject).Assembly, // the engine and the outside assets
+        };
+
+        /// <summary>
+        /// Builds the main scene as Unity loads it: every object and component is created first (inactive, inspector
+        /// fields filled), then the roots are activated in scene order, Init first, which runs their Awake. Start runs
+        /// on the first frame. Returns the root objects.
+        /// </summary>
+        public static List<GameObject> Build()
+        {
+            // The player settings' bundle identifier, as a real build of the game has it.
+            Application.identifier = GameSettings.ClientPackageName;
+
+            var roots = new List<GameObject>();
+            var objects = new Dictionary<string, GameObject>();
+
+            foreach (string line in SceneSpec.Lines)
+            {
+                Add(line, roots, objects);
+            }
+
+            foreach (string bar in SceneSpec.InfoBars)
+            {
+                Add(bar + "/fill: UISprite", roots, objects);
+                Add(bar + "/label: TextMeshPro", roots, objects);
+            }
+
+            RegisterPrefabs();
+            SetInspectorFields(objects);
+
+            foreach (GameObject root in roots)
+            {
+                root.SetActive(true);
+            }
+
+            return roots;
+        }
+
+        /// <summary>Finds a built object by its spec path ("~/..." for the UI root).</summary>
+        public static GameObject Find(string path)
+        {
+            return GameObject.Find("/" + Expand(path));
+        }
+
+        private static void SetInspectorFields(Dictionary<string, GameObject> objects)
+        {
+            var init = objects["Init"].GetComponent<Init>();
+            init.mainCamera = objects["Main Camera"].GetComponent<Camera>();
+            init.uiCamera = objects[SceneSpec.UiRoot].GetComponent<Camera>();
+
+            // The loading bar is a filled sprite (Init.SetLoading starts it half filled); the load screen fades with a
+            // tween that is played only by Init.FadeLoadScreen.
+            var bar = objects[Expand("~/Loading/Meter/Bar")].GetComponent<UISprite>();
+            bar.type = UISprite.Type.Filled;
+            bar.fillAmount = 0f;
+            var fade = objects[Expand("~/Loading")].GetComponent<TweenAlpha>();
+            fade.from = 1f;
+            fade.to = 0f;
+            fade.duration = 0.5f;
+            fade.enabled = false;
+
+            // The sprite collections the inspector lists (art assets; blank here): one a game object, "<id>_1", and the
+            // named collections the buildings ask for (grid tiles, bars, obstacles).
+            var collections = objects["SpriteCollections"].GetComponent<SpriteCollectionDictionary>();
+            var keys = Enum.GetValues(typeof(Jalberel.Shared.Enums.GameObjectId)).Cast<object>().Select(v => Convert.ToInt32(v) + "_1").Concat(new[] { "t_1", "c_1", "bars", "farmbars", "obstacles" });
+            foreach (string key in keys.Distinct())
+            {
+                var asset = new GameObject(key);
+                Resources.Register("SpriteCollections/" + key, asset);
+                collections.SpriteCollection[key] = asset.AddComponent<tk2dSpriteCollectionData>();
+            }
+
+            // ViewManager's view fields point at the views of the same names.
+            var viewManager = objects["MarkUX/ViewManager"].GetComponent<ViewManager>();
+            foreach (FieldInfo field in typeof(ViewManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (!typeof(MarkUX.View).IsAssignableFrom(field.FieldType)) continue;
+                GameObject view = objects.Where(p => p.Key.StartsWith("MarkUX/ViewManager/", StringComparison.Ordinal) && p.Value.name == field.Name).Select(p => p.Value).FirstOrDefault();
+                if (view != null) field.SetValue(viewManager, view.GetComponent(field.FieldType));
+            }
+        }
+
+        private static void RegisterPrefabs()
+        {
+            var prefabs = new Dictionary<string, GameObject>();
+            foreach (string line in SceneSpec.Prefabs)
+            {
+                int colon = line.IndexOf(':');
+                string path = colon < 0 ? line : line.Substring(0, colon).Trim();
+                string[] parts = path.Split('|');
+                if (!prefabs.TryGetValue(parts[0], out GameObject prefab))
+                {
+                    // Registered first, so it is a prefab asset (never awake) before anything is added to it.
+                    prefab = new GameObject(parts[0].Substring(parts[0].LastIndexOf('/') + 1));
+                    Resources.Register(parts[0], prefab);
+                    prefabs[parts[0]] = prefab;
+                }
+
+                var inPrefab = new Dictionary<string, GameObject> { { "", prefab } };
+                GameObject target = prefab;
+                if (parts.Length > 1)
+                {
+                    foreach (string name in parts[1].Split('/'))
+                    {
+                        Transform child = target.transform.Find(name);
+                        if (child == null)
+                        {
+                            child = new GameObject(name).transform;
+                            child.SetParent(target.transform, false);
+                        }
+
+                        target = child.gameObject;
+                    }
+                }
+
+                if (colon >= 0)
+                {
+                    foreach (string name in line.Substring(colon + 1).Split(',').Select(c => c.Trim()).Where(c => c.Length > 0))
+                    {
+                        target.AddComponent(ComponentType(name));
+                    }
+                }
+            }
+        }
+
+        private static void Add(string line, List<GameObject> roots, Dictionary<string, GameObject> objects)
+        {
+            string path = line;
+            string[] components = new string[0];
+            int colon = line.IndexOf(':');
+            if (colon >= 0)
+            {
+                path = line.Substring(0, colon).Trim();
+                components = line.Substring(colon + 1).Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
+            }
+
+            string tag = null;
+            int hash = path.IndexOf('#');
+            if (hash >= 0)
+            {
+                tag = path.Substring(hash + 1);
+                path = path.Substring(0, hash);
+            }
+
+            GameObject go = Ensure(Expand(path), roots, objects);
+            if (tag != null) go.tag = tag;
+            foreach (string name in components)
+            {
+                Type type = ComponentType(name);
+                if (type == typeof(Camera) || go.GetComponent(type) == null) go.AddComponent(type);
+            }
+        }
+
+        private static GameObject Ensure(string path, List<GameObject> roots, Dictionary<string, GameObject> objects)
+        {
+            if (objects.TryGetValue(path, out GameObject existing)) return existing;
+            int slash = path.LastIndexOf('/');
+            GameObject go = new GameObject(path.Substring(slash + 1));
+            if (slash < 0)
+            {
+                go.SetActive(false);
+                roots.Add(go);
+            }
+            else
+            {
+                go.transform.SetParent(Ensure(path.Substring(0, slash), roots, objects).transform, false);
+            }
+
+            objects[path] = go;
+            return go;
+        }
+
+        private static string Expand(string path)
+        {
+            return path.StartsWith("~", StringComparison.Ordinal) ? SceneSpec.UiRoot + path.Substring(1) : path;
+        }
+
+        private static readonly Dictionary<string, Type> TypeCache = new Dictionary<string, Type>();
+
+        private static Type ComponentType(string name)
+        {
+            if (TypeCache.TryGetValue(name, out Type cached)) return cached;
+            Type[] found = ComponentAssemblies
+                .SelectMany(a => a.GetTypes())
+                .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Name == name || t.FullName == name))
+                .ToArray();
+            if (found.Length != 1)
+            {
+                throw new InvalidOperationException("Component '" + name + "': " + (found.Length == 0 ? "no such type" : "ambiguous: " + string.Join(", ", found.Select(t => t.FullName))));
+            }
+
+            TypeCache[name] = found[0];
+            return found[0];
+        }
+    }
+}
