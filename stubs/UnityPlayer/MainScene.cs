@@ -30,22 +30,23 @@ namespace UnityPlayer
 
             var roots = new List<GameObject>();
             var objects = new Dictionary<string, GameObject>();
+            var hidden = new HashSet<GameObject>();
 
             foreach (string line in SceneSpec.Lines)
             {
-                Add(line, roots, objects);
+                Add(line, roots, objects, hidden);
             }
 
             foreach (string bar in SceneSpec.InfoBars)
             {
-                Add(bar + "/fill: UISprite", roots, objects);
-                Add(bar + "/label: TextMeshPro", roots, objects);
+                Add(bar + "/fill: UISprite", roots, objects, hidden);
+                Add(bar + "/label: TextMeshPro", roots, objects, hidden);
             }
 
-            RegisterPrefabs();
-            SetInspectorFields(objects);
+            Dictionary<string, GameObject> prefabs = RegisterPrefabs();
+            SetInspectorFields(objects, prefabs);
 
-            foreach (GameObject root in roots)
+            foreach (GameObject root in roots.Where(r => !hidden.Contains(r)))
             {
                 root.SetActive(true);
             }
@@ -59,8 +60,17 @@ namespace UnityPlayer
             return GameObject.Find("/" + Expand(path));
         }
 
-        private static void SetInspectorFields(Dictionary<string, GameObject> objects)
+        private static void SetInspectorFields(Dictionary<string, GameObject> objects, Dictionary<string, GameObject> prefabs)
         {
+            // Prefab fields set in the inspector: "Inspector/<script>.<field>" goes to that field of the scene's script of
+            // that name.
+            foreach (KeyValuePair<string, GameObject> prefab in prefabs.Where(p => p.Key.StartsWith("Inspector/", StringComparison.Ordinal)))
+            {
+                string[] target = prefab.Key.Substring("Inspector/".Length).Split('.');
+                Component script = objects[target[0]].GetComponent(ComponentType(target[0]));
+                script.GetType().GetField(target[1]).SetValue(script, prefab.Value);
+            }
+
             var init = objects["Init"].GetComponent<Init>();
             init.mainCamera = objects["Main Camera"].GetComponent<Camera>();
             init.uiCamera = objects[SceneSpec.UiRoot].GetComponent<Camera>();
@@ -87,6 +97,18 @@ namespace UnityPlayer
                 collections.SpriteCollection[key] = asset.AddComponent<tk2dSpriteCollectionData>();
             }
 
+            foreach (string line in SceneSpec.PrefabFields)
+            {
+                string[] parts = line.Split('|', '=').Select(x => x.Trim()).ToArray();
+                string[] target = parts[1].Split('.');
+                Component script = prefabs[parts[0]].GetComponent(ComponentType(target[0]));
+                FieldInfo field = script.GetType().GetField(target[1]);
+                object value = parts[2] == "[]"
+                    ? Array.CreateInstance(field.FieldType.GetElementType(), 0)
+                    : (object)prefabs[parts[0]].transform.Find(parts[2]).GetComponent(field.FieldType);
+                field.SetValue(script, value);
+            }
+
             // ViewManager's view fields point at the views of the same names.
             var viewManager = objects["MarkUX/ViewManager"].GetComponent<ViewManager>();
             foreach (FieldInfo field in typeof(ViewManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -97,7 +119,7 @@ namespace UnityPlayer
             }
         }
 
-        private static void RegisterPrefabs()
+        private static Dictionary<string, GameObject> RegisterPrefabs()
         {
             var prefabs = new Dictionary<string, GameObject>();
             foreach (string line in SceneSpec.Prefabs)
@@ -138,9 +160,11 @@ namespace UnityPlayer
                     }
                 }
             }
+
+            return prefabs;
         }
 
-        private static void Add(string line, List<GameObject> roots, Dictionary<string, GameObject> objects)
+        private static void Add(string line, List<GameObject> roots, Dictionary<string, GameObject> objects, HashSet<GameObject> hidden)
         {
             string path = line;
             string[] components = new string[0];
@@ -159,8 +183,16 @@ namespace UnityPlayer
                 path = path.Substring(0, hash);
             }
 
+            bool inactive = path.EndsWith("!", StringComparison.Ordinal);
+            if (inactive) path = path.Substring(0, path.Length - 1);
+
             GameObject go = Ensure(Expand(path), roots, objects);
             if (tag != null) go.tag = tag;
+            if (inactive)
+            {
+                go.SetActive(false);
+                hidden.Add(go);
+            }
             foreach (string name in components)
             {
                 Type type = ComponentType(name);

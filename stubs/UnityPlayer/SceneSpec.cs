@@ -1,5 +1,5 @@
 // The main scene's start objects, as the start path looks them up (by name, path, tag and component).
-// One line an object: "path[#tag]: Component, Component". "~" stands for the UI camera (Init.uiCamera,
+// One line an object: "path[!][#tag]: Component, Component" ("!": inactive in the scene, as saved hidden). "~" stands for the UI camera (Init.uiCamera,
 // the client's UiObjectsRoot). Objects with no art keep blank placeholders.
 namespace UnityPlayer
 {
@@ -37,14 +37,19 @@ namespace UnityPlayer
             "Container/BuildingContainer/Building/idleIndicator",
             "Container/BuildingContainer/Building/collectIcon: tk2dSprite, TweenScale",
             "Container/BuildingContainer/Building/collectIconGlow: tk2dSprite",
+            "Container/BuildingContainer/Building/civilians!: TweenSpecialScale",
             "Container/BuildingContainer/Building/civilians/label: tk2dTextMesh",
-            "Container/BuildingContainer/Building/graph: tk2dSprite",
+            "Container/BuildingContainer/Building/graph: MeshRenderer, tk2dSprite",
             "Container/BuildingContainer/Building/grid: tk2dSprite",
             "Container/BuildingContainer/Building/upgrade: tk2dSprite",
             "Container/BuildingContainer/Building/damage: ParticleSystem",
             "Container/BuildingContainer/Building/grid_mesh: MeshRenderer, MeshFilter",
             "Container/BuildingContainer/Building/box/intersection: BoxCollider",
-            "Container/ObsticleContainer/Obsticle",
+            "Container/ObsticleContainer/Obsticle: PlayerBuildingObject",
+            "Container/ObsticleContainer/Obsticle/graph: MeshRenderer, tk2dSprite",
+            "Container/ObsticleContainer/Obsticle/grid: tk2dSprite",
+            "Container/ObsticleContainer/Obsticle/grid_mesh: MeshRenderer, MeshFilter",
+            "Container/ObsticleContainer/Obsticle/box/intersection: BoxCollider",
             "Troops#troops: Troops",
             "Troops/selectionQuad",
             "Troops/MovementContainer",
@@ -68,6 +73,8 @@ namespace UnityPlayer
             "Network: AzureQueueHandler, NetworkHandler",
             // Managers of the start path
             "MessageHub: MessageHub",
+            "Audio: AudioSource, ExecuteInEdit, AudioHandler",
+            "Audio/Music: MusicManager", "Audio/Ambience: AmbienceManager", "Audio/Fx: FxManager", "Audio/Voice: VoiceManager",
             "JalberelGame: JalberelGame",
             "JalberelSettings: JalberelSettings",
             "UIManager: UIManager",
@@ -91,7 +98,9 @@ namespace UnityPlayer
             "BaseInteractionPool: BaseInteractionPool",
             "SpriteCollections: SpriteCollectionDictionary",
 
-            // JalberelGame
+            // JalberelGame (the error overlay is saved hidden)
+            "~/TopGradient",
+            "~/Error!", "~/Error/message: TextMeshPro",
             "~/Strategy/Labels/Coords/CoordsX: TextMeshPro",
             "~/Strategy/Labels/Coords/CoordsY: TextMeshPro",
             // JalberelSettings
@@ -105,16 +114,23 @@ namespace UnityPlayer
             "~/Settings/versionLabel: TextMeshPro", "~/Settings/adminCommands", "~/Settings/language",
             // UserObject
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem",
+            "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem/baseItemLabel: TextMeshPro",
             "~/BaseListPanel/baseCLONE/baseName: TextMeshPro",
             "~/BaseListPanel/HomeFinder: BaseFinderArrow",
-            "~/BaseListPanel/HomeFinder/HomeIcon",
+            "~/BaseListPanel/HomeFinder/HomeIcon/HomeIconSprite: UISprite",
             "~/BaseListPanel/HomeFinder/BaseFinderArrow/BaseArrow",
             "~/BaseListPanel/HomeFinder/BaseFinderArrow/DistanceLabel: TextMeshPro",
             "~/Alliance/allianceSlider/slider/tabs/chat/buttons/alliance: BoxCollider, UIButton",
+            "~/Alliance/allianceSlider/slider/tabs/chat/buttons/alliance/active",
+            "~/Alliance/allianceSlider/slider/tabs/chat/buttons/alliance/deactive",
             "~/Alliance/allianceSlider/slider/allianceName: TextMeshPro",
             "~/Level/alliance/allianceLabel: TextMeshPro",
             "~/resourcesHud/Gold/label: TextMeshPro",
             "~/resourcesHud/Mutagen/label: TextMeshPro",
+            "~/resourcesHud/Oil/label: TextMeshPro",
+            "~/resourcesHud/Money/label: TextMeshPro",
+            "~/resourcesHud/Food/label: TextMeshPro",
+            "~/Unit/resources/labelCash: TextMeshPro",
             "~/UserResources/mutagenMeterBG/mutagenLabel: TextMeshPro",
             "~/UserResources/shopCategory0/goldLabel: TextMeshPro",
             // UIBase
@@ -166,14 +182,14 @@ namespace UnityPlayer
             "~/Unit/selectorPopup/UnitItem/unitLabel: TextMeshPro",
             // Troops, TroopMovementNotification
             "~/HUDs/HUDAttack",
-            "~/IncomingInformation: Visibility, TroopMovementNotification",
+            "~/IncomingInformation!: Visibility, TroopMovementNotification",
             "~/IncomingInformation/bg/sentTroops/troopspanel", "~/IncomingInformation/bg/sentTroops/unit",
             "~/IncomingInformation/bg/ToggleView: UISprite", "~/IncomingInformation/bg/prevArrow: UISprite",
             "~/IncomingInformation/bg/nextArrow: UISprite", "~/IncomingInformation/bg/allianceValue: TextMeshPro",
             "~/IncomingInformation/bg/fromBase: TextMeshPro", "~/IncomingInformation/bg/attacker: TextMeshPro",
             "~/IncomingInformation/bg/incomingAttackTime: TextMeshPro", "~/IncomingInformation/bg/badge/attackerValue: TextMeshPro",
             "~/IncomingInformation/bg/badge/levelValue: TextMeshPro", "~/IncomingInformation/bg/incomingAttacksLabel: TextMeshPro",
-            "~/IncomingInformation/bg/TroopsFinderArrow: TweenScale, TroopsFinderArrow",
+            "~/IncomingInformation/bg/TroopsFinderArrow!: TweenScale, TroopsFinderArrow",
             "~/IncomingInformation/bg/TroopsFinderArrow/BaseArrow: TweenScale",
             "~/IncomingInformation/bg/TroopsFinderArrow/DistanceLabel: TextMeshPro",
             // BuildingInfo
@@ -280,7 +296,7 @@ namespace UnityPlayer
         internal static readonly string[] Prefabs =
         {
             "Prefabs/WorldBaseBuilding: WorldBaseBuildingObject",
-            "Prefabs/WorldBaseBuilding|graph: tk2dSprite",
+            "Prefabs/WorldBaseBuilding|graph: MeshRenderer, tk2dSprite",
             "Prefabs/WorldBaseBuilding|graph/bar0: tk2dSprite",
             "Prefabs/WorldBaseBuilding|graph/bar1: tk2dSprite",
             "Prefabs/WorldBaseBuilding|graph/bar2: tk2dSprite",
@@ -296,6 +312,31 @@ namespace UnityPlayer
             "Prefabs/BaseIcon|BaseIconHud/baseIcon_level: tk2dSprite",
             "Prefabs/BaseIcon|BaseIconHud/baseIcon_level/baseIcon_levelLabel: TextMeshPro",
             "Prefabs/BaseIcon|BaseIconHud/baseIcon_resourceLevelLabel: TextMeshPro",
+
+            // A building's progress bar (Building.AddHud, for a building under construction or a task running)
+            "Prefabs/ProgressBar: WorldHud, AnimationSequence",
+            "Prefabs/ProgressBar|bar: tk2dClippedSprite, tk2dUIProgressBar",
+            "Prefabs/ProgressBar|bg: tk2dSprite",
+            "Prefabs/ProgressBar|iconBg: tk2dSprite",
+            "Prefabs/ProgressBar|iconBg/icon: tk2dSprite",
+            "Prefabs/ProgressBar|label: TextMeshPro",
+
+            // Prefabs set in the inspector (not under Resources): "Inspector/<script>.<field>", assigned by MainScene.
+            "Inspector/ShopManager.NewTag: UIAnchor",
+            "Inspector/ShopManager.NewTag|glow: UISprite",
+            "Inspector/ShopManager.NewTag|text: TextMeshPro",
+        };
+
+        /// <summary>
+        /// Inspector fields of the prefabs above that point into the prefab: "resource path|Script.field = child path"
+        /// (the child's component of the field's type; "[]" sets an empty list, as an inspector array left empty).
+        /// </summary>
+        internal static readonly string[] PrefabFields =
+        {
+            "Prefabs/ProgressBar|WorldHud.Sprite = bar", "Prefabs/ProgressBar|WorldHud.ProgressBar = bar",
+            "Prefabs/ProgressBar|WorldHud.Bg = bg", "Prefabs/ProgressBar|WorldHud.IconBg = iconBg",
+            "Prefabs/ProgressBar|WorldHud.TypeIcon = iconBg/icon", "Prefabs/ProgressBar|WorldHud.Label = label",
+            "Prefabs/ProgressBar|AnimationSequence.Sequences = []",
         };
 
         /// <summary>The info bars BuildingInfo and Info build (InfoBar/InfoText: a "fill" sprite and a "label").</summary>

@@ -18,8 +18,26 @@ namespace Jalberel.Tests
         /// </summary>
         public static bool Start(string gameDataJson = null)
         {
+            return Start(gameDataJson, null);
+        }
+
+        /// <summary>
+        /// The same, with the server's state changed before the start.
+        /// </summary>
+        public static bool Start(Action<GameHub> prepareServer)
+        {
+            return Start(null, prepareServer);
+        }
+
+        private static bool Start(string gameDataJson, Action<GameHub> prepareServer)
+        {
             EngineLoop.Reset();
-            GameServer.Reset(gameDataJson);
+            var server = GameServer.Reset(gameDataJson);
+            prepareServer?.Invoke(server);
+            // Client statics that outlive the scene, set back as JalberelGame.Restart does.
+            GameStateManager.GameState = GameState.Loading;
+            MessageHub.Instance = null;
+            UserObject.MyUser = null;
             MainScene.Build();
             return RunUntil(() => GameStateManager.GameState == GameState.Base, Program.FrameLimit);
         }
