@@ -289,7 +289,7 @@ public class Chat : MonoBehaviour
 		// The row index equals the message's position in the list, so the list order decides which
 		// pooled row shows it.
 		int i = ChatMessages[(int)_currentChatType].IndexOf(message);
-		if (i == GameSettings.IdNotSet)
+		if (i < 0)
 		{
 			return;
 		}

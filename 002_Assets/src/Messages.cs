@@ -70,6 +70,14 @@ public class Messages : MonoBehaviour
         foreach (Transform child in transform) _poolItems.Add(child.gameObject);
     }
 
+    private void Start()
+    {
+        // The lists the rows are drawn from take what is fetched and pushed, newest first, each id once.
+        MessageHub.Instance.Subscribe<TinyInboxMessage>(m => Inbox.InsertRange(0, m.Messages.Where(x => Inbox.All(y => y.Id != x.Id)).ToList()));
+        MessageHub.Instance.Subscribe<TinyInviteRequestMessage>(m => InviteRequests.AddRange(m.Messages.Where(x => InviteRequests.All(y => y.Id != x.Id)).ToList()));
+        MessageHub.Instance.Subscribe<TinyAttDefReportMessage>(m => Reports.InsertRange(0, m.Reports.Where(x => Reports.All(y => y.Id != x.Id)).ToList()));
+    }
+
     #endregion
 
     #region Pooling
@@ -199,6 +207,7 @@ public class Messages : MonoBehaviour
 
     public List<SharedMessage> Inbox = new List<SharedMessage>();
     public List<ClientAllianceRequest> InviteRequests = new List<ClientAllianceRequest>();
+    public List<SharedAttackReport> Reports = new List<SharedAttackReport>();
 
     /// <summary>
     /// Resets an item in the pool so its not the old one

@@ -29,7 +29,7 @@ public class MusicManager : GameStateAudio
             case GameState.Map:
                 // The switch value is ignored here; JalberelGame.GameState decides, keeping the
                 // current track when that state is already Map or Base.
-                if (JalberelGame.GameState == GameState.Map || JalberelGame.GameState == GameState.Base) clipId = CurrentClipId;
+                if (JalberelGame.GameState == GameState.Map || JalberelGame.GameState == GameState.Base) clipId = CurrentClipId ?? RandomMusicLoop();
                 else clipId = RandomMusicLoop();
 
                 break;

@@ -28,6 +28,6 @@ public class NguiToMarkuxBridge : MonoBehaviour
 	public void SwitchToShopIap() {
         Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject").GetComponent<TweenPosition>().PlayReverse();
         GridPlacer.Instance.CancelMovement();
-        ViewManager.Instance.SwitchView(ViewType.Shop, ShopTab.Resources);
+        ViewManager.Instance.SwitchView(ViewType.Shop, ShopTab.Packages);
     }
 }

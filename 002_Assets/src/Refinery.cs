@@ -1,5 +1,6 @@
 using System.Linq;
 using WelveRix.Network;
+using Jalberel.Shared.ApiRequests;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Handlers;
 using Jalberel.Shared.Models.Dto;
@@ -58,6 +59,8 @@ public class Refinery : MonoBehaviour
         }
 
 
+        ClientRequestQueue.AddItem(new SellOilRequest(_thisBase.Id, thisBuilding.Item.Id, itemsCount), SellOilSuccess, null, thisBuilding);
+
         // The sound plays before the tanks are drained.
         AudioHandler.Instance.FxManager.PlayOneShot("oil_collect", 1);
 
@@ -82,6 +85,7 @@ public class Refinery : MonoBehaviour
         }
 
         UserObject.Instance.UserBaseUiValues.UpdateOilValueUi();
+        _thisBase.IncreaseMetal((int)money);
     }
 
     private void SellOilSuccess(WelveRix.Network.Response response)

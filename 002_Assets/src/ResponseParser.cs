@@ -162,6 +162,7 @@ public static class ResponseParser
         BaseType baseType = baseInfo.BaseType;
         switch (baseType)
         {
+            case BaseType.PlayerBase:
             case BaseType.City:
                 clientBase = UserObject.Instance.IsMe(userId) ?
                     token.ToObject<OwnBase>() :

@@ -1,8 +1,11 @@
 // Stand-in for the game's server (the real server is not rebuilt): the handlers that change a base —
 // construct, move, upgrade, cancel, finish, repair and staff a building, collect a producer's
-// resources, remove an obstacle, and produce, finish or cancel units. Costs are taken from (and
-// refunds put back into) the stored resources: gold and mutagen on the user, oil, metal and food in
-// the base's storage buildings.
+// resources, sell oil at a refinery, remove an obstacle, and produce, finish or cancel units. Costs
+// are taken from (and refunds put back into) the stored resources: gold and mutagen on the user, oil,
+// metal and food in the base's storage buildings. Each rule is the one the client applies locally
+// (001 GameBalanceHandler, GameSettings), so the server's state stays what the client shows:
+// Costs[n] is the price of going from level n to n + 1 (Costs[0] builds it), BuildTimes[n] the time
+// to reach level n, and xp is added and taken back as the client does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,21 +18,32 @@ namespace Jalberel.Stubs.Server
     {
         // Currency numbers (001 Enums/Currency) and rules (001 GameSettings).
         private const int Oil = 0, Metal = 1, Mutagen = 2, Gold = 3, Food = 4;
-        private const int ResourceBuildingCategory = 6;
-        private const float CancelRefund = 0.5f;
+        private const int ResourceBuildingCategory = 6, DefenseBuildingCategory = 7;
+        private const int RefineryId = 2;
+        private const float CancelRefund = 0.5f, RepairCostModifier = 0.5f;
+        /// <summary>GameSettings.FreeSpeedupMinutes.</summary>
+        private const int FreeSpeedupMinutes = 5;
+        /// <summary>GameBalanceHandler.RemovedObstacleReward: gold for each obstacle removed.</summary>
+        private const int ObstacleRewardGold = 10;
+        /// <summary>GameBalanceHandler.OilValueAtLevel: money (metal) for one oil, refinery levels 1 to 10.</summary>
+        private static readonly float[] OilValues = { 3f, 3.5f, 4, 4.5f, 5f, 5.5f, 6, 6.5f, 7f, 7.5f };
 
         private static void RegisterBuildings(Router r)
         {
             r.Add(Verb.Post, "/bases/{baseId}/buildings", ConstructBuilding);
             r.Add(Verb.Patch, "/bases/{baseId}/buildings/{buildingId}", PatchBuilding);
             r.Add(Verb.Get, "/bases/{baseId}/buildings/{buildingId}/collect", CollectResource);
+            r.Add(Verb.Get, "/bases/{baseId}/buildings/{buildingId}/sell", SellOil);
             r.Add(Verb.Delete, "/bases/{baseId}/obstacles/{obstacleId}", RemoveObstacle);
             r.Add(Verb.Post, "/bases/{baseId}/buildings/{buildingId}/units", ProduceUnits);
             r.Add(Verb.Patch, "/bases/{baseId}/buildings/{buildingId}/units/{productionId}", FinishUnitProduction);
             r.Add(Verb.Delete, "/bases/{baseId}/buildings/{buildingId}/units/{productionId}", CancelUnitProduction);
         }
 
-        /// <summary>POST {XMin, YMin, GameObjectId}: a level 1 building under construction; answers its new id.</summary>
+        /// <summary>
+        /// POST {XMin, YMin, GameObjectId}: a level 1 building under construction with one civilian;
+        /// answers its new id. Charges the first entry of Costs[0], as GridPlacer.ConstructBuilding does.
+        /// </summary>
         private static JToken ConstructBuilding(ApiCall c)
         {
             var b = OwnBase(c);
@@ -39,7 +53,7 @@ namespace Jalberel.Stubs.Server
             var size = c.State.TileSize(objectId);
             var bounds = BoundsRecord.At(c.Get<int>("XMin"), c.Get<int>("YMin"), size.Item1, size.Item2);
             CheckPlace(b, bounds, null);
-            Spend(c, b, LevelCosts(definition, 1), 1);
+            Spend(c, b, LevelCosts(definition, 1).Take(1).ToList(), 1);
 
             var building = new WorldObjectRecord
             {
@@ -49,19 +63,22 @@ namespace Jalberel.Stubs.Server
                 BaseId = b.Id,
                 Bounds = bounds,
                 InternalLevel = 1,
+                AssignedWorkers = 1,
                 StartTime = c.Now,
                 AvailableFrom = c.Now + BuildTime(definition, 1, 1),
                 Storage = (float?)definition["InitialStorage"] ?? 0
             };
             b.WorldObjects.Add(building);
+            AddXp(c, b, LevelXp(definition, 1));
             b.WorldObjectsLastUpdated = c.Now;
             return building.Id;
         }
 
         /// <summary>
         /// PATCH of a building; what changes is told by the keys sent: XMin/YMin (move), Level (upgrade
-        /// to the next level, or cancel back to a lower one), AvailableFrom (finish now),
-        /// AssignedWorkers, IsDamaged=false (repair), Storage (admin). Answers the building.
+        /// to the next level, or cancel back to a lower one with half its price back), AvailableFrom
+        /// (finish now for gold), AssignedWorkers, IsDamaged=false (repair, paid for defence buildings),
+        /// Storage (admin). Answers the building.
         /// </summary>
         private static JToken PatchBuilding(ApiCall c)
         {
@@ -88,13 +105,17 @@ namespace Jalberel.Stubs.Server
                     if (level > maxLevel) throw new ApiError(HttpStatusCode.BadRequest, "Already at the highest level");
                     Spend(c, b, LevelCosts(definition, level), 1);
                     building.InternalLevel = level;
+                    building.AssignedWorkers = 1;
                     building.StartTime = c.Now;
                     building.AvailableFrom = c.Now + BuildTime(definition, level, building.AssignedWorkers);
+                    AddXp(c, b, LevelXp(definition, level));
                 }
                 else if (level < building.InternalLevel && underConstruction)
                 {
                     Refund(c, b, LevelCosts(definition, building.InternalLevel), CancelRefund);
+                    AddXp(c, b, -LevelXp(definition, building.InternalLevel));
                     building.InternalLevel = level;
+                    building.AssignedWorkers = 0;
                     building.AvailableFrom = c.Now;
                     if (level <= 0) b.WorldObjects.Remove(building);
                 }
@@ -106,6 +127,11 @@ namespace Jalberel.Stubs.Server
 
             if (c.Has("AvailableFrom") && underConstruction)
             {
+                // OwnBase.FinishBuilding: the gold for the time left as one civilian would take it.
+                int cost = SpeedupCostCanBeFree(TimeLeftBasedOnOneCivilian(c, definition, building));
+                var user = c.State.Users[b.UserId];
+                if (cost > user.Gold) throw new ApiError(HttpStatusCode.BadRequest, "Not enough gold");
+                user.Gold -= cost;
                 building.AvailableFrom = c.Now;
             }
 
@@ -113,23 +139,48 @@ namespace Jalberel.Stubs.Server
             {
                 int workers = c.Get<int>("AssignedWorkers");
                 var user = c.State.Users[b.UserId];
-                int assignedElsewhere = b.WorldObjects.Where(o => o != building).Sum(o => o.AssignedWorkers);
-                if (workers < 0 || workers + assignedElsewhere > Math.Max(user.MaxCivilians, 1))
+                // OwnBase.GetFreeCivilians: the base's civilians less those on unfinished work.
+                int civilians = user.CivilianPool.Count(p => (int?)p["BaseId"] == b.Id);
+                int assignedElsewhere = b.WorldObjects.Where(o => o != building && o.AvailableFrom > c.Now).Sum(o => o.AssignedWorkers);
+                if (workers < 0 || workers > building.AssignedWorkers && workers + assignedElsewhere > Math.Max(civilians, 1))
                 {
                     throw new ApiError(HttpStatusCode.BadRequest, "Not enough civilians");
+                }
+
+                // WorldHud.SetNewFinishTime: the time left shrinks or grows with the workers.
+                if (building.AvailableFrom > c.Now && workers > 0 && building.AssignedWorkers > 0)
+                {
+                    building.AvailableFrom = c.Now + (int)((building.AvailableFrom - c.Now) * ((double)building.AssignedWorkers / workers));
                 }
 
                 building.AssignedWorkers = workers;
             }
 
-            if (c.Has("IsDamaged")) building.IsDamaged = c.Get<bool>("IsDamaged");
+            if (c.Has("IsDamaged"))
+            {
+                bool damaged = c.Get<bool>("IsDamaged");
+                // GridPlacer.repairit: a defence building's repair costs half the price of its level.
+                if (building.IsDamaged && !damaged && (int?)definition["Category"] == DefenseBuildingCategory)
+                {
+                    int level = underConstruction ? building.InternalLevel - 1 : building.InternalLevel;
+                    var costs = (definition["Costs"] as JArray)?[level] as JArray ?? new JArray();
+                    Spend(c, b, costs.Select(ToResource).Where(r => r.Amount > 0).ToList(), RepairCostModifier);
+                }
+
+                building.IsDamaged = damaged;
+            }
+
             if (c.Has("Storage")) building.Storage = c.Get<float>("Storage");
 
             b.WorldObjectsLastUpdated = c.Now;
             return JObject.FromObject(building);
         }
 
-        /// <summary>GET .../collect: moves a producer's stock into the base's storage buildings of its currency; answers the amount moved.</summary>
+        /// <summary>
+        /// GET .../collect: moves the whole units of a producer's stock into the base's storage
+        /// buildings of its currency, as far as they have room (ResourceProductionBuilding.Collect);
+        /// answers the amount moved.
+        /// </summary>
         private static JToken CollectResource(ApiCall c)
         {
             var b = OwnBase(c);
@@ -141,10 +192,11 @@ namespace Jalberel.Stubs.Server
             }
 
             float moved = 0;
+            float whole = (float)Math.Floor(producer.Storage);
             foreach (var store in Stores(c.State, b, currency.Value).Where(o => o != producer && !IsProducer(c.State, o)))
             {
-                float room = c.State.MaxStorage(store) - store.Storage;
-                float amount = Math.Min(room, producer.Storage);
+                float room = c.State.MaxStorage(store) - (float)Math.Round(store.Storage);
+                float amount = Math.Min(room, whole - moved);
                 if (amount <= 0) continue;
                 store.Storage += amount;
                 producer.Storage -= amount;
@@ -154,7 +206,31 @@ namespace Jalberel.Stubs.Server
             return moved;
         }
 
-        /// <summary>DELETE an obstacle: pays its cost (Costs[0]), gives the user its xp (TilesX * TilesY * 2).</summary>
+        /// <summary>
+        /// GET .../sell {Amount}: a built, undamaged refinery sells that much of the oil tanks' oil for
+        /// money (metal) at its level's rate (Refinery.sell); answers the money credited.
+        /// </summary>
+        private static JToken SellOil(ApiCall c)
+        {
+            var b = OwnBase(c);
+            var refinery = WorldObject(c, b, "buildingId");
+            if (refinery.ObjectId != RefineryId) throw new ApiError(HttpStatusCode.BadRequest, "Not a refinery: " + refinery.Id);
+            int level = refinery.AvailableFrom > c.Now ? refinery.InternalLevel - 1 : refinery.InternalLevel;
+            if (refinery.IsDamaged || level <= 0) throw new ApiError(HttpStatusCode.BadRequest, "The refinery cannot sell");
+            float amount = c.Get<float>("Amount");
+            if (amount < 1) throw new ApiError(HttpStatusCode.BadRequest, "Nothing to sell");
+
+            Spend(c, b, new List<ResourceRecord> { new ResourceRecord { Currency = Oil, Amount = amount } }, 1);
+            float money = amount * (level > OilValues.Length ? 0 : OilValues[level - 1]);
+            Refund(c, b, new List<ResourceRecord> { new ResourceRecord { Currency = Metal, Amount = money } }, 1);
+            b.WorldObjectsLastUpdated = c.Now;
+            return (int)money;
+        }
+
+        /// <summary>
+        /// DELETE an obstacle: pays its cost (Costs[0]), gives the user its xp (TilesX * TilesY * 2) and
+        /// the removal reward (GridPlacer.removeObs).
+        /// </summary>
         private static JToken RemoveObstacle(ApiCall c)
         {
             var b = OwnBase(c);
@@ -165,6 +241,7 @@ namespace Jalberel.Stubs.Server
             Spend(c, b, costs, 1);
             b.WorldObjects.Remove(obstacle);
             c.State.Users[b.UserId].Xp += (int)definition["TilesX"] * (int)definition["TilesY"] * 2;
+            c.State.Users[b.UserId].Gold += ObstacleRewardGold;
             b.WorldObjectsLastUpdated = c.Now;
             return null;
         }
@@ -204,15 +281,25 @@ namespace Jalberel.Stubs.Server
                 AvailableFrom = start + ((int?)production["BuildTime"] ?? 0) * count
             };
             b.WorldObjects.Add(units);
+            AddXp(c, b, UnitXp(c, unitId) * count);
             b.WorldObjectsLastUpdated = c.Now;
             return units.Id;
         }
 
+        /// <summary>PATCH {AvailableFrom}: finishes a production now for the gold of its time left (Button "unitSpeedUp").</summary>
         private static JToken FinishUnitProduction(ApiCall c)
         {
             var b = OwnBase(c);
             var units = Production(c, b);
-            if (units.AvailableFrom > c.Now) units.AvailableFrom = c.Now;
+            if (units.AvailableFrom > c.Now)
+            {
+                int cost = SpeedupCostNeverFree((int)(units.AvailableFrom - c.Now));
+                var user = c.State.Users[b.UserId];
+                if (cost > user.Gold) throw new ApiError(HttpStatusCode.BadRequest, "Not enough gold");
+                user.Gold -= cost;
+                units.AvailableFrom = c.Now;
+            }
+
             b.WorldObjectsLastUpdated = c.Now;
             return JObject.FromObject(units);
         }
@@ -225,6 +312,8 @@ namespace Jalberel.Stubs.Server
             var building = b.WorldObjects.First(o => o.Id == units.BuiltIn);
             var production = c.State.Building(building.ObjectId)["UnitsProducedInBuilding"][units.ObjectId.ToString()];
             Refund(c, b, (production["Costs"] as JArray ?? new JArray()).Select(ToResource).ToList(), CancelRefund * units.Count);
+            // Units.CancelUnit takes back the xp of one unit.
+            AddXp(c, b, -UnitXp(c, units.ObjectId));
             b.WorldObjects.Remove(units);
             b.WorldObjectsLastUpdated = c.Now;
             return null;
@@ -258,11 +347,49 @@ namespace Jalberel.Stubs.Server
             }
         }
 
+        /// <summary>The price of reaching a level: Costs[level - 1].</summary>
         private static List<ResourceRecord> LevelCosts(JObject definition, int level)
         {
             var costs = definition["Costs"] as JArray;
-            if (costs == null || level < 0 || level >= costs.Count) return new List<ResourceRecord>();
-            return (costs[level] as JArray ?? new JArray()).Select(ToResource).ToList();
+            if (costs == null || level < 1 || level > costs.Count) return new List<ResourceRecord>();
+            return (costs[level - 1] as JArray ?? new JArray()).Select(ToResource).ToList();
+        }
+
+        private static int LevelXp(JObject definition, int level)
+        {
+            var xp = definition["Xp"] as JArray;
+            return xp == null || level < 0 || level >= xp.Count ? 0 : (int)xp[level];
+        }
+
+        private static int UnitXp(ApiCall c, int unitId)
+        {
+            return (int?)c.State.Unit(unitId)?["Xp"] ?? 0;
+        }
+
+        private static void AddXp(ApiCall c, BaseRecord b, int xp)
+        {
+            c.State.Users[b.UserId].Xp += xp;
+        }
+
+        /// <summary>PlayerBuildingObject.TimeLeftBasedOnOneCivilian.</summary>
+        private static int TimeLeftBasedOnOneCivilian(ApiCall c, JObject definition, WorldObjectRecord building)
+        {
+            int timeToConstruct = (int)BuildTime(definition, building.InternalLevel, 1);
+            float timeLeft = (float)(building.AvailableFrom - c.Now) / (float)(building.AvailableFrom - building.StartTime);
+            return (int)Math.Floor(timeToConstruct * timeLeft);
+        }
+
+        /// <summary>GameBalanceHandler.SpeedupCostCanBeFree: nothing for up to FreeSpeedupMinutes.</summary>
+        private static int SpeedupCostCanBeFree(int secondsLeft)
+        {
+            return Math.Ceiling(secondsLeft / 60f) <= FreeSpeedupMinutes ? 0 : SpeedupCostNeverFree(secondsLeft);
+        }
+
+        /// <summary>GameBalanceHandler.SpeedupCostNeverFree.</summary>
+        private static int SpeedupCostNeverFree(int secondsLeft)
+        {
+            var value = (int)Math.Ceiling(Math.Pow(0.016f * secondsLeft, 0.75));
+            return (value < 0 || value > 10000) && secondsLeft < 0 ? 0 : value;
         }
 
         private static long BuildTime(JObject definition, int level, int workers)
@@ -331,7 +458,8 @@ namespace Jalberel.Stubs.Server
             var user = c.State.Users[b.UserId];
             foreach (var cost in costs)
             {
-                float amount = cost.Amount * multiplier;
+                // OwnBase.IncreaseResources: whole units of each cost × multiplier.
+                float amount = (int)(cost.Amount * multiplier);
                 if (cost.Currency == Gold) { user.Gold += (int)amount; continue; }
                 if (cost.Currency == Mutagen) { user.Mutagen += (int)amount; continue; }
                 foreach (var store in Stores(c.State, b, cost.Currency))

@@ -47,8 +47,8 @@ namespace Jalberel.Stubs.Server
             r.Add(Verb.Get, "/bases/{baseId}/units", c => new JArray(Base(c).WorldObjects.Where(o => c.State.IsUnit(o.ObjectId)).Select(JObject.FromObject)));
             r.Add(Verb.Get, "/alliances", c => new JArray(c.State.Alliances.Values));
             r.Add(Verb.Get, "/toplist/players", GetToplistPlayers);
-            r.Add(Verb.Get, "/toplist/alliances", c => new JArray());
-            r.Add(Verb.Get, "/chat", c => c.State.Chat);
+            r.Add(Verb.Get, "/toplist/alliances", GetToplistAlliances);
+            r.Add(Verb.Get, "/chat", c => new JArray(c.State.Chat.Reverse())); // newest first, as Chat draws them
             r.Add(Verb.Get, "/search", Search);
 
             // Simple state changes
@@ -289,7 +289,9 @@ namespace Jalberel.Stubs.Server
             if (c.Has("Name")) user.Name = c.Get<string>("Name");
             if (c.Has("Language")) user.Language = c.Get<string>("Language");
             if (c.Has("Unique")) user.Unique = c.Get<string>("Unique");
-            if (c.Has("Gold")) user.Gold = c.Get<int>("Gold");
+            // Gold comes only with a store receipt, and the stand-in reaches no store to check one:
+            // no purchase is ever credited.
+            if (c.Has("Gold")) throw new ApiError(HttpStatusCode.PaymentRequired, "The purchase receipt could not be verified");
             foreach (var b in c.State.BasesOf(user)) b.UserName = user.Name;
             return null;
         }

@@ -160,6 +160,10 @@ namespace Jalberel.Stubs.Server
         public readonly Dictionary<int, JObject> Alliances = new Dictionary<int, JObject>();
         /// <summary>SharedChatMessage JSON of the world chat.</summary>
         public readonly JArray Chat = new JArray();
+        /// <summary>ClientAllianceRequest JSON of every pending join request and invitation.</summary>
+        public readonly JArray AllianceRequests = new JArray();
+        /// <summary>SharedChatMessage JSON of each alliance's chat, by alliance id.</summary>
+        public readonly Dictionary<int, JArray> AllianceChat = new Dictionary<int, JArray>();
 
         private int _nextUserId = 1;
         private int _nextBaseId = 1;
@@ -227,6 +231,12 @@ namespace Jalberel.Stubs.Server
             var b = Bases[user.BaseIds[0]];
             AddWorldObjects(b, (JArray)template["WorldObjects"], now);
 
+            // The base's civilians (OwnBase.Civilians): MaxCivilians of them, all at home.
+            for (int i = 1; i <= user.MaxCivilians; i++)
+            {
+                user.CivilianPool.Add(new JObject { ["Id"] = i, ["Name"] = "Civilian " + i, ["Level"] = 1, ["UserId"] = user.Id, ["BaseId"] = b.Id, ["AvailableFrom"] = now, ["Created"] = now });
+            }
+
             foreach (JObject message in (template["Messages"] as JArray ?? new JArray()))
             {
                 var m = (JObject)message.DeepClone();
@@ -235,6 +245,17 @@ namespace Jalberel.Stubs.Server
                 m["SentTime"] = now;
                 if (m["IsRead"] == null) m["IsRead"] = false;
                 user.Messages.Add(m);
+            }
+
+            // The base's first exploration tasks, none begun yet.
+            foreach (JObject task in (template["Exploration"] as JArray ?? new JArray()))
+            {
+                var t = (JObject)task.DeepClone();
+                t["Created"] = now;
+                t["StartTime"] = 0L;
+                t["AvailableFrom"] = 0L;
+                t["IsCollected"] = false;
+                b.Exploration.Add(t);
             }
 
             // One status per achievement task, none done yet.
@@ -280,7 +301,7 @@ namespace Jalberel.Stubs.Server
             var b = new BaseRecord
             {
                 Id = _nextBaseId++,
-                BaseType = 3, // BaseType.City: what the client parses players' bases as
+                BaseType = 1, // BaseType.PlayerBase: what the world map, the popups and the attack read players' bases as
                 Name = (string)baseData["Name"],
                 UserId = user.Id,
                 UserName = user.Name,
@@ -310,6 +331,7 @@ namespace Jalberel.Stubs.Server
                     BaseId = b.Id,
                     InternalLevel = (int?)o["Level"] ?? 1,
                     AssignedWorkers = (int?)o["Workers"] ?? 0,
+                    IsDamaged = (bool?)o["IsDamaged"] ?? false,
                     Bounds = BoundsRecord.At(b.Bounds.Min.X + (int)o["X"], b.Bounds.Min.Y + (int)o["Y"], size.Item1, size.Item2),
                     Storage = (float?)o["Storage"] ?? 0f,
                     StartTime = now,

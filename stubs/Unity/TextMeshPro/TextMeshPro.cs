@@ -2,6 +2,7 @@
 namespace TMPro
 {
     /// <summary>A TMP text drawn in the world by a mesh renderer, ordered by sortingOrder.</summary>
+    [UnityEngine.RequireComponent(typeof(UnityEngine.MeshRenderer))]
     public class TextMeshPro : TMP_Text
     {
         public int sortingOrder { get; set; }

@@ -207,6 +207,7 @@ public class ClientRequestQueue
     public static void Initialize()
     {
         _nextRequestId = 1;
+        TempIdMatcher.Clear();
         _requestQueue = new List<ClientQueueItem>();
         _requestsWaitingForResponse = new List<ClientQueueItem>();
         _isWaitingForQueueResponse = false;
