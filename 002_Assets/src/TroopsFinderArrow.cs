@@ -84,9 +84,13 @@ public class TroopsFinderArrow : MonoBehaviour
     {
         Vector3 armyPosition;
 
-        // Runs every frame after the game starts, even when following a base, so a troop movement
-        // must already be set.
-        if (_troopMovement.TroopGameObject == null)
+        // Runs every frame after the game starts; the troop movement is read only while following
+        // one, as following a base needs none.
+        if (!_followingTroops)
+        {
+            armyPosition = _basePosition;
+        }
+        else if (_troopMovement.TroopGameObject == null)
         {
             armyPosition = _troopMovement.PointsToCoordinate;
         }

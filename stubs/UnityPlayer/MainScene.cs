@@ -37,6 +37,11 @@ namespace UnityPlayer
                 Add(line, roots, objects, hidden);
             }
 
+            foreach (string row in SceneSpec.MessageRows)
+            {
+                Add(row, roots, objects, hidden);
+            }
+
             foreach (string bar in SceneSpec.InfoBars)
             {
                 Add(bar + "/fill: UISprite", roots, objects, hidden);
@@ -68,7 +73,7 @@ namespace UnityPlayer
             {
                 string[] target = prefab.Key.Substring("Inspector/".Length).Split('.');
                 Component script = objects[target[0]].GetComponent(ComponentType(target[0]));
-                script.GetType().GetField(target[1]).SetValue(script, prefab.Value);
+                script.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(script, prefab.Value);
             }
 
             var init = objects["Init"].GetComponent<Init>();
@@ -97,6 +102,10 @@ namespace UnityPlayer
                 collections.SpriteCollection[key] = asset.AddComponent<tk2dSpriteCollectionData>();
             }
 
+            // The building template's upgrade overlay has its collection set in the inspector (the "<id>_upgrade_<n>"
+            // sprites; blank here).
+            objects["Container/BuildingContainer/Building/upgrade"].GetComponent<tk2dSprite>().Collection = new GameObject("upgrade").AddComponent<tk2dSpriteCollectionData>();
+
             foreach (string line in SceneSpec.PrefabFields)
             {
                 string[] parts = line.Split('|', '=').Select(x => x.Trim()).ToArray();
@@ -109,6 +118,30 @@ namespace UnityPlayer
                 field.SetValue(script, value);
             }
 
+            // Inspector fields of scene objects: "path|Script.field = value".
+            foreach (string line in SceneSpec.SceneFields)
+            {
+                SetSceneField(line, objects, prefabs);
+            }
+
+            // The sprites SpriteManager's ExecuteInEdit lists (art assets; blank here): the rewards' currencies, the
+            // civilian and the reward background, the exploration view's buttons and pins; the buildings and units by their object id names (the base popups' troops).
+            var spriteList = objects["SpriteManager"].GetComponent<ExecuteInEdit>();
+            foreach (string id in Enum.GetNames(typeof(Jalberel.Shared.Enums.Currency)).Concat(new[] { "Civilian", "reward_standard", "Gold Button Small", "ButtonGreen", "explore_regular", "explore_special", "explore_special2" }).Concat(Enum.GetNames(typeof(Jalberel.Shared.Enums.GameObjectId))))
+            {
+                spriteList.SpriteIds.Add(id);
+                spriteList.Sprites.Add(new Sprite { name = id });
+            }
+
+            // The sprite atlases the inspector lists in AtlasDictionary (art assets; blank here).
+            var atlases = objects["AtlasDictionary"].GetComponent<AtlasDictionary>();
+            foreach (string name in SceneSpec.Atlases)
+            {
+                var asset = new GameObject(name);
+                Resources.Register("Atlases/" + name, asset);
+                atlases.SpriteAtlas[name] = asset.AddComponent<UIAtlas>();
+            }
+
             // ViewManager's view fields point at the views of the same names.
             var viewManager = objects["MarkUX/ViewManager"].GetComponent<ViewManager>();
             foreach (FieldInfo field in typeof(ViewManager).GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -119,6 +152,56 @@ namespace UnityPlayer
             }
         }
 
+        private static void SetSceneField(string line, Dictionary<string, GameObject> objects, Dictionary<string, GameObject> prefabs)
+        {
+            int bar = line.IndexOf('|');
+            int eq = line.IndexOf('=');
+            string path = Expand(line.Substring(0, bar).Trim());
+            string[] target = line.Substring(bar + 1, eq - bar - 1).Trim().Split('.');
+            string value = line.Substring(eq + 1).Trim();
+            Component script = objects[path].GetComponent(ComponentType(target[0]));
+            FieldInfo field = script.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            Type type = field.FieldType;
+            object result;
+            if (value.StartsWith("[", StringComparison.Ordinal))
+            {
+                string[] items = value.Trim('[', ']').Split(';').Select(x => x.Trim()).Where(x => x.Length > 0).ToArray();
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Array array = Array.CreateInstance(element, items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    array.SetValue(element.IsPrimitive ? Convert.ChangeType(items[i], element, System.Globalization.CultureInfo.InvariantCulture) : Reference(items[i], element, objects, prefabs), i);
+                }
+                if (type.IsArray)
+                {
+                    result = array;
+                }
+                else
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(type);
+                    foreach (object item in array) list.Add(item);
+                    result = list;
+                }
+            }
+            else if (type.IsPrimitive || type == typeof(string))
+            {
+                result = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            else
+            {
+                result = Reference(value, type, objects, prefabs);
+            }
+
+            field.SetValue(script, result);
+        }
+
+        /// <summary>A scene object ("path") or a registered prefab ("prefab:path"), or its component of the type.</summary>
+        private static object Reference(string value, Type type, Dictionary<string, GameObject> objects, Dictionary<string, GameObject> prefabs)
+        {
+            GameObject go = value.StartsWith("prefab:", StringComparison.Ordinal) ? prefabs[value.Substring("prefab:".Length)] : objects[Expand(value)];
+            return type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)go.GetComponent(type);
+        }
+
         private static Dictionary<string, GameObject> RegisterPrefabs()
         {
             var prefabs = new Dictionary<string, GameObject>();
@@ -127,6 +210,9 @@ namespace UnityPlayer
                 int colon = line.IndexOf(':');
                 string path = colon < 0 ? line : line.Substring(0, colon).Trim();
                 string[] parts = path.Split('|');
+                // "!": the prefab is saved inactive (a pooled effect, activated when played).
+                bool inactive = parts[0].EndsWith("!", StringComparison.Ordinal);
+                if (inactive) parts[0] = parts[0].TrimEnd('!');
                 if (!prefabs.TryGetValue(parts[0], out GameObject prefab))
                 {
                     // Registered first, so it is a prefab asset (never awake) before anything is added to it.
@@ -134,6 +220,8 @@ namespace UnityPlayer
                     Resources.Register(parts[0], prefab);
                     prefabs[parts[0]] = prefab;
                 }
+
+                if (inactive) prefab.SetActive(false);
 
                 var inPrefab = new Dictionary<string, GameObject> { { "", prefab } };
                 GameObject target = prefab;
@@ -233,6 +321,8 @@ namespace UnityPlayer
                 .SelectMany(a => a.GetTypes())
                 .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Name == name || t.FullName == name))
                 .ToArray();
+            // A full name picks that type among the same short names (the game's global "Button").
+            if (found.Length > 1 && found.Count(t => t.FullName == name) == 1) found = found.Where(t => t.FullName == name).ToArray();
             if (found.Length != 1)
             {
                 throw new InvalidOperationException("Component '" + name + "': " + (found.Length == 0 ? "no such type" : "ambiguous: " + string.Join(", ", found.Select(t => t.FullName))));

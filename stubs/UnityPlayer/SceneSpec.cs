@@ -1,6 +1,8 @@
 // The main scene's start objects, as the start path looks them up (by name, path, tag and component).
 // One line an object: "path[!][#tag]: Component, Component" ("!": inactive in the scene, as saved hidden). "~" stands for the UI camera (Init.uiCamera,
 // the client's UiObjectsRoot). Objects with no art keep blank placeholders.
+using System.Linq;
+
 namespace UnityPlayer
 {
     internal static class SceneSpec
@@ -33,7 +35,7 @@ namespace UnityPlayer
             "Container/BuildingContainer/Confirm/Cancel",
             "Container/BuildingContainer/Confirm/Apply",
             "Container/BuildingContainer/Carry: tk2dSprite",
-            "Container/BuildingContainer/Building: PlayerBuildingObject",
+            "Container/BuildingContainer/Building: PlayerBuildingObject, SelectedBuildingEffects",
             "Container/BuildingContainer/Building/idleIndicator",
             "Container/BuildingContainer/Building/collectIcon: tk2dSprite, TweenScale",
             "Container/BuildingContainer/Building/collectIconGlow: tk2dSprite",
@@ -45,7 +47,7 @@ namespace UnityPlayer
             "Container/BuildingContainer/Building/damage: ParticleSystem",
             "Container/BuildingContainer/Building/grid_mesh: MeshRenderer, MeshFilter",
             "Container/BuildingContainer/Building/box/intersection: BoxCollider",
-            "Container/ObsticleContainer/Obsticle: PlayerBuildingObject",
+            "Container/ObsticleContainer/Obsticle: PlayerBuildingObject, SelectedBuildingEffects",
             "Container/ObsticleContainer/Obsticle/graph: MeshRenderer, tk2dSprite",
             "Container/ObsticleContainer/Obsticle/grid: tk2dSprite",
             "Container/ObsticleContainer/Obsticle/grid_mesh: MeshRenderer, MeshFilter",
@@ -53,7 +55,7 @@ namespace UnityPlayer
             "Troops#troops: Troops",
             "Troops/selectionQuad",
             "Troops/MovementContainer",
-            "Troops/Quad",
+            "Troops/Quad: MeshRenderer, TweenScale", // the movement target marker Troops clones
             "UIParticleCamera#particleCamera: Camera, UiEffectsCamera",
             "UIParticleCamera/HUDAlerts/HUDMessageUI: TextMeshPro",
             "UIParticleCamera/HUDAlerts/HUDMessageUI/Icon: SpriteRenderer",
@@ -61,7 +63,12 @@ namespace UnityPlayer
             "UIParticleCamera/ConquerScreen: ConquerScreenAnim",
             "UIParticleCamera/TutorialCharacters/ConversationSet/Character/Background: SpriteRenderer",
             "Canvas: Canvas, UiCanvas",
-            "Canvas/TutorialCanvas/PressCollider",
+            // The tutorial's conversation (ConversationManager finds the press collider before its Awake hides it)
+            "Canvas/TutorialCanvas: ConversationManager",
+            "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble: RectTransform",
+            "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble/Text: UnityEngine.UI.Text",
+            "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble/TapToContinue: DOTweenAnimation",
+            "Canvas/TutorialCanvas/PressCollider: PressCollider",
             "NewWorldOrder: WorldBaseManager",
             "NewWorldOrder/Base0/Buildings",
             "NewWorldOrder/Base1/Buildings",
@@ -79,7 +86,7 @@ namespace UnityPlayer
             "JalberelSettings: JalberelSettings",
             "UIManager: UIManager",
             "UserObject: UserObject",
-            "Units: Units",
+            "Units#units: Units",
             "ShopManager: ShopManager",
             "AchievementsManager: AchievementsManager",
             "ResearchManager: ResearchManager",
@@ -91,12 +98,44 @@ namespace UnityPlayer
             "AlertsManager: AlertsManager",
             "Building: Building, GridPlacer",
             "Attack: Attack",
+            "~/Clouds: UISprite, CloudAnimator", // the zoom transition between the base and the map (Cam, Attack, Scrolling)
             "Chat: Chat",
             "AllianceObject: AllianceObject",
             "PlayerProfile: PlayerProfile",
             "IAPManager: IAPManager",
             "BaseInteractionPool: BaseInteractionPool",
             "SpriteCollections: SpriteCollectionDictionary",
+            "AtlasDictionary: AtlasDictionary",
+            "ScheduleManager: ScheduleManager",
+            "WarningPopup: WarningPopup",
+            "CollectionManager: CollectionManager",
+            "UIParticleCamera/Particles",
+            "ParticleManager: ParticleManager",
+            // The reward pop-up ExplorationManager/AchievementsManager.Start find (its first child holds the pooled
+            // Prefabs/RewardContainer rows) and the reward sprites SpriteManager lists (MainScene fills them)
+            "RewardsCollector: RewardsCollector",
+            "RewardsCollector/Rewards",
+            "RewardsCollector/BackgroundTint: SpriteRenderer",
+            "RewardsCollector/CollectedText: TextMeshPro",
+            "SpriteManager: ExecuteInEdit, SpriteManager",
+
+            // UIManager.BlockInput (the MarkUX input blocker, saved hidden; the NGUI root panel)
+            "Canvas/BlockUiObject!",
+            "UI: UIPanel",
+            // World.RevealPartOfWorld (the environment of the ground tile template)
+            "World/Ground/ground_0x0/CombinedMeshes/BasesEnvironment",
+            // CollectionManager (the HUD icons the collect effects fly to)
+            "~/BaseResources/cashMeterBg/cashIcon: Animator", "~/BaseResources/cashMeterBg/cashIcon/QuantityLabel: TextMeshPro",
+            "~/BaseResources/oilMeterBg/oilIcon: Animator", "~/BaseResources/oilMeterBg/oilIcon/QuantityLabel: TextMeshPro",
+            "~/BaseResources/foodMeterBg/foodIcon: Animator", "~/BaseResources/foodMeterBg/foodIcon/QuantityLabel: TextMeshPro",
+            "~/Level/bg: Animator", "~/Level/bg/QuantityLabel: TextMeshPro", "~/Level/bg/barFill: TweenColor2",
+            // WarningPopup (its popups are saved hidden)
+            "~/CancelBuildingWarning!", "~/CancelBuildingWarning/bg/no: UIButtonScale", "~/CancelBuildingWarning/bg/yes: UIButtonScale",
+            "~/CancelBuildingWarning/label: UILabel",
+            "~/CancelUnitWarning!", "~/CancelUnitWarning/bg/no: UIButtonScale", "~/CancelUnitWarning/bg/yes: UIButtonScale",
+            "~/CancelUnitWarning/label: UILabel",
+            "~/DisableShieldWarning!", "~/DisableShieldWarning/bg/no: UIButtonScale", "~/DisableShieldWarning/bg/yes: UIButtonScale",
+            "~/DisableShieldWarning/label: UILabel",
 
             // JalberelGame (the error overlay is saved hidden)
             "~/TopGradient",
@@ -155,7 +194,8 @@ namespace UnityPlayer
             "~/Level/ExperiencePoints/bg/untilNextLevel: TextMeshPro",
             "~/LevelUp: Animator, LevelUpAnim", "~/LevelUp/Badge: Animation", "~/LevelUp/NewObjects: UIGrid",
             // Map
-            "~/BaseView/ButtonObject: TweenPosition",
+            "~/BaseView/ButtonObject: TweenPosition, Visibility",
+            "~/BaseView/ButtonObject/buttons: UIGrid", "~/BaseView/ButtonObject/Label: TextMeshPro",
             // GridPlacer / Building
             "~/BaseView/ButtonObject/buttons/buildingInfo", "~/BaseView/ButtonObject/buttons/buildingTrain",
             "~/BaseView/ButtonObject/buttons/buildingViewTroops", "~/BaseView/ButtonObject/buttons/buildingExplore",
@@ -165,14 +205,24 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingCancel", "~/BaseView/ButtonObject/buttons/buildingObstacle",
             "~/BaseView/ButtonObject/buttons/buildingSellOil", "~/BaseView/ButtonObject/buttons/buildingSellMoney",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/civilians/count: UILabel",
+            "~/BaseView/ButtonObject/buttons/buildingRepair/money: UISprite", "~/BaseView/ButtonObject/buttons/buildingRepair/money/price: TextMeshPro",
+            "~/BaseView/ButtonObject/buttons/buildingSpeedUp/price: TextMeshPro",
+            "~/BaseView/ButtonObject/buttons/buildingSellOil: UIButton", "~/BaseView/ButtonObject/buttons/buildingSellOil/Sprite: UISprite",
+            "~/BaseView/ButtonObject/buttons/buildingSellMoney: UIButton",
+            "~/BaseView/ButtonObject/buttons/buildingObstacle: UIButton",
+            "~/BaseView/ButtonObject/buttons/buildingObstacle/money: UISprite", "~/BaseView/ButtonObject/buttons/buildingObstacle/money/price: TextMeshPro",
+            "~/BaseView/ButtonObject/buttons/buildingObstacle/credits", "~/BaseView/ButtonObject/buttons/buildingObstacle/creditPay",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianMinus: UIButton",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus: UIButton",
             // ShopManager
             "~/FinishBuildingNow/bg/finishNearestConstruction/goldLabel: TextMeshPro",
             // Units
-            "~/Unit/topSection/QueueSlots/Slot1", "~/Unit/topSection/QueueSlots/Slot2", "~/Unit/topSection/QueueSlots/Slot3",
-            "~/Unit/topSection/QueueSlots/Slot4", "~/Unit/topSection/QueueSlots/Slot5", "~/Unit/topSection/QueueSlots/Slot6",
-            "~/Unit/topSection/QueueSlots/Slot7", "~/Unit/topSection/QueueSlots/Slot8",
+            "~/Unit: Visibility", "~/resourcesHud: Visibility",
+            "~/Unit/topSection/finishNow/unitSpeedUp: Button",
+            "~/Unit/selectorPopup/buildButton/costSprite: UISprite",
+            "~/Unit/topSection/QueueSlots/Slot1/SlotLock", "~/Unit/topSection/QueueSlots/Slot1/SlotEmpty", "~/Unit/topSection/QueueSlots/Slot2/SlotLock", "~/Unit/topSection/QueueSlots/Slot2/SlotEmpty", "~/Unit/topSection/QueueSlots/Slot3/SlotLock", "~/Unit/topSection/QueueSlots/Slot3/SlotEmpty",
+            "~/Unit/topSection/QueueSlots/Slot4/SlotLock", "~/Unit/topSection/QueueSlots/Slot4/SlotEmpty", "~/Unit/topSection/QueueSlots/Slot5/SlotLock", "~/Unit/topSection/QueueSlots/Slot5/SlotEmpty", "~/Unit/topSection/QueueSlots/Slot6/SlotLock", "~/Unit/topSection/QueueSlots/Slot6/SlotEmpty",
+            "~/Unit/topSection/QueueSlots/Slot7/SlotLock", "~/Unit/topSection/QueueSlots/Slot7/SlotEmpty", "~/Unit/topSection/QueueSlots/Slot8/SlotLock", "~/Unit/topSection/QueueSlots/Slot8/SlotEmpty",
             "~/Unit/topSection/finishNow/unitSpeedUp/price: TextMeshPro", "~/Unit/topSection/capacity/value: TextMeshPro",
             "~/Unit/bottomSection", "~/Unit/cancelUnitPopup",
             "~/Unit/selectorPopup/slider: UISlider", "~/Unit/selectorPopup/buildButton: UIButton",
@@ -184,11 +234,13 @@ namespace UnityPlayer
             "~/HUDs/HUDAttack",
             "~/IncomingInformation!: Visibility, TroopMovementNotification",
             "~/IncomingInformation/bg/sentTroops/troopspanel", "~/IncomingInformation/bg/sentTroops/unit",
-            "~/IncomingInformation/bg/ToggleView: UISprite", "~/IncomingInformation/bg/prevArrow: UISprite",
+            "~/IncomingInformation/bg/sentTroops/unit/unitType: UISprite", "~/IncomingInformation/bg/sentTroops/unit/wall/troopsSentValue: TextMeshPro",
+            "~/IncomingInformation/bg/noAttacks",
+            "~/IncomingInformation/bg/ToggleView: UISprite, UIButton, TweenRotation", "~/IncomingInformation/bg/prevArrow: UISprite",
             "~/IncomingInformation/bg/nextArrow: UISprite", "~/IncomingInformation/bg/allianceValue: TextMeshPro",
             "~/IncomingInformation/bg/fromBase: TextMeshPro", "~/IncomingInformation/bg/attacker: TextMeshPro",
             "~/IncomingInformation/bg/incomingAttackTime: TextMeshPro", "~/IncomingInformation/bg/badge/attackerValue: TextMeshPro",
-            "~/IncomingInformation/bg/badge/levelValue: TextMeshPro", "~/IncomingInformation/bg/incomingAttacksLabel: TextMeshPro",
+            "~/IncomingInformation/bg/badge/levelValue: TextMeshPro", "~/IncomingInformation/bg/incomingAttacksLabel: TextMeshPro, TweenScale",
             "~/IncomingInformation/bg/TroopsFinderArrow!: TweenScale, TroopsFinderArrow",
             "~/IncomingInformation/bg/TroopsFinderArrow/BaseArrow: TweenScale",
             "~/IncomingInformation/bg/TroopsFinderArrow/DistanceLabel: TextMeshPro",
@@ -224,12 +276,34 @@ namespace UnityPlayer
             "~/AttackSummary/defender/draggableTroops/sent", "~/AttackSummary/defender/draggableTroops/killed",
             "~/AttackSummary/baseConquered: UISprite", "~/AttackSummary/baseDestroyed: UISprite", "~/AttackSummary/baseLost: UISprite",
             // Attack
-            "~/AttackScreen/BottomPanel: Visibility", "~/AttackScreen/BottomPanel/frame/grid/_item",
+            "~/AttackScreen/BottomPanel: Visibility", "~/AttackScreen/BottomPanel/frame/grid: UIGrid",
+            "~/AttackScreen/BottomPanel/frame/grid/_item!: AttackItemObject, UIButton, BoxCollider",
+            "~/AttackScreen/BottomPanel/frame/grid/_item/count: TextMeshPro", "~/AttackScreen/BottomPanel/frame/grid/_item/char: UISprite",
+            "~/AttackScreen/Attacking/SelectedTroops/selected/grid: UIGrid",
             "~/AttackScreen/BottomPanel/frame/nounits",
-            "~/AttackScreen/Defending/DefencePanel: Visibility", "~/AttackScreen/Defending/DefencePanel/frame/grid",
+            "~/AttackScreen/Defending/DefencePanel: Visibility", "~/AttackScreen/Defending/DefencePanel/frame/grid: UIGrid",
             "~/AttackScreen/confirm/attack", "~/AttackScreen/estimate: TextMeshPro",
             "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item",
             "~/AttackScreen/Attacking/SelectedTroops/troopCountSelected: TextMeshPro",
+            "~/AttackScreen/Attacking/Alliance: TextMeshPro", "~/AttackScreen/Attacking/BaseName: TextMeshPro",
+            "~/AttackScreen/Attacking/Player: TextMeshPro", "~/AttackScreen/Attacking/LevelBadge/Label: TextMeshPro",
+            "~/AttackScreen/Defending/Alliance: TextMeshPro", "~/AttackScreen/Defending/BaseName: TextMeshPro",
+            "~/AttackScreen/Defending/Player: TextMeshPro", "~/AttackScreen/Defending/LevelBadge/Label: TextMeshPro",
+            "~/AttackScreen/Defending/DefencePanel/DefenceStructures", "~/AttackScreen/Defending/DefencePanel/DefenseTroops",
+            // Search (its row template is saved hidden)
+            "~/Search: Visibility, Search",
+            "~/Search/InputField: UIInput",
+            "~/Search/list/bg_Search/draggablePanel: UIPanel, Visibility",
+            "~/Search/list/bg_Search/draggablePanel/_sample!",
+            "~/Search/list/bg_Search/draggablePanel/_sample/name: TextMeshPro",
+            "~/Search/list/bg_Search/draggablePanel/_sample/playerIco/Label: TextMeshPro",
+            "~/Search/list/bg_Search/draggablePanel/_sample/playerButton",
+            "~/Search/list/bg_Search/draggablePanel/_sample/alliIco",
+            "~/Search/list/bg_Search/draggablePanel/_sample/Type/currentType: TextMeshPro",
+            "~/Search/list/bg_Search/draggablePanel/_sample/Members/memberCount: TextMeshPro",
+            "~/Search/list/bg_Search/draggablePanel/_sample/allianceButton",
+            "~/Search/list/bg_Search/draggablePanel/_sample/baseButton",
+            "~/Search/NoResultsLabel: TextMeshPro",
             "~/MenuPanel", "~/UserResources",
             // Chat
             "~/Alliance/allianceSlider/slider/tabs/chat/globalChat: GlobalChatUIGrid",
@@ -284,12 +358,15 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/Exploration: ExplorationView",
             "MarkUX/ViewManager/Switcher/Achievements: AchievementsView",
             "MarkUX/ViewManager/Switcher/Shop: ShopView",
+            "MarkUX/ViewManager/Switcher/Shop/Categories: CustomFlowList",
             "MarkUX/ViewManager/Switcher/Highscore: HighscoreView",
             "MarkUX/ViewManager/SlideInView: SlideInView",
-            "MarkUX/ViewManager/BaseInfoPopup: BaseInfoPopup",
+            "MarkUX/ViewManager/BaseInfoPopup: RectTransform, BaseInfoPopup",
             "MarkUX/ViewManager/BaseInfo: BaseInfo",
             "MarkUX/ViewManager/AttackConfirmationView: AttackConfirmationView",
             "MarkUX: ViewPresenter",
+            // The base info popup's canvas (ViewManager2, found by this path)
+            "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2: ViewManager2",
         };
 
         /// <summary>Prefabs the start path loads with Resources.Load: "resource path|child path: Components".</summary>
@@ -321,11 +398,81 @@ namespace UnityPlayer
             "Prefabs/ProgressBar|iconBg/icon: tk2dSprite",
             "Prefabs/ProgressBar|label: TextMeshPro",
 
+            // A reward row of RewardsCollector (its sprite, and the amount it counts up)
+            "Prefabs/RewardContainer: SpriteRenderer",
+            "Prefabs/RewardContainer|amount: TextMeshPro",
+
+            // The unit screen's items (Units.Awake)
+            "Prefabs/UnitItemPrefabSmall: UnitItem, UIButton, BoxCollider",
+            "Prefabs/UnitItemPrefabSmall|count: TextMeshPro", "Prefabs/UnitItemPrefabSmall|char: UISprite",
+            "Prefabs/UnitItemPrefabSmall|timer/bg/Label: TextMeshPro", "Prefabs/UnitItemPrefabSmall|timer/fill: UISprite",
+            "Prefabs/UnitItemPrefabSmall|costIcon: Visibility, UISprite", "Prefabs/UnitItemPrefabSmall|lock: Visibility",
+            "Prefabs/UnitItemPrefabSmall|unitInfo",
+            "Prefabs/UnitItemPrefabLarge: UnitItem, UIButton, BoxCollider",
+            "Prefabs/UnitItemPrefabLarge|count: TextMeshPro", "Prefabs/UnitItemPrefabLarge|char: UISprite",
+            "Prefabs/UnitItemPrefabLarge|timer/bg/Label: TextMeshPro", "Prefabs/UnitItemPrefabLarge|timer/fill: UISprite",
+            "Prefabs/UnitItemPrefabLarge|costIcon: Visibility, UISprite", "Prefabs/UnitItemPrefabLarge|lock: Visibility",
+            "Prefabs/UnitItemPrefabLarge|unitInfo",
+
             // Prefabs set in the inspector (not under Resources): "Inspector/<script>.<field>", assigned by MainScene.
+            // The particle effects ParticleManager pools (inspector fields)
+            "Effects/WarStrategyEffect: ParticleSystem", "Effects/BuildingDropEffect: ParticleSystem",
+            "Effects/ConstructEffect: ParticleSystem", "Effects/RefinerySmoke: ParticleSystem",
+            "Effects/Glimmer: ParticleSystem", "Effects/GlimmerBurst: ParticleSystem",
+
+            // The tutorial characters (ConversationManager.Characters: General, Zombie, Civilian)
+            "Characters/General: Animator", "Characters/Zombie: Animator", "Characters/Civilian: Animator",
+
             "Inspector/ShopManager.NewTag: UIAnchor",
             "Inspector/ShopManager.NewTag|glow: UISprite",
             "Inspector/ShopManager.NewTag|text: TextMeshPro",
+            // The defence building icon the attack view clones per defending building type
+            "Inspector/Attack.DefenceItem", "Inspector/Attack.DefenceItem|char: UISprite", "Inspector/Attack.DefenceItem|bg: UISprite",
+            "Inspector/Attack.DefenceItem|count: TextMeshPro",
+            // The moving troops on the map (Troops.CreateMovement clones one a movement)
+            "Inspector/Troops.TroopsMovementPrefab: LineRenderer, TweenLineRenderer, TroopsMove",
+            "Inspector/Troops.TroopsMovementPrefab|FigureOfWar: UISprite, TweenColor, TweenAlpha",
+            // The flying collect effects (CollectionPool clones forty of each; saved inactive, played from the pool)
+            "Inspector/CollectionManager.CollectMoneyPrefab!: UISprite, Rigidbody, Visibility, GotoTarget",
+            "Inspector/CollectionManager.CollectOilPrefab!: UISprite, Rigidbody, Visibility, GotoTarget",
+            "Inspector/CollectionManager.CollectFoodPrefab!: UISprite, Rigidbody, Visibility, GotoTarget",
+            "Inspector/CollectionManager.CollectXpPrefab!: UISprite, Rigidbody, Visibility, GotoTarget",
         };
+
+        /// <summary>
+        /// Inspector fields of scene objects: "path|Script.field = value", the value a scene path (the object, or its
+        /// component of the field's type), "prefab:resource path", "[path; path]" (a list; "[]" empty, as Unity's
+        /// serializer leaves an empty list) or a number.
+        /// </summary>
+        internal static readonly string[] SceneFields =
+        {
+            "Building|GridPlacer.Hides = [~/BaseView/ButtonObject]",
+            "~/LevelUp|LevelUpAnim.NewObjects = []",
+            "~/AttackScreen/BottomPanel/frame/grid/_item|AttackItemObject.img = ~/AttackScreen/BottomPanel/frame/grid/_item/char",
+            "MarkUX/ViewManager/Switcher/Shop|ShopView.Categories = MarkUX/ViewManager/Switcher/Shop/Categories",
+            "ParticleManager|ParticleManager.WarStrategyEffectPrefab = prefab:Effects/WarStrategyEffect",
+            "ParticleManager|ParticleManager.BuildingDropEffectPrefab = prefab:Effects/BuildingDropEffect",
+            "ParticleManager|ParticleManager.ConstructEffectPrefab = prefab:Effects/ConstructEffect",
+            "ParticleManager|ParticleManager.RefinerySmokePrefab = prefab:Effects/RefinerySmoke",
+            "ParticleManager|ParticleManager.GlimmerPrefab = prefab:Effects/Glimmer",
+            "ParticleManager|ParticleManager.GlimmerBurstPrefab = prefab:Effects/GlimmerBurst",
+            "Canvas/TutorialCanvas|ConversationManager.Characters = [prefab:Characters/General; prefab:Characters/Zombie; prefab:Characters/Civilian]",
+            "Canvas/TutorialCanvas|ConversationManager.IdleQuantityByCharacter = [3; 3; 3]",
+            "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2|ViewManager2.BaseInfoPopup = MarkUX/ViewManager/BaseInfoPopup",
+        };
+
+        /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>
+        internal static readonly string[] MessageRows = System.Linq.Enumerable.Range(0, 30).SelectMany(i => new[]
+        {
+            "Messages/" + i + "/bg", "Messages/" + i + "/time: TextMeshPro",
+            "Messages/" + i + "/inboxTemplate/new", "Messages/" + i + "/inboxTemplate/old",
+            "Messages/" + i + "/inboxTemplate/accept", "Messages/" + i + "/inboxTemplate/refuse",
+            "Messages/" + i + "/inboxTemplate/allianceIcon",
+            "Messages/" + i + "/inboxTemplate/subject: TextMeshPro", "Messages/" + i + "/inboxTemplate/message: TextMeshPro",
+        }).ToArray();
+
+        /// <summary>The atlases AtlasDictionary lists (blank UIAtlas art).</summary>
+        internal static readonly string[] Atlases = { "shopcontent", "unitportraits", "unitinfo1", "figuresofwar" };
 
         /// <summary>
         /// Inspector fields of the prefabs above that point into the prefab: "resource path|Script.field = child path"

@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Jalberel.Stubs.Server;
 using UnityEngine;
 using UnityPlayer;
+using WelveRix.Network;
 
 namespace Jalberel.Tests
 {
@@ -31,8 +36,13 @@ namespace Jalberel.Tests
 
         private static bool Start(string gameDataJson, Action<GameHub> prepareServer)
         {
+            StopRetryTimers();
+            // The earlier game's connection closes, and its replies still being parsed on the thread
+            // pool land in its own queue before the new scene takes the static one.
+            NetworkHandler.Instance?.SignalRConnector?.Disconnect();
+            Thread.Sleep(100);
             EngineLoop.Reset();
-            var server = GameServer.Reset(gameDataJson);
+            var server = GameServer.Start(gameDataJson: gameDataJson);
             prepareServer?.Invoke(server);
             // Client statics that outlive the scene, set back as JalberelGame.Restart does.
             GameStateManager.GameState = GameState.Loading;
@@ -42,14 +52,53 @@ namespace Jalberel.Tests
             return RunUntil(() => GameStateManager.GameState == GameState.Base, Program.FrameLimit);
         }
 
+        /// <summary>
+        /// A request still waiting from an earlier game would be sent again by its retry timer into
+        /// the next one, with a session the fresh server does not know.
+        /// </summary>
+        private static void StopRetryTimers()
+        {
+            foreach (var name in new[] { "_requestQueue", "_requestsWaitingForResponse" })
+            {
+                var field = typeof(ClientRequestQueue).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+                var items = (List<ClientQueueItem>)field.GetValue(null);
+                if (items == null)
+                {
+                    continue;
+                }
+                foreach (var item in items.ToList())
+                {
+                    item.Timer?.Dispose();
+                    item.Timer = null;
+                }
+            }
+            ClientRequestQueue.Initialize();
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds. Replies are parsed on the thread pool, so each frame
+        /// also leaves them a moment of real time, as a device's frame would.
+        /// </summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames = 600)
         {
-            return EngineLoop.RunUntil(condition, maxFrames, FrameTime);
+            for (var i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                RunFrames(1);
+            }
+            return condition();
         }
 
         public static void RunFrames(int count)
         {
-            EngineLoop.RunFrames(count, FrameTime);
+            for (var i = 0; i < count; i++)
+            {
+                EngineLoop.RunFrame(FrameTime);
+                Thread.Sleep(1);
+            }
         }
     }
 }

@@ -63,7 +63,8 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        private readonly List<Vector3> m_Positions = new List<Vector3>();
+        /// <summary>A new line has two points, as in Unity.</summary>
+        private readonly List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
         public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;

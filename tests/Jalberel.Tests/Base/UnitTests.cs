@@ -1,0 +1,90 @@
+using System.Linq;
+using Jalberel.Shared.Enums;
+using Jalberel.Stubs.Server;
+using Xunit;
+using static Jalberel.Tests.Base.BaseGame;
+
+namespace Jalberel.Tests.Base
+{
+    /// <summary>Units produced in the barracks (Units), cancelled (WarningPopup) and finished with gold (Button "unitSpeedUp").</summary>
+    public class UnitTests
+    {
+        /// <summary>Opens the barracks' unit screen and queues one soldier (10 food, 20 s) as the selector's build button does.</summary>
+        private static UnitItem ProduceSoldier()
+        {
+            var barrack = Building(GameObjectId.Barrack);
+            Units.Instance.OpenUnitProduction(barrack);
+            var item = UnityEngine.Object.FindObjectsOfType<UnitItem>().First(u => u.Data.ObjectId == GameObjectId.Soldier && u.Data.Id == 0);
+            Units.Instance.SelectSpecificUnit(item);
+            Units.Instance.QueueUnit();
+            var queued = Units.Instance.GetUnitsInCurrentBuilding().Single();
+            Assert.True(StartedGame.RunUntil(() => queued.Id > 0));
+            return UnityEngine.Object.FindObjectsOfType<UnitItem>().First(u => u.Data == queued);
+        }
+
+        [Fact]
+        public void ProducingASoldier_ChargesItsFoodAndSchedulesIt()
+        {
+            Assert.True(BaseGame.Start());
+            var soldier = ProduceSoldier();
+
+            var units = OnServer(soldier.Data.Id);
+            Assert.NotNull(units);
+            Assert.Equal((int)GameObjectId.Soldier, units.ObjectId);
+            Assert.Equal(Building(GameObjectId.Barrack).Item.Id, units.BuiltIn);
+            Assert.Equal(1, units.Count);
+            Assert.Equal(20, units.AvailableFrom - units.StartTime);
+            Assert.Equal(390, Own.GetResourceAmount(Currency.Food));
+            Assert.Equal(390f, ServerStored(GameObjectId.FoodSilo));
+        }
+
+        [Fact]
+        public void ProducingWithoutTheFood_IsRefused()
+        {
+            Assert.True(BaseGame.Start(data => StartingObject(data, GameObjectId.FoodSilo)["Storage"] = 5));
+            Units.Instance.OpenUnitProduction(Building(GameObjectId.Barrack));
+            var item = UnityEngine.Object.FindObjectsOfType<UnitItem>().First(u => u.Data.ObjectId == GameObjectId.Soldier);
+
+            Units.Instance.SelectSpecificUnit(item);
+            StartedGame.RunFrames(10);
+
+            Assert.Equal(LanguageManager.getText(2339), AlertText());
+            Assert.Empty(Units.Instance.GetUnitsInCurrentBuilding());
+            Assert.DoesNotContain(GameServer.Current.Log, l => l.Contains("/units"));
+        }
+
+        [Fact]
+        public void CancellingAProduction_RemovesItAndGivesHalfItsFoodBack()
+        {
+            Assert.True(BaseGame.Start());
+            var soldier = ProduceSoldier();
+            var id = soldier.Data.Id;
+
+            Tap(soldier.gameObject);
+            Units.Instance.ShowCancelUnitPopup();
+            WarningPopup.Instance.ConfirmCancelUnit();
+
+            Assert.True(StartedGame.RunUntil(() => OnServer(id) == null));
+            Assert.Equal(395, Own.GetResourceAmount(Currency.Food));
+            Assert.Equal(395f, ServerStored(GameObjectId.FoodSilo));
+            Assert.DoesNotContain(Own.WorldObjects, o => o.Id == id);
+        }
+
+        [Fact]
+        public void FinishingAProductionWithGold_TakesThePriceShown()
+        {
+            Assert.True(BaseGame.Start());
+            var soldier = ProduceSoldier();
+            StartedGame.RunFrames(40);
+            var speedUp = Init.Instance.UiObjectsRoot.FindChild("Unit/topSection/finishNow/unitSpeedUp");
+            var price = int.Parse(speedUp.FindChild("price").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.True(price > 0);
+
+            Click("unitSpeedUp", speedUp.gameObject);
+
+            Assert.True(StartedGame.RunUntil(() => OnServer(soldier.Data.Id).AvailableFrom <= GameServer.Current.NowSeconds));
+            Assert.Equal(100 - price, UserObject.MyUser.Gold);
+            Assert.Equal(100 - price, ServerUser.Gold);
+        }
+    }
+}

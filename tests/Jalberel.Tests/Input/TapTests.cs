@@ -1,0 +1,95 @@
+using System.Linq;
+using Jalberel.Shared.Enums;
+using UnityEngine;
+using Xunit;
+
+namespace Jalberel.Tests.Input
+{
+    /// <summary>
+    /// A tap on the world in the own base: UICamera hands it to InputManager (the fall-through receiver),
+    /// which casts a ray from the screen point and hands the press and click to the InputDetector of the
+    /// tagged collider hit (a building's Dragger, an obstacle's Obsticle), or, over nothing, clears the
+    /// selection.
+    /// </summary>
+    public class TapTests
+    {
+        private static PlayerBuildingObject Building(GameObjectId type)
+        {
+            return World.Instance.CurrentBase.BaseSceneObjects.OfType<PlayerBuildingObject>().First(b => b.Item.ObjectId == type);
+        }
+
+        private static GameObject Menu => Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject").gameObject;
+
+        private static void Start()
+        {
+            Assert.True(StartedGame.Start());
+            TapInput.FillSceneGaps();
+        }
+
+        [Fact]
+        public void TapOnABuildingOfTheOwnBase_SelectsItAndShowsItsMenu()
+        {
+            Start();
+            var farm = Building(GameObjectId.Farm);
+
+            TapInput.Tap(TapInput.OnScreen(farm));
+            // The menu, open since the start, closes and opens again with the building's buttons 0.3 s on.
+            StartedGame.RunFrames(15);
+
+            Assert.Same(farm.transform.FindChild("box/intersection"), InputManager.Instance.LastHitObject);
+            Assert.Same(farm, GridPlacer.Selected);
+            Assert.Equal(BuildingInteractionState.SelectionActive, GridPlacer.Instance.CurrentState);
+            Assert.True(Menu.activeSelf);
+            Assert.True(Menu.transform.Find("buttons/buildingInfo").gameObject.activeSelf);
+            Assert.True(Menu.transform.Find("buttons/buildingUpgradeWindow").gameObject.activeSelf);
+            Assert.False(Menu.transform.Find("buttons/buildingObstacle").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TapOnNothing_SelectsNothing_AndClearsASelection()
+        {
+            Start();
+            var farm = Building(GameObjectId.Farm);
+            var nothing = new Vector3(5f, 5f, 0f);
+
+            TapInput.Tap(nothing);
+            Assert.True(GridPlacer.Selected == null);
+
+            TapInput.Tap(TapInput.OnScreen(farm));
+            Assert.Same(farm, GridPlacer.Selected);
+            StartedGame.RunFrames(10);
+
+            TapInput.Tap(nothing);
+            Assert.True(GridPlacer.Selected == null);
+            Assert.Same(farm, GridPlacer.LastSelected);
+            Assert.Equal(BuildingInteractionState.Idle, GridPlacer.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void TapOnAnObstacle_SelectsItWithTheObstacleMenu()
+        {
+            Start();
+            var obstacle = World.Instance.CurrentBase.BaseSceneObjects.OfType<PlayerBuildingObject>().First(b => b.Item.IsObstacle());
+
+            TapInput.Tap(TapInput.OnScreen(obstacle));
+
+            Assert.Same(obstacle, GridPlacer.Selected);
+            Assert.True(obstacle.GridMesh.gameObject.activeSelf);
+            Assert.True(Menu.transform.Find("buttons/buildingObstacle").gameObject.activeSelf);
+            Assert.False(Menu.transform.Find("buttons/buildingInfo").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TapWhileTheInputIsLocked_ReachesNoHandler()
+        {
+            Start();
+            var farm = Building(GameObjectId.Farm);
+            Init.Instance.glLock();
+
+            TapInput.Tap(TapInput.OnScreen(farm));
+
+            Assert.True(GridPlacer.Selected == null);
+            Assert.NotEqual(BuildingInteractionState.Pressing, GridPlacer.Instance.CurrentState);
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System.Linq;
+using Assets.MarkUX.ViewModels.Models;
+using Assets.Script.Game.Managers;
+using Jalberel.Shared.Enums;
+using Jalberel.Shared.Handlers;
+using Jalberel.Shared.Services;
+using Jalberel.Stubs.Server;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Jalberel.Tests.Research
+{
+    /// <summary>Exploration through the exploration manager (the exploration view's button handler calls it), and achievement rewards.</summary>
+    public class ExplorationTests
+    {
+        private const int TaskId = 1;
+
+        private static string TaskPath => "/bases/" + World.Instance.CurrentBase.Id + "/exploration/" + TaskId;
+
+        private static JObject ServerTask => GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].Exploration
+            .OfType<JObject>().Single(t => (int)t["Id"] == TaskId);
+
+        private static int PatchCount => GameServer.Current.Log.Count(l => l == "PATCH " + TaskPath + " -> 200");
+
+        private static ExplorationTaskPresentation StartAndBeginExploration()
+        {
+            Assert.True(StartedGame.Start());
+            if (ExplorationManager.Instance.ExploreCollectButton == null) ExplorationManager.Instance.ExploreCollectButton = new GameObject("ExploreCollectButton");
+
+            var task = ExplorationManager.Instance.ExploreTasks.Single(t => t.Id == TaskId);
+            ExplorationManager.Instance.BeginExploration(task);
+            Assert.True(StartedGame.RunUntil(() => ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
+            return task;
+        }
+
+        [Fact]
+        public void BeginExploration_StartsTheTaskOnTheServerAndSchedulesItsReturn()
+        {
+            var task = StartAndBeginExploration();
+
+            Assert.Equal(1, PatchCount);
+            Assert.Equal(300, (long)ServerTask["AvailableFrom"] - (long)ServerTask["StartTime"]);
+            Assert.True(task.IsExploring);
+            Assert.False(task.IsCompleted);
+            var camp = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExploringCamp).First();
+            Assert.NotNull(camp.GetHudOfType(ProgressType.Explore));
+        }
+
+        [Fact]
+        public void CancelExploration_StopsTheTaskAndItsTimer()
+        {
+            var task = StartAndBeginExploration();
+            // The view's cancel button, on the selected task of the open view (its list is the manager's).
+            var view = ViewManager.Instance.Exploration;
+            SceneGaps.AddChildViews(view);
+            view.SetData(null);
+            view.ActiveTask = task;
+
+            view.Cancel();
+            // The return timer is dropped once the server's answer is applied.
+            Assert.True(StartedGame.RunUntil(() => !ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
+
+            Assert.Equal(2, PatchCount);
+            Assert.Equal(0, (long)ServerTask["StartTime"]);
+            Assert.False(task.IsExploring);
+            Assert.Equal(0, task.StartTime);
+        }
+
+        [Fact]
+        public void SpeedUpExploration_ChargesGoldAndCompletesTheTaskNow()
+        {
+            var task = StartAndBeginExploration();
+            int gold = UserObject.MyUser.Gold;
+            // The price the exploration view shows and hands on: from the seconds left.
+            var cost = ServiceLocator<IGameBalanceHandler>.Service.SpeedupCostNeverFree((int)task.AvailableFrom - Server.TimeStamp);
+
+            ExplorationManager.Instance.FinishNowExploration(TaskId, cost);
+            Assert.True(StartedGame.RunUntil(() => task.IsCompleted));
+            StartedGame.RunFrames(5);
+
+            Assert.Equal(2, PatchCount);
+            Assert.True(cost.Amount > 0);
+            Assert.Equal(gold - (int)cost.Amount, UserObject.MyUser.Gold);
+            Assert.Equal(UserObject.MyUser.Gold, GameServer.Current.State.Users[UserObject.MyUser.Id].Gold);
+            Assert.True(ExplorationManager.Instance.HasCompletedTasks);
+            Assert.True(ExplorationManager.Instance.ExploreCollectButton.activeSelf);
+        }
+
+        [Fact]
+        public void CollectExploration_AddsTheRewardOnce()
+        {
+            var task = StartAndBeginExploration();
+            var cost = ServiceLocator<IGameBalanceHandler>.Service.SpeedupCostNeverFree((int)task.AvailableFrom - Server.TimeStamp);
+            ExplorationManager.Instance.FinishNowExploration(TaskId, cost);
+            Assert.True(StartedGame.RunUntil(() => task.IsCompleted));
+            float metal = World.Instance.CurrentBase.GetResourceAmount(Currency.Metal);
+            // The exploration view's collect button, on the task picked in the open view (opening it gives the
+            // tasks the reward rows the collect animation shows).
+            var view = ViewManager.Instance.Exploration;
+            SceneGaps.AddChildViews(view);
+            SceneGaps.OpenView(ViewType.Exploration);
+            var row = new GameObject("task").AddComponent<MarkUX.Views.ListItem>();
+            row.Item = task;
+            view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { ListItem = row });
+
+            view.ClickExploreButtonSwitch(null);
+            Assert.True(StartedGame.RunUntil(() => PatchCount == 3));
+            // The reply reaches the client some frames after the server answered it.
+            Assert.True(StartedGame.RunUntil(() => World.Instance.CurrentBase.GetResourceAmount(Currency.Metal) != metal));
+            StartedGame.RunFrames(5);
+
+            Assert.True((bool)ServerTask["IsCollected"]);
+            Assert.Equal(metal + 80, World.Instance.CurrentBase.GetResourceAmount(Currency.Metal));
+            Assert.False(ExplorationManager.Instance.HasCompletedTasks);
+        }
+
+        [Fact]
+        public void CollectAchievementReward_AddsTheGoldOfACompletedTask()
+        {
+            Assert.True(StartedGame.Start());
+            var status = GameServer.Current.State.Users[UserObject.MyUser.Id].Achievements.OfType<JObject>()
+                .Single(s => (int)s["AchievementId"] == 1 && (int)s["Level"] == 1);
+            status["IsCompleted"] = true;
+            AchievementsManager.Instance.Initialize();
+            StartedGame.RunFrames(10);
+            int gold = UserObject.MyUser.Gold;
+
+            AchievementsManager.Instance.CollectReward(1, 1);
+            Assert.True(StartedGame.RunUntil(() => UserObject.MyUser.Gold == gold + 10));
+
+            Assert.Contains("GET /users/" + UserObject.MyUser.Id + "/achievements/1/collect/1 -> 200", GameServer.Current.Log);
+            Assert.True((bool)status["IsRewardClaimed"]);
+            Assert.Equal(gold + 10, GameServer.Current.State.Users[UserObject.MyUser.Id].Gold);
+        }
+    }
+}

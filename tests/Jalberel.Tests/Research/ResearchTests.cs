@@ -1,0 +1,143 @@
+using System.Linq;
+using Assets.Script.Game.Managers;
+using Assets.Script.Game.Research;
+using Jalberel.Shared.Enums;
+using Jalberel.Shared.Handlers.Modifiers;
+using Jalberel.Shared.Handlers.Modifiers.Models;
+using Jalberel.Shared.Models.Shared;
+using Jalberel.Shared.Services;
+using Jalberel.Stubs.Server;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Jalberel.Tests.Research
+{
+    /// <summary>Research through the research view's buttons, against the stand-in server.</summary>
+    public class ResearchTests
+    {
+        private const int SkillId = 1;
+
+        private static UserRecord ServerUser => GameServer.Current.State.Users[UserObject.MyUser.Id];
+
+        private static JObject ServerStatus => ServerUser.Research.OfType<JObject>().Single(s => (int)s["ResearchSkillId"] == SkillId);
+
+        private static float ServerMetal => GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].WorldObjects
+            .Where(o => o.ObjectId == (int)GameObjectId.Warehouse).Sum(o => o.Storage);
+
+        /// <summary>Selects the research center and opens its view, as the building's research button does.</summary>
+        private static ResearchView OpenResearchView()
+        {
+            var view = ViewManager.Instance.Research;
+            SceneGaps.AddChildViews(view);
+            SceneGaps.BindItems(view.ComponentSkills, () => view.Skills);
+            GridPlacer.Selected = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
+            SceneGaps.OpenView(ViewType.Research);
+            return view;
+        }
+
+        private static void BeginResearch(ResearchView view)
+        {
+            view.BeginResearchClick();
+            Assert.True(StartedGame.RunUntil(() => ResearchManager.Instance.GetStatusBySkillId(SkillId)?.IsResearching == true));
+        }
+
+        [Fact]
+        public void Start_LoadsResearchStatusExplorationTasksAndAchievementStatuses()
+        {
+            Assert.True(StartedGame.Start());
+
+            var user = UserObject.MyUser.Id;
+            var log = GameServer.Current.Log;
+            Assert.Contains("GET /users/" + user + "/research -> 200", log);
+            Assert.Contains("GET /bases/" + World.Instance.CurrentBase.Id + "/exploration -> 200", log);
+            Assert.Contains("GET /users/" + user + "/achievements -> 200", log);
+            Assert.NotNull(ResearchManager.Instance.Status);
+
+            // Rewards are read as the concrete reward their Type names.
+            var tasks = ExplorationManager.Instance.ExploreTasks;
+            Assert.Equal(new[] { 1, 2, 3 }, tasks.Select(t => t.Id));
+            var metal = Assert.IsType<SharedCurrencyReward>(tasks[0].Rewards.Single());
+            Assert.Equal(Currency.Metal, metal.Resource.Currency);
+            Assert.Equal(80, metal.Resource.Amount);
+            Assert.Equal(1, Assert.IsType<SharedCivilianReward>(tasks[1].Rewards.Single()).Count);
+
+            System.Collections.Generic.List<SharedAchievementTaskStatus> statuses = null;
+            AchievementsManager.Instance.GetAchievementTaskStatuses(s => statuses = s);
+            Assert.Equal(new[] { 1, 2 }, statuses.Where(s => s.AchievementId == 1).Select(s => s.Level).OrderBy(l => l));
+        }
+
+        [Fact]
+        public void BeginResearch_ChargesTheLevelCostAndCompletesWhenItsTimeIsUp()
+        {
+            Assert.True(StartedGame.Start());
+            var view = OpenResearchView();
+            float metal = World.Instance.CurrentBase.GetResourceAmount(Currency.Metal);
+
+            BeginResearch(view);
+
+            var center = World.Instance.CurrentBase.ResearchCenterId;
+            Assert.Contains("POST /research/" + center + "/skill/" + SkillId + " -> 200", GameServer.Current.Log);
+            Assert.True((bool)ServerStatus["IsResearching"]);
+            Assert.Equal(60, (long)ServerStatus["AvailableFrom"] - (long)ServerStatus["StartTime"]);
+            Assert.Equal(metal - 100, World.Instance.CurrentBase.GetResourceAmount(Currency.Metal));
+            Assert.Equal(metal - 100, ServerMetal);
+            Assert.Contains(ScheduleManager.Instance._queueItems, q => q.Id == (int)ScheduleType.Research && q.QueueItem.ItemId == SkillId);
+
+            // The scheduled completion raises the skill to level 1 after the level's 60 s.
+            Assert.True(StartedGame.RunUntil(() => ResearchManager.Instance.GetPointsBySkillId(SkillId) == 1, 65 * 30));
+            Assert.False(ResearchManager.Instance.GetStatusBySkillId(SkillId).IsResearching);
+        }
+
+        [Fact]
+        public void SpeedUpResearch_ChargesGoldCompletesNowAndAppliesTheModifier()
+        {
+            Assert.True(StartedGame.Start());
+            var view = OpenResearchView();
+            BeginResearch(view);
+            int gold = UserObject.MyUser.Gold;
+
+            view.SpeedUpClick();
+            Assert.True(StartedGame.RunUntil(() => ResearchManager.Instance.GetPointsBySkillId(SkillId) == 1));
+
+            Assert.Contains("PATCH /research/" + World.Instance.CurrentBase.ResearchCenterId + "/skill/" + SkillId + " -> 200", GameServer.Current.Log);
+            Assert.Equal(1, (int)ServerStatus["Points"]);
+            Assert.False((bool)ServerStatus["IsResearching"]);
+            Assert.True(UserObject.MyUser.Gold < gold);
+            Assert.Equal(ServerUser.Gold, UserObject.MyUser.Gold);
+            Assert.DoesNotContain(ScheduleManager.Instance._queueItems, q => q.Id == (int)ScheduleType.Research);
+            // Engineering level 1: buildings are built in 95 % of the time.
+            var modifiers = ServiceLocator<IModifierHandler>.Service;
+            var built = modifiers.Calculate(new ModifierKey(ModifierKeyEntityType.GameObject, (int)GameObjectId.Barrack, ModifierSource.Research), ModifierType.BuildTime, 100);
+            Assert.Equal(95f, built.ResultValue, 3);
+        }
+
+        /// <summary>Begin stays disabled, and a click sends nothing, without the metal or the research center level the level needs.</summary>
+        [Theory]
+        [InlineData("metal")]
+        [InlineData("building level")]
+        public void BeginResearch_IsRefusedWithoutTheResourcesOrTheBuildingLevel(string missing)
+        {
+            var data = JObject.Parse(ServerState.DefaultGameDataJson());
+            if (missing == "metal")
+            {
+                foreach (JObject o in data["StartingUser"]["WorldObjects"].Where(o => (int)o["ObjectId"] == (int)GameObjectId.Warehouse)) o["Storage"] = 50;
+            }
+            else
+            {
+                data["Assets"]["ResearchSkills"][SkillId.ToString()]["RequiredBuildingLevel"] = 2;
+            }
+
+            Assert.True(StartedGame.Start(data.ToString()));
+            var view = OpenResearchView();
+            float metal = World.Instance.CurrentBase.GetResourceAmount(Currency.Metal);
+
+            Assert.True(view.BeginResearchButton.Disabled);
+            view.BeginResearchClick();
+            StartedGame.RunFrames(30);
+
+            Assert.DoesNotContain(GameServer.Current.Log, l => l.StartsWith("POST /research/"));
+            Assert.Null(ResearchManager.Instance.GetStatusBySkillId(SkillId));
+            Assert.Equal(metal, World.Instance.CurrentBase.GetResourceAmount(Currency.Metal));
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using System.Linq;
+using Jalberel.Shared.Enums;
+using Jalberel.Stubs.Server;
+using MarkUX.Views;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+using static Jalberel.Shared.Globals;
+
+namespace Jalberel.Tests.Shop
+{
+    /// <summary>
+    /// The shop (ShopView) and buying gold (ShopView.Purchase → ShopManager → IAPManager), from the
+    /// started game against the server stand-in. The store stand-in answers unpaid; the receipt
+    /// validator refuses every receipt.
+    /// </summary>
+    public class ShopTests
+    {
+        /// <summary>
+        /// Opens the shop with the HUD's buttons (NguiToMarkuxBridge), on its gold packages or on its
+        /// categories. The transition-in event that the view switcher's animation raises in the
+        /// engine (ViewManager.TransitionInCompletedCallback: SetData, Setup) is raised here.
+        /// </summary>
+        private static ShopView OpenShop(bool packages)
+        {
+            var bridge = new GameObject("ShopBtn").AddComponent<NguiToMarkuxBridge>();
+            if (packages) bridge.SwitchToShopIap();
+            else bridge.SwitchToShop();
+            ViewManager.Instance.TransitionInCompletedCallback();
+            return ViewManager.Instance.Shop;
+        }
+
+        /// <summary>Selects a category as the markup's flow list does (item names 1-6).</summary>
+        private static void OpenCategory(ShopView shop, int id)
+        {
+            var item = new GameObject(id.ToString()).AddComponent<CustomFlowListItem>();
+            item.Name = id.ToString();
+            shop.OpenCategory(new CustomFlowListSelectionActionData { FlowListItem = item });
+        }
+
+        /// <summary>The markup's button of a shop row: its Name is the product id, or the row's 1-based index.</summary>
+        private static CustomButton Button(string name)
+        {
+            var button = new GameObject("button").AddComponent<CustomButton>();
+            button.Name = name;
+            return button;
+        }
+
+        private static int ServerGold()
+        {
+            return GameServer.Current.State.Users[UserObject.MyUser.Id].Gold;
+        }
+
+        private static string AlertText()
+        {
+            return GameObject.Find("UIParticleCamera/HUDAlerts/HUDMessageUI").GetComponent<TextMeshPro>().text;
+        }
+
+        private static void AssertNoGoldCredited(int gold)
+        {
+            Assert.False(Init.IsPurchasing);
+            Assert.Equal(gold, UserObject.MyUser.Gold);
+            Assert.Equal(gold, ServerGold());
+            Assert.DoesNotContain(GameServer.Current.Log, l => l.StartsWith("PATCH /users/"));
+            Assert.Empty(PendingRequestsManager.GetPendingRequests());
+        }
+
+        [Fact]
+        public void BuyingGold_WithTheStoreAsItIs_EndsUnpaid()
+        {
+            Assert.True(StartedGame.Start());
+            Assert.True(IAPManager.IsInitialized);
+            var gold = UserObject.MyUser.Gold;
+
+            ViewManager.Instance.Shop.Purchase(Button(Store.GooglePlayItems[0].Id));
+            StartedGame.RunFrames(30);
+
+            AssertNoGoldCredited(gold);
+            Assert.Equal(LanguageManager.getText(2949), AlertText());
+        }
+
+        [Fact]
+        public void BuyingGold_LetThroughByTheTest_IsRefusedByTheReceiptValidator()
+        {
+            Assert.True(StartedGame.Start());
+            var gold = UserObject.MyUser.Gold;
+
+            StandInStore.CompleteNextPurchaseForTest("{\"Store\":\"GooglePlay\",\"TransactionID\":\"GPA.1\",\"Payload\":\"{}\"}");
+            try
+            {
+                ViewManager.Instance.Shop.Purchase(Button(Store.GooglePlayItems[1].Id));
+            }
+            finally
+            {
+                StandInStore.ResetForTest();
+            }
+
+            StartedGame.RunFrames(30);
+
+            AssertNoGoldCredited(gold);
+            Assert.StartsWith("Purchase failed: ", AlertText());
+        }
+
+        [Fact]
+        public void Shop_ListsTheStoreItemsAndTheBuildingsOfEachTab()
+        {
+            Assert.True(StartedGame.Start());
+            var assets = GameServer.Current.State.GameData["Assets"];
+
+            var shop = OpenShop(true);
+            Assert.True(shop.IapView);
+            Assert.Equal(
+                assets["StoreItems"]["GooglePlay"].Select(i => (string)i["Id"]),
+                shop.ShopContentItems.Cast<Assets.MarkUX.ViewModels.Models.ShopIapPresentation>().Select(p => p.Type));
+
+            // Category ids 2-5 are the building tabs Production, Resources, Defences, Special.
+            var tabs = new[] { ShopTab.Production, ShopTab.Resources, ShopTab.Defences, ShopTab.Special };
+            for (var i = 0; i < tabs.Length; i++)
+            {
+                OpenCategory(shop, i + 2);
+
+                Assert.True(shop.ContentView);
+                Assert.Equal(tabs[i], shop.CurrentTab);
+                var defined = ((JObject)assets["Buildings"]).Properties()
+                    .Where(p => (int?)p.Value["ShopTab"] == (int)tabs[i] && !((bool?)p.Value["IsDisabled"] ?? false))
+                    .Select(p => (GameObjectId)int.Parse(p.Name)).OrderBy(id => id);
+                Assert.NotEmpty(defined);
+                Assert.Equal(defined, shop.ShopContentItems.Select(p => p.Type).OrderBy(id => id));
+            }
+        }
+
+        [Fact]
+        public void PickingABuilding_HandsItToTheGridPlacerToPlace()
+        {
+            Assert.True(StartedGame.Start());
+            var baseId = World.Instance.CurrentBase.Id;
+            var shop = OpenShop(false);
+            OpenCategory(shop, 2);
+            var index = shop.ShopContentItems.FindIndex(p => !p.Locked);
+            Assert.True(index >= 0);
+            var type = shop.ShopContentItems[index].Type;
+
+            shop.OnSelectionChanged(Button((index + 1).ToString()));
+
+            Assert.Equal(BuildingInteractionState.Placing, GridPlacer.Instance.CurrentState);
+            Assert.Equal(type, GridPlacer.Selected.Item.ObjectId);
+            Assert.Equal(0, GridPlacer.Selected.Item.Id);
+            Assert.Equal(baseId, GridPlacer.Selected.Item.BaseId);
+            Assert.DoesNotContain(GameServer.Current.Log, l => l.StartsWith("POST /bases/"));
+        }
+
+        [Fact]
+        public void PickingALockedBuilding_OnlyTellsWhyAndPlacesNothing()
+        {
+            Assert.True(StartedGame.Start());
+            var shop = OpenShop(false);
+            // Special: the barracks, one of which stands already, and only one is allowed (UnlocksOneAtLevels [1]).
+            OpenCategory(shop, 5);
+            var index = shop.ShopContentItems.FindIndex(p => p.Type == GameObjectId.Barrack);
+            var item = shop.ShopContentItems[index];
+            Assert.True(item.Locked);
+            Assert.False(item.ShowCost);
+
+            shop.OnSelectionChanged(Button((index + 1).ToString()));
+            StartedGame.RunFrames(5);
+
+            Assert.Equal(LanguageManager.getText(2902), AlertText());
+            Assert.NotEqual(BuildingInteractionState.Placing, GridPlacer.Instance.CurrentState);
+            Assert.DoesNotContain(GameServer.Current.Log, l => l.StartsWith("POST /bases/"));
+        }
+    }
+}

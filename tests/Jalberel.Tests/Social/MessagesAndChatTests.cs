@@ -1,0 +1,158 @@
+using System.Linq;
+using Jalberel.Shared.Enums;
+using Jalberel.Stubs.Server;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using Xunit;
+using static Jalberel.Tests.Social.Social;
+
+namespace Jalberel.Tests.Social
+{
+    public class MessagesAndChatTests
+    {
+        private static JObject Report(int id, int attackerId, string attackerName, int defenderId, long arrival)
+        {
+            JObject User(int userId, string name, int loot) => new JObject
+            {
+                ["Id"] = userId, ["Name"] = name, ["Xp"] = 30, ["AllianceId"] = 0, ["XpGained"] = 7,
+                ["Loot"] = new JArray(new JObject { ["Currency"] = (int)Currency.Oil, ["Amount"] = loot })
+            };
+            return new JObject
+            {
+                ["Id"] = id, ["AttackId"] = id, ["AttackType"] = 0, ["TargetBaseId"] = 2, ["TargetBaseOwnerUserId"] = defenderId,
+                ["AttackDepartureTime"] = arrival - 60, ["AttackArrivalTime"] = arrival,
+                ["AttackContext"] = new JObject
+                {
+                    ["Users"] = new JObject { [attackerId.ToString()] = User(attackerId, attackerName, 1234), [defenderId.ToString()] = User(defenderId, "Commander", -1234) },
+                    ["Alliances"] = new JArray(),
+                    ["SourceBase"] = new JObject { ["Id"] = 1, ["UserId"] = attackerId, ["Name"] = "Raider Camp" },
+                    ["TargetBase"] = new JObject { ["Id"] = 2, ["UserId"] = defenderId, ["Name"] = "Home" },
+                    ["AttackingUnits"] = new JArray(), ["DefendingUnits"] = new JArray(), ["DefendingBuildings"] = new JArray()
+                }
+            };
+        }
+
+        [Fact]
+        public void Reports_AreFetchedNewestFirst_PushedOnes_Added_AndOneOpensInTheSummary()
+        {
+            Start();
+            var me = UserObject.MyUser.Id;
+            State.Users[me].Reports.Add(Report(50, RaiderId, "Raider", me, 1000));
+            State.Users[me].Reports.Add(Report(51, RaiderId, "Raider", me, 2000));
+
+            Messages.Instance.GetReports();
+            RunUntil(() => Messages.Instance.Reports.Count == 2);
+            Assert.Contains("GET /reports -> 200", Log);
+            Assert.Equal(new[] { 51, 50 }, Messages.Instance.Reports.Select(r => r.Id));
+
+            GameServer.PushEvent(me, "POST", "/reports", Report(52, RaiderId, "Raider", me, 3000));
+            RunUntil(() => Messages.Instance.Reports.Count == 3);
+            Assert.Equal(52, Messages.Instance.Reports[0].Id);
+
+            Messages.Instance.OpenAttackReportScreen(Messages.Instance.Reports[0]);
+            Assert.Equal("Raider", Find("~/AttackSummary/attacker/player").GetComponent<TextMeshPro>().text);
+            Assert.Equal("Raider Camp", Find("~/AttackSummary/attacker/base").GetComponent<TextMeshPro>().text);
+            Assert.Equal("1,234", Find("~/AttackSummary/attacker/oilIcon/text").GetComponent<TextMeshPro>().text);
+        }
+
+        [Fact]
+        public void Messages_AreFetched_AndOneReadIsMarkedOnBothSides()
+        {
+            Start();
+            var me = State.Users[UserObject.MyUser.Id];
+            var id = State.NextMessageId();
+            me.Messages.Add(new JObject { ["Id"] = id, ["Type"] = 1, ["Content"] = "Supplies arrived", ["ToUserId"] = me.Id, ["SentTime"] = 4102444800, ["IsRead"] = false });
+
+            Messages.Instance.GetMessages();
+            RunUntil(() => Messages.Instance.Inbox.Any(m => m.Id == id));
+            Assert.Equal("Supplies arrived", Messages.Instance.Inbox[0].Content);
+            Assert.Single(Messages.Instance.Inbox, m => m.Content == "Welcome to Jalberel, commander!");
+
+            Messages.Instance.ReadMessage(id);
+            RunUntil(() => Messages.Instance.Inbox[0].IsRead);
+            Assert.Contains("GET /messages/" + id + " -> 200", Log);
+            Assert.True((bool)me.Messages.OfType<JObject>().Single(m => (int)m["Id"] == id)["IsRead"]);
+            Assert.False(Messages.Instance.Inbox[1].IsRead);
+        }
+
+        [Fact]
+        public void GlobalChat_IsFetched_ALineSent_AndAPushedLineShown()
+        {
+            Start();
+            State.Chat.Add(new JObject { ["Id"] = 900, ["UserId"] = RaiderId, ["UserName"] = "Raider", ["UserXp"] = 30, ["Text"] = "Anyone there?", ["Time"] = 1 });
+            AllianceObject().OpenSlider();
+            AllianceObject().OpenChat();
+            RunUntil(() => Chat.ChatMessages[0].Count == 1);
+            Assert.Equal("Raider", Row("globalChat", 0, "name"));
+            Assert.Equal("Anyone there?", Row("globalChat", 0, "msg"));
+
+            Find("~/Alliance/allianceSlider/slider/tabs/chat/InputField/input").GetComponent<UIInput>().value = "  Here!  ";
+            Chat.Instance.Submit();
+            RunUntil(() => Chat.ChatMessages[0].Count == 2);
+            Assert.Equal("Here!", (string)State.Chat.Last["Text"]);
+            Assert.Equal("Here!", Chat.ChatMessages[0][0].Text);
+            Assert.Null(Chat.ChatMessages[0][0].AllianceId);
+            Assert.Equal("Here!", Row("globalChat", 0, "msg"));
+
+            GameServer.PushEvent(UserObject.MyUser.Id, "POST", "/chat", new JObject { ["Id"] = 901, ["UserId"] = RaiderId, ["UserName"] = "Raider", ["Text"] = "Hi", ["Time"] = 2 });
+            RunUntil(() => Chat.ChatMessages[0].Count == 3);
+            Assert.Equal("Hi", Row("globalChat", 0, "msg"));
+        }
+
+        [Fact]
+        public void AnEmptyOrBlankChatLine_IsNotSent()
+        {
+            Start();
+            AllianceObject().OpenSlider();
+            AllianceObject().OpenChat();
+            RunUntil(() => Log.Contains("GET /chat -> 200"));
+            var input = Find("~/Alliance/allianceSlider/slider/tabs/chat/InputField/input").GetComponent<UIInput>();
+            foreach (var text in new[] { "", "   " })
+            {
+                input.value = text;
+                Chat.Instance.Submit();
+            }
+
+            StartedGame.RunFrames(30);
+            Assert.DoesNotContain(Log, l => l.StartsWith("POST /chat"));
+            Assert.Empty(State.Chat);
+        }
+
+        [Fact]
+        public void AllianceChat_IsFetched_ALineSentToTheAlliance_AndAMembersPushedLineShown()
+        {
+            Start(withEmbassy: true);
+            var id = CreateAlliance("Iron Wolves");
+            AsRaider("POST", "/alliances/" + id + "/members", new { UserId = RaiderId });
+            AsRaider("POST", "/alliances/" + id + "/chat", new { Text = "Reporting in" });
+            StartedGame.RunFrames(5);
+
+            AllianceObject().OpenSlider();
+            RunUntil(() => Log.Contains("GET /alliances/" + id + "/chat -> 200"));
+            RunUntil(() => Chat.ChatMessages[1].Count == 1);
+            Assert.Equal("Reporting in", Row("allianceChat", 0, "msg"));
+
+            Find("~/Alliance/allianceSlider/slider/tabs/chat/InputField/input").GetComponent<UIInput>().value = "Hold the bridge";
+            Chat.Instance.Submit();
+            RunUntil(() => Chat.ChatMessages[1].Count == 2);
+            Assert.Contains("POST /alliances/" + id + "/chat -> 200", Log);
+            Assert.Equal(new[] { "Reporting in", "Hold the bridge" }, State.AllianceChat[id].Select(m => (string)m["Text"]));
+            Assert.Equal(id, Chat.ChatMessages[1][0].AllianceId);
+            Assert.Equal("Hold the bridge", Row("allianceChat", 0, "msg"));
+
+            AsRaider("POST", "/alliances/" + id + "/chat", new { Text = "On my way" });
+            RunUntil(() => Chat.ChatMessages[1].Count == 3);
+            Assert.Equal("On my way", Row("allianceChat", 0, "msg"));
+        }
+
+        private static Assets.Script.Game.Alliance.AllianceObject AllianceObject()
+        {
+            return Assets.Script.Game.Alliance.AllianceObject.Instance;
+        }
+
+        private static string Row(string chat, int row, string label)
+        {
+            return Find("~/Alliance/allianceSlider/slider/tabs/chat/" + chat + "/" + row + "/" + label).GetComponent<TextMeshPro>().text;
+        }
+    }
+}

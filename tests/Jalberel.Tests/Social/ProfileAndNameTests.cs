@@ -1,0 +1,89 @@
+using System.Linq;
+using Jalberel.Shared.Enums;
+using MarkUX.Views;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using static Jalberel.Tests.Social.Social;
+
+namespace Jalberel.Tests.Social
+{
+    public class ProfileAndNameTests
+    {
+        private static T View<T>() where T : Component
+        {
+            return Find("MarkUX/ViewManager/Switcher").GetComponentInChildren<T>(true);
+        }
+
+        private static InputField Typed(string text)
+        {
+            var field = new GameObject("NameInput").AddComponent<InputField>();
+            field.Text = text;
+            return field;
+        }
+
+        [Fact]
+        public void Toplists_OfPlayersAndAlliances_AreFetchedRankedAndShown()
+        {
+            Start();
+            AsRaider("POST", "/alliances", new { Name = "Raiders", Text = "", RequiredLevel = 0, Type = (int)AllianceType.Open });
+            var highscore = View<HighscoreView>();
+            highscore.Setup();
+            RunUntil(() => HighscoreView.HighscoreList.Count == 2);
+            Assert.Contains("GET /toplist/players -> 200", Log);
+            Assert.Equal(new[] { "Raider", UserObject.MyUser.Name }, HighscoreView.HighscoreList.Select(h => h.ToplistItem.Name));
+            Assert.Equal(new[] { 1, 2 }, HighscoreView.HighscoreList.Select(h => h.ToplistItem.Rank));
+            Assert.True(highscore.ShowLevel);
+
+            highscore.TabSelectionChanged(new GameObject("tab").AddComponent<CustomButton>().With(b => b.Id = "AllianceButton"));
+            RunUntil(() => HighscoreView.HighscoreList.Count == 1);
+            Assert.Contains("GET /toplist/alliances -> 200", Log);
+            Assert.Equal("Raiders", HighscoreView.HighscoreList[0].ToplistItem.Name);
+            Assert.False(highscore.ShowLevel);
+        }
+
+        [Fact]
+        public void ChangingThePlayersName_IsSentAndShown_AndATooShortOneIsRefused()
+        {
+            Start();
+            var view = View<ChangePlayerNameView>();
+            view.InputValueChanged(Typed("ab"));
+            view.ButtonClick();
+            StartedGame.RunFrames(10);
+            Assert.DoesNotContain(Log, l => l.StartsWith("PATCH /users/"));
+
+            view.InputValueChanged(Typed("Warlord"));
+            view.ButtonClick();
+            RunUntil(() => Find("~/Level/playername").GetComponent<TextMeshPro>().text == "Warlord");
+            Assert.Contains("PATCH /users/" + UserObject.MyUser.Id + " -> 200", Log);
+            Assert.Equal("Warlord", State.Users[UserObject.MyUser.Id].Name);
+        }
+
+        [Fact]
+        public void ChangingTheBasesName_IsSentAndApplied_AndATooShortOneIsRefused()
+        {
+            Start();
+            var view = View<ChangeBaseNameView>();
+            var baseId = World.Instance.CurrentBase.Id;
+            view.InputValueChanged(Typed("Hq"));
+            view.ButtonClick();
+            StartedGame.RunFrames(10);
+            Assert.DoesNotContain(Log, l => l.StartsWith("PATCH /bases/"));
+
+            view.InputValueChanged(Typed("Fort Hope"));
+            view.ButtonClick();
+            RunUntil(() => World.Instance.CurrentBase.Name() == "Fort Hope");
+            Assert.Contains("PATCH /bases/" + baseId + " -> 200", Log);
+            Assert.Equal("Fort Hope", State.Bases[baseId].Name);
+        }
+    }
+
+    internal static class With_
+    {
+        public static T With<T>(this T item, System.Action<T> set)
+        {
+            set(item);
+            return item;
+        }
+    }
+}

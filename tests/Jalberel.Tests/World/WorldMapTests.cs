@@ -1,0 +1,266 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.MarkUX.ViewModels;
+using Jalberel.Shared.Enums;
+using Jalberel.Shared.Models.Dto;
+using Jalberel.Shared.Models.Util;
+using Jalberel.Stubs.Server;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Jalberel.Tests.WorldMap
+{
+    /// <summary>
+    /// The world map's jobs from the started game against the server stand-in: the bases of the areas
+    /// in view, the nearby bases with buildings, another base's popup, search, attacks and their
+    /// resolution, resource tiles (collect, return units).
+    /// </summary>
+    public class WorldMapTests
+    {
+        /// <summary>
+        /// StartedGame.Start after dropping what the last started game left in statics: the singletons
+        /// ("if (Instance == null) Instance = this" keeps the first scene's objects), the game state and
+        /// the started flag; without this, a second start in one process returns at once.
+        /// </summary>
+        private static bool Start(string gameDataJson = null)
+        {
+            foreach (var type in typeof(global::World).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
+                }
+            }
+
+            GameStateManager.GameState = GameState.Loading;
+            Init.IsGameStarted = false;
+            return StartedGame.Start(gameDataJson);
+        }
+
+        private static BaseRecord ServerBase(string name) => GameServer.Current.State.Bases.Values.Single(b => b.Name == name);
+        private static int Logged(string entry) => GameServer.Current.Log.Count(l => l == entry);
+        private static ClientBaseRepository Repository => WorldBaseManager.Instance.Repository;
+        private static BaseInfoPopup Popup => GameObject.Find("MarkUX/ViewManager/BaseInfoPopup").GetComponent<BaseInfoPopup>();
+
+        /// <summary>The bundled game data plus a radio tower (one movement at a time) and three soldiers at home.</summary>
+        private static string WithRadioTowerAndSoldiers()
+        {
+            var data = JObject.Parse(ServerState.DefaultGameDataJson());
+            data["Assets"]["Buildings"]["35"] = JObject.Parse("{ 'Id': 35, 'NameTextId': 1020, 'Category': 2, 'TileSize': { 'X': 2, 'Y': 2 }, 'MaxLevel': 1, 'Costs': [[], []], 'BuildTimes': [0, 10], 'InitialStorage': 0, 'Xp': [0, 2], 'Hitpoints': 200, 'UnlocksOneAtLevels': [1] }");
+            var objects = (JArray)data["StartingUser"]["WorldObjects"];
+            objects.Add(JObject.Parse("{ 'ObjectId': 35, 'Level': 1, 'X': 16, 'Y': 16 }"));
+            for (int i = 0; i < 3; i++) objects.Add(JObject.Parse("{ 'ObjectId': 80, 'Level': 1, 'X': 0, 'Y': 0 }"));
+            return data.ToString();
+        }
+
+        private static int SoldiersAtHome(BaseRecord home) =>
+            home.WorldObjects.Where(o => o.ObjectId == 80 && o.BaseId == home.Id && o.AvailableFrom <= GameServer.Current.NowSeconds).Sum(o => o.Count);
+
+        /// <summary>
+        /// What the popup's attack and occupy buttons call (BaseInfoPopup.AttackEnemyBase /
+        /// OccupyResourceTile): the attack planning view.
+        /// </summary>
+        private static void PlanAttackOn(BaseRecord target)
+        {
+            Attack.Instance.AttackFromBaseInteraction(target.Id);
+            Assert.True(StartedGame.RunUntil(() => Attack.Instance.IsInPlanningView));
+            StartedGame.RunFrames(40);
+        }
+
+        /// <summary>Picks soldiers as the unit buttons do (select() reads a raycast hit), then presses send.</summary>
+        private static ClientAttack SendSoldiers(int count)
+        {
+            var selected = (Dictionary<GameObjectId, int>)typeof(Attack).GetField("_selectedUnits", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Attack.Instance);
+            selected[GameObjectId.Soldier] = count;
+            Attack.Instance.apply();
+            Assert.True(StartedGame.RunUntil(() => Troops.OutgoingMovements.Any(m => m.AttackId > 0)));
+            return Troops.Attacks.Single();
+        }
+
+        [Fact]
+        public void TheAreasAroundTheCameraBringTheirBasesAndEachCallAsksForTheNeighboursNotYetFresh()
+        {
+            Assert.True(Start());
+            var raider = ServerBase("Raider Camp");
+            var tile = ServerBase("Metal field");
+            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) != null));
+
+            var cached = Repository.GetBasesInAreaFromCache(new Point(1, 1));
+            var otherBase = Assert.IsType<ClientPlayerBase>(cached.Single(b => b.Id == raider.Id));
+            Assert.Equal(BaseType.PlayerBase, otherBase.BaseType);
+            Assert.Equal("Raider", otherBase.UserName());
+            Assert.Equal(BaseType.MetalTile, Assert.IsType<ClientResourceTile>(cached.Single(b => b.Id == tile.Id)).BaseType);
+            Assert.DoesNotContain(cached, b => b.Id == global::World.Instance.CurrentBase.Id);
+
+            // The centre area is fresh after one call; its neighbours without bases are not, so a
+            // second call still asks for them.
+            List<ClientBaseArea> first = null, second = null;
+            Repository.GetClientBasesInAreas(new Point(1, 1), areas => first = areas);
+            Assert.True(StartedGame.RunUntil(() => first != null));
+            Repository.GetClientBasesInAreas(new Point(1, 1), areas => second = areas);
+            Assert.True(StartedGame.RunUntil(() => second != null));
+            Assert.NotEmpty(second);
+            Assert.DoesNotContain(second, a => a.Location.Equals(new Point(1, 1)));
+        }
+
+        [Fact]
+        public void ZoomingInFetchesTheNearbyBasesWithBuildingsIntoTheirPoolSlots()
+        {
+            Assert.True(Start());
+            var raider = ServerBase("Raider Camp");
+            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) != null));
+            var cached = Repository.GetBasesInAreaFromCache(new Point(1, 1)).Single(b => b.Id == raider.Id);
+            WorldBaseManager.Instance.SetupGround(cached);
+
+            List<ClientBase> bases = null;
+            var request = new GetBasesRequestData { Xpos = 155, Ypos = 105, Radius = 20, WithBuildings = true };
+            Repository.GetClientBasesInAreaWithBuildings(request, got => { bases = got; WorldBaseManager.Instance.ShowAllBases(got); });
+            Assert.True(StartedGame.RunUntil(() => bases != null));
+
+            Assert.Equal(1, Logged("GET /worlds/world1/bases -> 200"));
+            var shown = bases.Single(b => b.Id == raider.Id);
+            Assert.Equal(new[] { GameObjectId.GuardTower, GameObjectId.CommandCenter }, shown.WorldObjects.Select(o => o.ObjectId).OrderBy(id => id));
+            var slot = typeof(WorldBaseManager).GetMethod("GetPoolItemByClientBaseId", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(WorldBaseManager.Instance, new object[] { raider.Id });
+            Assert.Same(shown, ((WorldBasePoolItem)slot).ClientBase);
+        }
+
+        [Fact]
+        public void AnotherPlayersBaseOpensInTheEnemyPopupAndAMissingOneIsDropped()
+        {
+            Assert.True(Start());
+            var raider = ServerBase("Raider Camp");
+            var popup = Popup; // GameObject.Find no longer finds it once Close has hidden it
+
+            popup.OpenFromStrategy(Vector3.zero, raider.Id);
+            Assert.True(StartedGame.RunUntil(() => popup.EnemyBase.PlayerName == "Raider"));
+            Assert.Equal(1, Logged("GET /bases/" + raider.Id + " -> 200"));
+            Assert.Equal("Raider Camp", popup.EnemyBase.BaseName);
+            popup.Close();
+
+            // A base the server no longer has: the popup's icon is dropped from the map.
+            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) != null));
+            GameServer.Current.State.Bases.Remove(raider.Id);
+            popup.OpenFromStrategy(Vector3.zero, raider.Id);
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /bases/" + raider.Id + " -> 404") == 1));
+            // The failure is applied on a later step of the queue (0.1 s), not within a set number of frames.
+            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) == null));
+        }
+
+        [Fact]
+        public void SearchListsTheUsersWhoseNameMatches()
+        {
+            Assert.True(Start());
+            var root = Init.Instance.UiObjectsRoot.Find("Search");
+            var input = root.Find("InputField").GetComponent<UIInput>();
+            var panel = root.Find("list/bg_Search/draggablePanel").GetComponent<UIPanel>();
+            var search = root.GetComponent<Search>();
+            StartedGame.RunFrames(2);
+
+            input.value = "raid";
+            search.SearchFor();
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /search -> 200") == 1));
+            // The reply is applied on the queue's next 0.1 s step, not within a set number of frames.
+            Assert.True(StartedGame.RunUntil(() => panel.transform.Cast<Transform>().Any(t => t.gameObject.activeSelf)));
+
+            var rows = panel.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("name").GetComponent<TextMeshPro>().text).ToList();
+            Assert.True(rows.SequenceEqual(new[] { "Raider" }), string.Join("\n", EngineLoop.LoggedExceptions.Select(e => e.ToString()).Take(3)));
+        }
+
+        [Fact]
+        public void AnAttackIsRefusedWithoutUnitsAndOtherwiseSentAsATroopMovement()
+        {
+            Assert.True(Start(WithRadioTowerAndSoldiers()));
+            var raider = ServerBase("Raider Camp");
+            var home = GameServer.Current.State.Bases[global::World.Instance.CurrentBase.Id];
+            PlanAttackOn(raider);
+
+            Attack.Instance.apply();
+            StartedGame.RunFrames(10);
+            Assert.Equal(LanguageManager.getText(2818), GameObject.Find("UIParticleCamera/HUDAlerts/HUDMessageUI").GetComponent<TextMeshPro>().text);
+            Assert.Equal(0, Logged("POST /attacks -> 200"));
+            Assert.Empty(Troops.Attacks);
+
+            var attack = SendSoldiers(2);
+            var sent = (JObject)GameServer.Current.State.Attacks.Single();
+            Assert.Equal(attack.Id, (int)sent["Id"]);
+            Assert.Equal(raider.Id, (int)sent["TargetBaseId"]);
+            Assert.Equal(2, (int)sent["AttackingItems"]["80"]["Count"]);
+            Assert.Equal(1, SoldiersAtHome(home));
+            var movement = Troops.OutgoingMovements.Single(m => m.AttackId == attack.Id);
+            Assert.Equal(raider.Id, movement.TargetBase.Id);
+            Assert.Equal(home.Id, movement.SourceBase.Id);
+        }
+
+        [Fact]
+        public void AResolvedAttackOnABaseBringsTheSurvivorsHomeAndRefreshesBothBases()
+        {
+            Assert.True(Start(WithRadioTowerAndSoldiers()));
+            var raider = ServerBase("Raider Camp");
+            var home = GameServer.Current.State.Bases[global::World.Instance.CurrentBase.Id];
+            PlanAttackOn(raider);
+            var attack = SendSoldiers(3);
+            // The planning view fetched the target only if the areas had not yet brought it.
+            int fetched = Logged("GET /bases/" + raider.Id + " -> 200");
+
+            Assert.NotNull(Handlers.ResolveAttack(attack.Id));
+            Assert.True(StartedGame.RunUntil(() => !Troops.AllMovements.Any(m => m.AttackId == attack.Id)));
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /bases/" + raider.Id + " -> 200") > fetched && Logged("GET /bases/" + home.Id + "/units -> 200") == 1));
+            // The replies are applied on the queue's later steps (0.1 s each).
+            Assert.True(StartedGame.RunUntil(() => global::World.Instance.CurrentBase.WorldObjects.Any(o => o.SourceBaseId == raider.Id)));
+
+            Assert.Empty(Troops.Attacks);
+            Assert.Empty(GameServer.Current.State.Attacks);
+            Assert.Equal(1, Logged("GET /bases/" + home.Id + "/units -> 200"));
+            Assert.True(Logged("GET /users/" + home.UserId + "/storage -> 200") >= 2);
+            // The guard tower's 20 cannot kill a 40-hitpoint soldier: all three march home.
+            var returning = global::World.Instance.CurrentBase.WorldObjects.Where(o => o.ObjectId == GameObjectId.Soldier && o.SourceBaseId == raider.Id).ToList();
+            Assert.Equal(3, returning.Sum(o => o.Count));
+            Assert.True(returning.All(o => o.BaseId == home.Id && o.AvailableFrom > Server.TimeStamp));
+        }
+
+        [Fact]
+        public void AnOccupiedResourceTileIsCollectedIntoTheHomeStorageAndItsUnitsReturn()
+        {
+            Assert.True(Start(WithRadioTowerAndSoldiers()));
+            var tile = ServerBase("Metal field");
+            var popup = Popup; // GameObject.Find no longer finds it once the attack view has hidden it
+            var home = GameServer.Current.State.Bases[global::World.Instance.CurrentBase.Id];
+            PlanAttackOn(tile);
+            var attack = SendSoldiers(3);
+            int fetched = Logged("GET /bases/" + tile.Id + " -> 200");
+            Handlers.ResolveAttack(attack.Id);
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /bases/" + tile.Id + " -> 200") > fetched && !Troops.Attacks.Any()));
+            // The tile's and the home units' replies are applied on the queue's later steps (0.1 s each).
+            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(tile.Id).OccupationState != BaseOccupationState.None
+                && global::World.Instance.CurrentBase.WorldObjects.Any(o => o.BaseId == tile.Id)));
+            Assert.Equal(BaseOccupationState.Occupied, BaseInteractionPool.GetClientBaseByBaseId(tile.Id).OccupationState);
+            Assert.Equal(3, global::World.Instance.CurrentBase.WorldObjects.Where(o => o.BaseId == tile.Id).Sum(o => o.Count));
+
+            // Gathering for an hour: 1500 metal an hour, capped by three soldiers carrying 10 each.
+            GameServer.Current.Clock = () => System.DateTimeOffset.UtcNow.AddHours(1);
+            float metalBefore = home.WorldObjects.Where(o => GameServer.Current.State.StorageCurrency(o.ObjectId) == (int)Currency.Metal).Sum(o => o.Storage);
+            fetched = Logged("GET /bases/" + tile.Id + " -> 200");
+            popup.OpenFromStrategy(Vector3.zero, tile.Id);
+            // Shown once the reply is applied on a later step of the queue: the popup holds the fetched tile.
+            var shownBase = typeof(BaseInfoPopup).GetField("_clientBase", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /bases/" + tile.Id + " -> 200") > fetched && popup.Enabled && shownBase.GetValue(popup) is ClientResourceTile));
+            popup.CollectResources();
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /bases/" + tile.Id + "/collect -> 200") == 1));
+            Assert.Equal(metalBefore + 30, home.WorldObjects.Where(o => GameServer.Current.State.StorageCurrency(o.ObjectId) == (int)Currency.Metal).Sum(o => o.Storage));
+            Assert.Equal(970, tile.Storage[0].Amount);
+
+            BaseInteractionPool.GetBaseInteractionByBaseId(tile.Id).ReturnTroops();
+            Assert.True(StartedGame.RunUntil(() => Logged("PATCH /bases/" + tile.Id + "/units -> 200") == 1));
+            // The reply is applied on a later step of the queue (0.1 s).
+            Assert.True(StartedGame.RunUntil(() => global::World.Instance.CurrentBase.WorldObjects.Any(o => o.SourceBaseId == tile.Id)));
+            Assert.Empty(tile.WorldObjects);
+            Assert.Equal(0, tile.OccupationState);
+            var back = global::World.Instance.CurrentBase.WorldObjects.Where(o => o.ObjectId == GameObjectId.Soldier && o.SourceBaseId == tile.Id).ToList();
+            Assert.Equal(3, back.Sum(o => o.Count));
+            Assert.True(back.All(o => o.BaseId == home.Id));
+        }
+    }
+}
