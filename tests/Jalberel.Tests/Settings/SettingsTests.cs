@@ -14,12 +14,6 @@ namespace Jalberel.Tests.Settings
     /// </summary>
     public sealed class SettingsTests : IDisposable
     {
-        public SettingsTests()
-        {
-            // A static the start leaves at Base: without this, StartedGame.Start after an earlier test returns at once.
-            GameStateManager.GameState = GameState.Loading;
-        }
-
         public void Dispose()
         {
             Debugger.Publish = false;

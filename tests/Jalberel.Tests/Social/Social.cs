@@ -44,8 +44,6 @@ namespace Jalberel.Tests.Social
         /// <summary>Starts the game (with an embassy when the alliance editor is used) and fills the scene gaps.</summary>
         public static void Start(bool withEmbassy = false)
         {
-            // GameState is static: left at Base by an earlier test, StartedGame.Start would return at once.
-            GameStateManager.GameState = GameState.Loading;
             Assert.True(StartedGame.Start(withEmbassy ? EmbassyGameData() : null));
             foreach (var line in SceneGaps) Ensure(line);
             foreach (var chat in new[] { "globalChat", "allianceChat" })

@@ -22,8 +22,7 @@ namespace Jalberel.Tests.WorldMap
     {
         /// <summary>
         /// StartedGame.Start after dropping what the last started game left in statics: the singletons
-        /// ("if (Instance == null) Instance = this" keeps the first scene's objects), the game state and
-        /// the started flag; without this, a second start in one process returns at once.
+        /// ("if (Instance == null) Instance = this" keeps the first scene's objects) and the started flag.
         /// </summary>
         private static bool Start(string gameDataJson = null)
         {
@@ -35,7 +34,6 @@ namespace Jalberel.Tests.WorldMap
                 }
             }
 
-            GameStateManager.GameState = GameState.Loading;
             Init.IsGameStarted = false;
             return StartedGame.Start(gameDataJson);
         }
