@@ -19,7 +19,7 @@ namespace Jalberel.Tests
         public const float FrameTime = 1f / 30f;
 
         /// <summary>
-        /// Returns whether the game reached GameState.Base.
+        /// Returns whether the game reached GameState.Base and its loading bar filled.
         /// </summary>
         public static bool Start(string gameDataJson = null)
         {
@@ -49,7 +49,8 @@ namespace Jalberel.Tests
             MessageHub.Instance = null;
             UserObject.MyUser = null;
             MainScene.Build();
-            return RunUntil(() => GameStateManager.GameState == GameState.Base, Program.FrameLimit);
+            // The player acts once the loading bar is full, which marks the game started.
+            return RunUntil(() => GameStateManager.GameState == GameState.Base && Init.IsGameStarted, Program.FrameLimit);
         }
 
         /// <summary>
