@@ -16,6 +16,7 @@ namespace UnityPlayer
         {
             typeof(Init).Assembly,       // the client scripts
             typeof(GameObject).Assembly, // the engine and the outside assets
+            typeof(MainScene).Assembly,  // the host's own scene parts
         };
 
         /// <summary>
@@ -50,6 +51,14 @@ namespace UnityPlayer
 
             Dictionary<string, GameObject> prefabs = RegisterPrefabs();
             SetInspectorFields(objects, prefabs);
+            foreach (GameObject go in objects.Values.Concat(prefabs.Values))
+            {
+                FillSerializedObjects(go);
+            }
+            foreach (string line in SceneSpec.ButtonClicks)
+            {
+                AddButtonClick(line, objects);
+            }
 
             foreach (GameObject root in roots.Where(r => !hidden.Contains(r)))
             {
@@ -200,6 +209,38 @@ namespace UnityPlayer
         {
             GameObject go = value.StartsWith("prefab:", StringComparison.Ordinal) ? prefabs[value.Substring("prefab:".Length)] : objects[Expand(value)];
             return type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)go.GetComponent(type);
+        }
+
+        /// <summary>
+        /// As Unity's serializer loads a scene or prefab, a script's serialized field of a [Serializable] class (an
+        /// NGUI EventDelegate, ...) holds an instance, never null.
+        /// </summary>
+        private static void FillSerializedObjects(GameObject go)
+        {
+            foreach (MonoBehaviour script in go.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    Type type = field.FieldType;
+                    if (type.IsClass && type.IsSerializable && !type.IsArray && !type.IsGenericType && type != typeof(string)
+                        && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+                        && type.GetConstructor(Type.EmptyTypes) != null && field.GetValue(script) == null)
+                    {
+                        field.SetValue(script, Activator.CreateInstance(type));
+                    }
+                }
+            }
+        }
+
+        private static void AddButtonClick(string line, Dictionary<string, GameObject> objects)
+        {
+            string[] parts = line.Split('=', '|').Select(p => p.Trim()).ToArray();
+            string[] method = parts[2].Split('.');
+            GameObject button = objects[Expand(parts[0])];
+            GameObject target = objects[Expand(parts[1])];
+            Type type = ComponentType(method[0]);
+            Component script = target.GetComponent(type) ?? target.AddComponent(type);
+            (button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>()).onClick.Add(new EventDelegate((MonoBehaviour)script, method[1]));
         }
 
         private static Dictionary<string, GameObject> RegisterPrefabs()

@@ -32,12 +32,12 @@ namespace UnityPlayer
             "World/StrategyIcons",
             "Container#container",
             "Container/BaseGround",
-            "Container/BuildingContainer/Confirm/Cancel",
-            "Container/BuildingContainer/Confirm/Apply",
+            "Container/BuildingContainer/Confirm/Cancel: BuildingMoveActionClick",
+            "Container/BuildingContainer/Confirm/Apply: BuildingMoveActionClick",
             "Container/BuildingContainer/Carry: tk2dSprite",
             "Container/BuildingContainer/Building: PlayerBuildingObject, SelectedBuildingEffects",
             "Container/BuildingContainer/Building/idleIndicator",
-            "Container/BuildingContainer/Building/collectIcon: tk2dSprite, TweenScale",
+            "Container/BuildingContainer/Building/collectIcon: tk2dSprite, TweenScale, ResourceActionClick",
             "Container/BuildingContainer/Building/collectIconGlow: tk2dSprite",
             "Container/BuildingContainer/Building/civilians!: TweenSpecialScale",
             "Container/BuildingContainer/Building/civilians/label: tk2dTextMesh",
@@ -52,7 +52,7 @@ namespace UnityPlayer
             "Container/ObsticleContainer/Obsticle/grid: tk2dSprite",
             "Container/ObsticleContainer/Obsticle/grid_mesh: MeshRenderer, MeshFilter",
             "Container/ObsticleContainer/Obsticle/box/intersection: BoxCollider",
-            "Troops#troops: Troops",
+            "Troops#troops: Troops, TutorialAttackCreator",
             "Troops/selectionQuad",
             "Troops/MovementContainer",
             "Troops/Quad: MeshRenderer, TweenScale", // the movement target marker Troops clones
@@ -62,13 +62,15 @@ namespace UnityPlayer
             "UIParticleCamera/HUDAlerts/HUDMessageUI/Background: SpriteRenderer",
             "UIParticleCamera/ConquerScreen: ConquerScreenAnim",
             "UIParticleCamera/TutorialCharacters/ConversationSet/Character/Background: SpriteRenderer",
+            "UIParticleCamera/TutorialCharacters/ConversationSet/MouthLocator",
             "Canvas: Canvas, UiCanvas",
             // The tutorial's conversation (ConversationManager finds the press collider before its Awake hides it)
             "Canvas/TutorialCanvas: ConversationManager",
-            "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble: RectTransform",
+            "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble: RectTransform, UnityEngine.UI.Image",
             "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble/Text: UnityEngine.UI.Text",
             "Canvas/TutorialCanvas/ConversationUI/Panel/Bubble/TapToContinue: DOTweenAnimation",
             "Canvas/TutorialCanvas/PressCollider: PressCollider",
+            "Canvas/TutorialCanvas/TutorialFingerZoom", "Canvas/TutorialCanvas/TutorialFingerZoom/ArrowsIn!", "Canvas/TutorialCanvas/TutorialFingerZoom/ArrowsOut!",
             "NewWorldOrder: WorldBaseManager",
             "NewWorldOrder/Base0/Buildings",
             "NewWorldOrder/Base1/Buildings",
@@ -92,7 +94,7 @@ namespace UnityPlayer
             "ResearchManager: ResearchManager",
             "ExplorationManager: ExplorationManager",
             "LanguageManager: LanguageManager",
-            "TutorialManager: TutorialManager, TutorialInstanceMain",
+            "TutorialManager: TutorialManager, TutorialInstanceMain, TutorialBaseCreator",
             "Scrolling: Scrolling, InputManager",
             "Messages: Messages",
             "AlertsManager: AlertsManager",
@@ -346,7 +348,7 @@ namespace UnityPlayer
             "~/Player/viewAllianceBtn", "~/Player/inviteBtn",
 
             // The MarkUX views (ViewManager's inspector fields name them); the ViewPresenter is added after them
-            "MarkUX: Animation",
+            "MarkUX: Animation, UnityPlayer.ScreenTransitionEvents",
             "MarkUX/TintedBackground: UnityEngine.UI.Image",
             "MarkUX/ViewManager: ViewManager",
             "MarkUX/ViewManager/Switcher: CustomViewSwitcher",
@@ -458,7 +460,22 @@ namespace UnityPlayer
             "ParticleManager|ParticleManager.GlimmerBurstPrefab = prefab:Effects/GlimmerBurst",
             "Canvas/TutorialCanvas|ConversationManager.Characters = [prefab:Characters/General; prefab:Characters/Zombie; prefab:Characters/Civilian]",
             "Canvas/TutorialCanvas|ConversationManager.IdleQuantityByCharacter = [3; 3; 3]",
+            "Canvas/TutorialCanvas|ConversationManager.MouthLocator = UIParticleCamera/TutorialCharacters/ConversationSet/MouthLocator",
+            "TutorialManager|TutorialManager.BlockTutorial = false",
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2|ViewManager2.BaseInfoPopup = MarkUX/ViewManager/BaseInfoPopup",
+        };
+
+        /// <summary>
+        /// NGUI buttons' inspector onClick: "button path = target path|Script.Method"; the button gets its UIButton and
+        /// the target its script where missing.
+        /// </summary>
+        internal static readonly string[] ButtonClicks =
+        {
+            "~/BaseView/ButtonObject/buttons/buildingSpeedUp = ~/BaseView/ButtonObject/buttons/buildingSpeedUp|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingExplore = ~/BaseView/ButtonObject/buttons/buildingExplore|NguiToMarkuxBridge.SwitchToExplore",
+            "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
+            "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
+            "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
         };
 
         /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>

@@ -19,7 +19,7 @@ namespace Jalberel.Tests
         public const float FrameTime = 1f / 30f;
 
         /// <summary>
-        /// Returns whether the game reached GameState.Base and its loading bar filled.
+        /// Returns whether the game reached its own base, or the main tutorial, with its loading bar filled.
         /// </summary>
         public static bool Start(string gameDataJson = null)
         {
@@ -48,9 +48,13 @@ namespace Jalberel.Tests
             GameStateManager.GameState = GameState.Loading;
             MessageHub.Instance = null;
             UserObject.MyUser = null;
+            // A new process has no tutorial counted as completed yet.
+            TutorialTriggerConditions.CompletedMain = TutorialTriggerConditions.CompletedTrainUnits = false;
+            TutorialTriggerConditions.CompletedResearch = TutorialTriggerConditions.CompletedWorkers = false;
             MainScene.Build();
-            // The player acts once the loading bar is full, which marks the game started.
-            return RunUntil(() => GameStateManager.GameState == GameState.Base && Init.IsGameStarted, Program.FrameLimit);
+            // The player acts once the loading bar is full, which marks the game started: in the own base, or in the
+            // main tutorial that a new player's start enters.
+            return RunUntil(() => Init.IsGameStarted && (GameStateManager.GameState == GameState.Base || Assets.Tutorial.Scripts.TutorialManager.Instance.InTutorial), Program.FrameLimit);
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Jalberel.Tests.Base
         {
             Assert.True(BaseGame.Start(data => StartingObject(data, GameObjectId.Warehouse)["Storage"] = 50));
             ViewManager.Instance.SwitchView(ViewType.Shop, null);
-            ViewManager.Instance.TransitionInCompletedCallback();
+            StartedGame.RunFrames(15);
             var shop = ViewManager.Instance.Shop;
             // Category 2: the Production tab, where the farm (80 metal) is.
             var category = new UnityEngine.GameObject("2").AddComponent<CustomFlowListItem>();

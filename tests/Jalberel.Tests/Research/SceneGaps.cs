@@ -16,13 +16,13 @@ namespace Jalberel.Tests.Research
     internal static class SceneGaps
     {
         /// <summary>
-        /// ViewManager.SwitchView, then what the MarkUX switcher's transition-in-completed action calls in
-        /// Unity (ViewManager.TransitionInCompletedCallback: the view's SetData and Setup).
+        /// ViewManager.SwitchView, then frames until the screen's in-transition has ended (its end runs the
+        /// view's SetData and Setup).
         /// </summary>
         public static void OpenView(ViewType type)
         {
             ViewManager.Instance.SwitchView(type);
-            ViewManager.Instance.TransitionInCompletedCallback();
+            StartedGame.RunFrames(15);
         }
 
         /// <summary>Binds a list view's Items to a list the view holds, as Items="{...}" in the view's XML does.</summary>

@@ -20,15 +20,14 @@ namespace Jalberel.Tests.Shop
     {
         /// <summary>
         /// Opens the shop with the HUD's buttons (NguiToMarkuxBridge), on its gold packages or on its
-        /// categories. The transition-in event that the view switcher's animation raises in the
-        /// engine (ViewManager.TransitionInCompletedCallback: SetData, Setup) is raised here.
+        /// categories, and lets the screen's in-transition end (its end runs SetData and Setup).
         /// </summary>
         private static ShopView OpenShop(bool packages)
         {
             var bridge = new GameObject("ShopBtn").AddComponent<NguiToMarkuxBridge>();
             if (packages) bridge.SwitchToShopIap();
             else bridge.SwitchToShop();
-            ViewManager.Instance.TransitionInCompletedCallback();
+            StartedGame.RunFrames(15);
             return ViewManager.Instance.Shop;
         }
 

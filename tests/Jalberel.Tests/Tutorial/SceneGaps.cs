@@ -1,12 +1,11 @@
 using System;
-using System.Linq;
 using UnityEngine;
 
 namespace Jalberel.Tests.Tutorial
 {
     /// <summary>
-    /// Scene objects the tutorial reaches that the stand-in scene lacks (listed in /tmp/scenegaps2.md under
-    /// TUTORIAL). Each is added only where missing; once the scene has them, this file goes.
+    /// The markup views the tutorial reaches (MarkUX makes them from the views' XML, which the stand-in scene does
+    /// not read). Each is added only where missing.
     /// </summary>
     internal static class SceneGaps
     {
@@ -34,43 +33,9 @@ namespace Jalberel.Tests.Tutorial
             return current;
         }
 
-        /// <summary>The building menu's add-worker button (Button: its press animation and action, IncreaseWorkersSequence1_2).</summary>
-        internal static void FillWorkersTutorial()
+        /// <summary>Views the markup registers by SaveKey (CustomView.UpdateLayout), and the exploration view's children.</summary>
+        internal static void FillMarkupViews()
         {
-            var plus = Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus").gameObject;
-            if (plus.GetComponent<global::Button>() == null) plus.AddComponent<global::Button>();
-            FillConversation();
-        }
-
-        /// <summary>The speech bubble's parts and the character's mouth locator (ConversationManager.RevealText, RevealTapToNext).</summary>
-        private static void FillConversation()
-        {
-            Ensure("Canvas/TutorialCanvas/ConversationUI/Panel/Bubble/TapToContinue", typeof(DG.Tweening.DOTweenAnimation));
-            Ensure("Canvas/TutorialCanvas/ConversationUI/Panel/Bubble", typeof(UnityEngine.UI.Image));
-            var conversation = Assets.Tutorial.Scripts.ConversationManager.Instance;
-            if (conversation.MouthLocator == null)
-                conversation.MouthLocator = Ensure("UIParticleCamera/TutorialCharacters/ConversationSet/MouthLocator").transform;
-        }
-
-        internal static void FillMainTutorial()
-        {
-            Ensure("Canvas/TutorialCanvas/TutorialFingerZoom");
-            Ensure("Canvas/TutorialCanvas/TutorialFingerZoom/ArrowsIn").SetActive(false);
-            Ensure("Canvas/TutorialCanvas/TutorialFingerZoom/ArrowsOut").SetActive(false);
-            FillConversation();
-            // The HUD's shop button (UIButton, its inspector onClick: NguiToMarkuxBridge.SwitchToShop).
-            var shopButton = UiUser.Instance.UiShop;
-            if (shopButton.GetComponent<UIButton>() == null)
-                shopButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(shopButton.AddComponent<NguiToMarkuxBridge>(), "SwitchToShop"));
-            // The building template's collect icon (ResourceActionClick: the tap collects the building's resources).
-            foreach (var building in World.Instance.CurrentBase.BaseSceneObjects)
-            {
-                var icon = building.transform.Find("collectIcon");
-                if (icon != null && icon.GetComponent<ResourceActionClick>() == null) icon.gameObject.AddComponent<ResourceActionClick>();
-            }
-            Ensure("Troops", typeof(Assets.Tutorial.Scripts.TutorialAttackCreator));
-            Ensure("TutorialManager", typeof(Assets.Tutorial.Scripts.TutorialBaseCreator));
-            // Views the markup registers by SaveKey (CustomView.UpdateLayout); the markup is not in the scene.
             EnsureViewReference("ConquerAbandonedBase", "MarkUX/ViewManager/BaseInfoPopup/ConquerAbandonedBase");
             EnsureViewReference("ConquerAbandonedBaseButton", "MarkUX/ViewManager/BaseInfoPopup/ConquerAbandonedBase/Button");
             var nameView = ViewManager.Instance.ChangePlayerName;
@@ -78,9 +43,29 @@ namespace Jalberel.Tests.Tutorial
             EnsureViewReference("ChangePlayerNameInput", namePath + "Input", null, null, typeof(MarkUX.Views.InputField), typeof(UnityEngine.UI.InputField));
             EnsureViewReference("ChangePlayerNameButton", namePath + "ConfirmButton", nameView, "ButtonClick");
             EnsureViewReference("Special", "MarkUX/ViewManager/Switcher/Shop/Categories/Special");
-            // The building menu's NGUI repair button (its inspector onClick: GridPlacer.repairit).
-            var repair = Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/buildingRepair").gameObject;
-            if (repair.GetComponent<UIButton>() == null) repair.AddComponent<UIButton>().onClick.Add(new EventDelegate(GridPlacer.Instance, "repairit"));
+            // The exploration view's markup children, and its explore button (also its finish-now button while a task
+            // runs), whose Click runs ClickExploreButtonSwitch.
+            var exploration = ViewManager.Instance.Exploration;
+            Research.SceneGaps.AddChildViews(exploration);
+            EnsureViewReference("ExploreButton", "MarkUX/ViewManager/Switcher/Exploration/ExploreButtonEnabled", exploration, "ClickExploreButtonSwitch");
+            EnsureViewReference("FinishExploreButton", "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton", exploration, "ClickExploreButtonSwitch");
+        }
+
+        /// <summary>
+        /// The shop's item views, as the markup's list makes one for each entry of ShopContentItems: a CustomButton
+        /// named by its 1-based index, registered under the item's name, whose Click runs ShopView.OnSelectionChanged,
+        /// with its ContentContainer/Item_BG.
+        /// </summary>
+        internal static void FillShopItems()
+        {
+            var shop = ViewManager.Instance.Shop;
+            for (int i = 0; i < shop.ShopContentItems.Count; i++)
+            {
+                var name = shop.ShopContentItems[i].Name;
+                var item = EnsureViewReference(name, "MarkUX/ViewManager/Switcher/Shop/Content/" + name, shop, "OnSelectionChanged");
+                item.GetComponent<MarkUX.Views.CustomButton>().Name = (i + 1).ToString();
+                Ensure("MarkUX/ViewManager/Switcher/Shop/Content/" + name + "/ContentContainer/Item_BG", typeof(RectTransform));
+            }
         }
 
         /// <summary>

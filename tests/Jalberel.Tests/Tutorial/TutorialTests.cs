@@ -37,21 +37,6 @@ namespace Jalberel.Tests.Tutorial
         }
 
         /// <summary>
-        /// What FinishInitialization and Init.Finished do for a new player when the scene does not block the
-        /// tutorial (TutorialManager.BlockTutorial is an inspector value).
-        /// </summary>
-        private static void BeginMainTutorial()
-        {
-            SceneGaps.FillMainTutorial();
-            TutorialManager.Instance.BlockTutorial = false;
-            TutorialTriggerConditions.GetCompletedTutorials();
-            Assert.False(TutorialTriggerConditions.CompletedMain);
-            TutorialManager.Instance.InTutorial = true;
-            TutorialInstanceMain.Instance.Initialize();
-            TutorialManager.Instance.PlaySequence(-1);
-        }
-
-        /// <summary>
         /// Plays the current tutorial on: waits for the step's input block to lapse, then taps what the step
         /// waits for (the press collider, else the newest mirrored button), until <paramref name="done"/>.
         /// Returns the steps played, in order.
@@ -72,7 +57,14 @@ namespace Jalberel.Tests.Tutorial
                 StartedGame.RunUntil(() => seen() | !TutorialManager.BlockInput, 300);
                 if (done() || TutorialManager.Instance.CurrentSequence != step) continue;
 
+                if (step is TutorialSequence1_7)
+                {
+                    ZoomIntoBase();
+                    continue;
+                }
                 if (step is TutorialSequence3_0) TypeName("Wolfgang");
+                if (step is TutorialSequence3_9) SceneGaps.FillShopItems();
+                if (step is TutorialSequence4_9) TapFirstTaskPin();
                 var button = MirroredButtonsManager.MirroredButtons.LastOrDefault(b => b != null);
                 if (PressCollider.Instance.gameObject.activeSelf) PressCollider.Instance.OnPointerClick(null);
                 else if (button != null) button.OnPointerClick(null);
@@ -83,6 +75,30 @@ namespace Jalberel.Tests.Tutorial
             return steps;
         }
 
+        /// <summary>Spreads two fingers apart (Scrolling zooms in) until the camera has come down from the map into the base.</summary>
+        private static void ZoomIntoBase()
+        {
+            float spread = 50f;
+            StartedGame.RunUntil(() =>
+            {
+                spread += 10f;
+                UnityEngine.Input.SetTouches(
+                    new Touch { fingerId = 0, position = new Vector2(400 - spread, 300), phase = TouchPhase.Moved },
+                    new Touch { fingerId = 1, position = new Vector2(400 + spread, 300), phase = TouchPhase.Moved });
+                return JalberelGame.GameState != GameState.Map;
+            }, 600);
+            UnityEngine.Input.SetTouches();
+        }
+
+        /// <summary>Taps the pin of the first task still to explore: the markup's task list hands its item to OnSelectionChanged.</summary>
+        private static void TapFirstTaskPin()
+        {
+            var view = ViewManager.Instance.Exploration;
+            var pin = new GameObject("pin").AddComponent<MarkUX.Views.CustomListItem>();
+            pin.Item = view.ExploreTasks.First(t => !t.IsCollected);
+            view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { List = view.TaskList, ListItem = pin });
+        }
+
         /// <summary>Types into the name input: the markup's ValueChanged binding calls the view's InputValueChanged.</summary>
         private static void TypeName(string name)
         {
@@ -91,13 +107,16 @@ namespace Jalberel.Tests.Tutorial
             ViewManager.Instance.ChangePlayerName.InputValueChanged(input);
         }
 
-        [Fact(Skip = "Scene gaps (/tmp/scenegaps2.md, TUTORIAL): the step 3_9 waits for the shop's \"Radio Tower\" item view; the shop's transition-in never runs its Setup")]
+        [Fact]
         public void MainTutorial_PlaysFromItsFirstStepToItsLast_AndIsMarkedPlayed()
         {
+            // A new player's start enters the main tutorial (FinishInitialization, then Init.Finished plays its first step).
             Assert.True(StartedGame.Start(NewPlayerData()));
-            Assert.False(PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.Main.ToString()));
-            BeginMainTutorial();
+            Assert.True(TutorialManager.Instance.InTutorial);
+            Assert.False(TutorialTriggerConditions.CompletedMain);
+            Assert.True(StartedGame.RunUntil(() => TutorialManager.Instance.CurrentSequence != null));
             Assert.IsType<TutorialSequence1_1>(TutorialManager.Instance.CurrentSequence);
+            SceneGaps.FillMarkupViews();
 
             var steps = PlayThrough(() => !TutorialManager.Instance.InTutorial);
 
@@ -112,7 +131,7 @@ namespace Jalberel.Tests.Tutorial
         private static PlayerBuildingObject PlaceNewBuilding()
         {
             new GameObject("ShopBtn").AddComponent<NguiToMarkuxBridge>().SwitchToShop();
-            ViewManager.Instance.TransitionInCompletedCallback();
+            StartedGame.RunFrames(15);
             var shop = ViewManager.Instance.Shop;
             var category = new GameObject("2").AddComponent<MarkUX.Views.CustomFlowListItem>();
             category.Name = "2";
@@ -133,7 +152,6 @@ namespace Jalberel.Tests.Tutorial
             Assert.False(TutorialManager.Instance.InTutorial);
             Assert.True(World.Instance.CurrentBase.GetFreeCivilians() > 1);
             var baseId = World.Instance.CurrentBase.Id;
-            SceneGaps.FillWorkersTutorial();
 
             var first = PlaceNewBuilding();
 
