@@ -87,6 +87,8 @@ namespace UnityPlayer
 
             var init = objects["Init"].GetComponent<Init>();
             init.mainCamera = objects["Main Camera"].GetComponent<Camera>();
+            // The world camera looks straight down on the ground.
+            init.mainCamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
             init.uiCamera = objects[SceneSpec.UiRoot].GetComponent<Camera>();
 
             // The loading bar is a filled sprite (Init.SetLoading starts it half filled); the load screen fades with a
@@ -170,7 +172,9 @@ namespace UnityPlayer
             string value = line.Substring(eq + 1).Trim();
             Component script = objects[path].GetComponent(ComponentType(target[0]));
             FieldInfo field = script.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-            Type type = field.FieldType;
+            // An engine or asset component's serialized value may be a property (TextMeshPro.text).
+            PropertyInfo property = field == null ? script.GetType().GetProperty(target[1]) : null;
+            Type type = field != null ? field.FieldType : property.PropertyType;
             object result;
             if (value.StartsWith("[", StringComparison.Ordinal))
             {
@@ -192,6 +196,10 @@ namespace UnityPlayer
                     result = list;
                 }
             }
+            else if (type == typeof(LayerMask))
+            {
+                result = (LayerMask)int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+            }
             else if (type.IsPrimitive || type == typeof(string))
             {
                 result = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
@@ -201,7 +209,8 @@ namespace UnityPlayer
                 result = Reference(value, type, objects, prefabs);
             }
 
-            field.SetValue(script, result);
+            if (field != null) field.SetValue(script, result);
+            else property.SetValue(script, result);
         }
 
         /// <summary>A scene object ("path") or a registered prefab ("prefab:path"), or its component of the type.</summary>

@@ -11,15 +11,6 @@ namespace Jalberel.Tests.Input
     {
         public static void Tap(Vector3 screenPoint)
         {
-            var input = InputManager.Instance.GetComponent<Camera>();
-            var main = Init.Instance.mainCamera;
-            if (input != main)
-            {
-                // The camera FillSceneGaps added stays where the main camera is.
-                input.transform.position = main.transform.position;
-                input.transform.rotation = main.transform.rotation;
-                input.orthographicSize = main.orthographicSize;
-            }
             UnityEngine.Input.mousePosition = screenPoint;
             UnityEngine.Input.SetMouseButton(0, true);
             StartedGame.RunFrames(2);
@@ -37,40 +28,6 @@ namespace Jalberel.Tests.Input
             var camera = Init.Instance.mainCamera.transform;
             camera.position = new Vector3(box.bounds.center.x, camera.position.y, box.bounds.center.z);
             return Init.Instance.mainCamera.WorldToScreenPoint(box.bounds.center);
-        }
-
-        /// <summary>
-        /// What the main scene holds in Unity but the host's scene (stubs/UnityPlayer/SceneSpec.cs) lacks yet,
-        /// added only where missing (listed under INPUT in /tmp/scenegaps2.md): the world camera looking down on
-        /// the ground, which InputManager casts its rays from (it sits on that camera in the scene:
-        /// GetComponent&lt;Camera&gt;()), the base view's layer mask set in its inspector, and on each building's
-        /// and obstacle's collider (box/intersection) its tag and its input handler (Dragger, Obsticle).
-        /// </summary>
-        public static void FillSceneGaps()
-        {
-            var input = InputManager.Instance;
-            var main = Init.Instance.mainCamera;
-            if (main.transform.forward.y > -0.99f)
-            {
-                main.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            }
-            if (input.GetComponent<Camera>() == null)
-            {
-                var camera = input.gameObject.AddComponent<Camera>();
-                camera.enabled = false;
-                camera.orthographic = main.orthographic;
-            }
-            foreach (var building in Object.FindObjectsOfType<PlayerBuildingObject>())
-            {
-                var box = building.transform.FindChild("box/intersection");
-                if (box == null || box.GetComponent<InputDetector>() != null) continue;
-                bool obstacle = building.name.Contains("Obsticle") || (building.Item != null && building.Item.IsObstacle());
-                box.gameObject.tag = obstacle ? "obstacle" : "building";
-                if (obstacle) box.gameObject.AddComponent<Obsticle>();
-                else box.gameObject.AddComponent<Dragger>();
-                if (input.baseViewLayerMask == 0) input.baseViewLayerMask = 1 << box.gameObject.layer;
-            }
-            StartedGame.RunFrames(1);
         }
     }
 }

@@ -23,7 +23,6 @@ namespace Jalberel.Tests.Input
         private static void Start()
         {
             Assert.True(StartedGame.Start());
-            TapInput.FillSceneGaps();
         }
 
         [Fact]
