@@ -2,6 +2,7 @@
 // start objects with the components and inspector-set fields that the start path reads. No scene file
 // is read: the objects are those of SceneSpec, named as the client looks them up.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -58,6 +59,14 @@ namespace UnityPlayer
             foreach (string line in SceneSpec.ButtonClicks)
             {
                 AddButtonClick(line, objects);
+            }
+            foreach (string path in SceneSpec.MarkupViews)
+            {
+                AddChildViews(objects[path].GetComponent<MarkUX.View>());
+            }
+            foreach (string line in SceneSpec.MarkupItems)
+            {
+                BindItems(line, objects);
             }
 
             foreach (GameObject root in roots.Where(r => !hidden.Contains(r)))
@@ -239,6 +248,49 @@ namespace UnityPlayer
                     }
                 }
             }
+        }
+
+        private static void AddChildViews(MarkUX.View view)
+        {
+            foreach (FieldInfo field in view.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (!typeof(MarkUX.View).IsAssignableFrom(field.FieldType) || field.GetValue(view) != null) continue;
+                var child = new GameObject(field.Name);
+                child.transform.SetParent(view.transform);
+                var childView = (MarkUX.View)child.AddComponent(field.FieldType);
+                childView.Id = field.Name;
+                field.SetValue(view, childView);
+            }
+        }
+
+        private static void BindItems(string line, Dictionary<string, GameObject> objects)
+        {
+            string[] parts = line.Split('|', '=').Select(p => p.Trim()).ToArray();
+            MarkUX.View view = objects[parts[0]].GetComponent<MarkUX.View>();
+            var list = (MarkUX.Views.UnsortedList)view.GetType().GetField(parts[1]).GetValue(view);
+            FieldInfo items = view.GetType().GetField(parts[2]);
+            list.Items = new BoundItems(() => (IEnumerable)items.GetValue(view));
+        }
+
+        /// <summary>A list's Items as its binding shows them: the view's list as it is when read.</summary>
+        private sealed class BoundItems : IReadOnlyList<object>
+        {
+            private readonly Func<IEnumerable> _items;
+
+            public BoundItems(Func<IEnumerable> items)
+            {
+                _items = items;
+            }
+
+            private List<object> Current => _items().Cast<object>().ToList();
+
+            public object this[int index] => Current[index];
+
+            public int Count => Current.Count;
+
+            public IEnumerator<object> GetEnumerator() => Current.GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
 
         private static void AddButtonClick(string line, Dictionary<string, GameObject> objects)

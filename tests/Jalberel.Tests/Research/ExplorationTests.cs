@@ -53,7 +53,6 @@ namespace Jalberel.Tests.Research
             var task = StartAndBeginExploration();
             // The view's cancel button, on the selected task of the open view (its list is the manager's).
             var view = ViewManager.Instance.Exploration;
-            SceneGaps.AddChildViews(view);
             view.SetData(null);
             view.ActiveTask = task;
 
@@ -98,8 +97,7 @@ namespace Jalberel.Tests.Research
             // The exploration view's collect button, on the task picked in the open view (opening it gives the
             // tasks the reward rows the collect animation shows).
             var view = ViewManager.Instance.Exploration;
-            SceneGaps.AddChildViews(view);
-            SceneGaps.OpenView(ViewType.Exploration);
+            Views.OpenView(ViewType.Exploration);
             var row = new GameObject("task").AddComponent<MarkUX.Views.ListItem>();
             row.Item = task;
             view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { ListItem = row });

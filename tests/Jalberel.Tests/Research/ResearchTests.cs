@@ -28,10 +28,8 @@ namespace Jalberel.Tests.Research
         private static ResearchView OpenResearchView()
         {
             var view = ViewManager.Instance.Research;
-            SceneGaps.AddChildViews(view);
-            SceneGaps.BindItems(view.ComponentSkills, () => view.Skills);
             GridPlacer.Selected = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
-            SceneGaps.OpenView(ViewType.Research);
+            Views.OpenView(ViewType.Research);
             return view;
         }
 

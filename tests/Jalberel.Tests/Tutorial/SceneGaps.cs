@@ -33,7 +33,7 @@ namespace Jalberel.Tests.Tutorial
             return current;
         }
 
-        /// <summary>Views the markup registers by SaveKey (CustomView.UpdateLayout), and the exploration view's children.</summary>
+        /// <summary>Views the markup registers by SaveKey (CustomView.UpdateLayout).</summary>
         internal static void FillMarkupViews()
         {
             EnsureViewReference("ConquerAbandonedBase", "MarkUX/ViewManager/BaseInfoPopup/ConquerAbandonedBase");
@@ -43,10 +43,9 @@ namespace Jalberel.Tests.Tutorial
             EnsureViewReference("ChangePlayerNameInput", namePath + "Input", null, null, typeof(MarkUX.Views.InputField), typeof(UnityEngine.UI.InputField));
             EnsureViewReference("ChangePlayerNameButton", namePath + "ConfirmButton", nameView, "ButtonClick");
             EnsureViewReference("Special", "MarkUX/ViewManager/Switcher/Shop/Categories/Special");
-            // The exploration view's markup children, and its explore button (also its finish-now button while a task
-            // runs), whose Click runs ClickExploreButtonSwitch.
+            // The exploration view's explore button (also its finish-now button while a task runs), whose Click runs
+            // ClickExploreButtonSwitch.
             var exploration = ViewManager.Instance.Exploration;
-            Research.SceneGaps.AddChildViews(exploration);
             EnsureViewReference("ExploreButton", "MarkUX/ViewManager/Switcher/Exploration/ExploreButtonEnabled", exploration, "ClickExploreButtonSwitch");
             EnsureViewReference("FinishExploreButton", "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton", exploration, "ClickExploreButtonSwitch");
         }
