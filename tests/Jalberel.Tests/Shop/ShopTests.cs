@@ -24,9 +24,8 @@ namespace Jalberel.Tests.Shop
         /// </summary>
         private static ShopView OpenShop(bool packages)
         {
-            var bridge = new GameObject("ShopBtn").AddComponent<NguiToMarkuxBridge>();
-            if (packages) bridge.SwitchToShopIap();
-            else bridge.SwitchToShop();
+            if (packages) new GameObject("GoldBtn").AddComponent<NguiToMarkuxBridge>().SwitchToShopIap();
+            else UiUser.Instance.UiShop.GetComponent<UIButton>().OnClick();
             StartedGame.RunFrames(15);
             return ViewManager.Instance.Shop;
         }

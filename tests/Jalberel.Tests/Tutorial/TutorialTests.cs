@@ -130,7 +130,7 @@ namespace Jalberel.Tests.Tutorial
         /// <summary>Picks the first affordable building of the shop's production tab and confirms it on the grid (ApplySelected).</summary>
         private static PlayerBuildingObject PlaceNewBuilding()
         {
-            new GameObject("ShopBtn").AddComponent<NguiToMarkuxBridge>().SwitchToShop();
+            UiUser.Instance.UiShop.GetComponent<UIButton>().OnClick();
             StartedGame.RunFrames(15);
             var shop = ViewManager.Instance.Shop;
             var category = new GameObject("2").AddComponent<MarkUX.Views.CustomFlowListItem>();
