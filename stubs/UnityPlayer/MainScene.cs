@@ -52,7 +52,7 @@ namespace UnityPlayer
 
             Dictionary<string, GameObject> prefabs = RegisterPrefabs();
             SetInspectorFields(objects, prefabs);
-            foreach (GameObject go in objects.Values.Concat(prefabs.Values))
+            foreach (GameObject go in roots.Concat(prefabs.Values))
             {
                 FillSerializedObjects(go);
             }

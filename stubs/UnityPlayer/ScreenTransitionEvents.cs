@@ -1,5 +1,6 @@
 // The host's part (stand-in for the animation events of the scene's screen transition clips): when the root's
 // "ScreenTransitionIn" or "ScreenTransitionOut" clip starts and ends, ViewManager's callbacks of that clip run.
+using System;
 using UnityEngine;
 
 namespace UnityPlayer
@@ -15,27 +16,26 @@ namespace UnityPlayer
         private void Awake()
         {
             _animation = GetComponent<Animation>();
-            _animation.AddClip(new AnimationClip { name = "ScreenTransitionIn", length = ClipLength }, "ScreenTransitionIn");
-            _animation.AddClip(new AnimationClip { name = "ScreenTransitionOut", length = ClipLength }, "ScreenTransitionOut");
+            foreach (string clip in new[] { "ScreenTransitionIn", "ScreenTransitionOut" })
+            {
+                _animation.AddClip(new AnimationClip { name = clip, length = ClipLength }, clip);
+            }
         }
 
         private void LateUpdate()
         {
-            bool inPlaying = _animation.IsPlaying("ScreenTransitionIn");
-            if (inPlaying != _inPlaying)
-            {
-                _inPlaying = inPlaying;
-                if (inPlaying) ViewManager.Instance.TransitionInStartedCallback();
-                else ViewManager.Instance.TransitionInCompletedCallback();
-            }
+            var views = ViewManager.Instance;
+            _inPlaying = Watch("ScreenTransitionIn", _inPlaying, views.TransitionInStartedCallback, views.TransitionInCompletedCallback);
+            _outPlaying = Watch("ScreenTransitionOut", _outPlaying, views.TransitionOutStartedCallback, views.TransitionOutCompletedCallback);
+        }
 
-            bool outPlaying = _animation.IsPlaying("ScreenTransitionOut");
-            if (outPlaying != _outPlaying)
-            {
-                _outPlaying = outPlaying;
-                if (outPlaying) ViewManager.Instance.TransitionOutStartedCallback();
-                else ViewManager.Instance.TransitionOutCompletedCallback();
-            }
+        /// <summary>Runs the clip's start or end event when its play state changed since the last frame; returns the state.</summary>
+        private bool Watch(string clip, bool wasPlaying, Action started, Action completed)
+        {
+            bool playing = _animation.IsPlaying(clip);
+            if (playing && !wasPlaying) started();
+            else if (!playing && wasPlaying) completed();
+            return playing;
         }
     }
 }
