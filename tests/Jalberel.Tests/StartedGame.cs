@@ -37,9 +37,15 @@ namespace Jalberel.Tests
         private static bool Start(string gameDataJson, Action<GameHub> prepareServer)
         {
             StopRetryTimers();
-            // The earlier game's connection closes, and its replies still being parsed on the thread
-            // pool land in its own queue before the new scene takes the static one.
+            // The earlier game's connection closes, and its requests and replies still being serialised or
+            // parsed on the thread pool land in its own queue before the new scene takes the static one: on a
+            // busy machine they may wait in the pool's queue longer than the last 100 ms.
             NetworkHandler.Instance?.SignalRConnector?.Disconnect();
+            var drained = DateTime.UtcNow.AddSeconds(10);
+            while (ThreadPool.PendingWorkItemCount > 0 && DateTime.UtcNow < drained)
+            {
+                Thread.Sleep(10);
+            }
             Thread.Sleep(100);
             EngineLoop.Reset();
             var server = GameServer.Start(gameDataJson: gameDataJson);
