@@ -51,6 +51,8 @@ namespace Jalberel.Tests.Research
             Assert.Contains("GET /users/" + user + "/achievements -> 200", log);
             Assert.NotNull(ResearchManager.Instance.Status);
 
+            // The exploration reply is parsed after the loading bar fills.
+            Assert.True(StartedGame.RunUntil(() => ExplorationManager.Instance.ExploreTasks.Count > 0));
             // Rewards are read as the concrete reward their Type names.
             var tasks = ExplorationManager.Instance.ExploreTasks;
             Assert.Equal(new[] { 1, 2, 3 }, tasks.Select(t => t.Id));
