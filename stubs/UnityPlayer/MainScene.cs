@@ -153,6 +153,14 @@ namespace UnityPlayer
                 spriteList.Sprites.Add(new Sprite { name = id });
             }
 
+            // The clips the Audio object's ExecuteInEdit lists (audio assets; blank here: a minute of silence each).
+            var audioList = objects["Audio"].GetComponent<ExecuteInEdit>();
+            foreach (string id in SceneSpec.AudioClips)
+            {
+                audioList.AudioClipIds.Add(id);
+                audioList.AudioClips.Add(new AudioClip { name = id, length = 60f });
+            }
+
             // The sprite atlases the inspector lists in AtlasDictionary (art assets; blank here).
             var atlases = objects["AtlasDictionary"].GetComponent<AtlasDictionary>();
             foreach (string name in SceneSpec.Atlases)
@@ -208,6 +216,16 @@ namespace UnityPlayer
             else if (type == typeof(LayerMask))
             {
                 result = (LayerMask)int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            else if (type == typeof(Color))
+            {
+                float[] rgba = value.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                result = new Color(rgba[0], rgba[1], rgba[2], rgba[3]);
+            }
+            else if (type == typeof(Sprite))
+            {
+                // "sprite:name": a sprite asset (blank here).
+                result = new Sprite { name = value.Substring("sprite:".Length) };
             }
             else if (type.IsPrimitive || type == typeof(string))
             {

@@ -153,6 +153,8 @@ namespace UnityPlayer
             "~/Settings/notifications/notificationsOff: Visibility", "~/Settings/notifications/notificationsOff/label: Visibility",
             "~/Settings/server/serverName: TextMeshPro",
             "~/Settings/versionLabel: TextMeshPro", "~/Settings/adminCommands", "~/Settings/language",
+            // JalberelSettings.Open/Close (the settings panel is saved hidden; its close button; the HUD menu's settings button)
+            "~/Settings!: Visibility", "~/BackgroundMini: Visibility", "~/Settings/close", "~/MenuPanel/settings",
             // UserObject
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem",
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem/baseItemLabel: TextMeshPro",
@@ -520,6 +522,10 @@ namespace UnityPlayer
             "~/Alliance/allianceEditor/grid/line3/value4|TextMeshPro.text = 40",
             "~/Alliance/allianceEditor/grid/line3/value5|TextMeshPro.text = 50",
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2|ViewManager2.BaseInfoPopup = MarkUX/ViewManager/BaseInfoPopup",
+            // AlertsManager's look of each alert type (colours "r g b a"; blank icons)
+            "AlertsManager|AlertsManager.InfoColor = 1 1 1 1", "AlertsManager|AlertsManager.SuccessColor = 0 1 0 1",
+            "AlertsManager|AlertsManager.FailureColor = 1 0 0 1",
+            "AlertsManager|AlertsManager.InfoIcon = sprite:alert_info", "AlertsManager|AlertsManager.FailureIcon = sprite:alert_failure",
         };
 
         /// <summary>
@@ -533,6 +539,13 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
+            // The settings panel (JalberelSettings)
+            "~/MenuPanel/settings = JalberelSettings|JalberelSettings.Open", "~/Settings/close = JalberelSettings|JalberelSettings.Close",
+            "~/Settings/music/musicOn = JalberelSettings|JalberelSettings.toggleMusic", "~/Settings/music/musicOff = JalberelSettings|JalberelSettings.toggleMusic",
+            "~/Settings/sound/soundOn = JalberelSettings|JalberelSettings.toggleSound", "~/Settings/sound/soundOff = JalberelSettings|JalberelSettings.toggleSound",
+            "~/Settings/notifications/notificationsOn = JalberelSettings|JalberelSettings.toggleNotifications",
+            "~/Settings/notifications/notificationsOff = JalberelSettings|JalberelSettings.toggleNotifications",
+            "~/Settings/language = JalberelSettings|JalberelSettings.toggleLanguage",
         };
 
         /// <summary>
@@ -553,6 +566,26 @@ namespace UnityPlayer
             "Messages/" + i + "/inboxTemplate/allianceIcon",
             "Messages/" + i + "/inboxTemplate/subject: TextMeshPro", "Messages/" + i + "/inboxTemplate/message: TextMeshPro",
         }).ToArray();
+
+        /// <summary>
+        /// The clips the Audio object's ExecuteInEdit lists (blank audio): every id the audio code plays (MusicManager,
+        /// AmbienceManager, FxManager and the scripts' PlayOneShot/PlayAudio calls).
+        /// </summary>
+        internal static readonly string[] AudioClips =
+        {
+            "music_maingame_long", "music_maingame_short_1", "music_maingame_short_2", "music_attack_screen",
+            "ambience_loop", "ambience_trigger_1", "ambience_trigger_2", "ambience_trigger_3", "ambience_trigger_4", "ambience_trigger_5",
+            "ambience_trigger_6", "ambience_trigger_7", "ambience_trigger_8", "ambience_trigger_9",
+            "ui_click", "ui_add_troop_click", "ui_add_troop_swish", "Plopp", "Plopp2", "Pom", "Fap", "Notification", "new_mail",
+            "new_item_available", "level_up", "base_select", "send_attack", "incoming_attack_player_countdown_sfx",
+            "incoming_attack_player_hit", "incoming_attack_hostile_hit", "unit_start_produce", "unit_complete",
+            "construction_start", "construction_finish_now", "upgrade_start", "upgrade_finish", "repair", "damaged_building_select",
+            "farm_collect", "oil_collect", "money_collect", "Oil", "oil_countup_2", "money_countup_1", "money_countup_2", "money_countup_3",
+            "money_countup_4", "money_countup_5", "money_countup_6", "exp_countup_1", "exp_countup_2", "exp_countup_3", "exp_countup_4",
+            "airfield_select", "barrack_select", "defense_building_select", "factory_select", "generals_mansion_select", "radar_select",
+            "oiltank_select", "engineer_workshop_select", "farm_loop", "airfield_loop", "barrack_loop", "defense_building_loop",
+            "factory_loop", "generals_mansion_loop", "radar_loop", "oiltank_loop", "engineer_workshop_loop",
+        };
 
         /// <summary>The atlases AtlasDictionary lists (blank UIAtlas art).</summary>
         internal static readonly string[] Atlases = { "shopcontent", "unitportraits", "unitinfo1", "figuresofwar" };

@@ -19,16 +19,18 @@ namespace Jalberel.Tests.Settings
             Debugger.Publish = false;
         }
 
-        /// <summary>The clips the scene's ExecuteInEdit lists give the AudioHandler (blank art here).</summary>
-        private static void GiveClips(params string[] ids)
+        /// <summary>The clips the AudioHandler's sources are playing whose ids start so ("music", "ambience").</summary>
+        private static string[] Playing(string kind)
         {
-            foreach (var id in ids) AudioHandler.Instance.AudioClips[id] = new AudioClip { name = id, length = 60f };
+            return AudioHandler.Instance.GetComponents<AudioSource>().Where(s => s.isPlaying && s.clip.name.StartsWith(kind)).Select(s => s.clip.name).ToArray();
         }
 
-        /// <summary>The clips the AudioHandler's sources are playing.</summary>
-        private static string[] Playing()
+        /// <summary>The player's tap on a button of the settings panel or the HUD: NGUI runs its onClick.</summary>
+        private static void Press(string path)
         {
-            return AudioHandler.Instance.GetComponents<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).ToArray();
+            var button = Init.Instance.UiObjectsRoot.FindChild(path).gameObject;
+            UICamera.selectedObject = button;
+            button.GetComponent<UIButton>().OnClick();
         }
 
         private static bool Answered(string request)
@@ -37,70 +39,70 @@ namespace Jalberel.Tests.Settings
         }
 
         [Fact]
-        public void Music_toggled_is_stored_and_stops_and_restarts_the_music()
+        public void Settings_opened_from_the_menu_switch_the_music_off_and_on_and_store_it()
         {
             Assert.True(StartedGame.Start());
-            GiveClips("music_maingame_long", "music_maingame_short_1", "music_maingame_short_2");
+            var settings = Init.Instance.UiObjectsRoot.FindChild("Settings").gameObject;
+            Assert.False(settings.activeSelf);
+            // The base's music plays from the start, music being on.
+            Assert.StartsWith("music_maingame", Assert.Single(Playing("music")));
 
-            JalberelSettings.Instance.toggleMusic();
+            Press("MenuPanel/settings");
+            Assert.True(settings.activeSelf);
+            Assert.True(Init.Instance.UiObjectsRoot.FindChild("BackgroundMini").gameObject.activeSelf);
+
+            Press("Settings/music/musicOn");
             Assert.False(JalberelGame.IsMusicOn);
             Assert.Equal(0, PlayerPrefs.GetInt("Music Key", 1));
+            Assert.True(StartedGame.RunUntil(() => Playing("music").Length == 0, 300));
+            Assert.False(settings.transform.FindChild("music/musicOn").gameObject.activeSelf);
+            Assert.True(settings.transform.FindChild("music/musicOff").gameObject.activeSelf);
 
-            StartedGame.RunFrames(15);
-            JalberelSettings.Instance.toggleMusic();
+            Press("Settings/music/musicOff");
             Assert.True(JalberelGame.IsMusicOn);
             Assert.Equal(1, PlayerPrefs.GetInt("Music Key", 0));
-            Assert.StartsWith("music_maingame", Assert.Single(Playing()));
+            Assert.StartsWith("music_maingame", Assert.Single(Playing("music")));
+            Assert.True(AudioHandler.Instance.AudioChannelIsPlaying(AudioChannel.Music));
 
-            StartedGame.RunFrames(15);
-            JalberelSettings.Instance.toggleMusic();
-            Assert.True(StartedGame.RunUntil(() => !AudioHandler.Instance.AudioChannelIsPlaying(AudioChannel.Music), 300));
-            StartedGame.RunFrames(15);
-            var settings = Init.Instance.UiObjectsRoot.FindChild("Settings");
-            Assert.False(settings.FindChild("music/musicOn").gameObject.activeSelf);
-            Assert.True(settings.FindChild("music/musicOff").gameObject.activeSelf);
+            Press("Settings/close");
+            Assert.True(StartedGame.RunUntil(() => !settings.activeSelf, 30));
         }
 
         [Fact]
         public void Sound_toggled_is_stored_and_stops_and_restarts_the_base_ambience()
         {
             Assert.True(StartedGame.Start());
-            GiveClips("ambience_loop");
+
+            Assert.Equal("ambience_loop", Assert.Single(Playing("ambience")));
 
             JalberelSettings.Instance.toggleSound();
             Assert.False(JalberelGame.IsSoundOn);
             Assert.Equal(0, PlayerPrefs.GetInt("Sound Key", 1));
+            Assert.True(StartedGame.RunUntil(() => !AudioHandler.Instance.AudioChannelIsPlaying(AudioChannel.Ambience), 300));
 
             JalberelSettings.Instance.toggleSound();
             Assert.True(JalberelGame.IsSoundOn);
             Assert.Equal(1, PlayerPrefs.GetInt("Sound Key", 0));
-            Assert.Equal("ambience_loop", Assert.Single(Playing()));
-
-            JalberelSettings.Instance.toggleSound();
-            Assert.True(StartedGame.RunUntil(() => !AudioHandler.Instance.AudioChannelIsPlaying(AudioChannel.Ambience), 300));
+            Assert.Equal("ambience_loop", Assert.Single(Playing("ambience")));
         }
 
         [Fact]
         public void Game_state_changes_switch_the_music_between_base_and_attack_and_start_none_with_music_off()
         {
             Assert.True(StartedGame.Start());
-            GiveClips("music_maingame_long", "music_maingame_short_1", "music_maingame_short_2", "music_attack_screen");
-            JalberelSettings.Instance.toggleMusic();
-            StartedGame.RunFrames(15);
-            JalberelSettings.Instance.toggleMusic();
-            var baseTrack = Assert.Single(Playing());
+            Assert.Single(Playing("music"));
 
             // The base track fades out while the attack music starts.
             GameStateManager.SetGameState(GameState.AttackScreen);
-            Assert.Contains("music_attack_screen", Playing());
-            Assert.True(StartedGame.RunUntil(() => Playing().SequenceEqual(new[] { "music_attack_screen" }), 300));
+            Assert.Contains("music_attack_screen", Playing("music"));
+            Assert.True(StartedGame.RunUntil(() => Playing("music").SequenceEqual(new[] { "music_attack_screen" }), 300));
 
             GameStateManager.SetGameState(GameState.Base);
-            Assert.True(StartedGame.RunUntil(() => Playing().Length == 1 && Playing()[0].StartsWith("music_maingame"), 300));
+            Assert.True(StartedGame.RunUntil(() => Playing("music").Length == 1 && Playing("music")[0].StartsWith("music_maingame"), 300));
 
             JalberelSettings.Instance.toggleMusic();
             GameStateManager.SetGameState(GameState.AttackScreen);
-            Assert.True(StartedGame.RunUntil(() => Playing().Length == 0, 300));
+            Assert.True(StartedGame.RunUntil(() => Playing("music").Length == 0, 300));
         }
 
         [Fact]
@@ -146,11 +148,14 @@ namespace Jalberel.Tests.Settings
             AlertsManager.Instance.Add("second", HudAlertType.Info, HudAlertDuration.Normal);
             Assert.True(alert.activeSelf);
             Assert.Equal("first", text.text);
+            var failureColour = text.color;
 
             // Long is 5 s: still up after 4, then the queued one (queued once) takes its place.
             StartedGame.RunFrames(frames(4f));
             Assert.Equal("first", text.text);
             Assert.True(StartedGame.RunUntil(() => text.text == "second", frames(2f)));
+            // Each alert type shows in its own colour.
+            Assert.NotEqual(failureColour, text.color);
 
             // Re-added while on screen: its 3 s start again.
             StartedGame.RunFrames(frames(2f));
