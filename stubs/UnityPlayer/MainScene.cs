@@ -64,6 +64,10 @@ namespace UnityPlayer
             {
                 AddChildViews(objects[path].GetComponent<MarkUX.View>());
             }
+            foreach (string line in SceneSpec.MarkupActions)
+            {
+                BindAction(line, objects);
+            }
             foreach (string line in SceneSpec.MarkupItems)
             {
                 BindItems(line, objects);
@@ -279,6 +283,29 @@ namespace UnityPlayer
                 childView.Id = field.Name;
                 field.SetValue(view, childView);
             }
+        }
+
+        /// <summary>"view path|child.Action = Method": the child view's action runs the view's method, as the XML binds it.</summary>
+        private static void BindAction(string line, Dictionary<string, GameObject> objects)
+        {
+            string[] parts = line.Split('|', '=').Select(p => p.Trim()).ToArray();
+            string[] target = parts[1].Split('.');
+            MarkUX.View view = objects[parts[0]].GetComponent<MarkUX.View>();
+            Transform found = view.transform.Find(target[0]);
+            MarkUX.View child;
+            if (found != null)
+            {
+                child = found.GetComponent<MarkUX.View>();
+            }
+            else
+            {
+                var button = new GameObject(target[0]);
+                button.transform.SetParent(view.transform, false);
+                child = button.AddComponent<MarkUX.Views.CustomButton>();
+                child.Id = target[0];
+            }
+            var action = (MarkUX.ViewAction)child.GetType().GetField(target[1]).GetValue(child);
+            action.AddHandler(view, parts[2]);
         }
 
         private static void BindItems(string line, Dictionary<string, GameObject> objects)

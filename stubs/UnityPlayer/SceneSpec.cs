@@ -546,13 +546,32 @@ namespace UnityPlayer
             "~/Settings/notifications/notificationsOn = JalberelSettings|JalberelSettings.toggleNotifications",
             "~/Settings/notifications/notificationsOff = JalberelSettings|JalberelSettings.toggleNotifications",
             "~/Settings/language = JalberelSettings|JalberelSettings.toggleLanguage",
+            // The names: the player's and the base's name on the HUD open their rename views (NguiToMarkuxBridge)
+            "~/Level/playername = ~/Level/playername|NguiToMarkuxBridge.SwitchToChangePlayerName",
+            "~/BaseListPanel/baseCLONE/baseName = ~/BaseListPanel/baseCLONE/baseName|NguiToMarkuxBridge.SwitchToChangeBaseName",
         };
 
         /// <summary>
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
         /// field of the view gets a child view of its type, named by the field.
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName" };
+
+        /// <summary>
+        /// Actions the view's XML binds to methods of the view (Click="ButtonClick"): "view path|child.Action = Method"; the child
+        /// view of that name is made as a CustomButton (Id its name) where the view has none.
+        /// </summary>
+        internal static readonly string[] MarkupActions =
+        {
+            // ChangeBaseNameView: the name input, the confirm and close buttons
+            "MarkUX/ViewManager/Switcher/ChangeBaseName|NameInput.TextChanged = InputValueChanged",
+            "MarkUX/ViewManager/Switcher/ChangeBaseName|ConfirmButton.Click = ButtonClick",
+            "MarkUX/ViewManager/Switcher/ChangeBaseName|CloseButton.Click = CloseClick",
+            // HighscoreView: the toplist's tabs and its close button
+            "MarkUX/ViewManager/Switcher/Highscore|PlayerButton.Click = TabSelectionChanged",
+            "MarkUX/ViewManager/Switcher/Highscore|AllianceButton.Click = TabSelectionChanged",
+            "MarkUX/ViewManager/Switcher/Highscore|CloseButton.Click = CloseClick",
+        };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
         internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };

@@ -35,7 +35,7 @@ namespace Jalberel.Tests.Social
             Assert.Equal(new[] { 1, 2 }, HighscoreView.HighscoreList.Select(h => h.ToplistItem.Rank));
             Assert.True(highscore.ShowLevel);
 
-            highscore.TabSelectionChanged(new GameObject("tab").AddComponent<CustomButton>().With(b => b.Id = "AllianceButton"));
+            highscore.transform.Find("AllianceButton").GetComponent<CustomButton>().Click.Trigger();
             RunUntil(() => HighscoreView.HighscoreList.Count == 1);
             Assert.Contains("GET /toplist/alliances -> 200", Log);
             Assert.Equal("Raiders", HighscoreView.HighscoreList[0].ToplistItem.Name);
@@ -46,7 +46,11 @@ namespace Jalberel.Tests.Social
         public void ChangingThePlayersName_IsSentAndShown_AndATooShortOneIsRefused()
         {
             Start();
+            // The player's name on the HUD opens the view.
+            Press("~/Level/playername");
+            StartedGame.RunFrames(15);
             var view = View<ChangePlayerNameView>();
+            Assert.True(view.gameObject.activeInHierarchy);
             view.InputValueChanged(Typed("ab"));
             view.ButtonClick();
             StartedGame.RunFrames(10);
@@ -60,30 +64,30 @@ namespace Jalberel.Tests.Social
         }
 
         [Fact]
-        public void ChangingTheBasesName_IsSentAndApplied_AndATooShortOneIsRefused()
+        public void TheBasesName_TappedOnTheHud_OpensItsView_WhichRefusesATooShortOne_AndRenamesTheBase()
         {
             Start();
-            var view = View<ChangeBaseNameView>();
             var baseId = World.Instance.CurrentBase.Id;
-            view.InputValueChanged(Typed("Hq"));
-            view.ButtonClick();
+            Press("~/BaseListPanel/baseCLONE/baseName");
+            StartedGame.RunFrames(15);
+            var view = ViewManager.Instance.ChangeBaseName;
+            Assert.True(view.gameObject.activeInHierarchy);
+            Assert.Equal("Home", view.NameInput.Text);
+            var confirm = view.transform.Find("ConfirmButton").GetComponent<CustomButton>();
+
+            view.NameInput.Text = "Hq";
+            confirm.Click.Trigger();
             StartedGame.RunFrames(10);
+            Assert.Equal("A name has 3 to 15 characters.", GameObject.Find("UIParticleCamera/HUDAlerts/HUDMessageUI").GetComponent<TextMeshPro>().text);
             Assert.DoesNotContain(Log, l => l.StartsWith("PATCH /bases/"));
 
-            view.InputValueChanged(Typed("Fort Hope"));
-            view.ButtonClick();
+            view.NameInput.Text = "Fort Hope";
+            confirm.Click.Trigger();
             RunUntil(() => World.Instance.CurrentBase.Name() == "Fort Hope");
             Assert.Contains("PATCH /bases/" + baseId + " -> 200", Log);
             Assert.Equal("Fort Hope", State.Bases[baseId].Name);
-        }
-    }
-
-    internal static class With_
-    {
-        public static T With<T>(this T item, System.Action<T> set)
-        {
-            set(item);
-            return item;
+            Assert.Equal("Fort Hope", Find("~/BaseListPanel/baseCLONE/baseName").GetComponent<TextMeshPro>().text);
+            RunUntil(() => !view.gameObject.activeInHierarchy);
         }
     }
 }

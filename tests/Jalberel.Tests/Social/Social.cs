@@ -40,6 +40,14 @@ namespace Jalberel.Tests.Social
             return data.ToString();
         }
 
+        /// <summary>The player's tap on a button of the scene: NGUI makes it the selected object and runs its onClick.</summary>
+        public static void Press(string path)
+        {
+            var button = Find(path);
+            UICamera.selectedObject = button;
+            button.GetComponent<UIButton>().OnClick();
+        }
+
         /// <summary>The player's click on a button: what UICamera.selectedObject is while its callback runs.</summary>
         public static GameObject Clicked(string name, object value = null)
         {

@@ -1,4 +1,5 @@
-// Stand-in for MarkUX's InputField view (outside Unity asset): a text entry whose text is shown by its InputText label.
+// Stand-in for MarkUX's InputField view (outside Unity asset): a text entry whose text is shown by its InputText label and
+// whose change runs its TextChanged action.
 using UnityEngine;
 
 namespace MarkUX.Views
@@ -23,11 +24,18 @@ namespace MarkUX.Views
             set { _inputText = value; }
         }
 
-        /// <summary>The entered text (the same text the InputText label shows).</summary>
+        /// <summary>Runs when the entered text changes (TextChanged="Method" in the markup), with this field as its source.</summary>
+        public ViewAction TextChanged;
+
+        /// <summary>The entered text (the same text the InputText label shows); entering it runs TextChanged.</summary>
         public string Text
         {
             get { return InputText.Text; }
-            set { InputText.Text = value ?? string.Empty; }
+            set
+            {
+                InputText.Text = value ?? string.Empty;
+                TextChanged.Trigger();
+            }
         }
     }
 }
