@@ -60,6 +60,10 @@ namespace UnityPlayer
             {
                 AddButtonClick(line, objects);
             }
+            foreach (string line in SceneSpec.MessageRowClicks)
+            {
+                AddButtonClick(line, objects);
+            }
             foreach (string path in SceneSpec.MarkupViews)
             {
                 AddChildViews(objects[path].GetComponent<MarkUX.View>());

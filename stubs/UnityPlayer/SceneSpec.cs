@@ -323,6 +323,7 @@ namespace UnityPlayer
             "~/Alliance/allianceSlider/slider: UIPlayTween",
             "~/Alliance/allianceSlider/slider/arrow",
             "~/Alliance/allianceSlider/slider/tabs/noAlliance",
+            "~/Alliance/allianceSlider/slider/tabs/noAlliance/create", // the no-alliance tab's button to AllianceObject.InitializeCreate
             "~/Alliance/allianceSlider/slider/tabs/members/Draggable/items/allianceMemberItem",
             "~/Alliance/allianceSlider/slider/tabs/news/noNewsLabel: TextMeshPro",
             "~/Alliance/allianceSlider/slider/tabs/news/Draggable/items",
@@ -368,7 +369,7 @@ namespace UnityPlayer
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/levelText: TextMeshPro",
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/leader",
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/minimenu",
-            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/kickMember",
+            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/kickMember!",
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td3/points: TextMeshPro",
             "~/Alliance/allianceRecommended/list/bgRecommended/Label: TextMeshPro",
             "~/Alliance/allianceRecommended/list/bgRecommended/draggablePanel/recommendedItem/name: TextMeshPro",
@@ -549,6 +550,23 @@ namespace UnityPlayer
             // The names: the player's and the base's name on the HUD open their rename views (NguiToMarkuxBridge)
             "~/Level/playername = ~/Level/playername|NguiToMarkuxBridge.SwitchToChangePlayerName",
             "~/BaseListPanel/baseCLONE/baseName = ~/BaseListPanel/baseCLONE/baseName|NguiToMarkuxBridge.SwitchToChangeBaseName",
+            // The alliance (AllianceObject; the clicked object is UICamera.selectedObject, as the press made it)
+            "~/Alliance/allianceSlider/slider/arrow = AllianceObject|AllianceObject.ToggleSlider",
+            "~/Alliance/allianceSlider/slider/tabs/noAlliance/create = AllianceObject|AllianceObject.InitializeCreate",
+            "~/BaseView/ButtonObject/buttons/buildingAlliance = AllianceObject|AllianceObject.RequestOwnAlliance",
+            "~/Alliance/allianceEditor/create = AllianceObject|AllianceObject.createedit", "~/Alliance/allianceEditor/edit = AllianceObject|AllianceObject.createedit",
+            "~/Alliance/allianceEditor/grid/line3/value0 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value1 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value2 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value3 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value4 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value5 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceProfile/join = AllianceObject|AllianceObject.requestJoin", "~/Alliance/allianceProfile/edit = AllianceObject|AllianceObject.InitializeEdit",
+            "~/Alliance/allianceProfile/leaveAlliance = AllianceObject|AllianceObject.leave",
+            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/kickMember = AllianceObject|AllianceObject.KickMember",
+            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/minimenu = AllianceObject|AllianceObject.RequestPlayerProfile",
+            "~/Alliance/allianceRecommended/list/bgRecommended/draggablePanel/recommendedItem/minimenu = AllianceObject|AllianceObject.RequestAllianceProfileFromWorld",
+            "~/Player/inviteBtn = AllianceObject|AllianceObject.invite", "~/Player/viewAllianceBtn = PlayerProfile|PlayerProfile.RequestAllianceProfile",
         };
 
         /// <summary>
@@ -584,6 +602,13 @@ namespace UnityPlayer
             "Messages/" + i + "/inboxTemplate/accept", "Messages/" + i + "/inboxTemplate/refuse",
             "Messages/" + i + "/inboxTemplate/allianceIcon",
             "Messages/" + i + "/inboxTemplate/subject: TextMeshPro", "Messages/" + i + "/inboxTemplate/message: TextMeshPro",
+        }).ToArray();
+
+        /// <summary>The inbox rows' alliance request buttons (AllianceObject; each row's DataContainer holds its request).</summary>
+        internal static readonly string[] MessageRowClicks = System.Linq.Enumerable.Range(0, 30).SelectMany(i => new[]
+        {
+            "Messages/" + i + "/inboxTemplate/accept = AllianceObject|AllianceObject.accept_invite",
+            "Messages/" + i + "/inboxTemplate/refuse = AllianceObject|AllianceObject.reject_invite",
         }).ToArray();
 
         /// <summary>

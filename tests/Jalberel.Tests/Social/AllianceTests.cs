@@ -20,9 +20,23 @@ namespace Jalberel.Tests.Social
         }
 
         [Fact]
-        public void CreateAlliance_FromTheEditor_FoundsItWithThePlayerAsLeader()
+        public void CreateAlliance_FromTheEditor_OnTheBundledData_AfterBuildingAnEmbassy_FoundsItWithThePlayerAsLeader()
         {
-            Start(withEmbassy: true);
+            Start();
+            // Without an embassy the editor does not open: the player is told why.
+            Press("~/Alliance/allianceSlider/slider/arrow");
+            Press("~/Alliance/allianceSlider/slider/tabs/noAlliance/create");
+            Assert.Equal("Build an Embassy to found an alliance.", UnityEngine.GameObject.Find("UIParticleCamera/HUDAlerts/HUDMessageUI").GetComponent<TMPro.TextMeshPro>().text);
+            Press("~/Alliance/allianceSlider/slider/arrow");
+
+            GridPlacer.Instance.PlaceNewBuilding(GameObjectId.Embassy);
+            var embassy = GridPlacer.Selected;
+            GridPlacer.Instance.ApplySelected();
+            RunUntil(() => embassy.Item.Id > 0);
+            GridPlacer.Instance.ForceSelection(embassy);
+            Press("~/BaseView/ButtonObject/buttons/buildingSpeedUp");
+            RunUntil(() => embassy.Item.CurrentLevel() == 1);
+
             var name = new string('W', GameSettings.MaxAllianceNameLength);
             var id = CreateAlliance(name, typeToggle: 1);
 
@@ -41,12 +55,10 @@ namespace Jalberel.Tests.Social
             Start(withEmbassy: true);
             foreach (var name in new[] { new string('a', GameSettings.MinAllianceNameLength - 1), new string('a', GameSettings.MaxAllianceNameLength + 1) })
             {
-                Alliance.InitializeCreate();
+                Press("~/Alliance/allianceSlider/slider/tabs/noAlliance/create");
                 Find("~/Alliance/allianceEditor/grid/line1/value1").GetComponent<UIInput>().value = name;
-                UICamera.selectedObject = Find("~/Alliance/allianceEditor/grid/line3/value0");
-                Alliance.SetMiniLeveler();
-                Clicked("create");
-                Alliance.createedit();
+                Press("~/Alliance/allianceEditor/grid/line3/value0");
+                Press("~/Alliance/allianceEditor/create");
                 StartedGame.RunFrames(10);
                 Assert.Equal(LanguageManager.getText(212), UnityEngine.GameObject.Find("UIParticleCamera/HUDAlerts/HUDMessageUI").GetComponent<TMPro.TextMeshPro>().text);
             }
@@ -61,10 +73,9 @@ namespace Jalberel.Tests.Social
         {
             Start(withEmbassy: true);
             var id = CreateAlliance("Iron Wolves");
-            Alliance.InitializeEdit();
+            Press("~/Alliance/allianceProfile/edit");
             Find("~/Alliance/allianceEditor/grid/line4/value2").GetComponent<UIInput>().value = "Night raids only";
-            Clicked("edit");
-            Alliance.createedit();
+            Press("~/Alliance/allianceEditor/edit");
             RunUntil(() => Log.Contains("PATCH /alliances/" + id + " -> 200"));
             Assert.Equal("Night raids only", (string)State.Alliances[id]["Text"]);
             Assert.Equal("Iron Wolves", (string)State.Alliances[id]["Name"]);
@@ -80,7 +91,7 @@ namespace Jalberel.Tests.Social
             RunUntil(() => Find("~/Alliance/allianceProfile/info/name").GetComponent<TMPro.TextMeshPro>().text == "Raiders");
             Assert.True(Find("~/Alliance/allianceProfile/join").activeSelf);
 
-            Alliance.requestJoin();
+            Press("~/Alliance/allianceProfile/join");
             RunUntil(() => UserObject.MyUser.AllianceId == id);
             Assert.Contains("POST /alliances/" + id + "/members -> 200", Log);
             Assert.Equal(new[] { RaiderId, UserObject.MyUser.Id }, State.Alliances[id]["Members"].Select(m => (int)m["Id"]));
@@ -94,7 +105,7 @@ namespace Jalberel.Tests.Social
             var id = RaidersAlliance(AllianceType.ByRequest);
             Alliance.RequestAllianceProfile(id);
             RunUntil(() => Find("~/Alliance/allianceProfile/info/name").GetComponent<TMPro.TextMeshPro>().text == "Raiders");
-            Alliance.requestJoin();
+            Press("~/Alliance/allianceProfile/join");
             RunUntil(() => Log.Contains("POST /alliances/" + id + "/requests -> 200"));
 
             var request = (JObject)State.AllianceRequests.Single();
@@ -145,7 +156,7 @@ namespace Jalberel.Tests.Social
             Assert.True(Find("~/Player/inviteBtn").activeSelf);
             Assert.Equal("Raider Camp", Find("~/Player/bg/baseScrollView").transform.Cast<UnityEngine.Transform>().Single(t => t.name.StartsWith("base_")).GetComponentInChildren<TMPro.TextMeshPro>().text);
 
-            Alliance.invite();
+            Press("~/Player/inviteBtn");
             RunUntil(() => Messages.Instance.UserAlreadyHasInvite(RaiderId));
             var invitation = (JObject)State.Users[RaiderId].Invites.Single();
             Assert.Equal((int)AllianceRequestType.Invitation, (int)invitation["Type"]);
@@ -178,8 +189,14 @@ namespace Jalberel.Tests.Social
             AsRaider("POST", "/alliances/" + id + "/members", new { UserId = RaiderId });
             RunUntil(() => UserObject.MyUser.Alliance.HasMember(RaiderId));
 
-            Clicked("kickMember", RaiderId);
-            Alliance.KickMember();
+            // The profile's rows: a kick button on the member's row only, not on the leader's own.
+            Alliance.RequestOwnAlliance();
+            var rows = Find("~/Alliance/allianceProfile/list/bg/draggablePanel_Alli");
+            System.Func<UnityEngine.Transform[]> kicks = () => rows.GetComponentsInChildren<UnityEngine.Transform>().Where(t => t.name == "kickMember" && t.gameObject.activeInHierarchy).ToArray();
+            RunUntil(() => kicks().Length == 1);
+            var kick = kicks()[0].gameObject;
+            UICamera.selectedObject = kick;
+            kick.GetComponent<UIButton>().OnClick();
             RunUntil(() => Log.Contains("DELETE /alliances/" + id + "/members/" + RaiderId + " -> 200"));
             Assert.Equal(0, State.Users[RaiderId].AllianceId);
             Assert.False(UserObject.MyUser.Alliance.HasMember(RaiderId));
@@ -190,7 +207,7 @@ namespace Jalberel.Tests.Social
         {
             Start(withEmbassy: true);
             var id = CreateAlliance("Iron Wolves");
-            Alliance.leave();
+            Press("~/Alliance/allianceProfile/leaveAlliance");
             RunUntil(() => UserObject.MyUser.Alliance == null);
             Assert.Contains("DELETE /alliances/" + id + "/members/" + UserObject.MyUser.Id + " -> 200", Log);
             Assert.Equal(GameSettings.NoAllianceId, UserObject.MyUser.AllianceId);

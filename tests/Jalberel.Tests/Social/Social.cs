@@ -33,9 +33,6 @@ namespace Jalberel.Tests.Social
         private static string EmbassyGameData()
         {
             var data = JObject.Parse(ServerState.DefaultGameDataJson());
-            var embassy = (JObject)data["Assets"]["Buildings"]["34"].DeepClone();
-            embassy["Id"] = 31;
-            data["Assets"]["Buildings"]["31"] = embassy;
             ((JArray)data["StartingUser"]["WorldObjects"]).Add(new JObject { ["ObjectId"] = 31, ["Level"] = 1, ["X"] = 12, ["Y"] = 16 });
             return data.ToString();
         }
@@ -82,20 +79,22 @@ namespace Jalberel.Tests.Social
             return reply;
         }
 
-        /// <summary>Founds an alliance through the client's editor: create button, name, type toggle, lowest level step.</summary>
+        /// <summary>
+        /// Founds an alliance through the client's editor: the alliance slider's no-alliance tab, its create button, name, type
+        /// toggle, lowest level step, the editor's create button.
+        /// </summary>
         public static int CreateAlliance(string name, int typeToggle = 0)
         {
-            var alliance = AllianceObject.Instance;
-            alliance.InitializeCreate();
+            Press("~/Alliance/allianceSlider/slider/arrow");
+            Assert.True(Find("~/Alliance/allianceSlider/slider/tabs/noAlliance").activeSelf);
+            Press("~/Alliance/allianceSlider/slider/tabs/noAlliance/create");
             Find("~/Alliance/allianceEditor/grid/line1/value1").GetComponent<UIInput>().value = name;
             Find("~/Alliance/allianceEditor/grid/line4/value2").GetComponent<UIInput>().value = "We hold the line";
             Find("~/Alliance/allianceEditor/grid/line2/open").GetComponent<UIToggle>().value = typeToggle == 0;
             Find("~/Alliance/allianceEditor/grid/line2/byrequest").GetComponent<UIToggle>().value = typeToggle == 1;
             Find("~/Alliance/allianceEditor/grid/line2/closed").GetComponent<UIToggle>().value = typeToggle == 2;
-            UICamera.selectedObject = Find("~/Alliance/allianceEditor/grid/line3/value0");
-            alliance.SetMiniLeveler();
-            Clicked("create");
-            alliance.createedit();
+            Press("~/Alliance/allianceEditor/grid/line3/value0");
+            Press("~/Alliance/allianceEditor/create");
             RunUntil(() => UserObject.MyUser.AllianceId != 0);
             return UserObject.MyUser.AllianceId;
         }
