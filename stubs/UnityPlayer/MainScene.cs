@@ -60,9 +60,17 @@ namespace UnityPlayer
             {
                 AddButtonClick(line, objects);
             }
+            foreach (string line in SceneSpec.MessageRowClicks)
+            {
+                AddButtonClick(line, objects);
+            }
             foreach (string path in SceneSpec.MarkupViews)
             {
                 AddChildViews(objects[path].GetComponent<MarkUX.View>());
+            }
+            foreach (string line in SceneSpec.MarkupActions)
+            {
+                BindAction(line, objects);
             }
             foreach (string line in SceneSpec.MarkupItems)
             {
@@ -153,6 +161,14 @@ namespace UnityPlayer
                 spriteList.Sprites.Add(new Sprite { name = id });
             }
 
+            // The clips the Audio object's ExecuteInEdit lists (audio assets; blank here: a minute of silence each).
+            var audioList = objects["Audio"].GetComponent<ExecuteInEdit>();
+            foreach (string id in SceneSpec.AudioClips)
+            {
+                audioList.AudioClipIds.Add(id);
+                audioList.AudioClips.Add(new AudioClip { name = id, length = 60f });
+            }
+
             // The sprite atlases the inspector lists in AtlasDictionary (art assets; blank here).
             var atlases = objects["AtlasDictionary"].GetComponent<AtlasDictionary>();
             foreach (string name in SceneSpec.Atlases)
@@ -209,6 +225,16 @@ namespace UnityPlayer
             {
                 result = (LayerMask)int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             }
+            else if (type == typeof(Color))
+            {
+                float[] rgba = value.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                result = new Color(rgba[0], rgba[1], rgba[2], rgba[3]);
+            }
+            else if (type == typeof(Sprite))
+            {
+                // "sprite:name": a sprite asset (blank here).
+                result = new Sprite { name = value.Substring("sprite:".Length) };
+            }
             else if (type.IsPrimitive || type == typeof(string))
             {
                 result = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
@@ -261,6 +287,29 @@ namespace UnityPlayer
                 childView.Id = field.Name;
                 field.SetValue(view, childView);
             }
+        }
+
+        /// <summary>"view path|child.Action = Method": the child view's action runs the view's method, as the XML binds it.</summary>
+        private static void BindAction(string line, Dictionary<string, GameObject> objects)
+        {
+            string[] parts = line.Split('|', '=').Select(p => p.Trim()).ToArray();
+            string[] target = parts[1].Split('.');
+            MarkUX.View view = objects[parts[0]].GetComponent<MarkUX.View>();
+            Transform found = view.transform.Find(target[0]);
+            MarkUX.View child;
+            if (found != null)
+            {
+                child = found.GetComponent<MarkUX.View>();
+            }
+            else
+            {
+                var button = new GameObject(target[0]);
+                button.transform.SetParent(view.transform, false);
+                child = button.AddComponent<MarkUX.Views.CustomButton>();
+                child.Id = target[0];
+            }
+            var action = (MarkUX.ViewAction)child.GetType().GetField(target[1]).GetValue(child);
+            action.AddHandler(view, parts[2]);
         }
 
         private static void BindItems(string line, Dictionary<string, GameObject> objects)

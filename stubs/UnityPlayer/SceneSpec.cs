@@ -153,6 +153,8 @@ namespace UnityPlayer
             "~/Settings/notifications/notificationsOff: Visibility", "~/Settings/notifications/notificationsOff/label: Visibility",
             "~/Settings/server/serverName: TextMeshPro",
             "~/Settings/versionLabel: TextMeshPro", "~/Settings/adminCommands", "~/Settings/language",
+            // JalberelSettings.Open/Close (the settings panel is saved hidden; its close button; the HUD menu's settings button)
+            "~/Settings!: Visibility", "~/BackgroundMini: Visibility", "~/Settings/close", "~/MenuPanel/settings",
             // UserObject
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem",
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem/baseItemLabel: TextMeshPro",
@@ -321,6 +323,7 @@ namespace UnityPlayer
             "~/Alliance/allianceSlider/slider: UIPlayTween",
             "~/Alliance/allianceSlider/slider/arrow",
             "~/Alliance/allianceSlider/slider/tabs/noAlliance",
+            "~/Alliance/allianceSlider/slider/tabs/noAlliance/create", // the no-alliance tab's button to AllianceObject.InitializeCreate
             "~/Alliance/allianceSlider/slider/tabs/members/Draggable/items/allianceMemberItem",
             "~/Alliance/allianceSlider/slider/tabs/news/noNewsLabel: TextMeshPro",
             "~/Alliance/allianceSlider/slider/tabs/news/Draggable/items",
@@ -366,7 +369,7 @@ namespace UnityPlayer
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/levelText: TextMeshPro",
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/leader",
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/minimenu",
-            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/kickMember",
+            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/kickMember!",
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td3/points: TextMeshPro",
             "~/Alliance/allianceRecommended/list/bgRecommended/Label: TextMeshPro",
             "~/Alliance/allianceRecommended/list/bgRecommended/draggablePanel/recommendedItem/name: TextMeshPro",
@@ -520,6 +523,10 @@ namespace UnityPlayer
             "~/Alliance/allianceEditor/grid/line3/value4|TextMeshPro.text = 40",
             "~/Alliance/allianceEditor/grid/line3/value5|TextMeshPro.text = 50",
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2|ViewManager2.BaseInfoPopup = MarkUX/ViewManager/BaseInfoPopup",
+            // AlertsManager's look of each alert type (colours "r g b a"; blank icons)
+            "AlertsManager|AlertsManager.InfoColor = 1 1 1 1", "AlertsManager|AlertsManager.SuccessColor = 0 1 0 1",
+            "AlertsManager|AlertsManager.FailureColor = 1 0 0 1",
+            "AlertsManager|AlertsManager.InfoIcon = sprite:alert_info", "AlertsManager|AlertsManager.FailureIcon = sprite:alert_failure",
         };
 
         /// <summary>
@@ -533,13 +540,56 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
+            // The settings panel (JalberelSettings)
+            "~/MenuPanel/settings = JalberelSettings|JalberelSettings.Open", "~/Settings/close = JalberelSettings|JalberelSettings.Close",
+            "~/Settings/music/musicOn = JalberelSettings|JalberelSettings.toggleMusic", "~/Settings/music/musicOff = JalberelSettings|JalberelSettings.toggleMusic",
+            "~/Settings/sound/soundOn = JalberelSettings|JalberelSettings.toggleSound", "~/Settings/sound/soundOff = JalberelSettings|JalberelSettings.toggleSound",
+            "~/Settings/notifications/notificationsOn = JalberelSettings|JalberelSettings.toggleNotifications",
+            "~/Settings/notifications/notificationsOff = JalberelSettings|JalberelSettings.toggleNotifications",
+            "~/Settings/language = JalberelSettings|JalberelSettings.toggleLanguage",
+            // The names: the player's and the base's name on the HUD open their rename views (NguiToMarkuxBridge)
+            "~/Level/playername = ~/Level/playername|NguiToMarkuxBridge.SwitchToChangePlayerName",
+            "~/BaseListPanel/baseCLONE/baseName = ~/BaseListPanel/baseCLONE/baseName|NguiToMarkuxBridge.SwitchToChangeBaseName",
+            // The alliance (AllianceObject; the clicked object is UICamera.selectedObject, as the press made it)
+            "~/Alliance/allianceSlider/slider/arrow = AllianceObject|AllianceObject.ToggleSlider",
+            "~/Alliance/allianceSlider/slider/tabs/noAlliance/create = AllianceObject|AllianceObject.InitializeCreate",
+            "~/BaseView/ButtonObject/buttons/buildingAlliance = AllianceObject|AllianceObject.RequestOwnAlliance",
+            "~/Alliance/allianceEditor/create = AllianceObject|AllianceObject.createedit", "~/Alliance/allianceEditor/edit = AllianceObject|AllianceObject.createedit",
+            "~/Alliance/allianceEditor/grid/line3/value0 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value1 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value2 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value3 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value4 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceEditor/grid/line3/value5 = AllianceObject|AllianceObject.SetMiniLeveler",
+            "~/Alliance/allianceProfile/join = AllianceObject|AllianceObject.requestJoin", "~/Alliance/allianceProfile/edit = AllianceObject|AllianceObject.InitializeEdit",
+            "~/Alliance/allianceProfile/leaveAlliance = AllianceObject|AllianceObject.leave",
+            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/kickMember = AllianceObject|AllianceObject.KickMember",
+            "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/minimenu = AllianceObject|AllianceObject.RequestPlayerProfile",
+            "~/Alliance/allianceRecommended/list/bgRecommended/draggablePanel/recommendedItem/minimenu = AllianceObject|AllianceObject.RequestAllianceProfileFromWorld",
+            "~/Player/inviteBtn = AllianceObject|AllianceObject.invite", "~/Player/viewAllianceBtn = PlayerProfile|PlayerProfile.RequestAllianceProfile",
         };
 
         /// <summary>
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
         /// field of the view gets a child view of its type, named by the field.
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName" };
+
+        /// <summary>
+        /// Actions the view's XML binds to methods of the view (Click="ButtonClick"): "view path|child.Action = Method"; the child
+        /// view of that name is made as a CustomButton (Id its name) where the view has none.
+        /// </summary>
+        internal static readonly string[] MarkupActions =
+        {
+            // ChangeBaseNameView: the name input, the confirm and close buttons
+            "MarkUX/ViewManager/Switcher/ChangeBaseName|NameInput.TextChanged = InputValueChanged",
+            "MarkUX/ViewManager/Switcher/ChangeBaseName|ConfirmButton.Click = ButtonClick",
+            "MarkUX/ViewManager/Switcher/ChangeBaseName|CloseButton.Click = CloseClick",
+            // HighscoreView: the toplist's tabs and its close button
+            "MarkUX/ViewManager/Switcher/Highscore|PlayerButton.Click = TabSelectionChanged",
+            "MarkUX/ViewManager/Switcher/Highscore|AllianceButton.Click = TabSelectionChanged",
+            "MarkUX/ViewManager/Switcher/Highscore|CloseButton.Click = CloseClick",
+        };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
         internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
@@ -553,6 +603,33 @@ namespace UnityPlayer
             "Messages/" + i + "/inboxTemplate/allianceIcon",
             "Messages/" + i + "/inboxTemplate/subject: TextMeshPro", "Messages/" + i + "/inboxTemplate/message: TextMeshPro",
         }).ToArray();
+
+        /// <summary>The inbox rows' alliance request buttons (AllianceObject; each row's DataContainer holds its request).</summary>
+        internal static readonly string[] MessageRowClicks = System.Linq.Enumerable.Range(0, 30).SelectMany(i => new[]
+        {
+            "Messages/" + i + "/inboxTemplate/accept = AllianceObject|AllianceObject.accept_invite",
+            "Messages/" + i + "/inboxTemplate/refuse = AllianceObject|AllianceObject.reject_invite",
+        }).ToArray();
+
+        /// <summary>
+        /// The clips the Audio object's ExecuteInEdit lists (blank audio): every id the audio code plays (MusicManager,
+        /// AmbienceManager, FxManager and the scripts' PlayOneShot/PlayAudio calls).
+        /// </summary>
+        internal static readonly string[] AudioClips =
+        {
+            "music_maingame_long", "music_maingame_short_1", "music_maingame_short_2", "music_attack_screen",
+            "ambience_loop", "ambience_trigger_1", "ambience_trigger_2", "ambience_trigger_3", "ambience_trigger_4", "ambience_trigger_5",
+            "ambience_trigger_6", "ambience_trigger_7", "ambience_trigger_8", "ambience_trigger_9",
+            "ui_click", "ui_add_troop_click", "ui_add_troop_swish", "Plopp", "Plopp2", "Pom", "Fap", "Notification", "new_mail",
+            "new_item_available", "level_up", "base_select", "send_attack", "incoming_attack_player_countdown_sfx",
+            "incoming_attack_player_hit", "incoming_attack_hostile_hit", "unit_start_produce", "unit_complete",
+            "construction_start", "construction_finish_now", "upgrade_start", "upgrade_finish", "repair", "damaged_building_select",
+            "farm_collect", "oil_collect", "money_collect", "Oil", "oil_countup_2", "money_countup_1", "money_countup_2", "money_countup_3",
+            "money_countup_4", "money_countup_5", "money_countup_6", "exp_countup_1", "exp_countup_2", "exp_countup_3", "exp_countup_4",
+            "airfield_select", "barrack_select", "defense_building_select", "factory_select", "generals_mansion_select", "radar_select",
+            "oiltank_select", "engineer_workshop_select", "farm_loop", "airfield_loop", "barrack_loop", "defense_building_loop",
+            "factory_loop", "generals_mansion_loop", "radar_loop", "oiltank_loop", "engineer_workshop_loop",
+        };
 
         /// <summary>The atlases AtlasDictionary lists (blank UIAtlas art).</summary>
         internal static readonly string[] Atlases = { "shopcontent", "unitportraits", "unitinfo1", "figuresofwar" };
