@@ -26,6 +26,10 @@ namespace Jalberel.Stubs.Server
         private readonly Dictionary<string, HashSet<string>> _topics = new Dictionary<string, HashSet<string>>();
         private readonly Dictionary<string, string> _repliesByGuid = new Dictionary<string, string>();
         private readonly List<string> _log = new List<string>();
+        private readonly System.Threading.Timer _clockTick;
+
+        /// <summary>How often the server looks at its clock for attacks that have arrived.</summary>
+        private const int ClockTickMilliseconds = 250;
 
         /// <summary>A new server with a fresh state from the given game data JSON (bundled GameData.json when null).</summary>
         public GameHub(string gameDataJson = null)
@@ -33,6 +37,32 @@ namespace Jalberel.Stubs.Server
             _gameDataJson = gameDataJson;
             _router = Handlers.Register(new Router());
             Reset();
+            _clockTick = new System.Threading.Timer(_ => Tick(), null, ClockTickMilliseconds, ClockTickMilliseconds);
+        }
+
+        /// <summary>The lock the state is changed under (requests, the clock's tick).</summary>
+        internal object SyncRoot { get { return _lock; } }
+
+        /// <summary>By its own clock, without an outside call, the server resolves each attack that has arrived.</summary>
+        private void Tick()
+        {
+            lock (_lock)
+            {
+                try
+                {
+                    Handlers.ResolveArrivedAttacks(this);
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine("[GameServer] resolving arrived attacks failed: " + e);
+                }
+            }
+        }
+
+        /// <summary>Stops the clock's tick (the server is stopped).</summary>
+        internal void StopClock()
+        {
+            _clockTick.Dispose();
         }
 
         /// <summary>The server's clock; a test may replace it. Defaults to the real UTC time.</summary>

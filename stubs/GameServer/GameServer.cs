@@ -44,6 +44,7 @@ namespace Jalberel.Stubs.Server
                 if (Current != null)
                 {
                     InProcessServers.Unregister(Host);
+                    Current.StopClock();
                     Current = null;
                     Host = null;
                 }

@@ -79,19 +79,42 @@ namespace Jalberel.Stubs.Server
         /// <summary>
         /// Resolves an attack as the server does when it arrives: on a resource tile the units stay and
         /// occupy it; on a player's base the defence towers kill what they can, and the survivors carry
-        /// loot home. Then the attack is removed and "DELETE /attacks/{id}" is pushed to the attacker
-        /// (and the defender). Returns the resolved attack, or null if there is no such attack.
+        /// loot home. Then the attack is removed, "DELETE /attacks/{id}" is pushed to the attacker
+        /// (and the defender), and each of them gets its report (see Report). Returns the resolved
+        /// attack, or null if there is no such attack.
         /// </summary>
         public static JObject ResolveAttack(int attackId)
         {
             var hub = GameServer.Current;
-            var state = hub == null ? null : hub.State;
-            var attack = state == null ? null : state.Attacks.OfType<JObject>().FirstOrDefault(a => (int)a["Id"] == attackId);
+            if (hub == null) return null;
+            lock (hub.SyncRoot) return ResolveAttack(hub, attackId);
+        }
+
+        /// <summary>Resolves each attack whose arrival time the server's clock has reached (GameHub's clock tick).</summary>
+        internal static void ResolveArrivedAttacks(GameHub hub)
+        {
+            long now = hub.NowSeconds;
+            foreach (var attack in hub.State.Attacks.OfType<JObject>().Where(a => (long)a["ArrivalTime"] <= now).ToList())
+            {
+                ResolveAttack(hub, (int)attack["Id"]);
+            }
+        }
+
+        private static JObject ResolveAttack(GameHub hub, int attackId)
+        {
+            var state = hub.State;
+            var attack = state.Attacks.OfType<JObject>().FirstOrDefault(a => (int)a["Id"] == attackId);
             if (attack == null) return null;
             long now = hub.NowSeconds;
             var source = state.Bases[(int)attack["SourceBaseId"]];
             var target = state.Bases[(int)attack["TargetBaseId"]];
             var sent = ((JObject)attack["AttackingItems"]).Properties().ToDictionary(p => (int)p.Value["GameObjectId"], p => (int)p.Value["Count"]);
+            var killedByUnit = new Dictionary<int, int>();
+            var loot = new Dictionary<int, float>();
+            // The defending units as they stood when the attack arrived (the report lists them).
+            var defenders = target.WorldObjects.Where(o => state.IsUnit(o.ObjectId) && o.UserId == target.UserId && o.BaseId == target.Id && o.AvailableFrom <= now)
+                .GroupBy(o => o.ObjectId).Select(g => new JObject { ["Id"] = g.Key, ["Count"] = g.Sum(o => o.Count), ["CountKilled"] = 0 });
+            var defendingUnits = new JArray(defenders);
 
             if (target.Storage != null)
             {
@@ -115,6 +138,7 @@ namespace Jalberel.Stubs.Server
                     var definition = state.Unit(unit.Key);
                     int killed = Math.Min(unit.Value, (int)(defence / Math.Max(1f, (float)definition["Hitpoints"])));
                     defence -= killed * (float)definition["Hitpoints"];
+                    killedByUnit[unit.Key] = killed;
                     int alive = unit.Value - killed;
                     if (alive <= 0) continue;
                     carry += alive * (float?)definition["CarryCapacity"] ?? 0f;
@@ -127,7 +151,9 @@ namespace Jalberel.Stubs.Server
                     float taken = Math.Min(carry, o.Storage);
                     o.Storage -= taken;
                     carry -= taken;
-                    AddToStorage(state, source, state.StorageCurrency(o.ObjectId).Value, taken);
+                    int currency = state.StorageCurrency(o.ObjectId).Value;
+                    AddToStorage(state, source, currency, taken);
+                    loot[currency] = (loot.ContainsKey(currency) ? loot[currency] : 0) + taken;
                 }
             }
 
@@ -135,7 +161,79 @@ namespace Jalberel.Stubs.Server
             state.Attacks.Remove(attack);
             hub.PushEvent(source.UserId, "DELETE", "/attacks/" + attackId, null);
             if (target.UserId != 0 && target.UserId != source.UserId) hub.PushEvent(target.UserId, "DELETE", "/attacks/" + attackId, null);
+
+            var report = Report(state, attack, source, target, sent, killedByUnit, defendingUnits, loot);
+            SendReport(hub, source.UserId, report, now);
+            if (target.UserId != 0 && target.UserId != source.UserId) SendReport(hub, target.UserId, report, now);
             return attack;
+        }
+
+        /// <summary>
+        /// The attack's report (a SharedAttackReport): both sides' users (by id, as the client reads them) with
+        /// the loot taken (the attacker's gain, the defender's loss), both bases, the units sent with those killed
+        /// and the defending units.
+        /// </summary>
+        private static JObject Report(ServerState state, JObject attack, BaseRecord source, BaseRecord target, Dictionary<int, int> sent,
+            Dictionary<int, int> killed, JArray defendingUnits, Dictionary<int, float> loot)
+        {
+            JObject User(int userId, int sign)
+            {
+                UserRecord user;
+                state.Users.TryGetValue(userId, out user);
+                return new JObject
+                {
+                    ["Id"] = userId, ["Name"] = user?.Name, ["Xp"] = user?.Xp ?? 0, ["Power"] = user?.Power ?? 0, ["AllianceId"] = user?.AllianceId ?? 0,
+                    ["BaseIds"] = new JArray(user?.BaseIds ?? new List<int>()),
+                    ["Loot"] = new JArray(loot.Select(l => new JObject { ["Currency"] = l.Key, ["Amount"] = sign * l.Value }))
+                };
+            }
+
+            JObject BaseOf(BaseRecord b) => new JObject { ["Id"] = b.Id, ["Name"] = b.Name, ["Type"] = b.BaseType, ["UserId"] = b.UserId, ["Bounds"] = JObject.FromObject(b.Bounds) };
+
+            var users = new JObject { [source.UserId.ToString()] = User(source.UserId, 1) };
+            users[target.UserId.ToString()] = User(target.UserId, -1);
+            var alliances = new[] { source.UserId, target.UserId }.Where(state.Users.ContainsKey).Select(id => state.Users[id].AllianceId)
+                .Where(state.Alliances.ContainsKey).Distinct().Select(id => new JObject { ["Id"] = id, ["Name"] = state.Alliances[id]["Name"] });
+            return new JObject
+            {
+                ["Id"] = (int)state.NextObjectId(),
+                ["AttackId"] = attack["Id"],
+                ["AttackType"] = attack["AttackType"],
+                ["TargetBaseId"] = target.Id,
+                ["TargetBaseType"] = target.BaseType,
+                ["TargetBaseOwnerUserId"] = target.UserId,
+                ["AttackDepartureTime"] = attack["DepartureTime"],
+                ["AttackArrivalTime"] = attack["ArrivalTime"],
+                ["AttackContext"] = new JObject
+                {
+                    ["Users"] = users,
+                    ["Alliances"] = new JArray(alliances),
+                    ["SourceBase"] = BaseOf(source),
+                    ["TargetBase"] = BaseOf(target),
+                    ["AttackType"] = attack["AttackType"],
+                    ["AttackingUnits"] = new JArray(sent.Select(u => new JObject { ["Id"] = u.Key, ["Count"] = u.Value, ["CountKilled"] = killed.ContainsKey(u.Key) ? killed[u.Key] : 0 })),
+                    ["DefendingUnits"] = defendingUnits
+                }
+            };
+        }
+
+        /// <summary>
+        /// Keeps a copy of the report for the user (GET /reports) with its report message (a SharedMessage whose
+        /// content is the report id, as the client links them), and pushes the message, then the report.
+        /// </summary>
+        private static void SendReport(GameHub hub, int userId, JObject report, long now)
+        {
+            UserRecord user;
+            if (!hub.State.Users.TryGetValue(userId, out user)) return;
+            var message = new JObject
+            {
+                ["Id"] = hub.State.NextMessageId(), ["Type"] = 2, ["ToUserId"] = userId, ["Content"] = report["Id"].ToString(),
+                ["AttackReportId"] = report["Id"], ["SentTime"] = now, ["IsRead"] = false
+            };
+            user.Messages.Add(message);
+            user.Reports.Add(report.DeepClone());
+            hub.PushEvent(userId, "POST", "/users/" + userId + "/messages", message);
+            hub.PushEvent(userId, "POST", "/reports", report);
         }
 
         /// <summary>PATCH /bases/{baseId}/units {UserId}: the user's units on the base march home.</summary>
