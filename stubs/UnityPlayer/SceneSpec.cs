@@ -276,6 +276,10 @@ namespace UnityPlayer
             "~/AttackSummary/_unitKilled", "~/AttackSummary/_unitSent",
             "~/AttackSummary/attacker/draggableTroops/sent", "~/AttackSummary/attacker/draggableTroops/killed",
             "~/AttackSummary/defender/draggableTroops/sent", "~/AttackSummary/defender/draggableTroops/killed",
+            // AttackSummary.open: the unit tile templates it clones (saved hidden) and the scroll views they drag
+            "~/AttackSummary/_unitKilled!: UIDragScrollView, ReportAttackItem", "~/AttackSummary/_unitKilled/char: UISprite", "~/AttackSummary/_unitKilled/count: TextMeshPro",
+            "~/AttackSummary/_unitSent!: UIDragScrollView, ReportAttackItem", "~/AttackSummary/_unitSent/char: UISprite", "~/AttackSummary/_unitSent/count: TextMeshPro",
+            "~/AttackSummary/attacker/draggableTroops: UIScrollView", "~/AttackSummary/defender/draggableTroops: UIScrollView",
             "~/AttackSummary/baseConquered: UISprite", "~/AttackSummary/baseDestroyed: UISprite", "~/AttackSummary/baseLost: UISprite",
             // Attack
             "~/AttackScreen/BottomPanel: Visibility", "~/AttackScreen/BottomPanel/frame/grid: UIGrid",
