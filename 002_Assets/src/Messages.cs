@@ -72,10 +72,17 @@ public class Messages : MonoBehaviour
 
     private void Start()
     {
-        // The lists the rows are drawn from take what is fetched and pushed, newest first, each id once.
-        MessageHub.Instance.Subscribe<TinyInboxMessage>(m => Inbox.InsertRange(0, m.Messages.Where(x => Inbox.All(y => y.Id != x.Id)).ToList()));
-        MessageHub.Instance.Subscribe<TinyInviteRequestMessage>(m => InviteRequests.AddRange(m.Messages.Where(x => InviteRequests.All(y => y.Id != x.Id)).ToList()));
-        MessageHub.Instance.Subscribe<TinyAttDefReportMessage>(m => Reports.InsertRange(0, m.Reports.Where(x => Reports.All(y => y.Id != x.Id)).ToList()));
+        // The lists the rows are drawn from take what is fetched and pushed, newest first, each id once;
+        // the open view shows them.
+        MessageHub.Instance.Subscribe<TinyInboxMessage>(m => { Inbox.InsertRange(0, m.Messages.Where(x => Inbox.All(y => y.Id != x.Id)).ToList()); RefreshOpenView(); });
+        MessageHub.Instance.Subscribe<TinyInviteRequestMessage>(m => { InviteRequests.AddRange(m.Messages.Where(x => InviteRequests.All(y => y.Id != x.Id)).ToList()); RefreshOpenView(); });
+        MessageHub.Instance.Subscribe<TinyAttDefReportMessage>(m => { Reports.InsertRange(0, m.Reports.Where(x => Reports.All(y => y.Id != x.Id)).ToList()); RefreshOpenView(); });
+    }
+
+    private void RefreshOpenView()
+    {
+        if (ViewManager.Instance.IsActiveView(ViewType.Messages))
+            Refresh();
     }
 
     #endregion
@@ -346,25 +353,55 @@ public class Messages : MonoBehaviour
         }
 
         // Redraws so the row switches from the new to the old state.
-        SetupMessages();
+        Refresh();
     }
 
     public static Messages Instance;
 
+    /// <summary>
+    /// Draws the current tab in the messages view: the inbox's messages (and the pooled rows), or the
+    /// reports of the attack or the defence log, each flagged new while its report message is unread.
+    /// </summary>
     public void Refresh()
     {
+        SetupMessages();
+
+        var view = ViewManager.Instance.Messages;
+        if (_selectedTab == MessagesViewSelectedTab.Inbox)
+        {
+            view.ShowInbox(Inbox.Where(m => m.Type != MessageType.Report).Select(m => new InboxListItem(m)).ToList());
+            return;
+        }
+
+        // The attack log holds the user's own attacks, the defence log the attacks on the user, as
+        // AttackSummary.Close returns to them.
+        var attackLog = _selectedTab == MessagesViewSelectedTab.Attack;
+        view.ShowReports(Reports.Where(r => (r.AttackContext.SourceBase.UserId == UserObject.MyUser.Id) == attackLog)
+            .Select(r => new AttackDefenceReportListItem(r, IsReportRead(r))).ToList());
+    }
+
+    private bool IsReportRead(SharedAttackReport report)
+    {
+        var message = Inbox.FirstOrDefault(m => m.Id == GetMsgIdForReport(report.Id));
+        return message == null || message.IsRead;
     }
 
     public void OpenInboxTab()
     {
+        _selectedTab = MessagesViewSelectedTab.Inbox;
+        Refresh();
     }
 
     public void OpenAttackLogTab()
     {
+        _selectedTab = MessagesViewSelectedTab.Attack;
+        Refresh();
     }
 
     public void OpenDefenceLogTab()
     {
+        _selectedTab = MessagesViewSelectedTab.Defence;
+        Refresh();
     }
 
     public bool UserAlreadyHasInvite(int userId)

@@ -543,10 +543,10 @@ namespace UnityPlayer
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
         /// field of the view gets a child view of its type, named by the field.
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/Messages" };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
-        internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
+        internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills", "MarkUX/ViewManager/Switcher/Messages|InboxList = InboxItems", "MarkUX/ViewManager/Switcher/Messages|ReportList = ReportItems" };
 
         /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>
         internal static readonly string[] MessageRows = System.Linq.Enumerable.Range(0, 30).SelectMany(i => new[]

@@ -1,8 +1,11 @@
+using System;
 using System.Linq;
 using Jalberel.Shared.Enums;
 using Jalberel.Stubs.Server;
+using MarkUX.Views;
 using Newtonsoft.Json.Linq;
 using TMPro;
+using UnityEngine;
 using Xunit;
 using static Jalberel.Tests.Social.Social;
 
@@ -55,6 +58,40 @@ namespace Jalberel.Tests.Social
             Assert.Equal("1,234", Find("~/AttackSummary/attacker/oilIcon/text").GetComponent<TextMeshPro>().text);
         }
 
+        /// <summary>The messages view as the player opens it (no tab named), once its in-transition has ended.</summary>
+        private static MessagesView OpenMessagesView()
+        {
+            Messages.Instance.OpenMessages();
+            StartedGame.RunFrames(15);
+            return ViewManager.Instance.Messages;
+        }
+
+        /// <summary>A row or tab button of the view: rows are named by their 1-based position, tabs by their id.</summary>
+        private static CustomButton Button(string name = null, string id = null)
+        {
+            var button = new GameObject("button").AddComponent<CustomButton>();
+            button.Name = name;
+            button.Id = id;
+            return button;
+        }
+
+        [Fact]
+        public void TheMessagesView_OpenedWithNoTab_ShowsTheInboxDrawnFromTheFetchedMessages()
+        {
+            Start();
+            RunUntil(() => Messages.Instance.Inbox.Count == 1);
+
+            var view = OpenMessagesView();
+            Assert.True(view.InboxView);
+            var row = Assert.Single(view.InboxItems);
+            Assert.Equal("Welcome to Jalberel, commander!", row.Message.Content);
+            Assert.True(row.IsNotRead);
+            // The pooled rows: the message in the first, flagged new; the others hidden.
+            Assert.Equal("Welcome to Jalberel, commander!", Find("Messages/0/inboxTemplate/message").GetComponent<TextMeshPro>().text);
+            Assert.True(Find("Messages/0/inboxTemplate/new").activeSelf);
+            Assert.False(Find("Messages").transform.Find("1").gameObject.activeSelf);
+        }
+
         [Fact]
         public void Messages_AreFetched_AndOneReadIsMarkedOnBothSides()
         {
@@ -68,11 +105,55 @@ namespace Jalberel.Tests.Social
             Assert.Equal("Supplies arrived", Messages.Instance.Inbox[0].Content);
             Assert.Single(Messages.Instance.Inbox, m => m.Content == "Welcome to Jalberel, commander!");
 
-            Messages.Instance.ReadMessage(id);
-            RunUntil(() => Messages.Instance.Inbox[0].IsRead);
+            // Read from its row in the messages view.
+            var view = OpenMessagesView();
+            Assert.Equal(id, view.InboxItems[0].Message.Id);
+            view.OnInboxSelection(Button("1"));
+            RunUntil(() => !view.InboxItems[0].IsNotRead);
             Assert.Contains("GET /messages/" + id + " -> 200", Log);
             Assert.True((bool)me.Messages.OfType<JObject>().Single(m => (int)m["Id"] == id)["IsRead"]);
+            Assert.True(view.InboxItems[1].IsNotRead);
             Assert.False(Messages.Instance.Inbox[1].IsRead);
+        }
+
+        [Fact]
+        public void AnAttackArrivingByTheServersClock_EndsInAReport_ThatTheDefenceLogListsAndOpens()
+        {
+            // The raider has three soldiers at home.
+            var data = JObject.Parse(ServerState.DefaultGameDataJson());
+            for (int i = 0; i < 3; i++) ((JArray)data["OtherPlayers"][0]["WorldObjects"]).Add(new JObject { ["ObjectId"] = 80, ["Level"] = 1, ["X"] = 0, ["Y"] = 0 });
+            Assert.True(StartedGame.Start(data.ToString()));
+            var me = UserObject.MyUser.Id;
+            var home = State.Bases[World.Instance.CurrentBase.Id];
+            var camp = State.Bases.Values.Single(b => b.Name == "Raider Camp");
+            var sent = new { From = camp.Id, Type = 0, TargetX = home.Bounds.Min.X, TargetY = home.Bounds.Min.Y, Units = new[] { new { GameObjectId = 80, Count = 2 } } };
+            var attackId = (int)AsRaider("POST", "/attacks", sent)["DataObject"];
+
+            // An hour on, the attack has arrived by the server's clock.
+            GameServer.Current.Clock = () => DateTimeOffset.UtcNow.AddHours(1);
+            RunUntil(() => Messages.Instance.Reports.Any(r => r.AttackId == attackId));
+            Assert.Empty(State.Attacks);
+            Assert.Single(State.Users[RaiderId].Reports);
+            var reportId = Messages.Instance.Reports[0].Id;
+            RunUntil(() => Messages.Instance.GetMsgIdForReport(reportId) != -1);
+
+            var view = OpenMessagesView();
+            view.TabSelectionChanged(Button(id: "AttackButton"));
+            Assert.Empty(view.ReportItems);
+            view.TabSelectionChanged(Button(id: "DefenceButton"));
+            Assert.True(view.ReportView);
+            var row = Assert.Single(view.ReportItems);
+            Assert.Equal("Raider", row.AttackerName);
+            Assert.True(row.IsNewEnabled);
+
+            int exceptions = EngineLoop.LoggedExceptions.Count;
+            view.OnReportSelection(Button("1"));
+            StartedGame.RunFrames(15);
+            Assert.Equal(exceptions, EngineLoop.LoggedExceptions.Count);
+            Assert.Equal("Raider", Find("~/AttackSummary/attacker/player").GetComponent<TextMeshPro>().text);
+            Assert.Equal("Home", Find("~/AttackSummary/defender/base").GetComponent<TextMeshPro>().text);
+            Assert.Equal("2", Find("~/AttackSummary/attacker/draggableTroops/sent/80/count").GetComponent<TextMeshPro>().text);
+            Assert.Equal(me, State.Users[me].Reports.OfType<JObject>().Select(r => (int)r["TargetBaseOwnerUserId"]).Single());
         }
 
         [Fact]
