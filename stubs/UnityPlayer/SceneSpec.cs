@@ -278,6 +278,10 @@ namespace UnityPlayer
             "~/AttackSummary/_unitKilled", "~/AttackSummary/_unitSent",
             "~/AttackSummary/attacker/draggableTroops/sent", "~/AttackSummary/attacker/draggableTroops/killed",
             "~/AttackSummary/defender/draggableTroops/sent", "~/AttackSummary/defender/draggableTroops/killed",
+            // AttackSummary.open: the unit tile templates it clones (saved hidden) and the scroll views they drag
+            "~/AttackSummary/_unitKilled!: UIDragScrollView, ReportAttackItem", "~/AttackSummary/_unitKilled/char: UISprite", "~/AttackSummary/_unitKilled/count: TextMeshPro",
+            "~/AttackSummary/_unitSent!: UIDragScrollView, ReportAttackItem", "~/AttackSummary/_unitSent/char: UISprite", "~/AttackSummary/_unitSent/count: TextMeshPro",
+            "~/AttackSummary/attacker/draggableTroops: UIScrollView", "~/AttackSummary/defender/draggableTroops: UIScrollView",
             "~/AttackSummary/baseConquered: UISprite", "~/AttackSummary/baseDestroyed: UISprite", "~/AttackSummary/baseLost: UISprite",
             // Attack
             "~/AttackScreen/BottomPanel: Visibility", "~/AttackScreen/BottomPanel/frame/grid: UIGrid",
@@ -573,7 +577,7 @@ namespace UnityPlayer
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
         /// field of the view gets a child view of its type, named by the field.
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName", "MarkUX/ViewManager/Switcher/Messages" };
 
         /// <summary>
         /// Actions the view's XML binds to methods of the view (Click="ButtonClick"): "view path|child.Action = Method"; the child
@@ -592,7 +596,7 @@ namespace UnityPlayer
         };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
-        internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
+        internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills", "MarkUX/ViewManager/Switcher/Messages|InboxList = InboxItems", "MarkUX/ViewManager/Switcher/Messages|ReportList = ReportItems" };
 
         /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>
         internal static readonly string[] MessageRows = System.Linq.Enumerable.Range(0, 30).SelectMany(i => new[]
