@@ -77,6 +77,7 @@ public class ScheduleManager : MonoBehaviour
         // seconds.
         yield return new WaitForSeconds((int)item.Delay.TotalSeconds);
 
+        _queueItems.RemoveAll(p => p.QueueItem == item);
         MessageHub.Instance.Publish(item.Message);
     }
 }

@@ -109,6 +109,30 @@ namespace Jalberel.Tests.Research
             Assert.Equal(95f, built.ResultValue, 3);
         }
 
+        [Fact]
+        public void SpeedUpResearch_OfLevel2AfterLevel1FinishedByItsTime_CompletesLevel2()
+        {
+            Assert.True(StartedGame.Start());
+            var view = OpenResearchView();
+            BeginResearch(view);
+            Assert.True(StartedGame.RunUntil(() => ResearchManager.Instance.GetPointsBySkillId(SkillId) == 1, 65 * 30));
+            // The frames run faster than the wall clock: the server's clock is put past the level's 60 s too.
+            GameServer.Current.Clock = () => System.DateTimeOffset.UtcNow.AddSeconds(65);
+
+            view.RightArrowButtonClick();
+            BeginResearch(view);
+            view.SpeedUpClick();
+            Assert.True(StartedGame.RunUntil(() => (int)ServerStatus["Points"] == 2 && !ResearchManager.Instance.GetStatusBySkillId(SkillId).IsResearching));
+            StartedGame.RunFrames(5);
+
+            Assert.Equal(2, ResearchManager.Instance.GetPointsBySkillId(SkillId));
+            Assert.DoesNotContain(ScheduleManager.Instance._queueItems, q => q.Id == (int)ScheduleType.Research);
+            // Engineering level 2: buildings are built in 90 % of the time.
+            var modifiers = ServiceLocator<IModifierHandler>.Service;
+            var built = modifiers.Calculate(new ModifierKey(ModifierKeyEntityType.GameObject, (int)GameObjectId.Barrack, ModifierSource.Research), ModifierType.BuildTime, 100);
+            Assert.Equal(90f, built.ResultValue, 3);
+        }
+
         /// <summary>Begin stays disabled, and a click sends nothing, without the metal or the research center level the level needs.</summary>
         [Theory]
         [InlineData("metal")]
