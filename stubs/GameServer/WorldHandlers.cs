@@ -243,7 +243,7 @@ namespace Jalberel.Stubs.Server
             if (speed <= 0) return 0;
             long dx = to.Bounds.Center.X - from.Bounds.Center.X, dy = to.Bounds.Center.Y - from.Bounds.Center.Y;
             long distance = (int)Math.Sqrt(dx * dx + dy * dy);
-            return distance / speed * UnitSpeedConst;
+            return distance * UnitSpeedConst / speed;
         }
 
         /// <summary>GameBalanceHandler.ResourceTileCollectSpeedPerHour.</summary>

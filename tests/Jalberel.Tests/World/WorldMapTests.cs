@@ -193,6 +193,22 @@ namespace Jalberel.Tests.WorldMap
         }
 
         [Fact]
+        public void AnAttackTravelsItsDistanceInMinutesOverTheSlowestUnitsSpeed()
+        {
+            // Soldiers at speed 3 over the 44 fields from the home base to the raider's: 44 * 60 / 3 s.
+            var data = JObject.Parse(WithRadioTowerAndSoldiers());
+            data["Assets"]["Units"]["80"]["Speed"] = 3;
+            Assert.True(Start(data.ToString()));
+            PlanAttackOn(ServerBase("Raider Camp"));
+
+            var attack = SendSoldiers(2);
+
+            Assert.Equal(880, attack.ArrivalTime - attack.DepartureTime);
+            var sent = (JObject)GameServer.Current.State.Attacks.Single();
+            Assert.Equal(880, (long)sent["ArrivalTime"] - (long)sent["DepartureTime"]);
+        }
+
+        [Fact]
         public void AResolvedAttackOnABaseBringsTheSurvivorsHomeAndRefreshesBothBases()
         {
             Assert.True(Start(WithRadioTowerAndSoldiers()));

@@ -311,9 +311,7 @@ namespace Jalberel.Shared.Handlers.Implementations
             if (speed > 0)
             {
                 long dist = Point.Distance(from, to);
-                // Integer division happens first, so any distance shorter than the speed rounds
-                // travel time to 0 before the constants are applied.
-                travelTime = dist / speed * GameSettings.UnitSpeedConst / GameSettings.SpeedMultiplier;
+                travelTime = dist * GameSettings.UnitSpeedConst / speed / GameSettings.SpeedMultiplier;
             }
 
             return travelTime;
