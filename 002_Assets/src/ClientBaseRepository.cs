@@ -273,8 +273,6 @@ public class ClientBaseRepository
 
     public void GetClientBasesInAreas(Jalberel.Shared.Models.Util.Point currentLocation, Action<List<ClientBaseArea>> completed)
     {
-        // Every requested area is sent with the centre area's timestamp, not its own.
-        var serverAreaTimeStamp = GetTimeStampForArea(currentLocation);
         var areasToRequest = new List<AreaInfo>(4);
         for (int x = -1; x <= 1; x++)
         {
@@ -293,7 +291,7 @@ public class ClientBaseRepository
 
                     var area = new AreaInfo
                     {
-                        TimeStamp = serverAreaTimeStamp,
+                        TimeStamp = GetTimeStampForArea(areaLocation),
                         Location = areaLocation
                     };
                     areasToRequest.Add(area);

@@ -105,6 +105,37 @@ namespace Jalberel.Tests.WorldMap
         }
 
         [Fact]
+        public void PanningBringsTheBasesOfTheNeighbourAreasNotFetchedYet()
+        {
+            // The raider's camp lies in area (2, 1) and the metal field in (3, 1), beside the home base's (1, 1).
+            var data = JObject.Parse(ServerState.DefaultGameDataJson());
+            data["OtherPlayers"][0]["Base"]["X"] = 250;
+            data["ResourceTiles"][0]["X"] = 330;
+            Assert.True(Start(data.ToString()));
+            var raider = ServerBase("Raider Camp");
+            var tile = ServerBase("Metal field");
+            Assert.True(StartedGame.RunUntil(() => Repository.GetBasesInAreaFromCache(new Point(2, 1)).Any(b => b.Id == raider.Id)));
+            // The field last changed an hour ago.
+            tile.WorldObjectsLastUpdated -= 3600;
+            var cam = Camera.main.GetComponent<Cam>();
+            void PanTo(int x, int y)
+            {
+                cam.goTo(Map.GridToWorldPos(new Point(x, y)));
+                StartedGame.RunFrames(40);
+            }
+
+            // Half a minute on, the raider's area is fetched again with the camera in (1, 2), so it holds the server's time.
+            StartedGame.RunFrames(31 * 30);
+            PanTo(150, 250);
+            Assert.True(StartedGame.RunUntil(() => Repository.GetTimeStampForArea(new Point(2, 1)) > 0));
+            // Back to (1, 1), then into the raider's area: (3, 1) is asked for the first time.
+            PanTo(150, 150);
+            PanTo(250, 150);
+
+            Assert.True(StartedGame.RunUntil(() => Repository.GetBasesInAreaFromCache(new Point(3, 1)).Any(b => b.Id == tile.Id)));
+        }
+
+        [Fact]
         public void ZoomingInFetchesTheNearbyBasesWithBuildingsIntoTheirPoolSlots()
         {
             Assert.True(Start());
