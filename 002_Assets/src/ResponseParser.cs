@@ -258,11 +258,12 @@ public static class ResponseParser
         var result = data.ToObject<Dictionary<int, float>>();
         // The cast assumes every base of the current user is an OwnBase; any other kind throws
         // InvalidCastException.
+        OwnBase currentBase = World.Instance.CurrentBase;
         foreach (ClientPlayerBase clientPlayerBase in UserObject.MyUser.Bases)
         {
             OwnBase ownBase = (OwnBase)clientPlayerBase;
-            // CurrentBase is switched to each base in turn and stays on the last one after the
-            // loop.
+            // CurrentBase is switched to each base in turn, as the storage buildings read it, and
+            // set back after the loop.
             World.Instance.CurrentBase = ownBase;
             foreach (GraphicalBaseObject building in ownBase.BaseSceneObjects)
             {
@@ -276,6 +277,7 @@ public static class ResponseParser
                 }
             }
         }
+        World.Instance.CurrentBase = currentBase;
         UserObject.Instance.UserBaseUiValues.UpdateMetalValueUi();
         UserObject.Instance.UserBaseUiValues.UpdateMetalStorageUi();
         UserObject.Instance.UserBaseUiValues.UpdateOilValueUi();

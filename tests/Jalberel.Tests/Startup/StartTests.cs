@@ -23,6 +23,24 @@ namespace Jalberel.Tests.Startup
         }
 
         [Fact]
+        public void A_player_with_two_bases_starts_in_the_first_after_the_storage_reply()
+        {
+            int home = 0;
+            Assert.True(StartedGame.Start(server =>
+            {
+                var user = server.State.CreatePlayer(SystemInfo.deviceUniqueIdentifier, server.NowSeconds);
+                home = user.BaseIds[0];
+                var outpost = new BaseRecord { Id = 900, BaseType = 1, Name = "Outpost", UserId = user.Id, UserName = user.Name, Bounds = BoundsRecord.At(300, 300, 24, 24), WorldBaseSize = 24 };
+                server.State.Bases[outpost.Id] = outpost;
+                user.BaseIds.Add(outpost.Id);
+            }));
+
+            Assert.Contains("GET /users/" + UserObject.MyUser.Id + "/storage -> 200", GameServer.Current.Log);
+            Assert.Equal(2, UserObject.MyUser.Bases.Count);
+            Assert.Equal(home, World.Instance.CurrentBase.Id);
+        }
+
+        [Fact]
         public void A_server_on_another_minor_version_stops_the_start()
         {
             Assert.False(StartedGame.Start(server => server.State.GameData["Version"]["AppVersion"]["Minor"] = 1));
