@@ -161,9 +161,8 @@ public class ExplorationManager : MonoBehaviour
             return;
         }
 
-        // Uses the server's unmodified Duration as the delay, not the locally modified duration
-        // applied to the task above.
-        QueueExploration(task.Duration, task.Id);
+        // Remaining time from the server clock, as on reload, so the research bonus applies.
+        QueueExploration(task.AvailableFrom - Server.TimeStamp, task.Id);
 
         if (OnExploreBegun != null)
             OnExploreBegun(task);

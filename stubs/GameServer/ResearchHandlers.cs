@@ -139,12 +139,33 @@ namespace Jalberel.Stubs.Server
             return status;
         }
 
+        /// <summary>
+        /// GameBalanceHandler.GetExplorationTime's research bonus: the factor of the level reached in each
+        /// researched skill that modifies ExploreTime (ModifierType 4).
+        /// </summary>
+        private static float ExploreTimeFactor(ApiCall c)
+        {
+            SettleResearch(c, c.User);
+            float factor = 1;
+            foreach (JObject status in c.User.Research.OfType<JObject>())
+            {
+                var skill = c.State.GameData["Assets"]["ResearchSkills"]?[(string)status["ResearchSkillId"]];
+                int points = (int?)status["Points"] ?? 0;
+                if (skill != null && (int?)skill["ModifierType"] == 4 && points > 0)
+                {
+                    factor *= (float)skill["ModifierItemAtLevel"][points - 1]["Value"];
+                }
+            }
+
+            return factor;
+        }
+
         // ---- exploration ----
 
         /// <summary>
         /// PATCH of an exploration task; what changes is told by the key sent: IsCollected=true
         /// (collect a finished task's rewards), AvailableFrom (finish now for gold), StartTime 1 (begin:
-        /// due after Duration) or 0 (cancel a running task). Answers the task.
+        /// due after Duration less the research bonus) or 0 (cancel a running task). Answers the task.
         /// </summary>
         private static JToken PatchExploration(ApiCall c)
         {
@@ -173,7 +194,7 @@ namespace Jalberel.Stubs.Server
             {
                 if (collected || start > 0) throw new ApiError(HttpStatusCode.BadRequest, "The exploration was already begun");
                 task["StartTime"] = c.Now;
-                task["AvailableFrom"] = c.Now + ((int?)task["Duration"] ?? 0);
+                task["AvailableFrom"] = c.Now + (int)(((int?)task["Duration"] ?? 0) * ExploreTimeFactor(c));
             }
             else
             {

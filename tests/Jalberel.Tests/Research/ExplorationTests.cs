@@ -3,6 +3,7 @@ using Assets.MarkUX.ViewModels.Models;
 using Assets.Script.Game.Managers;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Handlers;
+using Jalberel.Shared.Handlers.Modifiers;
 using Jalberel.Shared.Services;
 using Jalberel.Stubs.Server;
 using Newtonsoft.Json.Linq;
@@ -45,6 +46,31 @@ namespace Jalberel.Tests.Research
             Assert.False(task.IsCompleted);
             var camp = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExploringCamp).First();
             Assert.NotNull(camp.GetHudOfType(ProgressType.Explore));
+        }
+
+        [Fact]
+        public void BeginExploration_WithAResearchBonus_CompletesWhenItsCountdownEnds()
+        {
+            Assert.True(StartedGame.Start(server =>
+            {
+                // A researched skill that cuts exploration times to a tenth.
+                server.State.GameData["Assets"]["ResearchSkills"]["2"] = JObject.Parse("{ 'Id': 2, 'TitleTextId': 3201, 'DescriptionTextIdPerLevel': [3301], 'CostsPerLevel': [[]], 'ResearchTimePerLevel': [60], 'ModifierKey': { 'Type': 1, 'Id': 37, 'Source': 1 }, 'ModifierType': 4, 'ModifierItemAtLevel': [{ 'ModifierOperatorType': 0, 'Value': 0.1 }], 'PrerequisiteSkillId': null, 'RequiredBuildingLevel': 1 }");
+                var user = server.State.CreatePlayer(SystemInfo.deviceUniqueIdentifier, server.NowSeconds);
+                user.Research.Add(JObject.Parse("{ 'ResearchSkillId': 2, 'Points': 1, 'IsResearching': false, 'StartTime': 0, 'AvailableFrom': 0 }"));
+            }));
+            // The frames run faster than the wall clock: the server's clock follows the game's, as on a device.
+            GameServer.Current.Clock = () => System.DateTimeOffset.FromUnixTimeMilliseconds(Server.TimeStampMs);
+            var task = ExplorationManager.Instance.ExploreTasks.Single(t => t.Id == TaskId);
+
+            ExplorationManager.Instance.BeginExploration(task);
+            Assert.True(StartedGame.RunUntil(() => (long)ServerTask["StartTime"] > 0));
+            Assert.Equal(30, (long)ServerTask["AvailableFrom"] - (long)ServerTask["StartTime"]);
+
+            Assert.True(StartedGame.RunUntil(() => task.IsCompletedMarkup, 40 * 30));
+
+            Assert.False(task.IsExploring);
+            Assert.True(task.IsCompleted);
+            Assert.True(ServiceLocator<IGameBalanceHandler>.Service.GetExplorationTimeLeft(task, Server.TimeStamp, ServiceLocator<IModifierHandler>.Service) <= 0);
         }
 
         [Fact]
