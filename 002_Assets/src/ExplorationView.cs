@@ -843,13 +843,12 @@ public class ExplorationView : CustomView
 
     private void SpeedUp()
     {
-        // The speed-up request goes out before the disabled check and uses the cost from the last
-        // refresh, so the check afterwards does not stop it.
-        ExplorationManager.Instance.FinishNowExploration(ActiveTask.Id, _speedUpCost);
-
         if (SpeedUpButton.Disabled)
         {
             return;
         }
+
+        // The request uses the cost from the last refresh.
+        ExplorationManager.Instance.FinishNowExploration(ActiveTask.Id, _speedUpCost);
     }
 }

@@ -113,6 +113,28 @@ namespace Jalberel.Tests.Research
         }
 
         [Fact]
+        public void SpeedUpExploration_WithoutTheGold_SendsNothing()
+        {
+            var task = StartAndBeginExploration();
+            GameServer.Current.State.Users[UserObject.MyUser.Id].Gold = 0;
+            UserObject.MyUser.Gold = 0;
+            // The exploration view's button, on the running task picked in the open view.
+            var view = ViewManager.Instance.Exploration;
+            Views.OpenView(ViewType.Exploration);
+            var row = new GameObject("task").AddComponent<MarkUX.Views.ListItem>();
+            row.Item = task;
+            view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { ListItem = row });
+            StartedGame.RunFrames(45);
+            Assert.True(view.SpeedUpButton.Disabled);
+
+            view.ClickExploreButtonSwitch(null);
+            StartedGame.RunFrames(30);
+
+            Assert.Equal(1, GameServer.Current.Log.Count(l => l.StartsWith("PATCH " + TaskPath)));
+            Assert.True(task.IsExploring);
+        }
+
+        [Fact]
         public void CollectExploration_AddsTheRewardOnce()
         {
             var task = StartAndBeginExploration();
