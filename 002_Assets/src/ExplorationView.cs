@@ -463,9 +463,9 @@ public class ExplorationView : CustomView
         // opens, as long as the occupied set before it is the same. This reseeds the global Unity
         // generator, so later Random calls also follow from the seed.
         UnityEngine.Random.seed = seed;
-        // Range(int, int) excludes its upper bound, so the last remaining point is never picked.
-        // If one point or none remains, the index is 0 and points[0] throws on an empty list.
-        Vector2 point = points[UnityEngine.Random.Range(0, points.Count - 1)];
+        // Range(int, int) excludes its upper bound, so any remaining point can be picked. If none
+        // remains, the index is 0 and points[0] throws on an empty list.
+        Vector2 point = points[UnityEngine.Random.Range(0, points.Count)];
 
         return point;
     }
