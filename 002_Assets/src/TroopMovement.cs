@@ -71,11 +71,14 @@ public class TroopMovement
         var calDict = new Dictionary<GameObjectId, int>();
         foreach (var worldObject in units)
         {
-            // When a unit type repeats, the first entry's count is kept and later ones are ignored
-            // rather than summed.
+            // When a unit type repeats, its counts are summed.
             if (!calDict.ContainsKey(worldObject.ObjectId))
             {
                 calDict.Add(worldObject.ObjectId, worldObject.Count);
+            }
+            else
+            {
+                calDict[worldObject.ObjectId] += worldObject.Count;
             }
         }
 

@@ -307,5 +307,28 @@ namespace Jalberel.Tests.WorldMap
             Assert.Equal(3, back.Sum(o => o.Count));
             Assert.True(back.All(o => o.BaseId == home.Id));
         }
+
+        [Fact]
+        public void ATileOccupiedTwiceShowsOneMovementOfAllItsUnits()
+        {
+            // A second radio tower: two movements at a time.
+            var data = JObject.Parse(WithRadioTowerAndSoldiers());
+            ((JArray)data["StartingUser"]["WorldObjects"]).Add(JObject.Parse("{ 'ObjectId': 35, 'Level': 1, 'X': 16, 'Y': 19 }"));
+            Assert.True(Start(data.ToString()));
+            var tile = ServerBase("Metal field");
+            int sent = 0;
+            foreach (var count in new[] { 1, 2 })
+            {
+                PlanAttackOn(tile);
+                Handlers.ResolveAttack(SendSoldiers(count).Id);
+                sent += count;
+                Assert.True(StartedGame.RunUntil(() => global::World.Instance.CurrentBase.WorldObjects.Where(o => o.BaseId == tile.Id).Sum(o => o.Count) == sent));
+            }
+
+            // The occupation is shown as one movement from the home base to the tile.
+            Assert.True(StartedGame.RunUntil(() => Troops.OutgoingMovements.Any(m => !m.IsAttack && m.TargetBase.Id == tile.Id)));
+            var movement = Troops.OutgoingMovements.Single(m => !m.IsAttack && m.TargetBase.Id == tile.Id);
+            Assert.Equal(3, movement.Units.Where(u => u.Id == GameObjectId.Soldier).Sum(u => u.Count));
+        }
     }
 }
