@@ -276,7 +276,7 @@ public class BaseInteraction : InputDetector
                 // slowest one's speed.
                 var playerUnits = unitsCurrentlyInBase.Where(unit => unit.SourceBaseId == World.Instance.CurrentBase.Id).ToList();
                 int speedOfSlowestUnit =
-                    gamebalancehandler.GetSpeedOfSlowestUnit(playerUnits.ToDictionary(key => key.ObjectId, val => val.Count));
+                    gamebalancehandler.GetSpeedOfSlowestUnit(playerUnits.GroupBy(unit => unit.ObjectId).ToDictionary(group => group.Key, group => group.Sum(unit => unit.Count)));
                 var travelTime = ServiceLocator<IGameBalanceHandler>.Service.GetTravelTime(
                     TheBase.Bounds.Center,
                     World.Instance.CurrentBase.Bounds.Center,

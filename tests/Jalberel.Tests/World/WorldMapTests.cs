@@ -309,7 +309,7 @@ namespace Jalberel.Tests.WorldMap
         }
 
         [Fact]
-        public void ATileOccupiedTwiceShowsOneMovementOfAllItsUnits()
+        public void ATileOccupiedTwiceShowsOneMovementOfAllItsUnitsThereAndBack()
         {
             // A second radio tower: two movements at a time.
             var data = JObject.Parse(WithRadioTowerAndSoldiers());
@@ -325,10 +325,13 @@ namespace Jalberel.Tests.WorldMap
                 Assert.True(StartedGame.RunUntil(() => global::World.Instance.CurrentBase.WorldObjects.Where(o => o.BaseId == tile.Id).Sum(o => o.Count) == sent));
             }
 
-            // The occupation is shown as one movement from the home base to the tile.
+            // The occupation is shown as one movement from the home base to the tile, and their return as one back.
             Assert.True(StartedGame.RunUntil(() => Troops.OutgoingMovements.Any(m => !m.IsAttack && m.TargetBase.Id == tile.Id)));
             var movement = Troops.OutgoingMovements.Single(m => !m.IsAttack && m.TargetBase.Id == tile.Id);
             Assert.Equal(3, movement.Units.Where(u => u.Id == GameObjectId.Soldier).Sum(u => u.Count));
+            BaseInteractionPool.GetBaseInteractionByBaseId(tile.Id).ReturnTroops();
+            Assert.True(StartedGame.RunUntil(() => Troops.AllMovements.Any(m => m.SourceBase.Id == tile.Id)));
+            Assert.Equal(3, Troops.AllMovements.Single(m => m.SourceBase.Id == tile.Id).Units.Sum(u => u.Count));
         }
     }
 }
