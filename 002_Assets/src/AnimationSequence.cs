@@ -208,9 +208,9 @@ public class AnimationSequence : MonoBehaviour
         {
             var sequenceEvent = seqeunceProp.SequenceEvents[j];
             
-            // This is rewritten for every event, so the wait below uses the result for the last
-            // event in the list. In a step with an override, every event returns the override.
-            seqeunceProp.LongestEvent = GetLongestTime(sequenceEvent);
+            // The longest event sets the wait below, as in TotalAnimationTime. In a step with an
+            // override, every event returns the override.
+            seqeunceProp.LongestEvent = Mathf.Max(seqeunceProp.LongestEvent, GetLongestTime(sequenceEvent));
 
             if (sequenceEvent.UseAudio)
             {
