@@ -127,8 +127,8 @@ public class BaseInteraction : InputDetector
     {
         _iconRenderer.sortingOrder = -10;
 
-        // Zombie zones pick a size-suffixed sprite; a WorldBaseSize outside Iron1x1 to Iron5x5
-        // leaves the previous sprite in place.
+        // Meteorites pick a size-suffixed sprite; a WorldBaseSize outside Tiny to Huge leaves the
+        // previous sprite in place.
         if (TheBase.BaseType == BaseType.Meteorite)
         {
             switch (TheBase.WorldBaseSize)
@@ -180,8 +180,8 @@ public class BaseInteraction : InputDetector
 
     public void UpdateInfo(ClientBase theBase)
     {
-        // Empty zones only set the player name; the other labels keep whatever the pooled icon
-        // showed before.
+        // Cities (abandoned zones) only set the player name; the other labels keep whatever the
+        // pooled icon showed before.
         if (theBase.BaseType == BaseType.City)
         {
             _playerNameLabel.text = "Abandoned Zone";
@@ -263,7 +263,7 @@ public class BaseInteraction : InputDetector
     public void ReturnTroops()
     {
         var gamebalancehandler = ServiceLocator<IGameBalanceHandler>.Service;
-        // State is set to Empty and the marker hidden before the server answers, and neither is
+        // State is set to None and the marker hidden before the server answers, and neither is
         // restored on failure.
         TheBase.OccupationState = BaseOccupationState.None;
         DisableOccupationFigure();

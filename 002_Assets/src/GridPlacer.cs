@@ -862,7 +862,7 @@ public class GridPlacer : MonoBehaviour
                 {
                     price.text = LanguageManager.getText(86);
                 }
-                // Affordability is checked against Minerals, whatever currency the sprite shows.
+                // Affordability is checked against Warehouse, whatever currency the sprite shows.
                 price.color = repairCost.Amount > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse) ? Color.red : Color.white;
                 half.GetComponent<UISprite>().spriteName = ClientSettings.CurrencySpriteNameMap[repairCost.Currency];
             }
@@ -1008,7 +1008,7 @@ public class GridPlacer : MonoBehaviour
         pay.SetActive(false);
         credits.SetActive(false);
         creditpay.SetActive(false);
-        // Only the first cost entry counts, and it is compared with CivilianWorkers.
+        // Only the first cost entry counts, and it is compared with Warehouse.
         var cost_season1 = Jalberel.Shared.Globals.GameObjects.Obstacles[Selected.Item.ObjectId].Costs[0].Amount;
         price.text = cost_season1.ToString();
         if (cost_season1 > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse))
