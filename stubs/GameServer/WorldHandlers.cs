@@ -16,7 +16,7 @@ namespace Jalberel.Stubs.Server
             r.Add(Verb.Get, "/bases/{baseId}/collect", CollectResourceTile);
         }
 
-        // GameSettings.UnitSpeedConst / SpeedMultiplier: travel time = distance / speed * 60.
+        // GameSettings.UnitSpeedConst / SpeedMultiplier: travel time = distance * 60 / speed.
         private const int UnitSpeedConst = 60;
 
         /// <summary>
