@@ -16,7 +16,7 @@ namespace Jalberel.Stubs.Server
             r.Add(Verb.Get, "/bases/{baseId}/collect", CollectResourceTile);
         }
 
-        // GameSettings.UnitSpeedConst / SpeedMultiplier: travel time = distance / speed * 60.
+        // GameSettings.UnitSpeedConst / SpeedMultiplier: travel time = distance * 60 / speed.
         private const int UnitSpeedConst = 60;
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace Jalberel.Stubs.Server
             if (speed <= 0) return 0;
             long dx = to.Bounds.Center.X - from.Bounds.Center.X, dy = to.Bounds.Center.Y - from.Bounds.Center.Y;
             long distance = (int)Math.Sqrt(dx * dx + dy * dy);
-            return distance / speed * UnitSpeedConst;
+            return distance * UnitSpeedConst / speed;
         }
 
         /// <summary>GameBalanceHandler.ResourceTileCollectSpeedPerHour.</summary>

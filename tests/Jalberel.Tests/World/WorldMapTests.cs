@@ -105,6 +105,37 @@ namespace Jalberel.Tests.WorldMap
         }
 
         [Fact]
+        public void PanningBringsTheBasesOfTheNeighbourAreasNotFetchedYet()
+        {
+            // The raider's camp lies in area (2, 1) and the metal field in (3, 1), beside the home base's (1, 1).
+            var data = JObject.Parse(ServerState.DefaultGameDataJson());
+            data["OtherPlayers"][0]["Base"]["X"] = 250;
+            data["ResourceTiles"][0]["X"] = 330;
+            Assert.True(Start(data.ToString()));
+            var raider = ServerBase("Raider Camp");
+            var tile = ServerBase("Metal field");
+            Assert.True(StartedGame.RunUntil(() => Repository.GetBasesInAreaFromCache(new Point(2, 1)).Any(b => b.Id == raider.Id)));
+            // The field last changed an hour ago.
+            tile.WorldObjectsLastUpdated -= 3600;
+            var cam = Camera.main.GetComponent<Cam>();
+            void PanTo(int x, int y)
+            {
+                cam.goTo(Map.GridToWorldPos(new Point(x, y)));
+                StartedGame.RunFrames(40);
+            }
+
+            // Half a minute on, the raider's area is fetched again with the camera in (1, 2), so it holds the server's time.
+            StartedGame.RunFrames(31 * 30);
+            PanTo(150, 250);
+            Assert.True(StartedGame.RunUntil(() => Repository.GetTimeStampForArea(new Point(2, 1)) > 0));
+            // Back to (1, 1), then into the raider's area: (3, 1) is asked for the first time.
+            PanTo(150, 150);
+            PanTo(250, 150);
+
+            Assert.True(StartedGame.RunUntil(() => Repository.GetBasesInAreaFromCache(new Point(3, 1)).Any(b => b.Id == tile.Id)));
+        }
+
+        [Fact]
         public void ZoomingInFetchesTheNearbyBasesWithBuildingsIntoTheirPoolSlots()
         {
             Assert.True(Start());
@@ -193,6 +224,22 @@ namespace Jalberel.Tests.WorldMap
         }
 
         [Fact]
+        public void AnAttackTravelsItsDistanceInMinutesOverTheSlowestUnitsSpeed()
+        {
+            // Soldiers at speed 3 over the 44 fields from the home base to the raider's: 44 * 60 / 3 s.
+            var data = JObject.Parse(WithRadioTowerAndSoldiers());
+            data["Assets"]["Units"]["80"]["Speed"] = 3;
+            Assert.True(Start(data.ToString()));
+            PlanAttackOn(ServerBase("Raider Camp"));
+
+            var attack = SendSoldiers(2);
+
+            Assert.Equal(880, attack.ArrivalTime - attack.DepartureTime);
+            var sent = (JObject)GameServer.Current.State.Attacks.Single();
+            Assert.Equal(880, (long)sent["ArrivalTime"] - (long)sent["DepartureTime"]);
+        }
+
+        [Fact]
         public void AResolvedAttackOnABaseBringsTheSurvivorsHomeAndRefreshesBothBases()
         {
             Assert.True(Start(WithRadioTowerAndSoldiers()));
@@ -259,6 +306,32 @@ namespace Jalberel.Tests.WorldMap
             var back = global::World.Instance.CurrentBase.WorldObjects.Where(o => o.ObjectId == GameObjectId.Soldier && o.SourceBaseId == tile.Id).ToList();
             Assert.Equal(3, back.Sum(o => o.Count));
             Assert.True(back.All(o => o.BaseId == home.Id));
+        }
+
+        [Fact]
+        public void ATileOccupiedTwiceShowsOneMovementOfAllItsUnitsThereAndBack()
+        {
+            // A second radio tower: two movements at a time.
+            var data = JObject.Parse(WithRadioTowerAndSoldiers());
+            ((JArray)data["StartingUser"]["WorldObjects"]).Add(JObject.Parse("{ 'ObjectId': 35, 'Level': 1, 'X': 16, 'Y': 19 }"));
+            Assert.True(Start(data.ToString()));
+            var tile = ServerBase("Metal field");
+            int sent = 0;
+            foreach (var count in new[] { 1, 2 })
+            {
+                PlanAttackOn(tile);
+                Handlers.ResolveAttack(SendSoldiers(count).Id);
+                sent += count;
+                Assert.True(StartedGame.RunUntil(() => global::World.Instance.CurrentBase.WorldObjects.Where(o => o.BaseId == tile.Id).Sum(o => o.Count) == sent));
+            }
+
+            // The occupation is shown as one movement from the home base to the tile, and their return as one back.
+            Assert.True(StartedGame.RunUntil(() => Troops.OutgoingMovements.Any(m => !m.IsAttack && m.TargetBase.Id == tile.Id)));
+            var movement = Troops.OutgoingMovements.Single(m => !m.IsAttack && m.TargetBase.Id == tile.Id);
+            Assert.Equal(3, movement.Units.Where(u => u.Id == GameObjectId.Soldier).Sum(u => u.Count));
+            BaseInteractionPool.GetBaseInteractionByBaseId(tile.Id).ReturnTroops();
+            Assert.True(StartedGame.RunUntil(() => Troops.AllMovements.Any(m => m.SourceBase.Id == tile.Id)));
+            Assert.Equal(3, Troops.AllMovements.Single(m => m.SourceBase.Id == tile.Id).Units.Sum(u => u.Count));
         }
     }
 }
