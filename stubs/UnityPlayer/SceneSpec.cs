@@ -32,6 +32,7 @@ namespace UnityPlayer
             "World/StrategyIcons",
             "Container#container",
             "Container/BaseGround",
+            "Container/BaseGround/RadarObject!", "Container/BaseGround/RadarObject/child1/child2: ParticleSystem", // a base's radar effect (Radar)
             "Container/BuildingContainer/Confirm/Cancel: BuildingMoveActionClick",
             "Container/BuildingContainer/Confirm/Apply: BuildingMoveActionClick",
             "Container/BuildingContainer/Carry: tk2dSprite",

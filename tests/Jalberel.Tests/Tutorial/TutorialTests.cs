@@ -23,16 +23,6 @@ namespace Jalberel.Tests.Tutorial
             var data = JObject.Parse(ServerState.DefaultGameDataJson());
             var cc = data["StartingUser"]["WorldObjects"].First(o => (int)o["ObjectId"] == (int)GameObjectId.CommandCenter);
             cc["IsDamaged"] = true;
-            // The showcase base (TutorialBaseCreator) has buildings up to level 10; the bundled data stops at 3.
-            foreach (var building in ((JObject)data["Assets"]["Buildings"]).Properties().Select(p => (JObject)p.Value))
-            {
-                int max = (int?)building["MaxLevel"] ?? 0;
-                foreach (var levels in building.Properties().Select(p => p.Value).OfType<JArray>().Where(a => a.Count == max + 1).ToList())
-                {
-                    while (levels.Count < 11) levels.Add(levels[max].DeepClone());
-                }
-                building["MaxLevel"] = System.Math.Max(max, 10);
-            }
             return data.ToString();
         }
 

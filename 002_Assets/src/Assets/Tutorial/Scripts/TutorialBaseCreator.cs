@@ -93,6 +93,7 @@ namespace Assets.Tutorial.Scripts
                 (int)GameObjectId.OilTank, 
                 (int)GameObjectId.OilTank, 
                 (int)GameObjectId.OilTank, 
+                (int)GameObjectId.Radar, // the radar step 2_2 switches off
                 
             };
             
@@ -105,7 +106,7 @@ namespace Assets.Tutorial.Scripts
                 4, 4, 4, 6, 9, 9, 10, 10, 9, 8,
                 8, 10, 3, 5, 3, 6, 5, 3, 3, 2,
                 1, 1, 3, 2, 2, 3, 1, 3, 9, 4,
-                5, 7, 2, 0, 0, 0, 0, 0,
+                5, 7, 2, 0, 0, 0, 0, 0, 3,
             };
 
             // Positions are tile offsets from the base's top-left corner (Min.X, Max.Y), so Min.X
@@ -166,6 +167,7 @@ namespace Assets.Tutorial.Scripts
                 new Vector2(tutorialBase.Bounds.Min.X + 18,tutorialBase.Bounds.Max.Y - 47),
                 new Vector2(tutorialBase.Bounds.Min.X + 40,tutorialBase.Bounds.Max.Y - 43),
                 new Vector2(tutorialBase.Bounds.Min.X + 27,tutorialBase.Bounds.Max.Y - 30),
+                new Vector2(tutorialBase.Bounds.Min.X + 20,tutorialBase.Bounds.Max.Y - 15),
             };
             
             tutorialBase.WorldObjects =new List<ClientWorldObject>();
