@@ -1,4 +1,5 @@
-// The host's report of the state the start reached: user, world, own base with its buildings, game state, and what
+// The host's report of the state the start reached: user, world, own base with its buildings, game state, the main
+// tutorial's step, and what
 // failed on the way (the exceptions the engine logged).
 using System.IO;
 using System.Linq;
@@ -41,6 +42,14 @@ namespace UnityPlayer
             }
 
             o.WriteLine("State:  " + GameStateManager.GameState);
+            // A new player's start is in the main tutorial: its step, and what the step's speech bubble says.
+            var tutorial = Assets.Tutorial.Scripts.TutorialManager.Instance;
+            if (tutorial != null && tutorial.CurrentSequence != null)
+            {
+                var bubble = GameObject.Find("Canvas/TutorialCanvas/ConversationUI/Panel/Bubble/Text");
+                string said = bubble != null && bubble.activeInHierarchy ? bubble.GetComponent<UnityEngine.UI.Text>().text : null;
+                o.WriteLine("Tutorial: " + tutorial.CurrentSequence.GetType().Name + (string.IsNullOrEmpty(said) ? string.Empty : ", saying \"" + said + "\""));
+            }
             var exceptions = EngineLoop.LoggedExceptions;
             o.WriteLine("Logged exceptions: " + exceptions.Count);
             foreach (var e in exceptions.Take(20))

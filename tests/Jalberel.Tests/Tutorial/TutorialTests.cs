@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Tutorial.Scripts;
 using Jalberel.Shared.Enums;
 using Jalberel.Stubs.Server;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,15 +16,6 @@ namespace Jalberel.Tests.Tutorial
     /// </summary>
     public class TutorialTests
     {
-        /// <summary>The bundled game data with the new player's command center damaged, as a new player's is.</summary>
-        private static string NewPlayerData()
-        {
-            var data = JObject.Parse(ServerState.DefaultGameDataJson());
-            var cc = data["StartingUser"]["WorldObjects"].First(o => (int)o["ObjectId"] == (int)GameObjectId.CommandCenter);
-            cc["IsDamaged"] = true;
-            return data.ToString();
-        }
-
         /// <summary>
         /// Plays the current tutorial on: waits for the step's input block to lapse, then taps what the step
         /// waits for (the press collider, else the newest mirrored button), until <paramref name="done"/>.
@@ -98,8 +88,9 @@ namespace Jalberel.Tests.Tutorial
         [Fact]
         public void MainTutorial_PlaysFromItsFirstStepToItsLast_AndIsMarkedPlayed()
         {
-            // A new player's start enters the main tutorial (FinishInitialization, then Init.Finished plays its first step).
-            Assert.True(StartedGame.Start(NewPlayerData()));
+            // A new player's start (the host's "new-player", on the bundled data) enters the main tutorial
+            // (FinishInitialization, then Init.Finished plays its first step).
+            Assert.True(StartedGame.Start(UnityPlayer.GameServerHost.NewPlayerGameData()));
             Assert.True(TutorialManager.Instance.InTutorial);
             Assert.False(TutorialTriggerConditions.CompletedMain);
             Assert.True(StartedGame.RunUntil(() => TutorialManager.Instance.CurrentSequence != null));
@@ -109,6 +100,7 @@ namespace Jalberel.Tests.Tutorial
 
             var all = TutorialInstanceMain.InitializeMain().Select(s => s.GetType().Name).ToList();
             Assert.True(all.SequenceEqual(steps), string.Join(", ", steps));
+            Assert.Empty(EngineLoop.LoggedExceptions.Select(e => e.ToString()));
             Assert.IsType<TutorialSequence5_5>(TutorialManager.Instance.CurrentSequence);
             Assert.Null(TutorialManager.Instance.CurrentSequenceList);
             Assert.True(PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.Main.ToString()));
