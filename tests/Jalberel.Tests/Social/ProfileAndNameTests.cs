@@ -15,9 +15,10 @@ namespace Jalberel.Tests.Social
             return Find("MarkUX/ViewManager/Switcher").GetComponentInChildren<T>(true);
         }
 
+        /// <summary>Types into the name view's input (registered by its SaveKey).</summary>
         private static InputField Typed(string text)
         {
-            var field = new GameObject("NameInput").AddComponent<InputField>();
+            var field = ViewManager.ViewReferences["ChangePlayerNameInput"].GetComponent<InputField>();
             field.Text = text;
             return field;
         }
