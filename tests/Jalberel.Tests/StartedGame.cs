@@ -54,6 +54,14 @@ namespace Jalberel.Tests
             GameStateManager.GameState = GameState.Loading;
             MessageHub.Instance = null;
             UserObject.MyUser = null;
+            // Nor handlers that an earlier game's views added to the client's static events.
+            foreach (var type in new[] { typeof(ViewManager), typeof(ExplorationManager) })
+            {
+                foreach (var e in type.GetEvents(BindingFlags.Public | BindingFlags.Static))
+                {
+                    type.GetField(e.Name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                }
+            }
             // A new process has no tutorial counted as completed yet.
             TutorialTriggerConditions.CompletedMain = TutorialTriggerConditions.CompletedTrainUnits = false;
             TutorialTriggerConditions.CompletedResearch = TutorialTriggerConditions.CompletedWorkers = false;

@@ -100,7 +100,7 @@ namespace Jalberel.Tests.Tutorial
 
             var all = TutorialInstanceMain.InitializeMain().Select(s => s.GetType().Name).ToList();
             Assert.True(all.SequenceEqual(steps), string.Join(", ", steps));
-            Assert.Empty(EngineLoop.LoggedExceptions.Select(e => e.ToString()));
+            Assert.True(EngineLoop.LoggedExceptions.Count == 0, string.Join("\n", EngineLoop.LoggedExceptions));
             Assert.IsType<TutorialSequence5_5>(TutorialManager.Instance.CurrentSequence);
             Assert.Null(TutorialManager.Instance.CurrentSequenceList);
             Assert.True(PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.Main.ToString()));
