@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Tutorial.Scripts;
 using Jalberel.Shared.Enums;
 using Jalberel.Stubs.Server;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,25 +16,6 @@ namespace Jalberel.Tests.Tutorial
     /// </summary>
     public class TutorialTests
     {
-        /// <summary>The bundled game data with the new player's command center damaged, as a new player's is.</summary>
-        private static string NewPlayerData()
-        {
-            var data = JObject.Parse(ServerState.DefaultGameDataJson());
-            var cc = data["StartingUser"]["WorldObjects"].First(o => (int)o["ObjectId"] == (int)GameObjectId.CommandCenter);
-            cc["IsDamaged"] = true;
-            // The showcase base (TutorialBaseCreator) has buildings up to level 10; the bundled data stops at 3.
-            foreach (var building in ((JObject)data["Assets"]["Buildings"]).Properties().Select(p => (JObject)p.Value))
-            {
-                int max = (int?)building["MaxLevel"] ?? 0;
-                foreach (var levels in building.Properties().Select(p => p.Value).OfType<JArray>().Where(a => a.Count == max + 1).ToList())
-                {
-                    while (levels.Count < 11) levels.Add(levels[max].DeepClone());
-                }
-                building["MaxLevel"] = System.Math.Max(max, 10);
-            }
-            return data.ToString();
-        }
-
         /// <summary>
         /// Plays the current tutorial on: waits for the step's input block to lapse, then taps what the step
         /// waits for (the press collider, else the newest mirrored button), until <paramref name="done"/>.
@@ -63,7 +43,6 @@ namespace Jalberel.Tests.Tutorial
                     continue;
                 }
                 if (step is TutorialSequence3_0) TypeName("Wolfgang");
-                if (step is TutorialSequence3_9) SceneGaps.FillShopItems();
                 if (step is TutorialSequence4_9) TapFirstTaskPin();
                 var button = MirroredButtonsManager.MirroredButtons.LastOrDefault(b => b != null);
                 if (PressCollider.Instance.gameObject.activeSelf) PressCollider.Instance.OnPointerClick(null);
@@ -90,13 +69,12 @@ namespace Jalberel.Tests.Tutorial
             UnityEngine.Input.SetTouches();
         }
 
-        /// <summary>Taps the pin of the first task still to explore: the markup's task list hands its item to OnSelectionChanged.</summary>
+        /// <summary>Taps the pin of the first task still to explore: the task list hands it to OnSelectionChanged.</summary>
         private static void TapFirstTaskPin()
         {
             var view = ViewManager.Instance.Exploration;
-            var pin = new GameObject("pin").AddComponent<MarkUX.Views.CustomListItem>();
-            pin.Item = view.ExploreTasks.First(t => !t.IsCollected);
-            view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { List = view.TaskList, ListItem = pin });
+            var task = view.ExploreTasks.First(t => !t.IsCollected);
+            MarkupTaps.Tap(view.TaskList.GetComponentsInChildren<MarkUX.Views.CustomListItem>(true).First(p => p.Item == task));
         }
 
         /// <summary>Types into the name input: the markup's ValueChanged binding calls the view's InputValueChanged.</summary>
@@ -110,18 +88,19 @@ namespace Jalberel.Tests.Tutorial
         [Fact]
         public void MainTutorial_PlaysFromItsFirstStepToItsLast_AndIsMarkedPlayed()
         {
-            // A new player's start enters the main tutorial (FinishInitialization, then Init.Finished plays its first step).
-            Assert.True(StartedGame.Start(NewPlayerData()));
+            // A new player's start (the host's "new-player", on the bundled data) enters the main tutorial
+            // (FinishInitialization, then Init.Finished plays its first step).
+            Assert.True(StartedGame.Start(UnityPlayer.GameServerHost.NewPlayerGameData()));
             Assert.True(TutorialManager.Instance.InTutorial);
             Assert.False(TutorialTriggerConditions.CompletedMain);
             Assert.True(StartedGame.RunUntil(() => TutorialManager.Instance.CurrentSequence != null));
             Assert.IsType<TutorialSequence1_1>(TutorialManager.Instance.CurrentSequence);
-            SceneGaps.FillMarkupViews();
 
             var steps = PlayThrough(() => !TutorialManager.Instance.InTutorial);
 
             var all = TutorialInstanceMain.InitializeMain().Select(s => s.GetType().Name).ToList();
             Assert.True(all.SequenceEqual(steps), string.Join(", ", steps));
+            Assert.True(EngineLoop.LoggedExceptions.Count == 0, string.Join("\n", EngineLoop.LoggedExceptions));
             Assert.IsType<TutorialSequence5_5>(TutorialManager.Instance.CurrentSequence);
             Assert.Null(TutorialManager.Instance.CurrentSequenceList);
             Assert.True(PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.Main.ToString()));
@@ -132,14 +111,9 @@ namespace Jalberel.Tests.Tutorial
         {
             UiUser.Instance.UiShop.GetComponent<UIButton>().OnClick();
             StartedGame.RunFrames(15);
-            var shop = ViewManager.Instance.Shop;
-            var category = new GameObject("2").AddComponent<MarkUX.Views.CustomFlowListItem>();
-            category.Name = "2";
-            shop.OpenCategory(new MarkUX.Views.CustomFlowListSelectionActionData { FlowListItem = category });
-            var index = shop.ShopContentItems.FindIndex(p => !p.Locked);
-            var button = new GameObject("button").AddComponent<MarkUX.Views.CustomButton>();
-            button.Name = (index + 1).ToString();
-            shop.OnSelectionChanged(button);
+            MarkupTaps.TapShopCategory(2);
+            var index = ViewManager.Instance.Shop.ShopContentItems.FindIndex(p => !p.Locked);
+            MarkupTaps.TapShopRow("Content", (index + 1).ToString());
             var placed = GridPlacer.Selected;
             GridPlacer.Instance.ApplySelected();
             return placed;
