@@ -409,11 +409,11 @@ namespace Jalberel.Stubs.Server
             return (int?)state.Building(o.ObjectId)?["Category"] == ResourceBuildingCategory;
         }
 
-        /// <summary>The built storage buildings of a currency, storage-only buildings first.</summary>
+        /// <summary>The built storage buildings of a currency; a producer's stock is no storage, as the client counts it.</summary>
         private static IEnumerable<WorldObjectRecord> Stores(ServerState state, BaseRecord b, int currency)
         {
-            return b.WorldObjects.Where(o => state.StorageCurrency(o.ObjectId) == currency)
-                .OrderBy(o => IsProducer(state, o) ? 1 : 0).ThenBy(o => o.Id).ToList();
+            return b.WorldObjects.Where(o => state.StorageCurrency(o.ObjectId) == currency && !IsProducer(state, o))
+                .OrderBy(o => o.Id).ToList();
         }
 
         private static float Available(ApiCall c, BaseRecord b, int currency)

@@ -248,11 +248,11 @@ namespace Jalberel.Tests.Base
         }
 
         [Fact]
-        public void SellingOil_EmptiesTheTanksForMoneyAtTheRefinerysRate()
+        public void SellingOil_EmptiesTheTanksForMoneyAtTheRefinerysRate_UpToTheWarehousesRoom()
         {
             Assert.True(BaseGame.Start(data =>
             {
-                StartingObject(data, GameObjectId.OilTank)["Storage"] = 100;
+                StartingObject(data, GameObjectId.OilTank)["Storage"] = 250;
                 AddStartingObject(data, GameObjectId.Refinery, 14, 14);
             }));
             var refinery = Building(GameObjectId.Refinery);
@@ -260,11 +260,13 @@ namespace Jalberel.Tests.Base
             refinery.GetComponent<Refinery>().sell();
 
             Assert.True(StartedGame.RunUntil(() => RequestAnswered("GET /bases/" + Own.Id + "/buildings/" + refinery.Item.Id + "/sell")));
-            // 100 oil at level 1's rate of 3: 300 money (metal).
+            // 250 oil at level 1's rate of 3: 750 money (metal), of which the warehouse (1000) takes 600; the
+            // metalworks' own stock is no storage.
             Assert.Equal(0, Own.GetResourceAmount(Currency.Oil));
             Assert.Equal(0f, ServerStored(GameObjectId.OilTank));
-            Assert.Equal(700, Own.GetResourceAmount(Currency.Metal));
-            Assert.Equal(700f, ServerStored(GameObjectId.Warehouse));
+            Assert.Equal(1000, Own.GetResourceAmount(Currency.Metal));
+            Assert.Equal(1000f, ServerStored(GameObjectId.Warehouse));
+            Assert.Equal(50f, OnServer(Building(GameObjectId.Metalworks).Item.Id).Storage);
         }
     }
 }
