@@ -60,6 +60,10 @@ namespace UnityPlayer
             {
                 AddButtonClick(line, objects);
             }
+            foreach (string line in SceneSpec.EventLists)
+            {
+                AddButtonClick(line, objects);
+            }
             foreach (string path in SceneSpec.MarkupViews)
             {
                 AddChildViews(objects[path].GetComponent<MarkUX.View>());
@@ -293,15 +297,29 @@ namespace UnityPlayer
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
 
+        /// <summary>
+        /// "button path = target path|Script.Method" adds to the button's UIButton.onClick (the UIButton is added where
+        /// missing); "path|Component.list = target path|Script.Method" adds to that event list of the component.
+        /// </summary>
         private static void AddButtonClick(string line, Dictionary<string, GameObject> objects)
         {
-            string[] parts = line.Split('=', '|').Select(p => p.Trim()).ToArray();
-            string[] method = parts[2].Split('.');
-            GameObject button = objects[Expand(parts[0])];
-            GameObject target = objects[Expand(parts[1])];
+            string[] sides = line.Split('=').Select(p => p.Trim()).ToArray();
+            string[] source = sides[0].Split('|');
+            string[] parts = sides[1].Split('|');
+            string[] method = parts[1].Split('.');
+            GameObject button = objects[Expand(source[0])];
+            GameObject target = objects[Expand(parts[0])];
             Type type = ComponentType(method[0]);
             Component script = target.GetComponent(type) ?? target.AddComponent(type);
-            (button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>()).onClick.Add(new EventDelegate((MonoBehaviour)script, method[1]));
+            var call = new EventDelegate((MonoBehaviour)script, method[1]);
+            if (source.Length == 1)
+            {
+                (button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>()).onClick.Add(call);
+                return;
+            }
+            string[] list = source[1].Split('.');
+            Component owner = button.GetComponent(ComponentType(list[0]));
+            ((List<EventDelegate>)owner.GetType().GetField(list[1]).GetValue(owner)).Add(call);
         }
 
         private static Dictionary<string, GameObject> RegisterPrefabs()

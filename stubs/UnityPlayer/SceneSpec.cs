@@ -34,11 +34,14 @@ namespace UnityPlayer
             "Container/BaseGround",
             "Container/BuildingContainer/Confirm/Cancel: BuildingMoveActionClick",
             "Container/BuildingContainer/Confirm/Apply: BuildingMoveActionClick",
+            // The confirm buttons and the collect icon as InputManager's taps hit them (tag "touch")
+            "Container/BuildingContainer/Confirm/Cancel#touch: BoxCollider", "Container/BuildingContainer/Confirm/Apply#touch: BoxCollider",
             "Container/BuildingContainer/Carry: tk2dSprite",
             "Container/BuildingContainer/Building: PlayerBuildingObject, SelectedBuildingEffects",
             "Container/BuildingContainer/Building/idleIndicator",
             "Container/BuildingContainer/Building/collectIcon: tk2dSprite, TweenScale, ResourceActionClick",
             "Container/BuildingContainer/Building/collectIconGlow: tk2dSprite",
+            "Container/BuildingContainer/Building/collectIcon#touch: BoxCollider",
             "Container/BuildingContainer/Building/civilians!: TweenSpecialScale",
             "Container/BuildingContainer/Building/civilians/label: tk2dTextMesh",
             "Container/BuildingContainer/Building/graph: MeshRenderer, tk2dSprite",
@@ -133,8 +136,10 @@ namespace UnityPlayer
             "~/Level/bg: Animator", "~/Level/bg/QuantityLabel: TextMeshPro", "~/Level/bg/barFill: TweenColor2",
             // WarningPopup (its popups are saved hidden)
             "~/CancelBuildingWarning!", "~/CancelBuildingWarning/bg/no: UIButtonScale", "~/CancelBuildingWarning/bg/yes: UIButtonScale",
+            "~/CancelBuildingWarning/bg/no: UIButton", "~/CancelBuildingWarning/bg/yes: UIButton", // their onClick: ButtonClicks
             "~/CancelBuildingWarning/label: UILabel",
             "~/CancelUnitWarning!", "~/CancelUnitWarning/bg/no: UIButtonScale", "~/CancelUnitWarning/bg/yes: UIButtonScale",
+            "~/CancelUnitWarning/bg/no: UIButton", "~/CancelUnitWarning/bg/yes: UIButton", // their onClick: ButtonClicks
             "~/CancelUnitWarning/label: UILabel",
             "~/DisableShieldWarning!", "~/DisableShieldWarning/bg/no: UIButtonScale", "~/DisableShieldWarning/bg/yes: UIButtonScale",
             "~/DisableShieldWarning/label: UILabel",
@@ -195,6 +200,12 @@ namespace UnityPlayer
             "~/Level/bg/barFill: UISprite", "~/Level/ExperiencePoints: Visibility",
             "~/Level/ExperiencePoints/bg/untilNextLevel: TextMeshPro",
             "~/LevelUp: Animator, LevelUpAnim", "~/LevelUp/Badge: Animation", "~/LevelUp/NewObjects: UIGrid",
+            // LevelUpAnim's phases (the clip's events, run by the host's LevelUpClipEvents; the parts are saved hidden)
+            "~/LevelUp: TweenAlpha, UnityPlayer.LevelUpClipEvents",
+            "~/LevelUp/Stars/ShineBackground!", "~/LevelUp/Stars/ShineBackgroundAdd!: TweenAlpha", "~/LevelUp/Stars/WhiteBackground!: TweenAlpha",
+            "~/LevelUp/GeneralSalute!: TweenAlpha, TweenColor", "~/LevelUp/Background!: TweenAlpha",
+            "~/LevelUp/Badge/Badge!", "~/LevelUp/Badge/Badge/LevelLabel: TextMeshPro", "~/LevelUp/CloseButton!: TweenAlpha, UIButton",
+            "~/LevelUp/Text/NewLevel!", "~/LevelUp/Text/Gratz!", "~/LevelUp/Text/Shop!: tk2dSprite, TweenSpecial",
             // Map
             "~/BaseView/ButtonObject: TweenPosition, Visibility",
             "~/BaseView/ButtonObject/buttons: UIGrid", "~/BaseView/ButtonObject/Label: TextMeshPro",
@@ -232,6 +243,9 @@ namespace UnityPlayer
             "~/Unit/selectorPopup/slotsLabel: TextMeshPro", "~/Unit/selectorPopup/timeLabel: TextMeshPro",
             "~/Unit/selectorPopup/UnitItem/char: UISprite", "~/Unit/selectorPopup/UnitItem/countBg/count: TextMeshPro",
             "~/Unit/selectorPopup/UnitItem/unitLabel: TextMeshPro",
+            // The unit selector popup (saved hidden), its cancel button and the unit screen's close button (ButtonClicks,
+            // EventLists; the train-units tutorial's 1_4, 1_6 and 1_7 mirror them)
+            "~/Unit/selectorPopup!", "~/Unit/selectorPopup/cancelButton: UIButton", "~/Unit/close: UIButton",
             // Troops, TroopMovementNotification
             "~/HUDs/HUDAttack",
             "~/IncomingInformation!: Visibility, TroopMovementNotification",
@@ -252,10 +266,14 @@ namespace UnityPlayer
             "~/BuildingInfo/InfoItem/title: TextMeshPro", "~/BuildingInfo/InfoItem/image: UISprite",
             "~/BuildingInfo/InfoItem/label: TextMeshPro", "~/BuildingInfo/InfoItem/titleUpgrade: TextMeshPro",
             "~/BuildingInfo/InfoItem/buildingUpgrade: Visibility", "~/BuildingInfo/InfoItem/buildingUpgrade/time: TextMeshPro",
+            // The upgrade screen (BuildingInfo.ShowInfoScreen shows its parent and BackgroundMini; the upgrade click: Button by name)
+            "~/BuildingInfo: Visibility", "~/BuildingInfo/InfoItem/buildingUpgrade: Button, UIButton, UISprite",
+            "~/BuildingInfo/InfoItem/currencyBg/currencyIcon0: UISprite", "~/BuildingInfo/InfoItem/currencyBg/currencyIcon1: UISprite",
             "~/BuildingInfo/InfoItem/currencyBg/currencyIcon0/currencyLabel: TextMeshPro",
             "~/BuildingInfo/InfoItem/currencyBg/currencyIcon1/currencyLabel: TextMeshPro",
             // Info (unit info)
             "~/BackgroundMini",
+            "~/BackgroundMini: Visibility", // BuildingInfo.ShowInfoScreen/HideInfoScreen
             "~/UnitInfo/0: Info",
             "~/UnitInfo/0/title: TextMeshPro", "~/UnitInfo/0/image: UISprite", "~/UnitInfo/0/label: TextMeshPro",
             "~/UnitInfo/0/custom/MovingSpeed: TextMeshPro", "~/UnitInfo/0/custom/TrainingTime: TextMeshPro",
@@ -533,6 +551,33 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
+            // The other buttons Button.OnClicked handles by name (buildingViewTroops opens the CommandCenter screen, which the scene lacks)
+            "~/BaseView/ButtonObject/buttons/buildingInfo = ~/BaseView/ButtonObject/buttons/buildingInfo|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingTrain = ~/BaseView/ButtonObject/buttons/buildingTrain|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingUpgradeWindow = ~/BaseView/ButtonObject/buttons/buildingUpgradeWindow|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingCancel = ~/BaseView/ButtonObject/buttons/buildingCancel|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianMinus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianMinus|Button.OnClicked",
+            "~/BuildingInfo/InfoItem/buildingUpgrade = ~/BuildingInfo/InfoItem/buildingUpgrade|Button.OnClicked",
+            "~/Unit/topSection/finishNow/unitSpeedUp = ~/Unit/topSection/finishNow/unitSpeedUp|Button.OnClicked",
+            "~/FinishBuildingNow/bg/finishNearestConstruction = ~/FinishBuildingNow/bg/finishNearestConstruction|Button.OnClicked",
+            // The unit screen: the selector's build and cancel buttons, its close button (the screen and the resources it showed)
+            "~/Unit/selectorPopup/buildButton = Units|Units.QueueUnit",
+            "~/Unit/selectorPopup/cancelButton = Units|Units.DisableSelectorPopup",
+            "~/Unit/close = ~/Unit|Visibility.hide", "~/Unit/close = ~/resourcesHud|Visibility.hide",
+            // WarningPopup's cancel popups: yes confirms, no closes
+            "~/CancelBuildingWarning/bg/yes = WarningPopup|WarningPopup.ConfirmCancelBuilding",
+            "~/CancelBuildingWarning/bg/no = WarningPopup|WarningPopup.ClosePopup",
+            "~/CancelUnitWarning/bg/yes = WarningPopup|WarningPopup.ConfirmCancelUnit",
+            "~/CancelUnitWarning/bg/no = WarningPopup|WarningPopup.ClosePopup",
+        };
+
+        /// <summary>Other NGUI event lists set in the inspector: "path|Component.list = target path|Script.Method".</summary>
+        internal static readonly string[] EventLists =
+        {
+            "~/Unit/selectorPopup/slider|UISlider.onChange = Units|Units.SliderValueChanged",
+            // The level-up screen's close button fades it out; the end of the fade hides it
+            "~/LevelUp/CloseButton|UIButton.onClick = ~/LevelUp|LevelUpAnim.ResetAnim",
+            "~/LevelUp|TweenAlpha.onFinished = ~/LevelUp|LevelUpAnim.ResetAnimDelay",
         };
 
         /// <summary>

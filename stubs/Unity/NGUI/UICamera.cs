@@ -20,15 +20,27 @@ public class UICamera : MonoBehaviour
     public bool useTouch = true;
     public bool useController = true;
 
+    /// <summary>How far in pixels the mouse moves while pressed before a drag starts.</summary>
+    public float mouseDragThreshold = 4f;
+
+    /// <summary>How far in pixels a drag may move before its release is no click.</summary>
+    public float mouseClickThreshold = 10f;
+
     /// <summary>The object pressed and not yet released.</summary>
     private static GameObject s_Pressed;
+
+    private static Vector2 s_PressedAt;
+    private static bool s_DragStarted;
+    private static bool s_ClickCancelled;
 
     private static int s_LastFrame = -1;
 
     /// <summary>
     /// Turns the pointer into NGUI's events, once a frame: OnPress(true) when the button goes down,
-    /// OnPress(false) and OnClick when it comes up. Widgets have no layout outside Unity, so no widget
-    /// is ever under the pointer and the events go to fallThrough.
+    /// OnPress(false) and OnClick when it comes up; while it is down and the pointer has moved past the drag
+    /// threshold, OnDragStart, then OnDrag(delta) on each move, and OnDragEnd before the release (a drag past
+    /// the click threshold sends no OnClick). Widgets have no layout outside Unity, so no widget is ever under
+    /// the pointer and the events go to fallThrough.
     /// </summary>
     private void Update()
     {
@@ -40,6 +52,8 @@ public class UICamera : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             lastTouchPosition = Input.mousePosition;
+            s_PressedAt = lastTouchPosition;
+            s_DragStarted = s_ClickCancelled = false;
             s_Pressed = fallThrough;
             selectedObject = s_Pressed;
             if (s_Pressed != null)
@@ -51,8 +65,27 @@ public class UICamera : MonoBehaviour
         {
             var pressed = s_Pressed;
             s_Pressed = null;
+            lastTouchPosition = Input.mousePosition;
+            if (s_DragStarted) pressed.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
             pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-            pressed.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            if (!s_ClickCancelled) pressed.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+        else if (Input.GetMouseButton(0) && s_Pressed != null)
+        {
+            Vector2 position = Input.mousePosition;
+            Vector2 delta = position - lastTouchPosition;
+            lastTouchPosition = position;
+            float moved = (position - s_PressedAt).magnitude;
+            if (!s_DragStarted && moved > mouseDragThreshold)
+            {
+                s_DragStarted = true;
+                s_Pressed.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+            }
+            if (moved > mouseClickThreshold) s_ClickCancelled = true;
+            if (s_DragStarted && delta != Vector2.zero)
+            {
+                s_Pressed.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
 }

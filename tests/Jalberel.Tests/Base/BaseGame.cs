@@ -72,6 +72,12 @@ namespace Jalberel.Tests.Base
             (go.GetComponent<global::Button>() ?? go.AddComponent<global::Button>()).OnClicked();
         }
 
+        /// <summary>The NGUI button of the selected building's menu of that name.</summary>
+        public static UIButton MenuButton(string name)
+        {
+            return Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/" + name).GetComponent<UIButton>();
+        }
+
         /// <summary>A tap on an NGUI object, as UICamera records it before the click handler runs.</summary>
         public static void Tap(GameObject target)
         {

@@ -1,5 +1,6 @@
 using System.Linq;
 using Jalberel.Shared.Enums;
+using Jalberel.Shared.Handlers.Implementations;
 using Jalberel.Shared.Models.Util;
 using Jalberel.Stubs.Server;
 using MarkUX.Views;
@@ -90,13 +91,19 @@ namespace Jalberel.Tests.Base
         }
 
         [Fact]
-        public void UpgradingAnOilTank_ChargesTheNextLevelsPriceAndStartsItsBuild()
+        public void UpgradingAnOilTankFromTheMenusUpgradeScreen_ChargesTheNextLevelsPriceAndStartsItsBuild()
         {
-            Assert.True(BaseGame.Start());
+            // The upgrade screen opens from level 5 on.
+            Assert.True(BaseGame.Start(data => data["StartingUser"]["Xp"] = new GameBalanceHandler().LevelToXp(5)));
             var tank = Building(GameObjectId.OilTank);
             GridPlacer.Instance.ForceSelection(tank);
+            StartedGame.RunFrames(15);
 
-            Click("buildingUpgrade");
+            MenuButton("buildingUpgradeWindow").OnClick();
+            var upgrade = Init.Instance.UiObjectsRoot.FindChild("BuildingInfo/InfoItem/buildingUpgrade");
+            Assert.True(upgrade.gameObject.activeInHierarchy);
+            Assert.Equal("Upgrade to level 2", Init.Instance.UiObjectsRoot.FindChild("BuildingInfo/InfoItem/titleUpgrade").GetComponent<TMPro.TextMeshPro>().text);
+            upgrade.GetComponent<UIButton>().OnClick();
 
             Assert.True(StartedGame.RunUntil(() => OnServer(tank.Item.Id).InternalLevel == 2));
             // Costs[1] = 300 metal; BuildTimes[2] = 60 s.
@@ -116,8 +123,8 @@ namespace Jalberel.Tests.Base
             var id = farm.Item.Id;
             var xp = ServerUser.Xp;
 
-            WarningPopup.Instance.CancelBuildingWarning();
-            WarningPopup.Instance.ConfirmCancelBuilding();
+            MenuButton("buildingCancel").OnClick();
+            Init.Instance.UiObjectsRoot.FindChild("CancelBuildingWarning/bg/yes").GetComponent<UIButton>().OnClick();
 
             Assert.True(StartedGame.RunUntil(() => OnServer(id) == null));
             Assert.True(RequestAnswered("PATCH /bases/" + Own.Id + "/buildings/" + id));

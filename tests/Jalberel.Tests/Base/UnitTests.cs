@@ -9,33 +9,40 @@ namespace Jalberel.Tests.Base
     /// <summary>Units produced in the barracks (Units), cancelled (WarningPopup) and finished with gold (Button "unitSpeedUp").</summary>
     public class UnitTests
     {
-        /// <summary>Opens the barracks' unit screen and queues one soldier (10 food, 20 s) as the selector's build button does.</summary>
-        private static UnitItem ProduceSoldier()
+        private static UnityEngine.Transform UnitScreen(string path) => Init.Instance.UiObjectsRoot.FindChild("Unit/" + path);
+
+        /// <summary>
+        /// Opens the barracks' unit screen with the menu's train button, picks the soldier (10 food, 20 s), sets the
+        /// selector's slider to the count and presses its build button.
+        /// </summary>
+        private static UnitItem ProduceSoldiers(int count)
         {
-            var barrack = Building(GameObjectId.Barrack);
-            Units.Instance.OpenUnitProduction(barrack);
+            GridPlacer.Instance.ForceSelection(Building(GameObjectId.Barrack));
+            MenuButton("buildingTrain").OnClick();
             var item = UnityEngine.Object.FindObjectsOfType<UnitItem>().First(u => u.Data.ObjectId == GameObjectId.Soldier && u.Data.Id == 0);
             Units.Instance.SelectSpecificUnit(item);
-            Units.Instance.QueueUnit();
+            var slider = UnitScreen("selectorPopup/slider").GetComponent<UISlider>();
+            slider.value = count / (float)(slider.numberOfSteps - 1);
+            UnitScreen("selectorPopup/buildButton").GetComponent<UIButton>().OnClick();
             var queued = Units.Instance.GetUnitsInCurrentBuilding().Single();
             Assert.True(StartedGame.RunUntil(() => queued.Id > 0));
             return UnityEngine.Object.FindObjectsOfType<UnitItem>().First(u => u.Data == queued);
         }
 
         [Fact]
-        public void ProducingASoldier_ChargesItsFoodAndSchedulesIt()
+        public void ProducingSoldiersWithTheBuildButton_ChargesTheCountTheSliderSetAndSchedulesThem()
         {
             Assert.True(BaseGame.Start());
-            var soldier = ProduceSoldier();
+            var soldiers = ProduceSoldiers(3);
 
-            var units = OnServer(soldier.Data.Id);
+            var units = OnServer(soldiers.Data.Id);
             Assert.NotNull(units);
             Assert.Equal((int)GameObjectId.Soldier, units.ObjectId);
             Assert.Equal(Building(GameObjectId.Barrack).Item.Id, units.BuiltIn);
-            Assert.Equal(1, units.Count);
-            Assert.Equal(20, units.AvailableFrom - units.StartTime);
-            Assert.Equal(390, Own.GetResourceAmount(Currency.Food));
-            Assert.Equal(390f, ServerStored(GameObjectId.FoodSilo));
+            Assert.Equal(3, units.Count);
+            Assert.Equal(60, units.AvailableFrom - units.StartTime);
+            Assert.Equal(370, Own.GetResourceAmount(Currency.Food));
+            Assert.Equal(370f, ServerStored(GameObjectId.FoodSilo));
         }
 
         [Fact]
@@ -57,12 +64,12 @@ namespace Jalberel.Tests.Base
         public void CancellingAProduction_RemovesItAndGivesHalfItsFoodBack()
         {
             Assert.True(BaseGame.Start());
-            var soldier = ProduceSoldier();
+            var soldier = ProduceSoldiers(1);
             var id = soldier.Data.Id;
 
             Tap(soldier.gameObject);
             Units.Instance.ShowCancelUnitPopup();
-            WarningPopup.Instance.ConfirmCancelUnit();
+            Init.Instance.UiObjectsRoot.FindChild("CancelUnitWarning/bg/yes").GetComponent<UIButton>().OnClick();
 
             Assert.True(StartedGame.RunUntil(() => OnServer(id) == null));
             Assert.Equal(395, Own.GetResourceAmount(Currency.Food));
@@ -74,7 +81,7 @@ namespace Jalberel.Tests.Base
         public void FinishingAProductionWithGold_TakesThePriceShown()
         {
             Assert.True(BaseGame.Start());
-            var soldier = ProduceSoldier();
+            var soldier = ProduceSoldiers(1);
             StartedGame.RunFrames(40);
             var speedUp = Init.Instance.UiObjectsRoot.FindChild("Unit/topSection/finishNow/unitSpeedUp");
             var price = int.Parse(speedUp.FindChild("price").GetComponent<TMPro.TextMeshPro>().text);

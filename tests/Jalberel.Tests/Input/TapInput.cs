@@ -19,6 +19,25 @@ namespace Jalberel.Tests.Input
         }
 
         /// <summary>
+        /// A long press and a drag: the button goes down and stays on the point for a second (a building under it
+        /// is lifted to be moved), then the pointer moves to the other point a little each frame and the button
+        /// comes up there.
+        /// </summary>
+        public static void LongPressAndDrag(Vector3 from, Vector3 to)
+        {
+            UnityEngine.Input.mousePosition = from;
+            UnityEngine.Input.SetMouseButton(0, true);
+            StartedGame.RunFrames(30);
+            for (var i = 1; i <= 10; i++)
+            {
+                UnityEngine.Input.mousePosition = Vector3.Lerp(from, to, i / 10f);
+                StartedGame.RunFrames(1);
+            }
+            UnityEngine.Input.SetMouseButton(0, false);
+            StartedGame.RunFrames(2);
+        }
+
+        /// <summary>
         /// Where the collider of a building of the own base shows on the screen, the main camera moved over it
         /// first as the player scrolls there.
         /// </summary>

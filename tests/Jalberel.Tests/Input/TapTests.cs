@@ -79,6 +79,51 @@ namespace Jalberel.Tests.Input
         }
 
         [Fact]
+        public void TapAfterALevelUp_StillSelectsABuilding()
+        {
+            // 5 xp: the rocks' 8 bring level 2 (10 xp).
+            Assert.True(Base.BaseGame.Start(data => data["StartingUser"]["Xp"] = 5));
+            var rocks = World.Instance.CurrentBase.BaseSceneObjects.OfType<PlayerBuildingObject>().First(b => b.Item.IsObstacle());
+            TapInput.Tap(TapInput.OnScreen(rocks));
+            GridPlacer.Instance.removeObs();
+            Assert.True(LevelUpAnim.IsPlaying);
+
+            // The level-up clip plays to its badge.
+            Assert.True(StartedGame.RunUntil(() => LevelUpAnim.Instance.transform.Find("Badge/Badge").gameObject.activeSelf, 90));
+            var farm = Building(GameObjectId.Farm);
+            TapInput.Tap(TapInput.OnScreen(farm));
+
+            Assert.Equal("2", LevelUpAnim.Instance.transform.Find("Badge/Badge/LevelLabel").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.Same(farm, GridPlacer.Selected);
+
+            // Its close button fades it out and hides it.
+            LevelUpAnim.Instance.transform.Find("CloseButton").GetComponent<UIButton>().OnClick();
+            Assert.True(StartedGame.RunUntil(() => !LevelUpAnim.Instance.gameObject.activeSelf, 60));
+            Assert.False(LevelUpAnim.IsPlaying);
+        }
+
+        [Fact]
+        public void LongPressAndDragOnABuilding_MovesIt_AndApplySendsItsNewCorner()
+        {
+            Start();
+            var silo = Building(GameObjectId.FoodSilo);
+            var fromY = silo.Item.Bounds.Min.Y;
+            var at = TapInput.OnScreen(silo);
+
+            TapInput.LongPressAndDrag(at, at + new Vector3(150f, 0f, 0f));
+
+            Assert.Equal(BuildingInteractionState.Placing, GridPlacer.Instance.CurrentState);
+            var to = GridPlacer.Instance.StateInfo.NewGridPos;
+            Assert.NotEqual(fromY, to.Y);
+            var apply = GameObject.Find("/Container/BuildingContainer/Confirm/Apply").GetComponent<BoxCollider>();
+            TapInput.Tap(Init.Instance.mainCamera.WorldToScreenPoint(apply.bounds.center));
+
+            Assert.True(StartedGame.RunUntil(() => Base.BaseGame.OnServer(silo.Item.Id).Bounds.Min.Y == to.Y));
+            Assert.Equal(to.X, Base.BaseGame.OnServer(silo.Item.Id).Bounds.Min.X);
+            Assert.Equal(to.Y, silo.Item.Bounds.Min.Y);
+        }
+
+        [Fact]
         public void TapWhileTheInputIsLocked_ReachesNoHandler()
         {
             Start();
