@@ -41,7 +41,7 @@ namespace Jalberel.Tests.Tutorial
         /// waits for (the press collider, else the newest mirrored button), until <paramref name="done"/>.
         /// Returns the steps played, in order.
         /// </summary>
-        private static List<string> PlayThrough(System.Func<bool> done, int maxTaps = 120)
+        private static List<string> PlayThrough(System.Func<bool> done, int maxTaps = 120, bool firstButton = false)
         {
             var steps = new List<string>();
             System.Func<bool> seen = () =>
@@ -65,7 +65,9 @@ namespace Jalberel.Tests.Tutorial
                 if (step is TutorialSequence3_0) TypeName("Wolfgang");
                 if (step is TutorialSequence3_9) SceneGaps.FillShopItems();
                 if (step is TutorialSequence4_9) TapFirstTaskPin();
-                var button = MirroredButtonsManager.MirroredButtons.LastOrDefault(b => b != null);
+                // The newest mirrored button, or the first where a step's later ones lead back (firstButton).
+                var buttons = MirroredButtonsManager.MirroredButtons.Where(b => b != null);
+                var button = firstButton ? buttons.FirstOrDefault() : buttons.LastOrDefault();
                 if (PressCollider.Instance.gameObject.activeSelf) PressCollider.Instance.OnPointerClick(null);
                 else if (button != null) button.OnPointerClick(null);
                 else if (!StartedGame.RunUntil(() => seen() || TutorialManager.Instance.CurrentSequence != step
@@ -170,6 +172,34 @@ namespace Jalberel.Tests.Tutorial
             var second = PlaceNewBuilding();
             Assert.Null(TutorialManager.Instance.CurrentSequence);
             Assert.Contains(second, World.Instance.CurrentBase.BaseSceneObjects);
+        }
+
+        [Fact]
+        public void TrainUnitsTutorial_StartsWhenTheFirstBarracksIsFinished_AndTrainsASoldierToItsLastStep()
+        {
+            // A base without barracks (and past the workers lesson, which would take over the placement).
+            Assert.True(Base.BaseGame.Start(data =>
+                ((JArray)data["StartingUser"]["WorldObjects"]).Remove(Base.BaseGame.StartingObject(data, GameObjectId.Barrack))));
+            TutorialTriggerConditions.SetTutorialPlayed(ExtendedTutorial.Workers);
+            GridPlacer.Instance.PlaceNewBuilding(GameObjectId.Barrack);
+            var barracks = GridPlacer.Selected;
+            GridPlacer.Instance.ApplySelected();
+
+            // Finished at once (its 20 s cost no gold): its completion starts the lesson.
+            Assert.True(StartedGame.RunUntil(() => barracks.Item.Id > 0));
+            GridPlacer.Instance.ForceSelection(barracks);
+            Base.BaseGame.MenuButton("buildingSpeedUp").OnClick();
+            Assert.True(StartedGame.RunUntil(() => TutorialManager.Instance.InExtendedTutorial));
+            var steps = PlayThrough(() => TutorialManager.Instance.CurrentSequenceList == null, firstButton: true);
+
+            var all = TutorialInstanceTrainUnit.InitializeTrainUnit().Select(s => s.GetType().Name).ToList();
+            Assert.True(all.SequenceEqual(steps), string.Join(", ", steps));
+            Assert.False(TutorialManager.Instance.InExtendedTutorial);
+            Assert.True(PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.TrainUnits.ToString()));
+            Assert.True(StartedGame.RunUntil(() => Base.BaseGame.ServerBase.WorldObjects.Any(o => o.ObjectId == (int)GameObjectId.Soldier)));
+            var soldiers = Base.BaseGame.ServerBase.WorldObjects.Single(o => o.ObjectId == (int)GameObjectId.Soldier);
+            Assert.Equal(barracks.Item.Id, soldiers.BuiltIn);
+            Assert.Equal(1, soldiers.Count);
         }
 
         [Fact]
