@@ -246,6 +246,11 @@ namespace UnityPlayer
             // The unit selector popup (saved hidden), its cancel button and the unit screen's close button (ButtonClicks,
             // EventLists; the train-units tutorial's 1_4, 1_6 and 1_7 mirror them)
             "~/Unit/selectorPopup!", "~/Unit/selectorPopup/cancelButton: UIButton", "~/Unit/close: UIButton",
+            // CommandCenterScreen (the menu's buildingViewTroops: the base's units by type)
+            "Units: CommandCenterScreen",
+            "~/CommandCenter: Visibility", "~/CommandCenter/bottomSection/UnitGridObject: UIGrid",
+            "~/CommandCenter/topSection/Grid/UnderConstruction: TextMeshPro", "~/CommandCenter/topSection/Grid/OnAttack: TextMeshPro",
+            "~/CommandCenter/topSection/TroopCapacity: TextMeshPro", "~/CommandCenter/topSection/bar/fill: UISprite",
             // Troops, TroopMovementNotification
             "~/HUDs/HUDAttack",
             "~/IncomingInformation!: Visibility, TroopMovementNotification",
@@ -480,6 +485,9 @@ namespace UnityPlayer
             "Prefabs/UnitItemPrefabLarge|timer/bg/Label: TextMeshPro", "Prefabs/UnitItemPrefabLarge|timer/fill: UISprite",
             "Prefabs/UnitItemPrefabLarge|costIcon: Visibility, UISprite", "Prefabs/UnitItemPrefabLarge|lock: Visibility",
             "Prefabs/UnitItemPrefabLarge|unitInfo",
+            // The command center screen's unit item (CommandCenterScreen.Start)
+            "Prefabs/UnitItemPrefabCommandCenter: UnitItem",
+            "Prefabs/UnitItemPrefabCommandCenter|count: TextMeshPro", "Prefabs/UnitItemPrefabCommandCenter|char: UISprite",
 
             // Prefabs set in the inspector (not under Resources): "Inspector/<script>.<field>", assigned by MainScene.
             // The particle effects ParticleManager pools (inspector fields)
@@ -551,7 +559,8 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
-            // The other buttons Button.OnClicked handles by name (buildingViewTroops opens the CommandCenter screen, which the scene lacks)
+            // The other buttons Button.OnClicked handles by name
+            "~/BaseView/ButtonObject/buttons/buildingViewTroops = ~/BaseView/ButtonObject/buttons/buildingViewTroops|Button.OnClicked",
             "~/BaseView/ButtonObject/buttons/buildingInfo = ~/BaseView/ButtonObject/buttons/buildingInfo|Button.OnClicked",
             "~/BaseView/ButtonObject/buttons/buildingTrain = ~/BaseView/ButtonObject/buttons/buildingTrain|Button.OnClicked",
             "~/BaseView/ButtonObject/buttons/buildingUpgradeWindow = ~/BaseView/ButtonObject/buttons/buildingUpgradeWindow|Button.OnClicked",

@@ -46,6 +46,22 @@ namespace Jalberel.Tests.Base
         }
 
         [Fact]
+        public void ViewingTheTroops_ShowsTheUnitsInTrainingAndTheSlotsTheyTake()
+        {
+            Assert.True(BaseGame.Start());
+            ProduceSoldiers(2);
+            GridPlacer.Instance.ForceSelection(Building(GameObjectId.CommandCenter));
+
+            MenuButton("buildingViewTroops").OnClick();
+
+            var screen = Init.Instance.UiObjectsRoot.FindChild("CommandCenter");
+            Assert.True(screen.gameObject.activeSelf);
+            var slots = 2 * Jalberel.Shared.Globals.GameObjects.Units[GameObjectId.Soldier].Slots;
+            Assert.Equal(string.Format(LanguageManager.getText(215), slots), screen.FindChild("topSection/Grid/UnderConstruction").GetComponent<TMPro.TextMeshPro>().text);
+            Assert.Equal(string.Format(LanguageManager.getText(133), slots + " / " + Own.GetTotalUnitSlots()), screen.FindChild("topSection/TroopCapacity").GetComponent<TMPro.TextMeshPro>().text);
+        }
+
+        [Fact]
         public void ProducingWithoutTheFood_IsRefused()
         {
             Assert.True(BaseGame.Start(data => StartingObject(data, GameObjectId.FoodSilo)["Storage"] = 5));
