@@ -35,11 +35,14 @@ namespace UnityPlayer
             "Container/BaseGround/RadarObject!", "Container/BaseGround/RadarObject/child1/child2: ParticleSystem", // a base's radar effect (Radar)
             "Container/BuildingContainer/Confirm/Cancel: BuildingMoveActionClick",
             "Container/BuildingContainer/Confirm/Apply: BuildingMoveActionClick",
+            // The confirm buttons and the collect icon as InputManager's taps hit them (tag "touch")
+            "Container/BuildingContainer/Confirm/Cancel#touch: BoxCollider", "Container/BuildingContainer/Confirm/Apply#touch: BoxCollider",
             "Container/BuildingContainer/Carry: tk2dSprite",
             "Container/BuildingContainer/Building: PlayerBuildingObject, SelectedBuildingEffects",
             "Container/BuildingContainer/Building/idleIndicator",
             "Container/BuildingContainer/Building/collectIcon: tk2dSprite, TweenScale, ResourceActionClick",
             "Container/BuildingContainer/Building/collectIconGlow: tk2dSprite",
+            "Container/BuildingContainer/Building/collectIcon#touch: BoxCollider",
             "Container/BuildingContainer/Building/civilians!: TweenSpecialScale",
             "Container/BuildingContainer/Building/civilians/label: tk2dTextMesh",
             "Container/BuildingContainer/Building/graph: MeshRenderer, tk2dSprite",
@@ -134,8 +137,10 @@ namespace UnityPlayer
             "~/Level/bg: Animator", "~/Level/bg/QuantityLabel: TextMeshPro", "~/Level/bg/barFill: TweenColor2",
             // WarningPopup (its popups are saved hidden)
             "~/CancelBuildingWarning!", "~/CancelBuildingWarning/bg/no: UIButtonScale", "~/CancelBuildingWarning/bg/yes: UIButtonScale",
+            "~/CancelBuildingWarning/bg/no: UIButton", "~/CancelBuildingWarning/bg/yes: UIButton", // their onClick: ButtonClicks
             "~/CancelBuildingWarning/label: UILabel",
             "~/CancelUnitWarning!", "~/CancelUnitWarning/bg/no: UIButtonScale", "~/CancelUnitWarning/bg/yes: UIButtonScale",
+            "~/CancelUnitWarning/bg/no: UIButton", "~/CancelUnitWarning/bg/yes: UIButton", // their onClick: ButtonClicks
             "~/CancelUnitWarning/label: UILabel",
             "~/DisableShieldWarning!", "~/DisableShieldWarning/bg/no: UIButtonScale", "~/DisableShieldWarning/bg/yes: UIButtonScale",
             "~/DisableShieldWarning/label: UILabel",
@@ -155,7 +160,8 @@ namespace UnityPlayer
             "~/Settings/server/serverName: TextMeshPro",
             "~/Settings/versionLabel: TextMeshPro", "~/Settings/adminCommands", "~/Settings/language",
             // JalberelSettings.Open/Close (the settings panel is saved hidden; its close button; the HUD menu's settings button)
-            "~/Settings!: Visibility", "~/BackgroundMini: Visibility", "~/Settings/close", "~/MenuPanel/settings",
+            "~/Settings!: Visibility", "~/BackgroundMini: Visibility", // (BackgroundMini also: BuildingInfo.ShowInfoScreen/HideInfoScreen)
+            "~/Settings/close", "~/MenuPanel/settings",
             // UserObject
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem",
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem/baseItemLabel: TextMeshPro",
@@ -198,6 +204,12 @@ namespace UnityPlayer
             "~/Level/bg/barFill: UISprite", "~/Level/ExperiencePoints: Visibility",
             "~/Level/ExperiencePoints/bg/untilNextLevel: TextMeshPro",
             "~/LevelUp: Animator, LevelUpAnim", "~/LevelUp/Badge: Animation", "~/LevelUp/NewObjects: UIGrid",
+            // LevelUpAnim's phases (the clip's events, run by the host's LevelUpClipEvents; the parts are saved hidden)
+            "~/LevelUp: TweenAlpha, UnityPlayer.LevelUpClipEvents",
+            "~/LevelUp/Stars/ShineBackground!", "~/LevelUp/Stars/ShineBackgroundAdd!: TweenAlpha", "~/LevelUp/Stars/WhiteBackground!: TweenAlpha",
+            "~/LevelUp/GeneralSalute!: TweenAlpha, TweenColor", "~/LevelUp/Background!: TweenAlpha",
+            "~/LevelUp/Badge/Badge!", "~/LevelUp/Badge/Badge/LevelLabel: TextMeshPro", "~/LevelUp/CloseButton!: TweenAlpha, UIButton",
+            "~/LevelUp/Text/NewLevel!", "~/LevelUp/Text/Gratz!", "~/LevelUp/Text/Shop!: tk2dSprite, TweenSpecial",
             // Map
             "~/BaseView/ButtonObject: TweenPosition, Visibility",
             "~/BaseView/ButtonObject/buttons: UIGrid", "~/BaseView/ButtonObject/Label: TextMeshPro",
@@ -235,6 +247,14 @@ namespace UnityPlayer
             "~/Unit/selectorPopup/slotsLabel: TextMeshPro", "~/Unit/selectorPopup/timeLabel: TextMeshPro",
             "~/Unit/selectorPopup/UnitItem/char: UISprite", "~/Unit/selectorPopup/UnitItem/countBg/count: TextMeshPro",
             "~/Unit/selectorPopup/UnitItem/unitLabel: TextMeshPro",
+            // The unit selector popup (saved hidden), its cancel button and the unit screen's close button (ButtonClicks,
+            // EventLists; the train-units tutorial's 1_4, 1_6 and 1_7 mirror them)
+            "~/Unit/selectorPopup!", "~/Unit/selectorPopup/cancelButton: UIButton", "~/Unit/close: UIButton",
+            // CommandCenterScreen (the menu's buildingViewTroops: the base's units by type)
+            "Units: CommandCenterScreen",
+            "~/CommandCenter: Visibility", "~/CommandCenter/bottomSection/UnitGridObject: UIGrid",
+            "~/CommandCenter/topSection/Grid/UnderConstruction: TextMeshPro", "~/CommandCenter/topSection/Grid/OnAttack: TextMeshPro",
+            "~/CommandCenter/topSection/TroopCapacity: TextMeshPro", "~/CommandCenter/topSection/bar/fill: UISprite",
             // Troops, TroopMovementNotification
             "~/HUDs/HUDAttack",
             "~/IncomingInformation!: Visibility, TroopMovementNotification",
@@ -255,6 +275,9 @@ namespace UnityPlayer
             "~/BuildingInfo/InfoItem/title: TextMeshPro", "~/BuildingInfo/InfoItem/image: UISprite",
             "~/BuildingInfo/InfoItem/label: TextMeshPro", "~/BuildingInfo/InfoItem/titleUpgrade: TextMeshPro",
             "~/BuildingInfo/InfoItem/buildingUpgrade: Visibility", "~/BuildingInfo/InfoItem/buildingUpgrade/time: TextMeshPro",
+            // The upgrade screen (BuildingInfo.ShowInfoScreen shows its parent and BackgroundMini; the upgrade click: Button by name)
+            "~/BuildingInfo: Visibility", "~/BuildingInfo/InfoItem/buildingUpgrade: Button, UIButton, UISprite",
+            "~/BuildingInfo/InfoItem/currencyBg/currencyIcon0: UISprite", "~/BuildingInfo/InfoItem/currencyBg/currencyIcon1: UISprite",
             "~/BuildingInfo/InfoItem/currencyBg/currencyIcon0/currencyLabel: TextMeshPro",
             "~/BuildingInfo/InfoItem/currencyBg/currencyIcon1/currencyLabel: TextMeshPro",
             // Info (unit info)
@@ -511,6 +534,9 @@ namespace UnityPlayer
             "Prefabs/UnitItemPrefabLarge|timer/bg/Label: TextMeshPro", "Prefabs/UnitItemPrefabLarge|timer/fill: UISprite",
             "Prefabs/UnitItemPrefabLarge|costIcon: Visibility, UISprite", "Prefabs/UnitItemPrefabLarge|lock: Visibility",
             "Prefabs/UnitItemPrefabLarge|unitInfo",
+            // The command center screen's unit item (CommandCenterScreen.Start)
+            "Prefabs/UnitItemPrefabCommandCenter: UnitItem",
+            "Prefabs/UnitItemPrefabCommandCenter|count: TextMeshPro", "Prefabs/UnitItemPrefabCommandCenter|char: UISprite",
 
             // Prefabs set in the inspector (not under Resources): "Inspector/<script>.<field>", assigned by MainScene.
             // The particle effects ParticleManager pools (inspector fields)
@@ -636,6 +662,34 @@ namespace UnityPlayer
             "~/Alliance/allianceProfile/list/bg/draggablePanel_Alli/_sample/td1/minimenu = AllianceObject|AllianceObject.RequestPlayerProfile",
             "~/Alliance/allianceRecommended/list/bgRecommended/draggablePanel/recommendedItem/minimenu = AllianceObject|AllianceObject.RequestAllianceProfileFromWorld",
             "~/Player/inviteBtn = AllianceObject|AllianceObject.invite", "~/Player/viewAllianceBtn = PlayerProfile|PlayerProfile.RequestAllianceProfile",
+            // The other buttons Button.OnClicked handles by name
+            "~/BaseView/ButtonObject/buttons/buildingViewTroops = ~/BaseView/ButtonObject/buttons/buildingViewTroops|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingInfo = ~/BaseView/ButtonObject/buttons/buildingInfo|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingTrain = ~/BaseView/ButtonObject/buttons/buildingTrain|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingUpgradeWindow = ~/BaseView/ButtonObject/buttons/buildingUpgradeWindow|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingCancel = ~/BaseView/ButtonObject/buttons/buildingCancel|Button.OnClicked",
+            "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianMinus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianMinus|Button.OnClicked",
+            "~/BuildingInfo/InfoItem/buildingUpgrade = ~/BuildingInfo/InfoItem/buildingUpgrade|Button.OnClicked",
+            "~/Unit/topSection/finishNow/unitSpeedUp = ~/Unit/topSection/finishNow/unitSpeedUp|Button.OnClicked",
+            "~/FinishBuildingNow/bg/finishNearestConstruction = ~/FinishBuildingNow/bg/finishNearestConstruction|Button.OnClicked",
+            // The unit screen: the selector's build and cancel buttons, its close button (the screen and the resources it showed)
+            "~/Unit/selectorPopup/buildButton = Units|Units.QueueUnit",
+            "~/Unit/selectorPopup/cancelButton = Units|Units.DisableSelectorPopup",
+            "~/Unit/close = ~/Unit|Visibility.hide", "~/Unit/close = ~/resourcesHud|Visibility.hide",
+            // WarningPopup's cancel popups: yes confirms, no closes
+            "~/CancelBuildingWarning/bg/yes = WarningPopup|WarningPopup.ConfirmCancelBuilding",
+            "~/CancelBuildingWarning/bg/no = WarningPopup|WarningPopup.ClosePopup",
+            "~/CancelUnitWarning/bg/yes = WarningPopup|WarningPopup.ConfirmCancelUnit",
+            "~/CancelUnitWarning/bg/no = WarningPopup|WarningPopup.ClosePopup",
+        };
+
+        /// <summary>Other NGUI event lists set in the inspector: "path|Component.list = target path|Script.Method".</summary>
+        internal static readonly string[] EventLists =
+        {
+            "~/Unit/selectorPopup/slider|UISlider.onChange = Units|Units.SliderValueChanged",
+            // The level-up screen's close button fades it out; the end of the fade hides it
+            "~/LevelUp/CloseButton|UIButton.onClick = ~/LevelUp|LevelUpAnim.ResetAnim",
+            "~/LevelUp|TweenAlpha.onFinished = ~/LevelUp|LevelUpAnim.ResetAnimDelay",
         };
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Linq;
 using Jalberel.Shared.Enums;
+using Jalberel.Shared.Handlers.Implementations;
 using Jalberel.Shared.Models.Util;
 using Jalberel.Stubs.Server;
 using MarkUX.Views;
@@ -86,13 +87,19 @@ namespace Jalberel.Tests.Base
         }
 
         [Fact]
-        public void UpgradingAnOilTank_ChargesTheNextLevelsPriceAndStartsItsBuild()
+        public void UpgradingAnOilTankFromTheMenusUpgradeScreen_ChargesTheNextLevelsPriceAndStartsItsBuild()
         {
-            Assert.True(BaseGame.Start());
+            // The upgrade screen opens from level 5 on.
+            Assert.True(BaseGame.Start(data => data["StartingUser"]["Xp"] = new GameBalanceHandler().LevelToXp(5)));
             var tank = Building(GameObjectId.OilTank);
             GridPlacer.Instance.ForceSelection(tank);
+            StartedGame.RunFrames(15);
 
-            Click("buildingUpgrade");
+            MenuButton("buildingUpgradeWindow").OnClick();
+            var upgrade = Init.Instance.UiObjectsRoot.FindChild("BuildingInfo/InfoItem/buildingUpgrade");
+            Assert.True(upgrade.gameObject.activeInHierarchy);
+            Assert.Equal("Upgrade to level 2", Init.Instance.UiObjectsRoot.FindChild("BuildingInfo/InfoItem/titleUpgrade").GetComponent<TMPro.TextMeshPro>().text);
+            upgrade.GetComponent<UIButton>().OnClick();
 
             Assert.True(StartedGame.RunUntil(() => OnServer(tank.Item.Id).InternalLevel == 2));
             // Costs[1] = 300 metal; BuildTimes[2] = 60 s.
@@ -112,8 +119,8 @@ namespace Jalberel.Tests.Base
             var id = farm.Item.Id;
             var xp = ServerUser.Xp;
 
-            WarningPopup.Instance.CancelBuildingWarning();
-            WarningPopup.Instance.ConfirmCancelBuilding();
+            MenuButton("buildingCancel").OnClick();
+            Init.Instance.UiObjectsRoot.FindChild("CancelBuildingWarning/bg/yes").GetComponent<UIButton>().OnClick();
 
             Assert.True(StartedGame.RunUntil(() => OnServer(id) == null));
             Assert.True(RequestAnswered("PATCH /bases/" + Own.Id + "/buildings/" + id));
@@ -244,11 +251,11 @@ namespace Jalberel.Tests.Base
         }
 
         [Fact]
-        public void SellingOil_EmptiesTheTanksForMoneyAtTheRefinerysRate()
+        public void SellingOil_EmptiesTheTanksForMoneyAtTheRefinerysRate_UpToTheWarehousesRoom()
         {
             Assert.True(BaseGame.Start(data =>
             {
-                StartingObject(data, GameObjectId.OilTank)["Storage"] = 100;
+                StartingObject(data, GameObjectId.OilTank)["Storage"] = 250;
                 AddStartingObject(data, GameObjectId.Refinery, 14, 14);
             }));
             var refinery = Building(GameObjectId.Refinery);
@@ -256,11 +263,13 @@ namespace Jalberel.Tests.Base
             refinery.GetComponent<Refinery>().sell();
 
             Assert.True(StartedGame.RunUntil(() => RequestAnswered("GET /bases/" + Own.Id + "/buildings/" + refinery.Item.Id + "/sell")));
-            // 100 oil at level 1's rate of 3: 300 money (metal).
+            // 250 oil at level 1's rate of 3: 750 money (metal), of which the warehouse (1000) takes 600; the
+            // metalworks' own stock is no storage.
             Assert.Equal(0, Own.GetResourceAmount(Currency.Oil));
             Assert.Equal(0f, ServerStored(GameObjectId.OilTank));
-            Assert.Equal(700, Own.GetResourceAmount(Currency.Metal));
-            Assert.Equal(700f, ServerStored(GameObjectId.Warehouse));
+            Assert.Equal(1000, Own.GetResourceAmount(Currency.Metal));
+            Assert.Equal(1000f, ServerStored(GameObjectId.Warehouse));
+            Assert.Equal(50f, OnServer(Building(GameObjectId.Metalworks).Item.Id).Storage);
         }
     }
 }
