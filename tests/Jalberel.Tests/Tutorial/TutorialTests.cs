@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Tutorial.Scripts;
 using Jalberel.Shared.Enums;
 using Jalberel.Stubs.Server;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
