@@ -211,6 +211,7 @@ namespace Assets.Script.Game.Managers
             if (status != null)
             {
                 status.CompletionPercentage = 1;
+                status.IsCompleted = true;
                 UpdateAchievementsIconNotificationCounter();
             }
             else
