@@ -533,6 +533,10 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
+            // The research center's research button (Button's "buildingResearch"), the HUD's achievements and gold buttons
+            "~/BaseView/ButtonObject/buttons/buildingResearch = ~/BaseView/ButtonObject/buttons/buildingResearch|Button.OnClicked",
+            "~/AchievementBtn = ~/AchievementBtn|NguiToMarkuxBridge.SwitchToAchievements",
+            "~/UserResources/shopCategory0 = ~/UserResources/shopCategory0|NguiToMarkuxBridge.SwitchToShopIap",
         };
 
         /// <summary>

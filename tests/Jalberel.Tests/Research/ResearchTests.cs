@@ -65,6 +65,26 @@ namespace Jalberel.Tests.Research
         }
 
         [Fact]
+        public void TapOnTheResearchCenter_ItsResearchButtonOpensTheResearchView()
+        {
+            Assert.True(StartedGame.Start());
+            var center = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
+
+            Input.TapInput.Tap(Input.TapInput.OnScreen(center));
+            // The menu, open since the start, closes and opens again with the building's buttons 0.3 s on.
+            StartedGame.RunFrames(15);
+            var button = Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/buildingResearch").gameObject;
+            Assert.Same(center, GridPlacer.Selected);
+            Assert.True(button.activeInHierarchy);
+
+            button.GetComponent<UIButton>().OnClick();
+            StartedGame.RunFrames(15);
+
+            Assert.True(ViewManager.Instance.IsActiveView(ViewType.Research));
+            Assert.Equal(Jalberel.Shared.Globals.Research.Skills.Count, ViewManager.Instance.Research.ComponentSkills.Items.Count);
+        }
+
+        [Fact]
         public void BeginResearch_ChargesTheLevelCostAndCompletesWhenItsTimeIsUp()
         {
             Assert.True(StartedGame.Start());
