@@ -211,7 +211,7 @@ public class TutorialTriggerConditions : MonoBehaviour
 
         // Needs at least two free civilians and no running tutorial.
         if (World.Instance.CurrentBase.GetFreeCivilians() > 1
-            && !TutorialManager.Instance.InTutorial)
+            && !TutorialManager.Instance.InExtendedTutorial)
         {
             Debugger.Info("#Tutorial# Increase Workers Tutorial Playing");
             TriggerTutorial(ExtendedTutorial.Workers);

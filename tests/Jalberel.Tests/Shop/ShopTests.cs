@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Tutorial.Scripts;
 using Jalberel.Shared.Enums;
 using Jalberel.Stubs.Server;
 using MarkUX.Views;
@@ -44,6 +45,17 @@ namespace Jalberel.Tests.Shop
             var button = new GameObject("button").AddComponent<CustomButton>();
             button.Name = name;
             return button;
+        }
+
+        /// <summary>Picks the building on its category's tab and taps the placement's apply button.</summary>
+        private static PlayerBuildingObject Buy(int category, GameObjectId type)
+        {
+            var shop = OpenShop(false);
+            OpenCategory(shop, category);
+            shop.OnSelectionChanged(Button((shop.ShopContentItems.FindIndex(p => p.Type == type) + 1).ToString()));
+            var placed = GridPlacer.Selected;
+            GameObject.Find("Container/BuildingContainer/Confirm/Apply").GetComponent<BuildingMoveActionClick>().OnClick();
+            return placed;
         }
 
         private static int ServerGold()
@@ -168,5 +180,27 @@ namespace Jalberel.Tests.Shop
             Assert.NotEqual(BuildingInteractionState.Placing, GridPlacer.Instance.CurrentState);
             Assert.DoesNotContain(GameServer.Current.Log, l => l.StartsWith("POST /bases/"));
         }
-    }
+    
+        [Fact]
+        public void BuyingASecondBuilding_WhileTheWorkersTutorialPlays_BuildsIt()
+        {
+            Assert.True(StartedGame.Start());
+            var baseId = World.Instance.CurrentBase.Id;
+            // The first building started the workers tutorial (two free civilians), whose first step built it.
+            Buy(4, GameObjectId.GuardTower);
+            Assert.IsType<IncreaseWorkersSequence1_1>(TutorialManager.Instance.CurrentSequence);
+            Assert.True(World.Instance.CurrentBase.GetFreeCivilians() > 1);
+
+            var farm = Buy(2, GameObjectId.Farm);
+
+            Assert.True(StartedGame.RunUntil(() => GameServer.Current.State.Bases[baseId].WorldObjects
+                .Any(o => o.Id == farm.Item.Id && o.ObjectId == (int)GameObjectId.Farm)));
+            Assert.Contains(farm, World.Instance.CurrentBase.BaseSceneObjects);
+            Assert.NotNull(farm.GetHudOfType(ProgressType.Upgrade));
+            // The tutorial plays on: a tap takes it to the step on the selected building's construction.
+            Assert.True(StartedGame.RunUntil(() => !TutorialManager.BlockInput));
+            PressCollider.Instance.OnPointerClick(null);
+            Assert.IsType<IncreaseWorkersSequence1_2>(TutorialManager.Instance.CurrentSequence);
+        }
+}
 }
