@@ -180,7 +180,7 @@ namespace Jalberel.Tests.Shop
             Assert.NotEqual(BuildingInteractionState.Placing, GridPlacer.Instance.CurrentState);
             Assert.DoesNotContain(GameServer.Current.Log, l => l.StartsWith("POST /bases/"));
         }
-    
+
         [Fact]
         public void BuyingASecondBuilding_WhileTheWorkersTutorialPlays_BuildsIt()
         {
@@ -202,5 +202,5 @@ namespace Jalberel.Tests.Shop
             PressCollider.Instance.OnPointerClick(null);
             Assert.IsType<IncreaseWorkersSequence1_2>(TutorialManager.Instance.CurrentSequence);
         }
-}
+    }
 }
