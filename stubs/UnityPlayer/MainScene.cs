@@ -152,6 +152,13 @@ namespace UnityPlayer
                 spriteList.SpriteIds.Add(id);
                 spriteList.Sprites.Add(new Sprite { name = id });
             }
+            // The achievements view's stars (AchievementPresentation.InitializeStars: achievements of 1, 3 or 5 tasks).
+            foreach (string id in new[] { "mission_star_bg_1", "mission_star_1", "mission_star_bg_3", "mission_star_bg_5" }
+                .Concat(Enumerable.Range(1, 3).Select(l => "mission_star_3_" + l)).Concat(Enumerable.Range(1, 5).Select(l => "mission_star_5_" + l)))
+            {
+                spriteList.SpriteIds.Add(id);
+                spriteList.Sprites.Add(new Sprite { name = id });
+            }
 
             // The sprite atlases the inspector lists in AtlasDictionary (art assets; blank here).
             var atlases = objects["AtlasDictionary"].GetComponent<AtlasDictionary>();

@@ -131,5 +131,35 @@ namespace Jalberel.Tests.Research
             Assert.True((bool)status["IsRewardClaimed"]);
             Assert.Equal(gold + 10, GameServer.Current.State.Users[UserObject.MyUser.Id].Gold);
         }
+
+        [Fact]
+        public void AchievementCompletedByAnEvent_ItsRewardIsClaimedFromItsView()
+        {
+            Assert.True(StartedGame.Start());
+            var status = GameServer.Current.State.Users[UserObject.MyUser.Id].Achievements.OfType<JObject>()
+                .Single(s => (int)s["AchievementId"] == 1 && (int)s["Level"] == 1);
+            var badge = Init.Instance.UiObjectsRoot.FindChild("AchievementBtn/Count").gameObject;
+            // The server completes the task and tells the client so.
+            status["IsCompleted"] = true;
+            GameServer.PushEvent(UserObject.MyUser.Id, "PUT", "/achievements/1/tasks/1", null);
+            Assert.True(StartedGame.RunUntil(() => badge.activeSelf));
+            Assert.Equal("1", badge.GetComponent<TMPro.TextMeshPro>().text);
+            int gold = UserObject.MyUser.Gold;
+
+            // The HUD's achievements button, then the reward button of the achievement's row (its Id holds the achievement's).
+            Init.Instance.UiObjectsRoot.FindChild("AchievementBtn").GetComponent<UIButton>().OnClick();
+            StartedGame.RunFrames(15);
+            var view = ViewManager.Instance.Achievements;
+            // Its Setup (at the end of the screen's in-transition) lists the achievements with their statuses.
+            Assert.False(view.Achievements.Single(a => a.Achievement.Id == 1).IsRewardButtonDisabled);
+            var reward = new GameObject("Reward1").AddComponent<MarkUX.Views.CustomButton>();
+            reward.Id = "Reward1";
+            view.ButtonClick(reward);
+
+            Assert.True(StartedGame.RunUntil(() => UserObject.MyUser.Gold == gold + 10));
+            Assert.True((bool)status["IsRewardClaimed"]);
+            Assert.Equal(gold + 10, GameServer.Current.State.Users[UserObject.MyUser.Id].Gold);
+            Assert.False(badge.activeSelf);
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace Jalberel.Tests.Research
 
             System.Collections.Generic.List<SharedAchievementTaskStatus> statuses = null;
             AchievementsManager.Instance.GetAchievementTaskStatuses(s => statuses = s);
-            Assert.Equal(new[] { 1, 2 }, statuses.Where(s => s.AchievementId == 1).Select(s => s.Level).OrderBy(l => l));
+            Assert.Equal(new[] { 1, 2, 3 }, statuses.Where(s => s.AchievementId == 1).Select(s => s.Level).OrderBy(l => l));
         }
 
         [Fact]
