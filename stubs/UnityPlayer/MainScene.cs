@@ -64,9 +64,13 @@ namespace UnityPlayer
             {
                 AddChildViews(objects[path].GetComponent<MarkUX.View>());
             }
-            foreach (string line in SceneSpec.MarkupItems)
+            foreach (string line in SceneSpec.MarkupItems.Concat(SceneSpec.MarkupListItems))
             {
                 BindItems(line, objects);
+            }
+            foreach (string line in SceneSpec.MarkupActions)
+            {
+                AddMarkupAction(line, objects);
             }
 
             foreach (GameObject root in roots.Where(r => !hidden.Contains(r)))
@@ -199,7 +203,7 @@ namespace UnityPlayer
                 Array array = Array.CreateInstance(element, items.Length);
                 for (int i = 0; i < items.Length; i++)
                 {
-                    array.SetValue(element.IsPrimitive ? Convert.ChangeType(items[i], element, System.Globalization.CultureInfo.InvariantCulture) : Reference(items[i], element, objects, prefabs), i);
+                    array.SetValue(element.IsPrimitive || element == typeof(string) ? Convert.ChangeType(items[i], element, System.Globalization.CultureInfo.InvariantCulture) : Reference(items[i], element, objects, prefabs), i);
                 }
                 if (type.IsArray)
                 {
@@ -262,21 +266,35 @@ namespace UnityPlayer
             foreach (FieldInfo field in view.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (!typeof(MarkUX.View).IsAssignableFrom(field.FieldType) || field.GetValue(view) != null) continue;
-                var child = new GameObject(field.Name);
+                // A child the scene already holds under the field's name (with its own markup children) is that view.
+                Transform existing = view.transform.Find(field.Name);
+                var child = existing != null ? existing.gameObject : new GameObject(field.Name);
                 child.transform.SetParent(view.transform);
-                var childView = (MarkUX.View)child.AddComponent(field.FieldType);
+                var childView = (MarkUX.View)(child.GetComponent(field.FieldType) ?? child.AddComponent(field.FieldType));
                 childView.Id = field.Name;
                 field.SetValue(view, childView);
             }
         }
 
+        /// <summary>The list is a field of the view, or the view's child of that name; it makes its item views again each time the field changes.</summary>
         private static void BindItems(string line, Dictionary<string, GameObject> objects)
         {
             string[] parts = line.Split('|', '=').Select(p => p.Trim()).ToArray();
             MarkUX.View view = objects[parts[0]].GetComponent<MarkUX.View>();
-            var list = (MarkUX.Views.UnsortedList)view.GetType().GetField(parts[1]).GetValue(view);
+            FieldInfo listField = view.GetType().GetField(parts[1]);
+            var list = listField != null ? (MarkUX.Views.List)listField.GetValue(view) : objects[parts[0] + "/" + parts[1]].GetComponent<MarkUX.Views.List>();
             FieldInfo items = view.GetType().GetField(parts[2]);
             list.Items = new BoundItems(() => (IEnumerable)items.GetValue(view));
+            view.AddBinding(parts[2], list.UpdateItems);
+        }
+
+        /// <summary>"view path|Component.Action = Method": the action runs the method of the view the markup belongs to.</summary>
+        private static void AddMarkupAction(string line, Dictionary<string, GameObject> objects)
+        {
+            string[] parts = line.Split('|', '=').Select(p => p.Trim()).ToArray();
+            string[] target = parts[1].Split('.');
+            Component view = objects[parts[0]].GetComponent(ComponentType(target[0]));
+            ((MarkUX.ViewAction)view.GetType().GetField(target[1]).GetValue(view)).AddHandler(parts[2]);
         }
 
         /// <summary>A list's Items as its binding shows them: the view's list as it is when read.</summary>

@@ -401,16 +401,40 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher: CustomViewSwitcher",
             "MarkUX/ViewManager/Switcher/Research: ResearchView",
             "MarkUX/ViewManager/Switcher/ChangePlayerName: ChangePlayerNameView",
+            // Its name input and confirm button, registered by their SaveKeys (tutorial 3_0)
+            "MarkUX/ViewManager/Switcher/ChangePlayerName/Input: CustomView, MarkUX.Views.InputField, UnityEngine.UI.InputField",
+            "MarkUX/ViewManager/Switcher/ChangePlayerName/ConfirmButton: CustomView, CustomButton",
             "MarkUX/ViewManager/Switcher/ChangeBaseName: ChangeBaseNameView",
             "MarkUX/ViewManager/Switcher/Messages: MessagesView",
             "MarkUX/ViewManager/Switcher/AttackReport: AttackReportView",
             "MarkUX/ViewManager/Switcher/Exploration: ExplorationView",
+            // Its explore and finish-now buttons, registered by their SaveKeys (tutorial 4_9, 5_1, 5_2), and the task
+            // list's pin, made for each task (OnSelectionChanged takes the tapped pin's task)
+            "MarkUX/ViewManager/Switcher/Exploration/ExploreButtonEnabled: CustomView, CustomButton",
+            "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton: CustomView, CustomButton",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList: UnsortedList",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin!: CustomListItem",
             "MarkUX/ViewManager/Switcher/Achievements: AchievementsView",
             "MarkUX/ViewManager/Switcher/Shop: ShopView",
             "MarkUX/ViewManager/Switcher/Shop/Categories: CustomFlowList",
+            // The shop's categories (named 2-6 for ShopView.OpenCategory; "Special" registered by its SaveKey for
+            // tutorial 3_8) and its building and gold rows, made for each entry of ShopContentItems (tutorial 3_9, 4_0)
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Production: CustomFlowListItem",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Resources: CustomFlowListItem",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Defence: CustomFlowListItem",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Special: CustomFlowListItem, CustomView",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Gold: CustomFlowListItem",
+            "MarkUX/ViewManager/Switcher/Shop/Content: List",
+            "MarkUX/ViewManager/Switcher/Shop/Content/Item!: CustomView, CustomButton",
+            "MarkUX/ViewManager/Switcher/Shop/Content/Item/ContentContainer/Item_BG: RectTransform",
+            "MarkUX/ViewManager/Switcher/Shop/Packages: List",
+            "MarkUX/ViewManager/Switcher/Shop/Packages/Item!: CustomButton",
             "MarkUX/ViewManager/Switcher/Highscore: HighscoreView",
             "MarkUX/ViewManager/SlideInView: SlideInView",
             "MarkUX/ViewManager/BaseInfoPopup: RectTransform, BaseInfoPopup",
+            // The abandoned base's conquer button and its image, registered by their SaveKeys (tutorial 2_5)
+            "MarkUX/ViewManager/BaseInfoPopup/AbandonedBaseRegion/ConquerAbandonedBase: CustomView, CustomButton",
+            "MarkUX/ViewManager/BaseInfoPopup/AbandonedBaseRegion/ConquerAbandonedBase/Button: CustomView",
             "MarkUX/ViewManager/BaseInfo: BaseInfo",
             "MarkUX/ViewManager/AttackConfirmationView: AttackConfirmationView",
             "MarkUX: ViewPresenter",
@@ -520,6 +544,26 @@ namespace UnityPlayer
             "~/Alliance/allianceEditor/grid/line3/value4|TextMeshPro.text = 40",
             "~/Alliance/allianceEditor/grid/line3/value5|TextMeshPro.text = 50",
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2|ViewManager2.BaseInfoPopup = MarkUX/ViewManager/BaseInfoPopup",
+            // The markup views' SaveKeys (CustomView.UpdateLayout registers each view under its key), the shop categories'
+            // names and the lists' item views (List.UpdateItems makes one for each entry)
+            "MarkUX/ViewManager/BaseInfoPopup/AbandonedBaseRegion/ConquerAbandonedBase|CustomView.SaveKey = ConquerAbandonedBase",
+            "MarkUX/ViewManager/BaseInfoPopup/AbandonedBaseRegion/ConquerAbandonedBase/Button|CustomView.SaveKey = ConquerAbandonedBaseButton",
+            "MarkUX/ViewManager/Switcher/ChangePlayerName/Input|CustomView.SaveKey = ChangePlayerNameInput",
+            "MarkUX/ViewManager/Switcher/ChangePlayerName/ConfirmButton|CustomView.SaveKey = ChangePlayerNameButton",
+            "MarkUX/ViewManager/Switcher/Exploration/ExploreButtonEnabled|CustomView.SaveKey = ExploreButton",
+            "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton|CustomView.SaveKey = FinishExploreButton",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList|UnsortedList.ItemTemplate = MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Production|CustomFlowListItem.Name = 2",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Resources|CustomFlowListItem.Name = 3",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Defence|CustomFlowListItem.Name = 4",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Special|CustomFlowListItem.Name = 5",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Special|CustomView.SaveKey = Special",
+            "MarkUX/ViewManager/Switcher/Shop/Categories/Gold|CustomFlowListItem.Name = 6",
+            "MarkUX/ViewManager/Switcher/Shop/Content|List.ItemTemplate = MarkUX/ViewManager/Switcher/Shop/Content/Item",
+            "MarkUX/ViewManager/Switcher/Shop/Content|List.ItemBindings = [CustomView.SaveKey = {#Item.Name}; CustomButton.Name = {#Index}; CustomButton.Click = OnSelectionChanged]",
+            "MarkUX/ViewManager/Switcher/Shop/Content/Item|CustomView.SaveView = true",
+            "MarkUX/ViewManager/Switcher/Shop/Packages|List.ItemTemplate = MarkUX/ViewManager/Switcher/Shop/Packages/Item",
+            "MarkUX/ViewManager/Switcher/Shop/Packages|List.ItemBindings = [CustomButton.Name = {#Item.Type}; CustomButton.Click = Purchase]",
         };
 
         /// <summary>
@@ -547,6 +591,30 @@ namespace UnityPlayer
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
         internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
+
+        /// <summary>
+        /// The same for the lists that make an item view for each entry (their ItemTemplate): the list is the view's
+        /// field, or its child of that name.
+        /// </summary>
+        internal static readonly string[] MarkupListItems =
+        {
+            "MarkUX/ViewManager/Switcher/Exploration|TaskList = ExploreTasks",
+            "MarkUX/ViewManager/Switcher/Shop|Content = ShopContentItems", "MarkUX/ViewManager/Switcher/Shop|Packages = ShopContentItems",
+        };
+
+        /// <summary>
+        /// Actions the views' XML sets (Click="Method", SelectionChanged="Method"): "view path|Component.Action = Method",
+        /// run on the view the XML belongs to.
+        /// </summary>
+        internal static readonly string[] MarkupActions =
+        {
+            "MarkUX/ViewManager/BaseInfoPopup/AbandonedBaseRegion/ConquerAbandonedBase|CustomButton.Click = ConquerAbandonedBase",
+            "MarkUX/ViewManager/Switcher/ChangePlayerName/ConfirmButton|CustomButton.Click = ButtonClick",
+            "MarkUX/ViewManager/Switcher/Exploration/ExploreButtonEnabled|CustomButton.Click = ClickExploreButtonSwitch",
+            "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton|CustomButton.Click = ClickExploreButtonSwitch",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList|UnsortedList.SelectionChanged = OnSelectionChanged",
+            "MarkUX/ViewManager/Switcher/Shop/Categories|CustomFlowList.SelectionChanged = OpenCategory",
+        };
 
         /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>
         internal static readonly string[] MessageRows = System.Linq.Enumerable.Range(0, 30).SelectMany(i => new[]

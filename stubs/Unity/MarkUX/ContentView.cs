@@ -13,5 +13,11 @@ namespace MarkUX
         {
             InitializeViews();
         }
+
+        /// <summary>Once every view is awake, the views are laid out again, as the first frame shows them.</summary>
+        private void Start()
+        {
+            UpdateViews();
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for MarkUX's View (outside Unity asset): the base of every MarkUX view, with its layout fields, activation and SetValue/SetChanged.
 using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
 using UnityEngine;
@@ -28,6 +29,11 @@ namespace MarkUX
         public bool UpdateRectTransform = true;
 
         private bool _initialized;
+
+        /// <summary>Other views' bindings to this view's fields (markup's {Field}), by field name.</summary>
+        [NonSerialized]
+        private readonly List<KeyValuePair<string, Action>> _bindings =
+            new List<KeyValuePair<string, Action>>();
 
         public View()
         {
@@ -108,11 +114,21 @@ namespace MarkUX
             ViewFieldPath.Changed(this, field);
         }
 
+        /// <summary>Binds to the field as markup's {Field} does: the action runs each time the field is set or reported changed.</summary>
+        public void AddBinding(string field, Action changed)
+        {
+            _bindings.Add(new KeyValuePair<string, Action>(field, changed));
+        }
+
         internal void FieldChanged(MemberInfo member)
         {
             if (member.Name == nameof(Enabled) && member.DeclaringType == typeof(View))
             {
                 SetEnabled(Enabled);
+            }
+            foreach (var binding in _bindings.ToArray())
+            {
+                if (binding.Key == member.Name) binding.Value();
             }
             var handler = member.GetCustomAttribute<ChangeHandlerAttribute>(true);
             if (handler == null) return;

@@ -65,6 +65,24 @@ namespace MarkUX
             });
         }
 
+        /// <summary>
+        /// Adds a method by name as the markup that declares the source view does (Click="ButtonClick"): the method of
+        /// the view that markup belongs to, the nearest view above the source that has it.
+        /// </summary>
+        public void AddHandler(string methodName)
+        {
+            for (UnityEngine.Transform t = Source.transform.parent; t != null; t = t.parent)
+            {
+                foreach (View view in t.GetComponents<View>())
+                {
+                    if (!Array.Exists(view.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), m => m.Name == methodName)) continue;
+                    AddHandler(view, methodName);
+                    return;
+                }
+            }
+            throw new MissingMethodException("[MarkUX] No view above " + Source.name + " has a method " + methodName + ".");
+        }
+
         public void RemoveAllHandlers()
         {
             _handlers.Clear();

@@ -112,7 +112,7 @@ namespace MarkUX
             return member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
         }
 
-        private static object ConvertTo(object value, Type type, string name)
+        internal static object ConvertTo(object value, Type type, string name)
         {
             if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type.IsInstanceOfType(value)) return value;

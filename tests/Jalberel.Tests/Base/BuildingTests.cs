@@ -56,15 +56,11 @@ namespace Jalberel.Tests.Base
             StartedGame.RunFrames(15);
             var shop = ViewManager.Instance.Shop;
             // Category 2: the Production tab, where the farm (80 metal) is.
-            var category = new UnityEngine.GameObject("2").AddComponent<CustomFlowListItem>();
-            category.Name = "2";
-            shop.OpenCategory(new CustomFlowListSelectionActionData { FlowListItem = category });
+            MarkupTaps.TapShopCategory(2);
             var index = shop.ShopContentItems.FindIndex(p => p.Type == GameObjectId.Farm);
             Assert.True(shop.ShopContentItems[index].Locked);
 
-            var button = new UnityEngine.GameObject("button").AddComponent<CustomButton>();
-            button.Name = (index + 1).ToString();
-            shop.OnSelectionChanged(button);
+            MarkupTaps.TapShopRow("Content", (index + 1).ToString());
             StartedGame.RunFrames(5);
 
             Assert.Equal(LanguageManager.getText(2903), AlertText());

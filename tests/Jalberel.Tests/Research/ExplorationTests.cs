@@ -98,9 +98,7 @@ namespace Jalberel.Tests.Research
             // tasks the reward rows the collect animation shows).
             var view = ViewManager.Instance.Exploration;
             Views.OpenView(ViewType.Exploration);
-            var row = new GameObject("task").AddComponent<MarkUX.Views.ListItem>();
-            row.Item = task;
-            view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { ListItem = row });
+            MarkupTaps.Tap(view.TaskList.GetComponentsInChildren<MarkUX.Views.CustomListItem>(true).First(p => p.Item == task));
 
             view.ClickExploreButtonSwitch(null);
             Assert.True(StartedGame.RunUntil(() => PatchCount == 3));

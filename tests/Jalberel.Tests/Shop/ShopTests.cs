@@ -31,28 +31,12 @@ namespace Jalberel.Tests.Shop
             return ViewManager.Instance.Shop;
         }
 
-        /// <summary>Selects a category as the markup's flow list does (item names 1-6).</summary>
-        private static void OpenCategory(ShopView shop, int id)
-        {
-            var item = new GameObject(id.ToString()).AddComponent<CustomFlowListItem>();
-            item.Name = id.ToString();
-            shop.OpenCategory(new CustomFlowListSelectionActionData { FlowListItem = item });
-        }
-
-        /// <summary>The markup's button of a shop row: its Name is the product id, or the row's 1-based index.</summary>
-        private static CustomButton Button(string name)
-        {
-            var button = new GameObject("button").AddComponent<CustomButton>();
-            button.Name = name;
-            return button;
-        }
-
         /// <summary>Picks the building on its category's tab and taps the placement's apply button.</summary>
         private static PlayerBuildingObject Buy(int category, GameObjectId type)
         {
             var shop = OpenShop(false);
-            OpenCategory(shop, category);
-            shop.OnSelectionChanged(Button((shop.ShopContentItems.FindIndex(p => p.Type == type) + 1).ToString()));
+            MarkupTaps.TapShopCategory(category);
+            MarkupTaps.TapShopRow("Content", (shop.ShopContentItems.FindIndex(p => p.Type == type) + 1).ToString());
             var placed = GridPlacer.Selected;
             GameObject.Find("Container/BuildingContainer/Confirm/Apply").GetComponent<BuildingMoveActionClick>().OnClick();
             return placed;
@@ -84,7 +68,8 @@ namespace Jalberel.Tests.Shop
             Assert.True(IAPManager.IsInitialized);
             var gold = UserObject.MyUser.Gold;
 
-            ViewManager.Instance.Shop.Purchase(Button(Store.GooglePlayItems[0].Id));
+            OpenShop(true);
+            MarkupTaps.TapShopRow("Packages", Store.GooglePlayItems[0].Id);
             StartedGame.RunFrames(30);
 
             AssertNoGoldCredited(gold);
@@ -97,10 +82,11 @@ namespace Jalberel.Tests.Shop
             Assert.True(StartedGame.Start());
             var gold = UserObject.MyUser.Gold;
 
+            OpenShop(true);
             StandInStore.CompleteNextPurchaseForTest("{\"Store\":\"GooglePlay\",\"TransactionID\":\"GPA.1\",\"Payload\":\"{}\"}");
             try
             {
-                ViewManager.Instance.Shop.Purchase(Button(Store.GooglePlayItems[1].Id));
+                MarkupTaps.TapShopRow("Packages", Store.GooglePlayItems[1].Id);
             }
             finally
             {
@@ -129,7 +115,7 @@ namespace Jalberel.Tests.Shop
             var tabs = new[] { ShopTab.Production, ShopTab.Resources, ShopTab.Defences, ShopTab.Special };
             for (var i = 0; i < tabs.Length; i++)
             {
-                OpenCategory(shop, i + 2);
+                MarkupTaps.TapShopCategory(i + 2);
 
                 Assert.True(shop.ContentView);
                 Assert.Equal(tabs[i], shop.CurrentTab);
@@ -147,12 +133,12 @@ namespace Jalberel.Tests.Shop
             Assert.True(StartedGame.Start());
             var baseId = World.Instance.CurrentBase.Id;
             var shop = OpenShop(false);
-            OpenCategory(shop, 2);
+            MarkupTaps.TapShopCategory(2);
             var index = shop.ShopContentItems.FindIndex(p => !p.Locked);
             Assert.True(index >= 0);
             var type = shop.ShopContentItems[index].Type;
 
-            shop.OnSelectionChanged(Button((index + 1).ToString()));
+            MarkupTaps.TapShopRow("Content", (index + 1).ToString());
 
             Assert.Equal(BuildingInteractionState.Placing, GridPlacer.Instance.CurrentState);
             Assert.Equal(type, GridPlacer.Selected.Item.ObjectId);
@@ -167,13 +153,13 @@ namespace Jalberel.Tests.Shop
             Assert.True(StartedGame.Start());
             var shop = OpenShop(false);
             // Special: the barracks, one of which stands already, and only one is allowed (UnlocksOneAtLevels [1]).
-            OpenCategory(shop, 5);
+            MarkupTaps.TapShopCategory(5);
             var index = shop.ShopContentItems.FindIndex(p => p.Type == GameObjectId.Barrack);
             var item = shop.ShopContentItems[index];
             Assert.True(item.Locked);
             Assert.False(item.ShowCost);
 
-            shop.OnSelectionChanged(Button((index + 1).ToString()));
+            MarkupTaps.TapShopRow("Content", (index + 1).ToString());
             StartedGame.RunFrames(5);
 
             Assert.Equal(LanguageManager.getText(2902), AlertText());

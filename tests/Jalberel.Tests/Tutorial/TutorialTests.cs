@@ -63,7 +63,6 @@ namespace Jalberel.Tests.Tutorial
                     continue;
                 }
                 if (step is TutorialSequence3_0) TypeName("Wolfgang");
-                if (step is TutorialSequence3_9) SceneGaps.FillShopItems();
                 if (step is TutorialSequence4_9) TapFirstTaskPin();
                 var button = MirroredButtonsManager.MirroredButtons.LastOrDefault(b => b != null);
                 if (PressCollider.Instance.gameObject.activeSelf) PressCollider.Instance.OnPointerClick(null);
@@ -90,13 +89,12 @@ namespace Jalberel.Tests.Tutorial
             UnityEngine.Input.SetTouches();
         }
 
-        /// <summary>Taps the pin of the first task still to explore: the markup's task list hands its item to OnSelectionChanged.</summary>
+        /// <summary>Taps the pin of the first task still to explore: the task list hands it to OnSelectionChanged.</summary>
         private static void TapFirstTaskPin()
         {
             var view = ViewManager.Instance.Exploration;
-            var pin = new GameObject("pin").AddComponent<MarkUX.Views.CustomListItem>();
-            pin.Item = view.ExploreTasks.First(t => !t.IsCollected);
-            view.OnSelectionChanged(new MarkUX.Views.CustomListSelectionActionData { List = view.TaskList, ListItem = pin });
+            var task = view.ExploreTasks.First(t => !t.IsCollected);
+            MarkupTaps.Tap(view.TaskList.GetComponentsInChildren<MarkUX.Views.CustomListItem>(true).First(p => p.Item == task));
         }
 
         /// <summary>Types into the name input: the markup's ValueChanged binding calls the view's InputValueChanged.</summary>
@@ -116,7 +114,6 @@ namespace Jalberel.Tests.Tutorial
             Assert.False(TutorialTriggerConditions.CompletedMain);
             Assert.True(StartedGame.RunUntil(() => TutorialManager.Instance.CurrentSequence != null));
             Assert.IsType<TutorialSequence1_1>(TutorialManager.Instance.CurrentSequence);
-            SceneGaps.FillMarkupViews();
 
             var steps = PlayThrough(() => !TutorialManager.Instance.InTutorial);
 
@@ -132,14 +129,9 @@ namespace Jalberel.Tests.Tutorial
         {
             UiUser.Instance.UiShop.GetComponent<UIButton>().OnClick();
             StartedGame.RunFrames(15);
-            var shop = ViewManager.Instance.Shop;
-            var category = new GameObject("2").AddComponent<MarkUX.Views.CustomFlowListItem>();
-            category.Name = "2";
-            shop.OpenCategory(new MarkUX.Views.CustomFlowListSelectionActionData { FlowListItem = category });
-            var index = shop.ShopContentItems.FindIndex(p => !p.Locked);
-            var button = new GameObject("button").AddComponent<MarkUX.Views.CustomButton>();
-            button.Name = (index + 1).ToString();
-            shop.OnSelectionChanged(button);
+            MarkupTaps.TapShopCategory(2);
+            var index = ViewManager.Instance.Shop.ShopContentItems.FindIndex(p => !p.Locked);
+            MarkupTaps.TapShopRow("Content", (index + 1).ToString());
             var placed = GridPlacer.Selected;
             GridPlacer.Instance.ApplySelected();
             return placed;
