@@ -400,6 +400,10 @@ namespace UnityPlayer
             "MarkUX/ViewManager: ViewManager",
             "MarkUX/ViewManager/Switcher: CustomViewSwitcher",
             "MarkUX/ViewManager/Switcher/Research: ResearchView",
+            // Its skill list and the skill's item view with the canvas its selection tween punches (OnSelectionChanged)
+            "MarkUX/ViewManager/Switcher/Research/ComponentSkills: UnsortedList",
+            "MarkUX/ViewManager/Switcher/Research/ComponentSkills/Skill!: CustomListItem",
+            "MarkUX/ViewManager/Switcher/Research/ComponentSkills/Skill/SkillCanvas: ChildCanvas, RectTransform",
             "MarkUX/ViewManager/Switcher/ChangePlayerName: ChangePlayerNameView",
             // Its name input and confirm button, registered by their SaveKeys (tutorial 3_0)
             "MarkUX/ViewManager/Switcher/ChangePlayerName/Input: CustomView, MarkUX.Views.InputField, UnityEngine.UI.InputField",
@@ -437,6 +441,8 @@ namespace UnityPlayer
             "MarkUX/ViewManager/BaseInfoPopup/AbandonedBaseRegion/ConquerAbandonedBase/Button: CustomView",
             "MarkUX/ViewManager/BaseInfo: BaseInfo",
             "MarkUX/ViewManager/AttackConfirmationView: AttackConfirmationView",
+            // The markup's click and entry tweens (MarkTweener.Instance: the research view's skill selection, the task pins)
+            "MarkUX/MarkTweener: MarkTweener",
             "MarkUX: ViewPresenter",
             // The base info popup's canvas (ViewManager2, found by this path)
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2: ViewManager2",
@@ -564,6 +570,7 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/Shop/Content/Item|CustomView.SaveView = true",
             "MarkUX/ViewManager/Switcher/Shop/Packages|List.ItemTemplate = MarkUX/ViewManager/Switcher/Shop/Packages/Item",
             "MarkUX/ViewManager/Switcher/Shop/Packages|List.ItemBindings = [CustomButton.Name = {#Item.Type}; CustomButton.Click = Purchase]",
+            "MarkUX/ViewManager/Switcher/Research/ComponentSkills|UnsortedList.ItemTemplate = MarkUX/ViewManager/Switcher/Research/ComponentSkills/Skill",
         };
 
         /// <summary>
@@ -614,6 +621,7 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton|CustomButton.Click = ClickExploreButtonSwitch",
             "MarkUX/ViewManager/Switcher/Exploration/TaskList|UnsortedList.SelectionChanged = OnSelectionChanged",
             "MarkUX/ViewManager/Switcher/Shop/Categories|CustomFlowList.SelectionChanged = OpenCategory",
+            "MarkUX/ViewManager/Switcher/Research/ComponentSkills|UnsortedList.SelectionChanged = OnSelectionChanged",
         };
 
         /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>
