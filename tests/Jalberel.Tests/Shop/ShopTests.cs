@@ -20,13 +20,12 @@ namespace Jalberel.Tests.Shop
     public class ShopTests
     {
         /// <summary>
-        /// Opens the shop with the HUD's buttons (NguiToMarkuxBridge), on its gold packages or on its
-        /// categories, and lets the screen's in-transition end (its end runs SetData and Setup).
+        /// Opens the shop with the HUD's buttons (NguiToMarkuxBridge), on its gold packages (the gold counter) or on
+        /// its categories (the shop button), and lets the screen's in-transition end (its end runs SetData and Setup).
         /// </summary>
         private static ShopView OpenShop(bool packages)
         {
-            if (packages) new GameObject("GoldBtn").AddComponent<NguiToMarkuxBridge>().SwitchToShopIap();
-            else UiUser.Instance.UiShop.GetComponent<UIButton>().OnClick();
+            (packages ? UiUser.Instance.UiGold : UiUser.Instance.UiShop).GetComponent<UIButton>().OnClick();
             StartedGame.RunFrames(15);
             return ViewManager.Instance.Shop;
         }
