@@ -417,7 +417,12 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/Exploration/ExploreButtonEnabled: CustomView, CustomButton",
             "MarkUX/ViewManager/Switcher/Exploration/SpeedUpButton: CustomView, CustomButton",
             "MarkUX/ViewManager/Switcher/Exploration/TaskList: UnsortedList",
-            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin!: CustomListItem",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin!: RectTransform, CustomListItem",
+            // the pin's images and labels (MarkTweener's pin entry tween fades the images and turns the second label)
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin/Outline: RectTransform, UnityEngine.UI.Image",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin/PinImage: RectTransform, UnityEngine.UI.Image",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin/Type: RectTransform, UnityEngine.UI.Text",
+            "MarkUX/ViewManager/Switcher/Exploration/TaskList/Pin/Time: RectTransform, UnityEngine.UI.Text",
             "MarkUX/ViewManager/Switcher/Achievements: AchievementsView",
             "MarkUX/ViewManager/Switcher/Shop: ShopView",
             "MarkUX/ViewManager/Switcher/Shop/Categories: CustomFlowList",
