@@ -171,7 +171,7 @@ namespace Jalberel.Tests.Shop
         {
             Assert.True(StartedGame.Start());
             var baseId = World.Instance.CurrentBase.Id;
-            // The first building started the workers tutorial (two free civilians), whose first step built it.
+            // The first building started the workers tutorial (at least two civilians free), whose first step built it.
             Buy(4, GameObjectId.GuardTower);
             Assert.IsType<IncreaseWorkersSequence1_1>(TutorialManager.Instance.CurrentSequence);
             Assert.True(World.Instance.CurrentBase.GetFreeCivilians() > 1);
