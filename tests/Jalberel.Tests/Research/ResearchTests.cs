@@ -63,7 +63,45 @@ namespace Jalberel.Tests.Research
 
             System.Collections.Generic.List<SharedAchievementTaskStatus> statuses = null;
             AchievementsManager.Instance.GetAchievementTaskStatuses(s => statuses = s);
-            Assert.Equal(new[] { 1, 2 }, statuses.Where(s => s.AchievementId == 1).Select(s => s.Level).OrderBy(l => l));
+            Assert.Equal(new[] { 1, 2, 3 }, statuses.Where(s => s.AchievementId == 1).Select(s => s.Level).OrderBy(l => l));
+        }
+
+        [Fact]
+        public void TapOnTheResearchCenter_ItsResearchButtonOpensTheResearchView()
+        {
+            Assert.True(StartedGame.Start());
+            var center = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ResearchCenter).First();
+
+            Input.TapInput.Tap(Input.TapInput.OnScreen(center));
+            // The menu, open since the start, closes and opens again with the building's buttons 0.3 s on.
+            StartedGame.RunFrames(15);
+            var button = Init.Instance.UiObjectsRoot.FindChild("BaseView/ButtonObject/buttons/buildingResearch").gameObject;
+            Assert.Same(center, GridPlacer.Selected);
+            Assert.True(button.activeInHierarchy);
+
+            button.GetComponent<UIButton>().OnClick();
+            StartedGame.RunFrames(15);
+
+            Assert.True(ViewManager.Instance.IsActiveView(ViewType.Research));
+            Assert.Equal(Jalberel.Shared.Globals.Research.Skills.Count, ViewManager.Instance.Research.ComponentSkills.Items.Count);
+        }
+
+        [Fact]
+        public void ChoosingASkill_ShowsItAtTheLevelToResearch()
+        {
+            Assert.True(StartedGame.Start());
+            var view = OpenResearchView();
+            view.RightArrowButtonClick();
+            Assert.Equal("2/3", view.Points);
+
+            var item = view.ComponentSkills.GetComponentsInChildren<MarkUX.Views.ListItem>()
+                .Single(i => ((Assets.MarkUX.ViewModels.Models.ResearchSkillPresentation)i.Item).Skill.Id == SkillId);
+            MarkupTaps.Tap(item);
+
+            Assert.True(((Assets.MarkUX.ViewModels.Models.ResearchSkillPresentation)item.Item).IsSelected);
+            Assert.Equal("1/3", view.Points);
+            Assert.Equal(LanguageManager.getText(3201), view.Title);
+            Assert.False(view.BeginResearchButton.Disabled);
         }
 
         [Fact]
