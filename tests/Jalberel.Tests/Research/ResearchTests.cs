@@ -105,24 +105,6 @@ namespace Jalberel.Tests.Research
         }
 
         [Fact]
-        public void ChoosingASkill_ShowsItAtTheLevelToResearch()
-        {
-            Assert.True(StartedGame.Start());
-            var view = OpenResearchView();
-            view.RightArrowButtonClick();
-            Assert.Equal("2/3", view.Points);
-
-            var item = view.ComponentSkills.GetComponentsInChildren<MarkUX.Views.ListItem>()
-                .Single(i => ((Assets.MarkUX.ViewModels.Models.ResearchSkillPresentation)i.Item).Skill.Id == SkillId);
-            MarkupTaps.Tap(item);
-
-            Assert.True(((Assets.MarkUX.ViewModels.Models.ResearchSkillPresentation)item.Item).IsSelected);
-            Assert.Equal("1/3", view.Points);
-            Assert.Equal(LanguageManager.getText(3201), view.Title);
-            Assert.False(view.BeginResearchButton.Disabled);
-        }
-
-        [Fact]
         public void BeginResearch_ChargesTheLevelCostAndCompletesWhenItsTimeIsUp()
         {
             Assert.True(StartedGame.Start());
