@@ -24,12 +24,19 @@ namespace Jalberel.Tests.Research
 
         private static int PatchCount => GameServer.Current.Log.Count(l => l == "PATCH " + TaskPath + " -> 200");
 
+        /// <summary>The task, once the exploration reply (parsed after the loading bar fills) is in.</summary>
+        private static ExplorationTaskPresentation LoadedTask()
+        {
+            Assert.True(StartedGame.RunUntil(() => ExplorationManager.Instance.ExploreTasks.Any(t => t.Id == TaskId)));
+            return ExplorationManager.Instance.ExploreTasks.Single(t => t.Id == TaskId);
+        }
+
         private static ExplorationTaskPresentation StartAndBeginExploration()
         {
             Assert.True(StartedGame.Start());
             if (ExplorationManager.Instance.ExploreCollectButton == null) ExplorationManager.Instance.ExploreCollectButton = new GameObject("ExploreCollectButton");
 
-            var task = ExplorationManager.Instance.ExploreTasks.Single(t => t.Id == TaskId);
+            var task = LoadedTask();
             ExplorationManager.Instance.BeginExploration(task);
             Assert.True(StartedGame.RunUntil(() => ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
             return task;
@@ -60,7 +67,7 @@ namespace Jalberel.Tests.Research
             }));
             // The frames run faster than the wall clock: the server's clock follows the game's, as on a device.
             GameServer.Current.Clock = () => System.DateTimeOffset.FromUnixTimeMilliseconds(Server.TimeStampMs);
-            var task = ExplorationManager.Instance.ExploreTasks.Single(t => t.Id == TaskId);
+            var task = LoadedTask();
 
             ExplorationManager.Instance.BeginExploration(task);
             Assert.True(StartedGame.RunUntil(() => (long)ServerTask["StartTime"] > 0));
