@@ -12,9 +12,6 @@ public class MessagesView : CustomView
     public List<InboxListItem> InboxItems = new List<InboxListItem>();
     public List<AttackDefenceReportListItem> ReportItems = new List<AttackDefenceReportListItem>();
 
-    public UnsortedList InboxList;
-    public UnsortedList ReportList;
-
     public bool InboxView = true;
     public bool ReportView;
 

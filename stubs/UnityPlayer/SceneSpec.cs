@@ -444,6 +444,11 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/ChangeBaseName/ConfirmButton: CustomButton",
             "MarkUX/ViewManager/Switcher/ChangeBaseName/CloseButton: CustomButton",
             "MarkUX/ViewManager/Switcher/Messages: MessagesView",
+            // Its tabs and close button, and its two lists' rows, made for each entry (a row's click reads its 1-based Name)
+            "MarkUX/ViewManager/Switcher/Messages/InboxButton: CustomButton", "MarkUX/ViewManager/Switcher/Messages/AttackButton: CustomButton", "MarkUX/ViewManager/Switcher/Messages/DefenceButton: CustomButton",
+            "MarkUX/ViewManager/Switcher/Messages/CloseButton: CustomButton",
+            "MarkUX/ViewManager/Switcher/Messages/InboxList: List", "MarkUX/ViewManager/Switcher/Messages/InboxList/Item!: CustomButton",
+            "MarkUX/ViewManager/Switcher/Messages/ReportList: List", "MarkUX/ViewManager/Switcher/Messages/ReportList/Item!: CustomButton",
             "MarkUX/ViewManager/Switcher/AttackReport: AttackReportView",
             "MarkUX/ViewManager/Switcher/Exploration: ExplorationView",
             // Its explore and finish-now buttons, registered by their SaveKeys (tutorial 4_9, 5_1, 5_2), and the task
@@ -619,6 +624,12 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/Shop/Content/Item|CustomView.SaveView = true",
             "MarkUX/ViewManager/Switcher/Shop/Packages|List.ItemTemplate = MarkUX/ViewManager/Switcher/Shop/Packages/Item",
             "MarkUX/ViewManager/Switcher/Shop/Packages|List.ItemBindings = [CustomButton.Name = {#Item.Type}; CustomButton.Click = Purchase]",
+            "MarkUX/ViewManager/Switcher/Messages/InboxList|List.ItemTemplate = MarkUX/ViewManager/Switcher/Messages/InboxList/Item",
+            "MarkUX/ViewManager/Switcher/Messages/InboxList|List.ItemBindings = [CustomButton.Name = {#Index}; CustomButton.Click = OnInboxSelection]",
+            "MarkUX/ViewManager/Switcher/Messages/ReportList|List.ItemTemplate = MarkUX/ViewManager/Switcher/Messages/ReportList/Item",
+            "MarkUX/ViewManager/Switcher/Messages/ReportList|List.ItemBindings = [CustomButton.Name = {#Index}; CustomButton.Click = OnReportSelection]",
+            "MarkUX/ViewManager/Switcher/Messages/InboxButton|CustomButton.Id = InboxButton", "MarkUX/ViewManager/Switcher/Messages/AttackButton|CustomButton.Id = AttackButton",
+            "MarkUX/ViewManager/Switcher/Messages/DefenceButton|CustomButton.Id = DefenceButton",
             "MarkUX/ViewManager/Switcher/Highscore/PlayerButton|CustomButton.Id = PlayerButton",
             "MarkUX/ViewManager/Switcher/Highscore/AllianceButton|CustomButton.Id = AllianceButton",
             "MarkUX/ViewManager/Switcher/Research/ComponentSkills|UnsortedList.ItemTemplate = MarkUX/ViewManager/Switcher/Research/ComponentSkills/Skill",
@@ -700,10 +711,10 @@ namespace UnityPlayer
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
         /// field of the view gets a child view of its type, named by the field.
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName", "MarkUX/ViewManager/Switcher/Messages" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName" };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
-        internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills", "MarkUX/ViewManager/Switcher/Messages|InboxList = InboxItems", "MarkUX/ViewManager/Switcher/Messages|ReportList = ReportItems" };
+        internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
 
         /// <summary>
         /// The same for the lists that make an item view for each entry (their ItemTemplate): the list is the view's
@@ -713,6 +724,7 @@ namespace UnityPlayer
         {
             "MarkUX/ViewManager/Switcher/Exploration|TaskList = ExploreTasks",
             "MarkUX/ViewManager/Switcher/Shop|Content = ShopContentItems", "MarkUX/ViewManager/Switcher/Shop|Packages = ShopContentItems",
+            "MarkUX/ViewManager/Switcher/Messages|InboxList = InboxItems", "MarkUX/ViewManager/Switcher/Messages|ReportList = ReportItems",
         };
 
         /// <summary>
@@ -734,6 +746,8 @@ namespace UnityPlayer
             "MarkUX/ViewManager/Switcher/Highscore/PlayerButton|CustomButton.Click = TabSelectionChanged",
             "MarkUX/ViewManager/Switcher/Highscore/AllianceButton|CustomButton.Click = TabSelectionChanged",
             "MarkUX/ViewManager/Switcher/Highscore/CloseButton|CustomButton.Click = CloseClick",
+            "MarkUX/ViewManager/Switcher/Messages/InboxButton|CustomButton.Click = TabSelectionChanged", "MarkUX/ViewManager/Switcher/Messages/AttackButton|CustomButton.Click = TabSelectionChanged",
+            "MarkUX/ViewManager/Switcher/Messages/DefenceButton|CustomButton.Click = TabSelectionChanged", "MarkUX/ViewManager/Switcher/Messages/CloseButton|CustomButton.Click = CloseClick",
         };
 
         /// <summary>Messages' pooled inbox rows (its children, thirty as Messages.MessageLimit).</summary>

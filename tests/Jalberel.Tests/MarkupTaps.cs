@@ -27,7 +27,19 @@ namespace Jalberel.Tests
         /// </summary>
         public static void TapShopRow(string list, string name)
         {
-            ViewManager.Instance.Shop.transform.Find(list).GetComponentsInChildren<CustomButton>(true).First(b => b.Name == name).Click.Trigger();
+            TapRow(ViewManager.Instance.Shop, list, name);
+        }
+
+        /// <summary>The row of the view's list (its child of that name) that the list made with that Name.</summary>
+        public static void TapRow(MarkUX.View view, string list, string name)
+        {
+            view.transform.Find(list).GetComponentsInChildren<CustomButton>(true).First(b => b.Name == name).Click.Trigger();
+        }
+
+        /// <summary>The view's button of that name.</summary>
+        public static void TapButton(MarkUX.View view, string name)
+        {
+            view.transform.Find(name).GetComponent<CustomButton>().Click.Trigger();
         }
     }
 }

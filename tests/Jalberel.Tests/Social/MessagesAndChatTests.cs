@@ -66,15 +66,6 @@ namespace Jalberel.Tests.Social
             return ViewManager.Instance.Messages;
         }
 
-        /// <summary>A row or tab button of the view: rows are named by their 1-based position, tabs by their id.</summary>
-        private static CustomButton Button(string name = null, string id = null)
-        {
-            var button = new GameObject("button").AddComponent<CustomButton>();
-            button.Name = name;
-            button.Id = id;
-            return button;
-        }
-
         [Fact]
         public void TheMessagesView_OpenedWithNoTab_ShowsTheInboxDrawnFromTheFetchedMessages()
         {
@@ -108,7 +99,7 @@ namespace Jalberel.Tests.Social
             // Read from its row in the messages view.
             var view = OpenMessagesView();
             Assert.Equal(id, view.InboxItems[0].Message.Id);
-            view.OnInboxSelection(Button("1"));
+            MarkupTaps.TapRow(view, "InboxList", "1");
             RunUntil(() => !view.InboxItems[0].IsNotRead);
             Assert.Contains("GET /messages/" + id + " -> 200", Log);
             Assert.True((bool)me.Messages.OfType<JObject>().Single(m => (int)m["Id"] == id)["IsRead"]);
@@ -138,16 +129,16 @@ namespace Jalberel.Tests.Social
             RunUntil(() => Messages.Instance.GetMsgIdForReport(reportId) != -1);
 
             var view = OpenMessagesView();
-            view.TabSelectionChanged(Button(id: "AttackButton"));
+            MarkupTaps.TapButton(view, "AttackButton");
             Assert.Empty(view.ReportItems);
-            view.TabSelectionChanged(Button(id: "DefenceButton"));
+            MarkupTaps.TapButton(view, "DefenceButton");
             Assert.True(view.ReportView);
             var row = Assert.Single(view.ReportItems);
             Assert.Equal("Raider", row.AttackerName);
             Assert.True(row.IsNewEnabled);
 
             int exceptions = EngineLoop.LoggedExceptions.Count;
-            view.OnReportSelection(Button("1"));
+            MarkupTaps.TapRow(view, "ReportList", "1");
             StartedGame.RunFrames(15);
             Assert.Equal(exceptions, EngineLoop.LoggedExceptions.Count);
             Assert.Equal("Raider", Find("~/AttackSummary/attacker/player").GetComponent<TextMeshPro>().text);
