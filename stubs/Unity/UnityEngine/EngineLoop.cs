@@ -28,7 +28,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame: time advance, Start, FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, end-of-frame yields, Destroys.</summary>
+        /// <summary>Runs one frame: time advance, Start, FixedUpdate, trigger callbacks, Update, coroutines, Invoke timers, LateUpdate, end-of-frame yields, Destroys.</summary>
         public static void RunFrame(float deltaTime = 1f / 30f)
         {
             Time.Advance(deltaTime);
@@ -36,6 +36,7 @@ namespace UnityEngine
             if (Time.timeScale > 0f)
             {
                 CallAll("FixedUpdate");
+                Physics.RunTriggers();
                 CoroutineScheduler.Run(CoroutineScheduler.Phase.FixedUpdate);
             }
             Input.BeginFrame();
@@ -101,6 +102,7 @@ namespace UnityEngine
             Screen.Reset();
             Resources.Reset();
             LayerMask.Reset();
+            Physics.ResetTriggers();
             GUI.Reset();
             SceneManagement.SceneManager.Reset();
         }

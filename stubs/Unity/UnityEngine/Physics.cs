@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics queries (Unity engine): Collider, BoxCollider, Rigidbody, Physics.Raycast/RaycastAll, RaycastHit, LayerMask.
-// Raycasts test the ray against the world-space boxes of enabled box colliders on active objects.
+// Stand-in for Unity's physics queries (Unity engine): Collider, BoxCollider, Rigidbody, Physics.Raycast/RaycastAll, RaycastHit, LayerMask,
+// and the trigger callbacks (OnTriggerEnter/Stay/Exit). Raycasts test the ray against the world-space boxes of enabled box colliders on
+// active objects; triggers compare the same boxes once a physics step.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,7 +72,8 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
+        /// <summary>As Unity: the transform of the collider's attached rigidbody when it has one, else the collider's.</summary>
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
@@ -114,12 +116,91 @@ namespace UnityEngine
             {
                 Collider c = (Collider)o;
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                // As Unity, a ray does not hit a collider it starts inside.
+                if (c.bounds.Contains(ray.origin)) continue;
                 if (c.bounds.IntersectRay(ray, out float distance) && distance <= maxDistance)
                 {
                     hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction });
                 }
             }
             return hits.ToArray();
+        }
+
+        /// <summary>The collider pairs that overlapped at the last physics step (a trigger first).</summary>
+        private static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// One physics step (run by the frame loop after FixedUpdate): as Unity, a trigger collider and another collider whose boxes
+        /// overlap, one of them with a rigidbody, send OnTriggerEnter to the scripts of both objects (each with the other collider), then
+        /// OnTriggerStay each step while they overlap, and OnTriggerExit once they part. A pair whose collider is disabled or inactive is
+        /// dropped without a callback, as Unity does.
+        /// </summary>
+        internal static void RunTriggers()
+        {
+            List<Collider> colliders = new List<Collider>();
+            List<Bounds> bounds = new List<Bounds>();
+            List<Rigidbody> bodies = new List<Rigidbody>();
+            foreach (Object o in EngineState.FindObjects(typeof(Collider), false))
+            {
+                Collider c = (Collider)o;
+                if (!c.enabled) continue;
+                colliders.Add(c);
+                bounds.Add(c.bounds);
+                bodies.Add(c.attachedRigidbody);
+            }
+
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                if (!colliders[i].isTrigger) continue;
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    // Two triggers are one pair; colliders of one rigidbody (or both without one) raise nothing.
+                    if (i == j || (colliders[j].isTrigger && j < i) || bodies[i] == bodies[j]) continue;
+                    if (bounds[i].Intersects(bounds[j])) now.Add((colliders[i], colliders[j]));
+                }
+            }
+
+            List<(Collider, Collider)> parted = new List<(Collider, Collider)>();
+            foreach ((Collider a, Collider b) in s_Touching)
+            {
+                if (now.Contains((a, b))) continue;
+                if (a.enabled && b.enabled && !a.m_Destroyed && !b.m_Destroyed && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) parted.Add((a, b));
+            }
+            List<(Collider, Collider)> staying = new List<(Collider, Collider)>();
+            List<(Collider, Collider)> entering = new List<(Collider, Collider)>();
+            foreach ((Collider, Collider) pair in now)
+            {
+                (s_Touching.Contains(pair) ? staying : entering).Add(pair);
+            }
+            s_Touching.Clear();
+            s_Touching.UnionWith(now);
+
+            foreach ((Collider a, Collider b) in entering) SendTrigger("OnTriggerEnter", a, b);
+            foreach ((Collider a, Collider b) in staying) SendTrigger("OnTriggerStay", a, b);
+            foreach ((Collider a, Collider b) in parted) SendTrigger("OnTriggerExit", a, b);
+        }
+
+        internal static void ResetTriggers() => s_Touching.Clear();
+
+        private static void SendTrigger(string message, Collider a, Collider b)
+        {
+            SendTo(message, a, b);
+            SendTo(message, b, a);
+        }
+
+        /// <summary>To the scripts of the collider's object and, when its rigidbody sits on another object, of that one.</summary>
+        private static void SendTo(string message, Collider receiver, Collider other)
+        {
+            Rigidbody body = receiver.attachedRigidbody;
+            foreach (GameObject go in (object)body != null && body.gameObject != receiver.gameObject ? new[] { receiver.gameObject, body.gameObject } : new[] { receiver.gameObject })
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                {
+                    if (!mb.m_Destroyed) ScriptMethods.Call(mb, message, other);
+                }
+            }
         }
     }
 
