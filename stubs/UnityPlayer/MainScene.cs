@@ -62,7 +62,7 @@ namespace UnityPlayer
             }
             foreach (string path in SceneSpec.MarkupViews)
             {
-                AddChildViews(objects[path].GetComponent<MarkUX.View>());
+                AddChildViews(objects[path.TrimEnd('!')].GetComponent<MarkUX.View>(), path.EndsWith("!", StringComparison.Ordinal));
             }
             foreach (string line in SceneSpec.MarkupItems)
             {
@@ -152,6 +152,12 @@ namespace UnityPlayer
                 spriteList.SpriteIds.Add(id);
                 spriteList.Sprites.Add(new Sprite { name = id });
             }
+            // The base popup's: the resource tiles' small currency icons and the troops by their numeric object ids (e.g. "80").
+            foreach (string id in new[] { "Mutagen_Small", "Food_Small", "Money_Small" }.Concat(Enum.GetValues(typeof(Jalberel.Shared.Enums.GameObjectId)).Cast<object>().Select(v => Convert.ToInt32(v).ToString(System.Globalization.CultureInfo.InvariantCulture))))
+            {
+                spriteList.SpriteIds.Add(id);
+                spriteList.Sprites.Add(new Sprite { name = id });
+            }
 
             // The sprite atlases the inspector lists in AtlasDictionary (art assets; blank here).
             var atlases = objects["AtlasDictionary"].GetComponent<AtlasDictionary>();
@@ -179,7 +185,10 @@ namespace UnityPlayer
             string path = Expand(line.Substring(0, bar).Trim());
             string[] target = line.Substring(bar + 1, eq - bar - 1).Trim().Split('.');
             string value = line.Substring(eq + 1).Trim();
-            Component script = objects[path].GetComponent(ComponentType(target[0]));
+            // A path under a registered prefab ("Prefabs/BaseIcon/Icon") sets the value in the prefab.
+            string prefab = objects.ContainsKey(path) ? null : prefabs.Keys.FirstOrDefault(k => path.StartsWith(k + "/", StringComparison.Ordinal));
+            GameObject owner = prefab == null ? objects[path] : prefabs[prefab].transform.Find(path.Substring(prefab.Length + 1)).gameObject;
+            Component script = owner.GetComponent(ComponentType(target[0]));
             FieldInfo field = script.GetType().GetField(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             // An engine or asset component's serialized value may be a property (TextMeshPro.text).
             PropertyInfo property = field == null ? script.GetType().GetProperty(target[1]) : null;
@@ -204,6 +213,11 @@ namespace UnityPlayer
                     foreach (object item in array) list.Add(item);
                     result = list;
                 }
+            }
+            else if (type == typeof(Vector3))
+            {
+                float[] xyz = value.Trim('(', ')').Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                result = new Vector3(xyz[0], xyz[1], xyz[2]);
             }
             else if (type == typeof(LayerMask))
             {
@@ -250,7 +264,7 @@ namespace UnityPlayer
             }
         }
 
-        private static void AddChildViews(MarkUX.View view)
+        private static void AddChildViews(MarkUX.View view, bool hidden)
         {
             foreach (FieldInfo field in view.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
@@ -259,6 +273,11 @@ namespace UnityPlayer
                 child.transform.SetParent(view.transform);
                 var childView = (MarkUX.View)child.AddComponent(field.FieldType);
                 childView.Id = field.Name;
+                if (hidden)
+                {
+                    childView.Enabled = false;
+                    child.SetActive(false);
+                }
                 field.SetValue(view, childView);
             }
         }
@@ -325,6 +344,14 @@ namespace UnityPlayer
 
                 if (inactive) prefab.SetActive(false);
 
+                // "#tag" and "@layer" after the child path: the child's tag and layer number.
+                int at = parts.Length > 1 ? parts[1].IndexOf('@') : -1;
+                int childLayer = at < 0 ? -1 : int.Parse(parts[1].Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture);
+                if (at >= 0) parts[1] = parts[1].Substring(0, at);
+                int hash = parts.Length > 1 ? parts[1].IndexOf('#') : -1;
+                string childTag = hash < 0 ? null : parts[1].Substring(hash + 1);
+                if (hash >= 0) parts[1] = parts[1].Substring(0, hash);
+
                 var inPrefab = new Dictionary<string, GameObject> { { "", prefab } };
                 GameObject target = prefab;
                 if (parts.Length > 1)
@@ -341,6 +368,8 @@ namespace UnityPlayer
                         target = child.gameObject;
                     }
                 }
+                if (childTag != null) target.tag = childTag;
+                if (childLayer >= 0) target.layer = childLayer;
 
                 if (colon >= 0)
                 {

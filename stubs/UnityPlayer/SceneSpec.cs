@@ -16,6 +16,7 @@ namespace UnityPlayer
             // Init (cameras, UI root, loading bar)
             "Init: Init",
             "Main Camera#MainCamera: Camera, Cam, Vignette, InputManager",
+            "Main Camera: BoxCollider, Rigidbody", // Cam's trigger: the bases under the view's centre (OnTriggerEnter/Stay/Exit)
             "UI: UiUser, UIBase",
             "UI/Camera: Camera, UICamera",
             "UI/Filler: Filler",
@@ -286,6 +287,10 @@ namespace UnityPlayer
             "~/AttackScreen/Defending/DefencePanel: Visibility", "~/AttackScreen/Defending/DefencePanel/frame/grid: UIGrid",
             "~/AttackScreen/confirm/attack", "~/AttackScreen/estimate: TextMeshPro",
             "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item",
+            // Attack.select: the unit items' collider hits report the frame's rigidbody (a hit's transform), the chosen unit is cloned
+            // from the selected template with its portrait and count
+            "~/AttackScreen/BottomPanel/frame: Rigidbody",
+            "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item/char: UISprite", "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item/count: TextMeshPro",
             "~/AttackScreen/Attacking/SelectedTroops/troopCountSelected: TextMeshPro",
             "~/AttackScreen/Attacking/Alliance: TextMeshPro", "~/AttackScreen/Attacking/BaseName: TextMeshPro",
             "~/AttackScreen/Attacking/Player: TextMeshPro", "~/AttackScreen/Attacking/LevelBadge/Label: TextMeshPro",
@@ -418,7 +423,7 @@ namespace UnityPlayer
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2: ViewManager2",
         };
 
-        /// <summary>Prefabs the start path loads with Resources.Load: "resource path|child path: Components".</summary>
+        /// <summary>Prefabs the start path loads with Resources.Load: "resource path|child path[#tag][@layer]: Components".</summary>
         internal static readonly string[] Prefabs =
         {
             "Prefabs/WorldBaseBuilding: WorldBaseBuildingObject",
@@ -429,8 +434,11 @@ namespace UnityPlayer
             "Prefabs/WorldBaseBuilding|grid: tk2dSprite",
             "Prefabs/WorldBaseBuilding|upgrade: tk2dSprite",
             "Prefabs/WorldBaseBuilding|damage: ParticleSystem",
-            "Prefabs/BaseIcon|Icon: tk2dSprite, MeshRenderer, BoxCollider, BaseInteraction",
-            "Prefabs/BaseIcon|Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay: BoxCollider",
+            // The icon is tapped on the map only: it lies in the map's layer (14, as the troop movements Troops makes), which the strategy
+            // view's taps hit and the base view's do not; the camera's trigger alone meets the base display collider, in Unity's
+            // "Ignore Raycast" layer (2)
+            "Prefabs/BaseIcon|Icon#baseIcon@14: tk2dSprite, MeshRenderer, BoxCollider, BaseInteraction",
+            "Prefabs/BaseIcon|Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay#worldbase@2: BoxCollider",
             "Prefabs/BaseIcon|OccupationIcon: tk2dSprite",
             "Prefabs/BaseIcon|Dome: tk2dSpriteAnimator",
             "Prefabs/BaseIcon|BaseIconHud/baseIcon_player: TextMeshPro",
@@ -510,6 +518,14 @@ namespace UnityPlayer
             "Canvas/TutorialCanvas|ConversationManager.MouthLocator = UIParticleCamera/TutorialCharacters/ConversationSet/MouthLocator",
             "TutorialManager|TutorialManager.BlockTutorial = false",
             "Main Camera|InputManager.baseViewLayerMask = 1",
+            "Main Camera|InputManager.strategyViewLayerMask = 16384", // the map's taps on base icons (layer 14)
+            // Cam's trigger: a column under the camera down through the map (the bases' icons sit at 100, their ground below)
+            "Main Camera|BoxCollider.isTrigger = true", "Main Camera|BoxCollider.center = (0, 0, 100)", "Main Camera|BoxCollider.size = (1, 1, 220)",
+            "Main Camera|Rigidbody.isKinematic = true", "Main Camera|Rigidbody.useGravity = false",
+            // The base icon faces the camera looking down; its base display collider lies on the map over about a base's ground
+            // (the own base's is made larger by BaseInteraction.SetupOwnPlayerBase)
+            "Prefabs/BaseIcon/Icon|Transform.localEulerAngles = (90, 0, 0)",
+            "Prefabs/BaseIcon/Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay|BoxCollider.size = (30, 30, 0.1)",
             "~/Alliance/allianceEditor/grid/line3/minLevelSlider|UISlider.numberOfSteps = 6",
             "~/Alliance/allianceEditor/grid/line1/value1|UIInput.label = ~/Alliance/allianceEditor/grid/line1/value1/label",
             "~/Alliance/allianceEditor/grid/line4/value2|UIInput.label = ~/Alliance/allianceEditor/grid/line4/value2/label",
@@ -532,14 +548,16 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingExplore = ~/BaseView/ButtonObject/buttons/buildingExplore|NguiToMarkuxBridge.SwitchToExplore",
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
+            "~/AttackScreen/BottomPanel/frame/grid/_item = Attack|Attack.select", // a unit item tapped in the attack view
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
         };
 
         /// <summary>
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
-        /// field of the view gets a child view of its type, named by the field.
+        /// field of the view gets a child view of its type, named by the field ("!": the children are saved hidden, as the base
+        /// popup's regions, of which it shows one at a time).
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/BaseInfoPopup!" };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
         internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
