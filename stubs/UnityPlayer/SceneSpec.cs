@@ -311,6 +311,7 @@ namespace UnityPlayer
             "~/Search/list/bg_Search/draggablePanel/_sample/allianceButton",
             "~/Search/list/bg_Search/draggablePanel/_sample/baseButton",
             "~/Search/NoResultsLabel: TextMeshPro",
+            "~/Search/tabs/0", "~/Search/tabs/1", "~/Search/tabs/2", // Search.SetRequestType's tabs, named by the SearchType they pick
             "~/MenuPanel", "~/UserResources",
             // Chat
             "~/Alliance/allianceSlider/slider/tabs/chat/globalChat: GlobalChatUIGrid",
@@ -519,13 +520,14 @@ namespace UnityPlayer
             "TutorialManager|TutorialManager.BlockTutorial = false",
             "Main Camera|InputManager.baseViewLayerMask = 1",
             "Main Camera|InputManager.strategyViewLayerMask = 16384", // the map's taps on base icons (layer 14)
-            // Cam's trigger: a column under the camera down through the map (the bases' icons sit at 100, their ground below)
-            "Main Camera|BoxCollider.isTrigger = true", "Main Camera|BoxCollider.center = (0, 0, 100)", "Main Camera|BoxCollider.size = (1, 1, 220)",
-            "Main Camera|Rigidbody.isKinematic = true", "Main Camera|Rigidbody.useGravity = false",
-            // The base icon faces the camera looking down; its base display collider lies on the map over about a base's ground
-            // (the own base's is made larger by BaseInteraction.SetupOwnPlayerBase)
-            "Prefabs/BaseIcon/Icon|Transform.localEulerAngles = (90, 0, 0)",
-            "Prefabs/BaseIcon/Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay|BoxCollider.size = (30, 30, 0.1)",
+            // Cam's trigger: a column from the camera down to the bases' icons (100 above the ground, Cam.CameraHeight under the camera)
+            "Main Camera|Transform.position = (0, 200, 0)",
+            "Main Camera|BoxCollider.isTrigger = true", "Main Camera|BoxCollider.center = (0, 0, 55)", "Main Camera|BoxCollider.size = (1, 1, 110)",
+            // The base icon faces the camera looking down, at a tenth of the scale: the own base's colliders that UserObject and
+            // BaseInteraction.SetupOwnPlayerBase size (250 x 150 to tap, 475 x 475 for the camera) lie over its ground (24 tiles,
+            // about 45 wide); the base display collider of the others' covers about a smaller base's ground
+            "Prefabs/BaseIcon/Icon|Transform.localEulerAngles = (90, 0, 0)", "Prefabs/BaseIcon/Icon|Transform.localScale = (0.1, 0.1, 0.1)",
+            "Prefabs/BaseIcon/Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay|BoxCollider.size = (250, 250, 0.1)",
             "~/Alliance/allianceEditor/grid/line3/minLevelSlider|UISlider.numberOfSteps = 6",
             "~/Alliance/allianceEditor/grid/line1/value1|UIInput.label = ~/Alliance/allianceEditor/grid/line1/value1/label",
             "~/Alliance/allianceEditor/grid/line4/value2|UIInput.label = ~/Alliance/allianceEditor/grid/line4/value2/label",
@@ -549,6 +551,7 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
             "~/AttackScreen/BottomPanel/frame/grid/_item = Attack|Attack.select", // a unit item tapped in the attack view
+            "~/Search/tabs/0 = ~/Search|Search.SetRequestType", "~/Search/tabs/1 = ~/Search|Search.SetRequestType", "~/Search/tabs/2 = ~/Search|Search.SetRequestType",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
         };
 
@@ -557,7 +560,7 @@ namespace UnityPlayer
         /// field of the view gets a child view of its type, named by the field ("!": the children are saved hidden, as the base
         /// popup's regions, of which it shows one at a time).
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/BaseInfoPopup!" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/BaseInfoPopup!", "MarkUX/ViewManager/BaseInfo" };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
         internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };
