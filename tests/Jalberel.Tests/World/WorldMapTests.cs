@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using Jalberel.Shared.Enums;
 using Jalberel.Shared.Models.Dto;
 using Jalberel.Shared.Models.Util;
 using Jalberel.Stubs.Server;
+using Jalberel.Tests.Input;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
@@ -68,14 +70,48 @@ namespace Jalberel.Tests.WorldMap
             StartedGame.RunFrames(40);
         }
 
-        /// <summary>Picks soldiers as the unit buttons do (select() reads a raycast hit), then presses send.</summary>
+        /// <summary>
+        /// Taps the soldiers' item of the attack view once a soldier, then presses send. NGUI's UICamera casts the tap from the UI
+        /// camera, keeps the hit on the item's collider as lastHit (its transform is the rigidbody's, the item frame) and clicks the
+        /// item (the UICamera stand-in lays out no widgets, so it hands no widget a tap).
+        /// </summary>
         private static ClientAttack SendSoldiers(int count)
         {
-            var selected = (Dictionary<GameObjectId, int>)typeof(Attack).GetField("_selectedUnits", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Attack.Instance);
-            selected[GameObjectId.Soldier] = count;
+            var item = Init.Instance.UiObjectsRoot.Find("AttackScreen/BottomPanel/frame/grid/" + (int)GameObjectId.Soldier).gameObject;
+            for (int i = 0; i < count; i++)
+            {
+                var centre = item.GetComponent<Collider>().bounds.center;
+                UICamera.lastHit = Physics.RaycastAll(new Ray(centre - Vector3.forward * 10f, Vector3.forward)).Single(h => h.collider.gameObject == item);
+                UICamera.selectedObject = item;
+                item.SendMessage("OnClick");
+            }
             Attack.Instance.apply();
             Assert.True(StartedGame.RunUntil(() => Troops.OutgoingMovements.Any(m => m.AttackId > 0)));
             return Troops.Attacks.Single();
+        }
+
+        /// <summary>
+        /// Two fingers on the screen moving together (the map: Cam turns to it above size 35 in the base view) or apart (a base: at
+        /// 85 or below on the map), a frame a step, until the view has turned.
+        /// </summary>
+        private static void Pinch(bool apart, GameState until)
+        {
+            for (int i = 0; i < 30 && GameStateManager.GameState != until; i++)
+            {
+                float half = apart ? 20f + 20f * i : 600f - 20f * i;
+                UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(640f - half, 360f) }, new Touch { fingerId = 1, position = new Vector2(640f + half, 360f) });
+                StartedGame.RunFrames(1);
+            }
+            UnityEngine.Input.SetTouches();
+            Assert.True(StartedGame.RunUntil(() => GameStateManager.GameState == until));
+        }
+
+        /// <summary>Where a base's icon shows on the screen, once the map shows it.</summary>
+        private static Vector3 IconOnScreen(BaseRecord target)
+        {
+            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetBaseInteractionByBaseId(target.Id)?.gameObject.activeInHierarchy == true));
+            var icon = BaseInteractionPool.GetBaseInteractionByBaseId(target.Id);
+            return Init.Instance.mainCamera.WorldToScreenPoint(icon.GetComponent<Collider>().bounds.center);
         }
 
         [Fact]
@@ -105,46 +141,61 @@ namespace Jalberel.Tests.WorldMap
         }
 
         [Fact]
-        public void ZoomingInFetchesTheNearbyBasesWithBuildingsIntoTheirPoolSlots()
+        public void ZoomingInOverANearBaseDrawsItsBuildings()
         {
             Assert.True(Start());
             var raider = ServerBase("Raider Camp");
-            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) != null));
-            var cached = Repository.GetBasesInAreaFromCache(new Point(1, 1)).Single(b => b.Id == raider.Id);
-            WorldBaseManager.Instance.SetupGround(cached);
+            Pinch(false, GameState.Map);
+            // The tap on its icon moves the camera over the base, whose ground the camera's trigger then meets.
+            TapInput.Tap(IconOnScreen(raider));
+            StartedGame.RunFrames(15);
 
-            List<ClientBase> bases = null;
-            var request = new GetBasesRequestData { Xpos = 155, Ypos = 105, Radius = 20, WithBuildings = true };
-            Repository.GetClientBasesInAreaWithBuildings(request, got => { bases = got; WorldBaseManager.Instance.ShowAllBases(got); });
-            Assert.True(StartedGame.RunUntil(() => bases != null));
-
-            Assert.Equal(1, Logged("GET /worlds/world1/bases -> 200"));
-            var shown = bases.Single(b => b.Id == raider.Id);
-            Assert.Equal(new[] { GameObjectId.GuardTower, GameObjectId.CommandCenter }, shown.WorldObjects.Select(o => o.ObjectId).OrderBy(id => id));
-            var slot = typeof(WorldBaseManager).GetMethod("GetPoolItemByClientBaseId", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(WorldBaseManager.Instance, new object[] { raider.Id });
-            Assert.Same(shown, ((WorldBasePoolItem)slot).ClientBase);
+            Pinch(true, GameState.Base);
+            Assert.True(StartedGame.RunUntil(() => Logged("GET /worlds/world1/bases -> 200") == 1));
+            // The reply is applied on a later step of the queue (0.1 s).
+            Func<IEnumerable<WorldBaseBuildingObject>> drawn = () => UnityEngine.Object.FindObjectsOfType<WorldBaseBuildingObject>().Where(b => b.Item.BaseId == raider.Id);
+            Assert.True(StartedGame.RunUntil(() => drawn().Any()));
+            Assert.Equal(new[] { GameObjectId.GuardTower, GameObjectId.CommandCenter }, drawn().Select(b => b.Item.ObjectId).OrderBy(id => id));
         }
 
         [Fact]
-        public void AnotherPlayersBaseOpensInTheEnemyPopupAndAMissingOneIsDropped()
+        public void ATapOnAnotherPlayersBaseIconOpensItsPopupWithTheBaseAndAMissingBaseIsDropped()
         {
             Assert.True(Start());
             var raider = ServerBase("Raider Camp");
             var popup = Popup; // GameObject.Find no longer finds it once Close has hidden it
+            Pinch(false, GameState.Map);
 
-            popup.OpenFromStrategy(Vector3.zero, raider.Id);
+            TapInput.Tap(IconOnScreen(raider));
             Assert.True(StartedGame.RunUntil(() => popup.EnemyBase.PlayerName == "Raider"));
             Assert.Equal(1, Logged("GET /bases/" + raider.Id + " -> 200"));
             Assert.Equal("Raider Camp", popup.EnemyBase.BaseName);
-            popup.Close();
+            Assert.True(popup.EnemyBaseRegion.Enabled);
+            Assert.False(popup.LoadingRegion.Enabled);
 
-            // A base the server no longer has: the popup's icon is dropped from the map.
-            Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) != null));
+            // A tap on nothing closes it. A base the server no longer has: its icon is dropped from the map.
+            TapInput.Tap(new Vector3(5f, 5f, 0f));
+            Assert.False(popup.Enabled);
             GameServer.Current.State.Bases.Remove(raider.Id);
-            popup.OpenFromStrategy(Vector3.zero, raider.Id);
+            TapInput.Tap(IconOnScreen(raider));
             Assert.True(StartedGame.RunUntil(() => Logged("GET /bases/" + raider.Id + " -> 404") == 1));
             // The failure is applied on a later step of the queue (0.1 s), not within a set number of frames.
             Assert.True(StartedGame.RunUntil(() => BaseInteractionPool.GetClientBaseByBaseId(raider.Id) == null));
+        }
+
+        [Fact]
+        public void ATapOnAResourceTileIconOpensItsPopupWithTheResourceLeft()
+        {
+            Assert.True(Start());
+            var tile = ServerBase("Metal field");
+            var popup = Popup;
+            Pinch(false, GameState.Map);
+
+            TapInput.Tap(IconOnScreen(tile));
+            Assert.True(StartedGame.RunUntil(() => popup.NeutralResourceTileRegion.Enabled));
+            Assert.Equal("METAL", popup.NeutralResourceTile.Resource);
+            Assert.Equal("1000", popup.NeutralResourceTile.Amount);
+            Assert.True(popup.NeutralResourceTile.CanOccupy);
         }
 
         [Fact]
