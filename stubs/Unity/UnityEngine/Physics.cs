@@ -22,14 +22,17 @@ namespace UnityEngine
         {
             get
             {
-                Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                // The world box around the transformed box: its centre and the world extents of its three half axes.
+                Vector3 c = transform.TransformPoint(center);
                 Vector3 half = size * 0.5f;
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                    b.Encapsulate(transform.TransformPoint(center + corner));
-                }
-                return b;
+                Vector3 x = transform.TransformPoint(center + new Vector3(half.x, 0f, 0f)) - c;
+                Vector3 y = transform.TransformPoint(center + new Vector3(0f, half.y, 0f)) - c;
+                Vector3 z = transform.TransformPoint(center + new Vector3(0f, 0f, half.z)) - c;
+                Vector3 extents = new Vector3(
+                    Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
+                    Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
+                    Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
+                return new Bounds(c, extents * 2f);
             }
         }
     }
@@ -138,26 +141,33 @@ namespace UnityEngine
         internal static void RunTriggers()
         {
             List<Collider> colliders = new List<Collider>();
-            List<Bounds> bounds = new List<Bounds>();
-            List<Rigidbody> bodies = new List<Rigidbody>();
-            foreach (Object o in EngineState.FindObjects(typeof(Collider), false))
+            List<int> triggers = new List<int>();
+            // Once a frame: the objects are walked without copies, and an object's activity is looked up only when it has a collider.
+            foreach (GameObject go in EngineState.GameObjects)
             {
-                Collider c = (Collider)o;
-                if (!c.enabled) continue;
-                colliders.Add(c);
-                bounds.Add(c.bounds);
-                bodies.Add(c.attachedRigidbody);
+                if (go.m_Destroyed) continue;
+                foreach (Component component in go.m_Components)
+                {
+                    if (!(component is Collider c) || c.m_Destroyed || !c.enabled) continue;
+                    if (!go.activeInHierarchy) break;
+                    if (c.isTrigger) triggers.Add(colliders.Count);
+                    colliders.Add(c);
+                }
             }
 
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            foreach (int i in triggers)
             {
-                if (!colliders[i].isTrigger) continue;
+                Collider trigger = colliders[i];
+                Bounds area = trigger.bounds;
                 for (int j = 0; j < colliders.Count; j++)
                 {
-                    // Two triggers are one pair; colliders of one rigidbody (or both without one) raise nothing.
-                    if (i == j || (colliders[j].isTrigger && j < i) || bodies[i] == bodies[j]) continue;
-                    if (bounds[i].Intersects(bounds[j])) now.Add((colliders[i], colliders[j]));
+                    Collider other = colliders[j];
+                    // Two triggers are one pair.
+                    if (i == j || (other.isTrigger && j < i) || FarFrom(other, area) || !area.Intersects(other.bounds)) continue;
+                    // Colliders of one rigidbody (or both without one) raise nothing.
+                    if (trigger.attachedRigidbody == other.attachedRigidbody) continue;
+                    now.Add((trigger, other));
                 }
             }
 
@@ -182,6 +192,26 @@ namespace UnityEngine
         }
 
         internal static void ResetTriggers() => s_Touching.Clear();
+
+        /// <summary>
+        /// Whether a collider lies wholly outside the box, judged from its centre and a radius that no rotation of its box exceeds (its
+        /// half diagonal, stretched by the largest scale of each transform above it): cheaper than its bounds.
+        /// </summary>
+        private static bool FarFrom(Collider collider, Bounds area)
+        {
+            if (!(collider is BoxCollider box)) return false;
+            float stretch = 1f;
+            for (Transform t = box.transform; (object)t != null; t = t.m_Parent)
+            {
+                Vector3 s = t.localScale;
+                stretch *= Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            }
+            Vector3 centre = box.transform.TransformPoint(box.center);
+            float radius = box.size.magnitude * 0.5f * stretch;
+            Vector3 min = area.min, max = area.max;
+            return centre.x + radius < min.x || centre.x - radius > max.x || centre.y + radius < min.y || centre.y - radius > max.y
+                || centre.z + radius < min.z || centre.z - radius > max.z;
+        }
 
         private static void SendTrigger(string message, Collider a, Collider b)
         {
