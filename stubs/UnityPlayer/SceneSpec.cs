@@ -500,7 +500,8 @@ namespace UnityPlayer
         /// <summary>
         /// Inspector fields of scene objects: "path|Script.field = value", the value a scene path (the object, or its
         /// component of the field's type), "prefab:resource path", "[path; path]" (a list; "[]" empty, as Unity's
-        /// serializer leaves an empty list) or a number.
+        /// serializer leaves an empty list), a number or "(x, y, z)"; a path under a prefab ("Prefabs/BaseIcon/Icon") sets the
+        /// value in the prefab.
         /// </summary>
         internal static readonly string[] SceneFields =
         {
