@@ -524,10 +524,11 @@ namespace UnityPlayer
             // Cam's trigger: a column from the camera down to the bases' icons (100 above the ground, Cam.CameraHeight under the camera)
             "Main Camera|Transform.position = (0, 200, 0)",
             "Main Camera|BoxCollider.isTrigger = true", "Main Camera|BoxCollider.center = (0, 0, 55)", "Main Camera|BoxCollider.size = (1, 1, 110)",
-            // The base icon faces the camera looking down, at a tenth of the scale: the own base's colliders that UserObject and
-            // BaseInteraction.SetupOwnPlayerBase size (250 x 150 to tap, 475 x 475 for the camera) lie over its ground (24 tiles,
-            // about 45 wide); the base display collider of the others' covers about a smaller base's ground
-            "Prefabs/BaseIcon/Icon|Transform.localEulerAngles = (90, 0, 0)", "Prefabs/BaseIcon/Icon|Transform.localScale = (0.1, 0.1, 0.1)",
+            // The base icon faces the camera looking down, at a fifth of the scale: the own base's colliders that UserObject and
+            // BaseInteraction.SetupOwnPlayerBase size (250 x 150 to tap, 475 x 475 for the camera) cover its ground (24 tiles, about
+            // 43 x 22), so the camera leaves its icon (Cam.OnTriggerExit) only when it leaves the base; the base display collider of the
+            // others' covers about a smaller base's ground
+            "Prefabs/BaseIcon/Icon|Transform.localEulerAngles = (90, 0, 0)", "Prefabs/BaseIcon/Icon|Transform.localScale = (0.2, 0.2, 0.2)",
             "Prefabs/BaseIcon/Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay|BoxCollider.size = (250, 250, 0.1)",
             "~/Alliance/allianceEditor/grid/line3/minLevelSlider|UISlider.numberOfSteps = 6",
             "~/Alliance/allianceEditor/grid/line1/value1|UIInput.label = ~/Alliance/allianceEditor/grid/line1/value1/label",
