@@ -16,6 +16,7 @@ namespace UnityPlayer
             // Init (cameras, UI root, loading bar)
             "Init: Init",
             "Main Camera#MainCamera: Camera, Cam, Vignette, InputManager",
+            "Main Camera: BoxCollider, Rigidbody", // Cam's trigger: the bases under the view's centre (OnTriggerEnter/Stay/Exit)
             "UI: UiUser, UIBase",
             "UI/Camera: Camera, UICamera",
             "UI/Filler: Filler",
@@ -316,6 +317,10 @@ namespace UnityPlayer
             "~/AttackScreen/Defending/DefencePanel: Visibility", "~/AttackScreen/Defending/DefencePanel/frame/grid: UIGrid",
             "~/AttackScreen/confirm/attack", "~/AttackScreen/estimate: TextMeshPro",
             "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item",
+            // Attack.select: the unit items' collider hits report the frame's rigidbody (a hit's transform), the chosen unit is cloned
+            // from the selected template with its portrait and count
+            "~/AttackScreen/BottomPanel/frame: Rigidbody",
+            "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item/char: UISprite", "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item/count: TextMeshPro",
             "~/AttackScreen/Attacking/SelectedTroops/troopCountSelected: TextMeshPro",
             "~/AttackScreen/Attacking/Alliance: TextMeshPro", "~/AttackScreen/Attacking/BaseName: TextMeshPro",
             "~/AttackScreen/Attacking/Player: TextMeshPro", "~/AttackScreen/Attacking/LevelBadge/Label: TextMeshPro",
@@ -336,6 +341,7 @@ namespace UnityPlayer
             "~/Search/list/bg_Search/draggablePanel/_sample/allianceButton",
             "~/Search/list/bg_Search/draggablePanel/_sample/baseButton",
             "~/Search/NoResultsLabel: TextMeshPro",
+            "~/Search/tabs/0", "~/Search/tabs/1", "~/Search/tabs/2", // Search.SetRequestType's tabs, named by the SearchType they pick
             "~/MenuPanel", "~/UserResources",
             // Chat
             "~/Alliance/allianceSlider/slider/tabs/chat/globalChat: GlobalChatUIGrid",
@@ -495,7 +501,7 @@ namespace UnityPlayer
             "tmpBaseInfoPopupCanvas/LayoutRoot/ViewManager2: ViewManager2",
         };
 
-        /// <summary>Prefabs the start path loads with Resources.Load: "resource path|child path: Components".</summary>
+        /// <summary>Prefabs the start path loads with Resources.Load: "resource path|child path[#tag][@layer]: Components".</summary>
         internal static readonly string[] Prefabs =
         {
             "Prefabs/WorldBaseBuilding: WorldBaseBuildingObject",
@@ -506,8 +512,11 @@ namespace UnityPlayer
             "Prefabs/WorldBaseBuilding|grid: tk2dSprite",
             "Prefabs/WorldBaseBuilding|upgrade: tk2dSprite",
             "Prefabs/WorldBaseBuilding|damage: ParticleSystem",
-            "Prefabs/BaseIcon|Icon: tk2dSprite, MeshRenderer, BoxCollider, BaseInteraction",
-            "Prefabs/BaseIcon|Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay: BoxCollider",
+            // The icon is tapped on the map only: it lies in the map's layer (14, as the troop movements Troops makes), which the strategy
+            // view's taps hit and the base view's do not; the camera's trigger alone meets the base display collider, in Unity's
+            // "Ignore Raycast" layer (2)
+            "Prefabs/BaseIcon|Icon#baseIcon@14: tk2dSprite, MeshRenderer, BoxCollider, BaseInteraction",
+            "Prefabs/BaseIcon|Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay#worldbase@2: BoxCollider",
             "Prefabs/BaseIcon|OccupationIcon: tk2dSprite",
             "Prefabs/BaseIcon|Dome: tk2dSpriteAnimator",
             "Prefabs/BaseIcon|BaseIconHud/baseIcon_player: TextMeshPro",
@@ -571,7 +580,8 @@ namespace UnityPlayer
         /// <summary>
         /// Inspector fields of scene objects: "path|Script.field = value", the value a scene path (the object, or its
         /// component of the field's type), "prefab:resource path", "[path; path]" (a list; "[]" empty, as Unity's
-        /// serializer leaves an empty list) or a number.
+        /// serializer leaves an empty list), a number or "(x, y, z)"; a path under a prefab ("Prefabs/BaseIcon/Icon") sets the
+        /// value in the prefab.
         /// </summary>
         internal static readonly string[] SceneFields =
         {
@@ -590,6 +600,16 @@ namespace UnityPlayer
             "Canvas/TutorialCanvas|ConversationManager.MouthLocator = UIParticleCamera/TutorialCharacters/ConversationSet/MouthLocator",
             "TutorialManager|TutorialManager.BlockTutorial = false",
             "Main Camera|InputManager.baseViewLayerMask = 1",
+            "Main Camera|InputManager.strategyViewLayerMask = 16384", // the map's taps on base icons (layer 14)
+            // Cam's trigger: a column from the camera down to the bases' icons (100 above the ground, Cam.CameraHeight under the camera)
+            "Main Camera|Transform.position = (0, 200, 0)",
+            "Main Camera|BoxCollider.isTrigger = true", "Main Camera|BoxCollider.center = (0, 0, 55)", "Main Camera|BoxCollider.size = (1, 1, 110)",
+            // The base icon faces the camera looking down, at a fifth of the scale: the own base's colliders that UserObject and
+            // BaseInteraction.SetupOwnPlayerBase size (250 x 150 to tap, 475 x 475 for the camera) cover its ground (24 tiles, about
+            // 43 x 22), so the camera leaves its icon (Cam.OnTriggerExit) only when it leaves the base; the base display collider of the
+            // others' covers about a smaller base's ground
+            "Prefabs/BaseIcon/Icon|Transform.localEulerAngles = (90, 0, 0)", "Prefabs/BaseIcon/Icon|Transform.localScale = (0.2, 0.2, 0.2)",
+            "Prefabs/BaseIcon/Icon/BaseDisplayColliderContainer/CamColliderForBaseDisplay|BoxCollider.size = (250, 250, 0.1)",
             "~/Alliance/allianceEditor/grid/line3/minLevelSlider|UISlider.numberOfSteps = 6",
             "~/Alliance/allianceEditor/grid/line1/value1|UIInput.label = ~/Alliance/allianceEditor/grid/line1/value1/label",
             "~/Alliance/allianceEditor/grid/line4/value2|UIInput.label = ~/Alliance/allianceEditor/grid/line4/value2/label",
@@ -645,6 +665,8 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingExplore = ~/BaseView/ButtonObject/buttons/buildingExplore|NguiToMarkuxBridge.SwitchToExplore",
             "~/BaseView/ButtonObject/buttons/buildingRepair = Building|GridPlacer.repairit",
             "~/ShopBtn = ~/ShopBtn|NguiToMarkuxBridge.SwitchToShop",
+            "~/AttackScreen/BottomPanel/frame/grid/_item = Attack|Attack.select", // a unit item tapped in the attack view
+            "~/Search/tabs/0 = ~/Search|Search.SetRequestType", "~/Search/tabs/1 = ~/Search|Search.SetRequestType", "~/Search/tabs/2 = ~/Search|Search.SetRequestType",
             "~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus = ~/BaseView/ButtonObject/buttons/buildingCivilians/bg/civilianPlus|Button.OnClicked",
             // The research center's research button (Button's "buildingResearch"), the HUD's achievements and gold buttons
             "~/BaseView/ButtonObject/buttons/buildingResearch = ~/BaseView/ButtonObject/buttons/buildingResearch|Button.OnClicked",
@@ -709,9 +731,10 @@ namespace UnityPlayer
 
         /// <summary>
         /// Views whose XML declares child views (MarkUX makes them from it; the XML is not read here): each empty view
-        /// field of the view gets a child view of its type, named by the field.
+        /// field of the view gets a child view of its type, named by the field ("!": the children are saved hidden, as the base
+        /// popup's regions, of which it shows one at a time).
         /// </summary>
-        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName" };
+        internal static readonly string[] MarkupViews = { "MarkUX/ViewManager/Switcher/Research", "MarkUX/ViewManager/Switcher/Exploration", "MarkUX/ViewManager/Switcher/ChangeBaseName", "MarkUX/ViewManager/BaseInfoPopup!", "MarkUX/ViewManager/BaseInfo" };
 
         /// <summary>Lists whose Items the view's XML binds to a list of the view (Items="{Skills}"): "view path|list = items".</summary>
         internal static readonly string[] MarkupItems = { "MarkUX/ViewManager/Switcher/Research|ComponentSkills = Skills" };

@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics queries (Unity engine): Collider, BoxCollider, Rigidbody, Physics.Raycast/RaycastAll, RaycastHit, LayerMask.
-// Raycasts test the ray against the world-space boxes of enabled box colliders on active objects.
+// Stand-in for Unity's physics queries (Unity engine): Collider, BoxCollider, Rigidbody, Physics.Raycast/RaycastAll, RaycastHit, LayerMask,
+// and the trigger callbacks (OnTriggerEnter/Stay/Exit). Raycasts test the ray against the world-space boxes of enabled box colliders on
+// active objects; triggers compare the same boxes once a physics step.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,14 +22,17 @@ namespace UnityEngine
         {
             get
             {
-                Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                // The world box around the transformed box: its centre and the world extents of its three half axes.
+                Vector3 c = transform.TransformPoint(center);
                 Vector3 half = size * 0.5f;
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                    b.Encapsulate(transform.TransformPoint(center + corner));
-                }
-                return b;
+                Vector3 x = transform.TransformPoint(center + new Vector3(half.x, 0f, 0f)) - c;
+                Vector3 y = transform.TransformPoint(center + new Vector3(0f, half.y, 0f)) - c;
+                Vector3 z = transform.TransformPoint(center + new Vector3(0f, 0f, half.z)) - c;
+                Vector3 extents = new Vector3(
+                    Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
+                    Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
+                    Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
+                return new Bounds(c, extents * 2f);
             }
         }
     }
@@ -71,7 +75,8 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
+        /// <summary>As Unity: the transform of the collider's attached rigidbody when it has one, else the collider's.</summary>
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
@@ -114,12 +119,118 @@ namespace UnityEngine
             {
                 Collider c = (Collider)o;
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                // As Unity, a ray does not hit a collider it starts inside.
+                if (c.bounds.Contains(ray.origin)) continue;
                 if (c.bounds.IntersectRay(ray, out float distance) && distance <= maxDistance)
                 {
                     hits.Add(new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction });
                 }
             }
             return hits.ToArray();
+        }
+
+        /// <summary>The collider pairs that overlapped at the last physics step (a trigger first).</summary>
+        private static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// One physics step (run by the frame loop after FixedUpdate): as Unity, a trigger collider and another collider whose boxes
+        /// overlap, one of them with a rigidbody, send OnTriggerEnter to the scripts of both objects (each with the other collider), then
+        /// OnTriggerStay each step while they overlap, and OnTriggerExit once they part. A pair whose collider is disabled or inactive is
+        /// dropped without a callback, as Unity does.
+        /// </summary>
+        internal static void RunTriggers()
+        {
+            List<Collider> colliders = new List<Collider>();
+            List<int> triggers = new List<int>();
+            // Once a frame: the objects are walked without copies, and an object's activity is looked up only when it has a collider.
+            foreach (GameObject go in EngineState.GameObjects)
+            {
+                if (go.m_Destroyed) continue;
+                foreach (Component component in go.m_Components)
+                {
+                    if (!(component is Collider c) || c.m_Destroyed || !c.enabled) continue;
+                    if (!go.activeInHierarchy) break;
+                    if (c.isTrigger) triggers.Add(colliders.Count);
+                    colliders.Add(c);
+                }
+            }
+
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (int i in triggers)
+            {
+                Collider trigger = colliders[i];
+                Bounds area = trigger.bounds;
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    Collider other = colliders[j];
+                    // Two triggers are one pair.
+                    if (i == j || (other.isTrigger && j < i) || FarFrom(other, area) || !area.Intersects(other.bounds)) continue;
+                    // Colliders of one rigidbody (or both without one) raise nothing.
+                    if (trigger.attachedRigidbody == other.attachedRigidbody) continue;
+                    now.Add((trigger, other));
+                }
+            }
+
+            List<(Collider, Collider)> parted = new List<(Collider, Collider)>();
+            foreach ((Collider a, Collider b) in s_Touching)
+            {
+                if (now.Contains((a, b))) continue;
+                if (a.enabled && b.enabled && !a.m_Destroyed && !b.m_Destroyed && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) parted.Add((a, b));
+            }
+            List<(Collider, Collider)> staying = new List<(Collider, Collider)>();
+            List<(Collider, Collider)> entering = new List<(Collider, Collider)>();
+            foreach ((Collider, Collider) pair in now)
+            {
+                (s_Touching.Contains(pair) ? staying : entering).Add(pair);
+            }
+            s_Touching.Clear();
+            s_Touching.UnionWith(now);
+
+            foreach ((Collider a, Collider b) in entering) SendTrigger("OnTriggerEnter", a, b);
+            foreach ((Collider a, Collider b) in staying) SendTrigger("OnTriggerStay", a, b);
+            foreach ((Collider a, Collider b) in parted) SendTrigger("OnTriggerExit", a, b);
+        }
+
+        internal static void ResetTriggers() => s_Touching.Clear();
+
+        /// <summary>
+        /// Whether a collider lies wholly outside the box, judged from its centre and a radius that no rotation of its box exceeds (its
+        /// half diagonal, stretched by the largest scale of each transform above it): cheaper than its bounds.
+        /// </summary>
+        private static bool FarFrom(Collider collider, Bounds area)
+        {
+            if (!(collider is BoxCollider box)) return false;
+            float stretch = 1f;
+            for (Transform t = box.transform; (object)t != null; t = t.m_Parent)
+            {
+                Vector3 s = t.localScale;
+                stretch *= Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            }
+            Vector3 centre = box.transform.TransformPoint(box.center);
+            float radius = box.size.magnitude * 0.5f * stretch;
+            Vector3 min = area.min, max = area.max;
+            return centre.x + radius < min.x || centre.x - radius > max.x || centre.y + radius < min.y || centre.y - radius > max.y
+                || centre.z + radius < min.z || centre.z - radius > max.z;
+        }
+
+        private static void SendTrigger(string message, Collider a, Collider b)
+        {
+            SendTo(message, a, b);
+            SendTo(message, b, a);
+        }
+
+        /// <summary>To the scripts of the collider's object and, when its rigidbody sits on another object, of that one.</summary>
+        private static void SendTo(string message, Collider receiver, Collider other)
+        {
+            Rigidbody body = receiver.attachedRigidbody;
+            foreach (GameObject go in (object)body != null && body.gameObject != receiver.gameObject ? new[] { receiver.gameObject, body.gameObject } : new[] { receiver.gameObject })
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                {
+                    if (!mb.m_Destroyed) ScriptMethods.Call(mb, message, other);
+                }
+            }
         }
     }
 
