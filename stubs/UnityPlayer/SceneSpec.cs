@@ -316,7 +316,7 @@ namespace UnityPlayer
             "~/AttackScreen/BottomPanel/frame/nounits",
             "~/AttackScreen/Defending/DefencePanel: Visibility", "~/AttackScreen/Defending/DefencePanel/frame/grid: UIGrid",
             "~/AttackScreen/confirm/attack", "~/AttackScreen/estimate: TextMeshPro",
-            "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item",
+            "~/AttackScreen/Attacking/SelectedTroops/selected/grid/_item!", // the template select() clones (saved hidden: Clear keeps it)
             // Attack.select: the unit items' collider hits report the frame's rigidbody (a hit's transform), the chosen unit is cloned
             // from the selected template with its portrait and count
             "~/AttackScreen/BottomPanel/frame: Rigidbody",
