@@ -163,6 +163,8 @@ namespace UnityPlayer
             // JalberelSettings.Open/Close (the settings panel is saved hidden; its close button; the HUD menu's settings button)
             "~/Settings!: Visibility", "~/BackgroundMini: Visibility", // (BackgroundMini also: BuildingInfo.ShowInfoScreen/HideInfoScreen)
             "~/Settings/close", "~/MenuPanel/settings",
+            // The menu's messages and toplist buttons (NguiToMarkuxBridge's openers; the code names neither object)
+            "~/MenuPanel/messages", "~/MenuPanel/highscore",
             // UserObject
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem",
             "~/BaseListPanel/baseListCLONE/alphaPanel/BaseListGrid/baseItem/baseItemLabel: TextMeshPro",
@@ -672,6 +674,9 @@ namespace UnityPlayer
             "~/BaseView/ButtonObject/buttons/buildingResearch = ~/BaseView/ButtonObject/buttons/buildingResearch|Button.OnClicked",
             "~/AchievementBtn = ~/AchievementBtn|NguiToMarkuxBridge.SwitchToAchievements",
             "~/UserResources/shopCategory0 = ~/UserResources/shopCategory0|NguiToMarkuxBridge.SwitchToShopIap",
+            // The menu's messages and toplist buttons
+            "~/MenuPanel/messages = ~/MenuPanel/messages|NguiToMarkuxBridge.SwitchToMessages",
+            "~/MenuPanel/highscore = ~/MenuPanel/highscore|NguiToMarkuxBridge.SwitchToHighscore",
             // The settings panel (JalberelSettings)
             "~/MenuPanel/settings = JalberelSettings|JalberelSettings.Open", "~/Settings/close = JalberelSettings|JalberelSettings.Close",
             "~/Settings/music/musicOn = JalberelSettings|JalberelSettings.toggleMusic", "~/Settings/music/musicOff = JalberelSettings|JalberelSettings.toggleMusic",

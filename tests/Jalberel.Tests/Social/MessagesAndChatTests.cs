@@ -61,7 +61,7 @@ namespace Jalberel.Tests.Social
         /// <summary>The messages view as the player opens it (no tab named), once its in-transition has ended.</summary>
         private static MessagesView OpenMessagesView()
         {
-            Messages.Instance.OpenMessages();
+            Press("~/MenuPanel/messages");
             StartedGame.RunFrames(15);
             return ViewManager.Instance.Messages;
         }

@@ -28,8 +28,8 @@ namespace Jalberel.Tests.Social
         {
             Start();
             AsRaider("POST", "/alliances", new { Name = "Raiders", Text = "", RequiredLevel = 0, Type = (int)AllianceType.Open });
+            Press("~/MenuPanel/highscore");
             var highscore = View<HighscoreView>();
-            highscore.Setup();
             RunUntil(() => HighscoreView.HighscoreList.Count == 2);
             Assert.Contains("GET /toplist/players -> 200", Log);
             Assert.Equal(new[] { "Raider", UserObject.MyUser.Name }, HighscoreView.HighscoreList.Select(h => h.ToplistItem.Name));
