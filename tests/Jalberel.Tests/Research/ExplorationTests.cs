@@ -34,7 +34,6 @@ namespace Jalberel.Tests.Research
         private static ExplorationTaskPresentation StartAndBeginExploration()
         {
             Assert.True(StartedGame.Start());
-            if (ExplorationManager.Instance.ExploreCollectButton == null) ExplorationManager.Instance.ExploreCollectButton = new GameObject("ExploreCollectButton");
 
             var task = LoadedTask();
             ExplorationManager.Instance.BeginExploration(task);
@@ -73,11 +72,13 @@ namespace Jalberel.Tests.Research
             Assert.True(StartedGame.RunUntil(() => (long)ServerTask["StartTime"] > 0));
             Assert.Equal(30, (long)ServerTask["AvailableFrom"] - (long)ServerTask["StartTime"]);
 
-            Assert.True(StartedGame.RunUntil(() => task.IsCompletedMarkup, 40 * 30));
+            // The task as the manager holds it now (a later exploration reply replaces the list).
+            ExplorationTaskPresentation Current() => ExplorationManager.Instance.ExploreTasks.Single(t => t.Id == TaskId);
+            Assert.True(StartedGame.RunUntil(() => Current().IsCompletedMarkup, 40 * 30));
 
-            Assert.False(task.IsExploring);
-            Assert.True(task.IsCompleted);
-            Assert.True(ServiceLocator<IGameBalanceHandler>.Service.GetExplorationTimeLeft(task, Server.TimeStamp, ServiceLocator<IModifierHandler>.Service) <= 0);
+            Assert.False(Current().IsExploring);
+            Assert.True(Current().IsCompleted);
+            Assert.True(ServiceLocator<IGameBalanceHandler>.Service.GetExplorationTimeLeft(Current(), Server.TimeStamp, ServiceLocator<IModifierHandler>.Service) <= 0);
         }
 
         [Fact]
