@@ -73,22 +73,40 @@ namespace Jalberel.Tests
 
         /// <summary>
         /// A request still waiting from an earlier game would be sent again by its retry timer into
-        /// the next one, with a session the fresh server does not know.
+        /// the next one, with a session the fresh server does not know (or, between games, with no
+        /// NetworkHandler at all, which throws on the timer's thread and ends the process).
         /// </summary>
-        private static void StopRetryTimers()
+        internal static void StopRetryTimers()
         {
+            var items = new List<ClientQueueItem>();
             foreach (var name in new[] { "_requestQueue", "_requestsWaitingForResponse" })
             {
                 var field = typeof(ClientRequestQueue).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
-                var items = (List<ClientQueueItem>)field.GetValue(null);
-                if (items == null)
+                var list = (List<ClientQueueItem>)field.GetValue(null);
+                if (list != null)
                 {
-                    continue;
+                    items.AddRange(list.ToList());
                 }
-                foreach (var item in items.ToList())
+            }
+            // A timer callback already running sends its request again and sets a new timer: each timer's
+            // callbacks are waited for, and the timers they set are stopped in the next round.
+            for (var round = 0; round < 3; round++)
+            {
+                foreach (var item in items)
                 {
-                    item.Timer?.Dispose();
+                    var timer = item.Timer;
                     item.Timer = null;
+                    if (timer == null)
+                    {
+                        continue;
+                    }
+                    using (var done = new ManualResetEvent(false))
+                    {
+                        if (timer.Dispose(done))
+                        {
+                            done.WaitOne(1000);
+                        }
+                    }
                 }
             }
             ClientRequestQueue.Initialize();

@@ -137,6 +137,7 @@ namespace Jalberel.Tests.Client
         public void Dispose()
         {
             InProcessServers.Unregister(Host);
+            StartedGame.StopRetryTimers();
             NetworkHandler.Instance?.SignalRConnector?.Disconnect();
             NetworkHandler.Instance = null;
             global::Server.Instance = null;
