@@ -78,35 +78,18 @@ namespace Jalberel.Tests
         /// </summary>
         internal static void StopRetryTimers()
         {
-            var items = new List<ClientQueueItem>();
             foreach (var name in new[] { "_requestQueue", "_requestsWaitingForResponse" })
             {
                 var field = typeof(ClientRequestQueue).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
-                var list = (List<ClientQueueItem>)field.GetValue(null);
-                if (list != null)
+                var items = (List<ClientQueueItem>)field.GetValue(null);
+                if (items == null)
                 {
-                    items.AddRange(list.ToList());
+                    continue;
                 }
-            }
-            // A timer callback already running sends its request again and sets a new timer: each timer's
-            // callbacks are waited for, and the timers they set are stopped in the next round.
-            for (var round = 0; round < 3; round++)
-            {
-                foreach (var item in items)
+                foreach (var item in items.ToList())
                 {
-                    var timer = item.Timer;
+                    item.Timer?.Dispose();
                     item.Timer = null;
-                    if (timer == null)
-                    {
-                        continue;
-                    }
-                    using (var done = new ManualResetEvent(false))
-                    {
-                        if (timer.Dispose(done))
-                        {
-                            done.WaitOne(1000);
-                        }
-                    }
                 }
             }
             ClientRequestQueue.Initialize();
