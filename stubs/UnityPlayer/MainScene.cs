@@ -56,15 +56,7 @@ namespace UnityPlayer
             {
                 FillSerializedObjects(go);
             }
-            foreach (string line in SceneSpec.ButtonClicks)
-            {
-                AddButtonClick(line, objects);
-            }
-            foreach (string line in SceneSpec.MessageRowClicks)
-            {
-                AddButtonClick(line, objects);
-            }
-            foreach (string line in SceneSpec.EventLists)
+            foreach (string line in SceneSpec.ButtonClicks.Concat(SceneSpec.MessageRowClicks).Concat(SceneSpec.EventLists))
             {
                 AddButtonClick(line, objects);
             }
