@@ -43,6 +43,11 @@ namespace Jalberel.Tests.Tutorial
                     ZoomIntoBase();
                     continue;
                 }
+                if (step is TrainUnitSequence1_6)
+                {
+                    TapSelectorBuild(2);
+                    continue;
+                }
                 if (step is TutorialSequence3_0) TypeName("Wolfgang");
                 if (step is TutorialSequence4_9) TapFirstTaskPin();
                 // The newest mirrored button, or the first where a step's later ones lead back (firstButton).
@@ -55,6 +60,21 @@ namespace Jalberel.Tests.Tutorial
             }
             seen();
             return steps;
+        }
+
+        /// <summary>
+        /// Step 1_6: once NGUI input is unblocked the player sets the selector's slider to the count and taps its
+        /// build button once. NGUI's UICamera delivers that tap to the build button (its OnClick message), and the
+        /// canvas's event system to the mirrored button over it.
+        /// </summary>
+        private static void TapSelectorBuild(int count)
+        {
+            Assert.True(StartedGame.RunUntil(() => Init.Instance.uiCamera.GetComponent<UICamera>().useMouse));
+            var popup = Init.Instance.UiObjectsRoot.FindChild("Unit/selectorPopup");
+            var slider = popup.FindChild("slider").GetComponent<UISlider>();
+            slider.value = count / (float)(slider.numberOfSteps - 1);
+            popup.FindChild("buildButton").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            MirroredButtonsManager.MirroredButtons.Single(b => b != null && b.name == "Mirrored_buildButton").OnPointerClick(null);
         }
 
         /// <summary>Spreads two fingers apart (Scrolling zooms in) until the camera has come down from the map into the base.</summary>
@@ -172,9 +192,10 @@ namespace Jalberel.Tests.Tutorial
             Assert.False(TutorialManager.Instance.InExtendedTutorial);
             Assert.True(PlayerPrefsManager.IsTutorialPlayed(ExtendedTutorial.TrainUnits.ToString()));
             Assert.True(StartedGame.RunUntil(() => Base.BaseGame.ServerBase.WorldObjects.Any(o => o.ObjectId == (int)GameObjectId.Soldier)));
-            var soldiers = Base.BaseGame.ServerBase.WorldObjects.Single(o => o.ObjectId == (int)GameObjectId.Soldier);
+            // The one tap queued the units once, with the slider's count.
+            var soldiers = Assert.Single(Base.BaseGame.ServerBase.WorldObjects, o => o.ObjectId == (int)GameObjectId.Soldier);
             Assert.Equal(barracks.Item.Id, soldiers.BuiltIn);
-            Assert.Equal(1, soldiers.Count);
+            Assert.Equal(2, soldiers.Count);
         }
 
         [Fact]

@@ -67,7 +67,6 @@ namespace Assets.Tutorial.Scripts
 
             var attackSettings = new MirroredButtonSettings()
             {
-                RunNguiButton = true,
                 SourceCamera = ActionSourceCamera.NguiCamera,
                 TargetRendererObject = attack,
                 AppendedActions = new List<UnityAction> { TutorialManager.Instance.PlaySequenceInvoke },
