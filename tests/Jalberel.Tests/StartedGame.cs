@@ -36,6 +36,15 @@ namespace Jalberel.Tests
 
         private static bool Start(string gameDataJson, Action<GameHub> prepareServer)
         {
+            // The earlier game's requests still awaiting their replies get them in its own frames: a reply or request
+            // that a busy thread pool hands on only after the new scene is built would land in the new game's queue
+            // (a request sent there with the earlier session is refused, which ends that game's session).
+            var answered = DateTime.UtcNow.AddSeconds(10);
+            while (NetworkHandler.Instance != null && NetworkHandler.Instance.IsConnected() && DateTime.UtcNow < answered
+                && (Waiting("_requestsWaitingForResponse").Count > 0 || NetworkHandler.AzureQueueHandler.ActionCount > 0))
+            {
+                RunFrames(1);
+            }
             StopRetryTimers();
             // The earlier game's connection closes, and its requests and replies still being serialised or
             // parsed on the thread pool land in its own queue before the new scene takes the static one: on a
@@ -80,19 +89,20 @@ namespace Jalberel.Tests
         {
             foreach (var name in new[] { "_requestQueue", "_requestsWaitingForResponse" })
             {
-                var field = typeof(ClientRequestQueue).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
-                var items = (List<ClientQueueItem>)field.GetValue(null);
-                if (items == null)
-                {
-                    continue;
-                }
-                foreach (var item in items.ToList())
+                foreach (var item in Waiting(name).ToList())
                 {
                     item.Timer?.Dispose();
                     item.Timer = null;
                 }
             }
             ClientRequestQueue.Initialize();
+        }
+
+        /// <summary>One of the client's request lists (none before the first request).</summary>
+        private static List<ClientQueueItem> Waiting(string name)
+        {
+            var field = typeof(ClientRequestQueue).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+            return (List<ClientQueueItem>)field.GetValue(null) ?? new List<ClientQueueItem>();
         }
 
         /// <summary>

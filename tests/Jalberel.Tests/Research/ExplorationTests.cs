@@ -69,7 +69,8 @@ namespace Jalberel.Tests.Research
             var task = LoadedTask();
 
             ExplorationManager.Instance.BeginExploration(task);
-            Assert.True(StartedGame.RunUntil(() => (long)ServerTask["StartTime"] > 0));
+            // The countdown runs from the reply, which sets the client's clock to the server's and schedules the return.
+            Assert.True(StartedGame.RunUntil(() => ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
             Assert.Equal(30, (long)ServerTask["AvailableFrom"] - (long)ServerTask["StartTime"]);
 
             // The task as the manager holds it now (a later exploration reply replaces the list).

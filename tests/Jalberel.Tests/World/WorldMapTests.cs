@@ -160,8 +160,11 @@ namespace Jalberel.Tests.WorldMap
                 StartedGame.RunFrames(40);
             }
 
-            // Half a minute on, the raider's area is fetched again with the camera in (1, 2), so it holds the server's time.
-            StartedGame.RunFrames(31 * 30);
+            // Half a minute on by the client's clock, the raider's area is fetched again with the camera in (1, 2), so it
+            // holds the server's time. Each reply sets that clock to the server's, which here follows the game's.
+            GameServer.Current.Clock = () => DateTimeOffset.FromUnixTimeMilliseconds(Server.TimeStampMs);
+            var localTimeStamp = typeof(ClientBaseRepository).GetMethod("GetLocalTimeStampForArea", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(StartedGame.RunUntil(() => Server.TimeStamp - (int)localTimeStamp.Invoke(Repository, new object[] { new Point(2, 1) }) > 30, 60 * 30));
             PanTo(150, 250);
             Assert.True(StartedGame.RunUntil(() => Repository.GetTimeStampForArea(new Point(2, 1)) > 0));
             // Back to (1, 1), then into the raider's area: (3, 1) is asked for the first time.
