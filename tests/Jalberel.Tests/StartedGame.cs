@@ -77,7 +77,16 @@ namespace Jalberel.Tests
             MainScene.Build();
             // The player acts once the loading bar is full, which marks the game started: in the own base, or in the
             // main tutorial that a new player's start enters.
-            return RunUntil(() => Init.IsGameStarted && (GameStateManager.GameState == GameState.Base || Assets.Tutorial.Scripts.TutorialManager.Instance.InTutorial), Program.FrameLimit);
+            if (RunUntil(() => Init.IsGameStarted && (GameStateManager.GameState == GameState.Base || Assets.Tutorial.Scripts.TutorialManager.Instance.InTutorial), Program.FrameLimit))
+            {
+                return true;
+            }
+            // A start that stops on the way: where it stood, for the test's output.
+            Console.Error.WriteLine("Start stopped in " + GameStateManager.GameState + "; awaiting replies: "
+                + string.Join(", ", Waiting("_requestsWaitingForResponse").Select(i => i.Request.Id + " " + i.Request.Endpoint))
+                + "; server: " + string.Join(" | ", server.Log.Skip(Math.Max(0, server.Log.Count - 8)))
+                + "; exceptions: " + string.Join(" | ", EngineLoop.LoggedExceptions));
+            return false;
         }
 
         /// <summary>
