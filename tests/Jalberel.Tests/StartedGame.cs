@@ -41,7 +41,7 @@ namespace Jalberel.Tests
             // (a request sent there with the earlier session is refused, which ends that game's session).
             var answered = DateTime.UtcNow.AddSeconds(10);
             while (NetworkHandler.Instance != null && NetworkHandler.Instance.IsConnected() && DateTime.UtcNow < answered
-                && (Waiting("_requestsWaitingForResponse").Count > 0 || NetworkHandler.AzureQueueHandler.ActionCount > 0))
+                && (RequestList("_requestsWaitingForResponse").Count > 0 || NetworkHandler.AzureQueueHandler.ActionCount > 0))
             {
                 RunFrames(1);
             }
@@ -82,9 +82,10 @@ namespace Jalberel.Tests
                 return true;
             }
             // A start that stops on the way: where it stood, for the test's output.
+            var log = server.Log;
             Console.Error.WriteLine("Start stopped in " + GameStateManager.GameState + "; awaiting replies: "
-                + string.Join(", ", Waiting("_requestsWaitingForResponse").Select(i => i.Request.Id + " " + i.Request.Endpoint))
-                + "; server: " + string.Join(" | ", server.Log.Skip(Math.Max(0, server.Log.Count - 8)))
+                + string.Join(", ", RequestList("_requestsWaitingForResponse").Select(i => i.Request.Id + " " + i.Request.Endpoint))
+                + "; server: " + string.Join(" | ", log.Skip(Math.Max(0, log.Count - 8)))
                 + "; exceptions: " + string.Join(" | ", EngineLoop.LoggedExceptions));
             return false;
         }
@@ -98,7 +99,7 @@ namespace Jalberel.Tests
         {
             foreach (var name in new[] { "_requestQueue", "_requestsWaitingForResponse" })
             {
-                foreach (var item in Waiting(name).ToList())
+                foreach (var item in RequestList(name).ToList())
                 {
                     item.Timer?.Dispose();
                     item.Timer = null;
@@ -108,7 +109,7 @@ namespace Jalberel.Tests
         }
 
         /// <summary>One of the client's request lists (none before the first request).</summary>
-        private static List<ClientQueueItem> Waiting(string name)
+        private static List<ClientQueueItem> RequestList(string name)
         {
             var field = typeof(ClientRequestQueue).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
             return (List<ClientQueueItem>)field.GetValue(null) ?? new List<ClientQueueItem>();

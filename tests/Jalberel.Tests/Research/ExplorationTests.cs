@@ -22,6 +22,9 @@ namespace Jalberel.Tests.Research
         private static JObject ServerTask => GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].Exploration
             .OfType<JObject>().Single(t => (int)t["Id"] == TaskId);
 
+        /// <summary>The task's return timer (schedule channel 2), queued once the begin reply is applied.</summary>
+        private static bool ReturnScheduled => ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId);
+
         private static int PatchCount => GameServer.Current.Log.Count(l => l == "PATCH " + TaskPath + " -> 200");
 
         /// <summary>The task, once the exploration reply (parsed after the loading bar fills) is in.</summary>
@@ -37,7 +40,7 @@ namespace Jalberel.Tests.Research
 
             var task = LoadedTask();
             ExplorationManager.Instance.BeginExploration(task);
-            Assert.True(StartedGame.RunUntil(() => ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
+            Assert.True(StartedGame.RunUntil(() => ReturnScheduled));
             return task;
         }
 
@@ -70,7 +73,7 @@ namespace Jalberel.Tests.Research
 
             ExplorationManager.Instance.BeginExploration(task);
             // The countdown runs from the reply, which sets the client's clock to the server's and schedules the return.
-            Assert.True(StartedGame.RunUntil(() => ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
+            Assert.True(StartedGame.RunUntil(() => ReturnScheduled));
             Assert.Equal(30, (long)ServerTask["AvailableFrom"] - (long)ServerTask["StartTime"]);
 
             // The task as the manager holds it now (a later exploration reply replaces the list).
@@ -93,7 +96,7 @@ namespace Jalberel.Tests.Research
 
             view.Cancel();
             // The return timer is dropped once the server's answer is applied.
-            Assert.True(StartedGame.RunUntil(() => !ScheduleManager.Instance._queueItems.Any(q => q.Id == 2 && q.QueueItem.ItemId == TaskId)));
+            Assert.True(StartedGame.RunUntil(() => !ReturnScheduled));
 
             Assert.Equal(2, PatchCount);
             Assert.Equal(0, (long)ServerTask["StartTime"]);
