@@ -36,26 +36,7 @@ namespace Jalberel.Tests
 
         private static bool Start(string gameDataJson, Action<GameHub> prepareServer)
         {
-            // The earlier game's requests still awaiting their replies get them in its own frames: a reply or request
-            // that a busy thread pool hands on only after the new scene is built would land in the new game's queue
-            // (a request sent there with the earlier session is refused, which ends that game's session).
-            var answered = DateTime.UtcNow.AddSeconds(10);
-            while (NetworkHandler.Instance != null && NetworkHandler.Instance.IsConnected() && DateTime.UtcNow < answered
-                && (RequestList("_requestsWaitingForResponse").Count > 0 || NetworkHandler.AzureQueueHandler.ActionCount > 0))
-            {
-                RunFrames(1);
-            }
-            StopRetryTimers();
-            // The earlier game's connection closes, and its requests and replies still being serialised or
-            // parsed on the thread pool land in its own queue before the new scene takes the static one: on a
-            // busy machine they may wait in the pool's queue longer than the last 100 ms.
-            NetworkHandler.Instance?.SignalRConnector?.Disconnect();
-            var drained = DateTime.UtcNow.AddSeconds(10);
-            while (ThreadPool.PendingWorkItemCount > 0 && DateTime.UtcNow < drained)
-            {
-                Thread.Sleep(10);
-            }
-            Thread.Sleep(100);
+            EndEarlierGame();
             EngineLoop.Reset();
             var server = GameServer.Start(gameDataJson: gameDataJson);
             prepareServer?.Invoke(server);
@@ -77,17 +58,34 @@ namespace Jalberel.Tests
             MainScene.Build();
             // The player acts once the loading bar is full, which marks the game started: in the own base, or in the
             // main tutorial that a new player's start enters.
-            if (RunUntil(() => Init.IsGameStarted && (GameStateManager.GameState == GameState.Base || Assets.Tutorial.Scripts.TutorialManager.Instance.InTutorial), Program.FrameLimit))
+            return RunUntil(() => Init.IsGameStarted && (GameStateManager.GameState == GameState.Base || Assets.Tutorial.Scripts.TutorialManager.Instance.InTutorial), Program.FrameLimit);
+        }
+
+        /// <summary>
+        /// Ends the game an earlier test left running, before a new one or a client scene takes the client's statics.
+        /// </summary>
+        internal static void EndEarlierGame()
+        {
+            // The earlier game's requests still awaiting their replies get them in its own frames: a reply or request
+            // that a busy thread pool hands on only after the new scene is built would land in the new game's queue
+            // (a request sent there with the earlier session is refused, which ends that game's session).
+            var answered = DateTime.UtcNow.AddSeconds(10);
+            while (NetworkHandler.Instance != null && NetworkHandler.Instance.IsConnected() && DateTime.UtcNow < answered
+                && (RequestList("_requestsWaitingForResponse").Count > 0 || NetworkHandler.AzureQueueHandler.ActionCount > 0))
             {
-                return true;
+                RunFrames(1);
             }
-            // A start that stops on the way: where it stood, for the test's output.
-            var log = server.Log;
-            Console.Error.WriteLine("Start stopped in " + GameStateManager.GameState + "; awaiting replies: "
-                + string.Join(", ", RequestList("_requestsWaitingForResponse").Select(i => i.Request.Id + " " + i.Request.Endpoint))
-                + "; server: " + string.Join(" | ", log.Skip(Math.Max(0, log.Count - 8)))
-                + "; exceptions: " + string.Join(" | ", EngineLoop.LoggedExceptions));
-            return false;
+            StopRetryTimers();
+            // The earlier game's connection closes, and its requests and replies still being serialised or
+            // parsed on the thread pool land in its own queue before the new scene takes the static one: on a
+            // busy machine they may wait in the pool's queue longer than the last 100 ms.
+            NetworkHandler.Instance?.SignalRConnector?.Disconnect();
+            var drained = DateTime.UtcNow.AddSeconds(10);
+            while (ThreadPool.PendingWorkItemCount > 0 && DateTime.UtcNow < drained)
+            {
+                Thread.Sleep(10);
+            }
+            Thread.Sleep(100);
         }
 
         /// <summary>

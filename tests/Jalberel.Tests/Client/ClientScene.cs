@@ -67,6 +67,9 @@ namespace Jalberel.Tests.Client
 
         public ClientScene()
         {
+            // A request of a game that an earlier test started would otherwise be sent again by its retry timer
+            // 30 s later, into whatever game runs then, with a session that game's server refuses.
+            StartedGame.EndEarlierGame();
             EngineLoop.Reset();
             // The start-up login (GameInitializer) is not wanted here; the request lists are reset
             // below as the connector's onOpen would.

@@ -28,6 +28,8 @@ namespace Jalberel.Tests.WorldMap
         /// </summary>
         private static bool Start(string gameDataJson = null)
         {
+            // Ended while its NetworkHandler is still reachable, so its awaited replies come in and it disconnects.
+            StartedGame.EndEarlierGame();
             foreach (var type in typeof(global::World).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
             {
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
