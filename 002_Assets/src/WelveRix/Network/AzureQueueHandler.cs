@@ -74,10 +74,13 @@ public class AzureQueueHandler : MonoBehaviour, IDisposable
         }
 
         ProcessSingleAction(work);
-        // Resets the event only once the queue is empty; an item added between the count check and
-        // Reset leaves the event cleared until the next AddAction.
-        if (ActionCount == 0)
-            m_MRE.Reset();
+        // Resets the event only once the queue is empty. The check and Reset hold the lock AddAction
+        // enqueues under, so an item added meanwhile is counted here or sets the event after it.
+        lock (actionListLockObject)
+        {
+            if (actionList.Count == 0)
+                m_MRE.Reset();
+        }
         return true;
     }
 
