@@ -79,6 +79,7 @@ namespace Jalberel.Tests.Shared
         [InlineData(-5, -5, true, "/bases/3/buildings/42")]
         [InlineData(9, 9, true, "/bases/3/buildings/9")]
         [InlineData(-5, -6, false, "/bases/3/buildings/-5")]
+        [InlineData(-51, -5, false, "/bases/3/buildings/-51")]
         public void SetResourceIdSwapsTemporaryId(long buildingId, int oldId, bool result, string endpoint)
         {
             var request = new UpgradeBuildingRequest(3, buildingId, 2);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Jalberel.Shared.Enums;
 using Jalberel.Shared.Extensions;
 
@@ -38,8 +39,8 @@ namespace Jalberel.Shared.Models.Dto {
             if (Endpoint == null) return false;
             if (IsResourceIdSet()) return true;
             var before = Endpoint;
-            // Replace changes every occurrence of oldId's text, including parts of other numbers.
-            Endpoint = Endpoint.Replace(oldId.ToString(), newId.ToString());
+            // Replace changes every whole-number occurrence of oldId's text, not parts of other numbers.
+            Endpoint = Regex.Replace(Endpoint, @"(?<![\d-])" + Regex.Escape(oldId.ToString()) + @"(?!\d)", newId.ToString());
             return Endpoint!=before;
             
         }
