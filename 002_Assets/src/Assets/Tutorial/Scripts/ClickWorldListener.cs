@@ -19,7 +19,7 @@ namespace Assets.Tutorial.Scripts
 			// triggers the raycast below.
 			if (Input.touchCount <= 0 || Input.GetTouch(0).phase != TouchPhase.Ended) // No touch was released this frame
 			{
-				if (!Input.GetMouseButtonDown(0)) // And the user did not down-click this frame instead
+				if (Input.touchCount > 0 || !Input.GetMouseButtonDown(0)) // And the user did not down-click this frame instead
 				{
 					return;
 				}
