@@ -401,6 +401,12 @@ namespace Assets.Tutorial.Scripts
             }
             else
             {
+                _speechBubble.DOKill();
+                _talkLabel.DOKill();
+                _talkLabel.transform.parent.GetComponent<Image>().DOKill();
+                _talkLabel.DOFade(1f, 0.3f);
+                _talkLabel.transform.parent.GetComponent<Image>().DOFade(1f, 0.3f);
+
                 _speechBubble.DORotate(new Vector3(0, 0, 5), 0.2f).SetEase(Ease.InQuad).From();
                 // Two yoyo loops of 0.1s give a 0.2s pulse to 1.2x and back while the bubble stays
                 // visible.
