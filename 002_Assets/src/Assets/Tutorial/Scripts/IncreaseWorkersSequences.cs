@@ -150,10 +150,13 @@ namespace Assets.Tutorial.Scripts
             PlayerBuildingObject building = GridPlacer.Selected;
             var myHuds = building.myHuds;
             var upgradeHud = myHuds.Find(x => x.BarType == ProgressType.Upgrade);
-            var timeLeft = upgradeHud.GetTimeLeft();
-            // The step is forced on one second before the upgrade timer ends. This assumes the
-            // selected building has an Upgrade progress bar; without one, upgradeHud is null.
-            TutorialManager.Instance.PerformSequenceAction(ForceContinue, (float)(timeLeft-1));
+            // The step is forced on one second before the upgrade timer ends. A moved building
+            // has no Upgrade progress bar; without one, upgradeHud is null and no timer is set.
+            if (upgradeHud != null)
+            {
+                var timeLeft = upgradeHud.GetTimeLeft();
+                TutorialManager.Instance.PerformSequenceAction(ForceContinue, (float)(timeLeft-1));
+            }
 
             TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.Manual, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.CivilianPlusNgui), null, false, 1);
         }
