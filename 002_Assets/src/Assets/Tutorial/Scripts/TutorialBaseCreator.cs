@@ -204,7 +204,7 @@ namespace Assets.Tutorial.Scripts
                 }
                 
                 // Simulate DB ID generation, Id=0 must be avoided
-                worldObject.Id = 1;
+                worldObject.Id = i + 1;
 
                 tutorialBase.WorldObjects.Add(worldObject);
             }
