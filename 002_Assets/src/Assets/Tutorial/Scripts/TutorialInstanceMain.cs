@@ -141,9 +141,8 @@ namespace Assets.Tutorial.Scripts
             {
                 BaseInteraction item = BaseInteractionPool.BaseInteractions[i];
 
-                // targetBase is dereferenced here before its null check below, so a null argument
-                // throws.
-                if (item.TheBase.X() != targetBase.X() || item.TheBase.Y() != targetBase.Y())
+                // When targetBase is given, only bases at its map position are touched.
+                if (targetBase != null && (item.TheBase.X() != targetBase.X() || item.TheBase.Y() != targetBase.Y()))
                     continue;
 
                 // if we only hid one base, don't hide the rest
@@ -170,8 +169,8 @@ namespace Assets.Tutorial.Scripts
                 if (item.TheBase == null)
                     return;
 
-                // Only bases at the same map position as targetBase are touched.
-                if (item.TheBase.X() != targetBase.X() || item.TheBase.Y() != targetBase.Y())
+                // When targetBase is given, only bases at its map position are touched.
+                if (targetBase != null && (item.TheBase.X() != targetBase.X() || item.TheBase.Y() != targetBase.Y()))
                     continue;
 
                 // if we only hid one base, don't hide the rest
