@@ -182,6 +182,7 @@ namespace Assets.Tutorial.Scripts
 
         public void RevealTutorial()
         {
+            CancelInvoke("HideCharacterDelay");
             TutorialCanvasRoot.gameObject.SetActive(true);
             TutorialEffectsRoot.gameObject.SetActive(true);
 
@@ -261,6 +262,7 @@ namespace Assets.Tutorial.Scripts
             {
                 if (current.InteractivityParameters.BlockActionTime > 0)
                 {
+                    BlockInput = false;
                 }
             }
 
@@ -275,7 +277,7 @@ namespace Assets.Tutorial.Scripts
             {
                 BlockInput = true;
                 // Input stays blocked until the timer fires; if it is cancelled before that,
-                // BlockInput remains true until the next step sets it again.
+                // BlockInput is cleared when the step changes.
                 Invoke("BlockActionTimeExpired", interactivityParameters.BlockActionTime);
             }
 
