@@ -26,10 +26,10 @@ public class AudioHandler : MonoBehaviour
 
     private readonly Dictionary<AudioChannel, List<int>> _audioSources = new Dictionary<AudioChannel, List<int>>();
     /// <summary>
-    /// Callback coroutines are stored by source id, so a source id of 20 or more would overflow
-    /// this array when a callback is given.
+    /// Callback coroutines are stored by source id; the array grows when a larger source id is
+    /// given a callback.
     /// </summary>
-    private readonly IEnumerator[] _callbacks = new IEnumerator[20];
+    private IEnumerator[] _callbacks = new IEnumerator[20];
 
     private AudioSource _oneShotSource;
 
@@ -139,6 +139,10 @@ public class AudioHandler : MonoBehaviour
                           GetComponents<AudioSource>()[sourceId].clip.length + callbackDelay + "s", Debugger.LogCategory.Audio);
             // Fires after the clip length plus the delay; it does not wait for the clip to
             // actually stop, for example when it loops.
+            if (sourceId >= _callbacks.Length)
+            {
+                Array.Resize(ref _callbacks, sourceId + 1);
+            }
             _callbacks[sourceId] =
                 HandleCallback(GetComponents<AudioSource>()[sourceId].clip.length + callbackDelay, callback);
             StartCoroutine(_callbacks[sourceId]);
