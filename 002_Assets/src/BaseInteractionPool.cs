@@ -181,6 +181,9 @@ public class BaseInteractionPool : MonoBehaviour
             else
             {
                 BaseInteractions[i].HideInteraction();
+                ClearLookupForSlot(i);
+                BaseInteractions[i].transform.parent.position = new Vector3(float.MinValue, 100, float.MinValue);
+                BaseInteractions[i].TheBase = null;
             }
             baseCounter++;
         }
@@ -206,8 +209,16 @@ public class BaseInteractionPool : MonoBehaviour
         interaction.TheBase = null;
     }
 
+    private static void ClearLookupForSlot(int index)
+    {
+        var previousBase = BaseInteractions[index].TheBase;
+        if (previousBase != null && _baseInteractionsLookup.ContainsKey(previousBase.Id) && _baseInteractionsLookup[previousBase.Id] == index)
+            _baseInteractionsLookup.Remove(previousBase.Id);
+    }
+
     private static void SetupInteraction(ClientBase theBase, int index)
     {
+        ClearLookupForSlot(index);
         if (!_baseInteractionsLookup.ContainsKey(theBase.Id))
         {
             _baseInteractionsLookup.Add(theBase.Id, index);
