@@ -24,11 +24,11 @@ public class Cam : MonoBehaviour
     public static readonly int MinWorldRadiusToGetFromServer = 120;
 
     /// <summary>
-    /// View switching compares orthographic size against these: at or below 85 on the map it enters
-    /// base view, above 35 in base view it returns to the map.
+    /// View switching compares orthographic size against these: at or below 35 on the map it enters
+    /// base view, above 85 in base view it returns to the map.
     /// </summary>
-    private const int ShowBaseViewDistance = 85;
-    private const int ShowStrategicViewDistance = 35;
+    private const int ShowBaseViewDistance = 35;
+    private const int ShowStrategicViewDistance = 85;
 
     public float SavedZoom;
 
@@ -144,9 +144,8 @@ public class Cam : MonoBehaviour
         if (_isLerping)
         {
             transform.position = Vector3.Lerp(_from, _to, (Time.time - _startTime) / _time);
-            // Only the sum of x and z is compared to the target, so arrival is judged on x+z
-            // rather than on each axis separately.
-            if (Math.Abs(Mathf.Abs(transform.position.x + transform.position.z - _to.x - _to.z)) < 0.001f)
+            // Arrival is judged on the distance to the target across every axis.
+            if (Vector3.Distance(transform.position, _to) < 0.001f)
             {
                 _isLerping = false;
                 _isMovingFast = false;

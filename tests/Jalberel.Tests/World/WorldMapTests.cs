@@ -93,18 +93,22 @@ namespace Jalberel.Tests.WorldMap
         }
 
         /// <summary>
-        /// Two fingers on the screen moving together (the map: Cam turns to it above size 35 in the base view) or apart (a base: at
-        /// 85 or below on the map), a frame a step, until the view has turned.
+        /// Two fingers on the screen moving together (the map: Cam turns to it above size 85 in the base view) or apart (a base: at
+        /// 35 or below on the map), a frame a step, gesture after gesture, until the view has turned.
         /// </summary>
         private static void Pinch(bool apart, GameState until)
         {
-            for (int i = 0; i < 30 && GameStateManager.GameState != until; i++)
+            for (int gesture = 0; gesture < 3 && GameStateManager.GameState != until; gesture++)
             {
-                float half = apart ? 20f + 20f * i : 600f - 20f * i;
-                UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(640f - half, 360f) }, new Touch { fingerId = 1, position = new Vector2(640f + half, 360f) });
+                for (int i = 0; i < 30 && GameStateManager.GameState != until; i++)
+                {
+                    float half = apart ? 20f + 20f * i : 600f - 20f * i;
+                    UnityEngine.Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(640f - half, 360f) }, new Touch { fingerId = 1, position = new Vector2(640f + half, 360f) });
+                    StartedGame.RunFrames(1);
+                }
+                UnityEngine.Input.SetTouches();
                 StartedGame.RunFrames(1);
             }
-            UnityEngine.Input.SetTouches();
             Assert.True(StartedGame.RunUntil(() => GameStateManager.GameState == until));
         }
 
