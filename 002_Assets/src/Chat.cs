@@ -305,9 +305,10 @@ public class Chat : MonoBehaviour
 
 		// Feed messages keep an AllianceAction number in Text; it is replaced with readable text
 		// and shown under the name "Info". An unknown action throws.
-		if (message.IsAllianceFeedMessage)
+		int feedAction;
+		if (message.IsAllianceFeedMessage && int.TryParse(message.Text, out feedAction))
 		{
-			switch ((AllianceAction)(int.Parse(message.Text)))
+			switch ((AllianceAction)feedAction)
 			{
 				case AllianceAction.Create:
 					message.Text = "Alliance was created";

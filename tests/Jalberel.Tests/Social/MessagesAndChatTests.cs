@@ -197,23 +197,31 @@ namespace Jalberel.Tests.Social
             var id = CreateAlliance("Iron Wolves");
             AsRaider("POST", "/alliances/" + id + "/members", new { UserId = RaiderId });
             AsRaider("POST", "/alliances/" + id + "/chat", new { Text = "Reporting in" });
+            // The alliance feed's line for the join: its Text holds the AllianceAction number.
+            State.AllianceChat[id].Insert(0, new JObject { ["Id"] = 902, ["UserId"] = RaiderId, ["UserName"] = "Raider", ["AllianceId"] = id, ["IsAllianceFeedMessage"] = true, ["Text"] = ((int)AllianceAction.Join).ToString(), ["Time"] = 1 });
             StartedGame.RunFrames(5);
 
             AllianceObject().OpenSlider();
             RunUntil(() => Log.Contains("GET /alliances/" + id + "/chat -> 200"));
-            RunUntil(() => Chat.ChatMessages[1].Count == 1);
+            RunUntil(() => Chat.ChatMessages[1].Count == 2);
             Assert.Equal("Reporting in", Row("allianceChat", 0, "msg"));
+            Assert.Equal("Raider joined the alliance", Row("allianceChat", 1, "msg"));
 
             Find("~/Alliance/allianceSlider/slider/tabs/chat/InputField/input").GetComponent<UIInput>().value = "Hold the bridge";
+            int exceptions = EngineLoop.LoggedExceptions.Count;
             Chat.Instance.Submit();
-            RunUntil(() => Chat.ChatMessages[1].Count == 2);
+            RunUntil(() => Chat.ChatMessages[1].Count == 3);
             Assert.Contains("POST /alliances/" + id + "/chat -> 200", Log);
-            Assert.Equal(new[] { "Reporting in", "Hold the bridge" }, State.AllianceChat[id].Select(m => (string)m["Text"]));
+            Assert.Equal(new[] { "Reporting in", "Hold the bridge" }, State.AllianceChat[id].Skip(1).Select(m => (string)m["Text"]));
             Assert.Equal(id, Chat.ChatMessages[1][0].AllianceId);
             Assert.Equal("Hold the bridge", Row("allianceChat", 0, "msg"));
+            // Redrawn, the feed line keeps its text and its sender "Info".
+            Assert.Equal(exceptions, EngineLoop.LoggedExceptions.Count);
+            Assert.Equal("Raider joined the alliance", Row("allianceChat", 2, "msg"));
+            Assert.Equal("Info", Row("allianceChat", 2, "name"));
 
             AsRaider("POST", "/alliances/" + id + "/chat", new { Text = "On my way" });
-            RunUntil(() => Chat.ChatMessages[1].Count == 3);
+            RunUntil(() => Chat.ChatMessages[1].Count == 4);
             Assert.Equal("On my way", Row("allianceChat", 0, "msg"));
         }
 
