@@ -36,11 +36,10 @@ public class CollectionPool : MonoBehaviour
 
         for (var i = 0; i < EffectPool.Length; i++)
         {
-            // Oil pieces get a random size between 0.8 and 1.2. Food sets no size, so it uses
-            // whatever value the last loop left, starting at 0.
+            // Oil pieces get a random size between 0.8 and 1.2. Money, Xp and Food use full size.
             if (TypeIdentifier == "Oil")
                 _sizeValue = UnityEngine.Random.Range(0.8f, 1.2f);
-            else if (TypeIdentifier == "Money" || TypeIdentifier == "Xp")
+            else if (TypeIdentifier == "Money" || TypeIdentifier == "Xp" || TypeIdentifier == "Food")
                 _sizeValue = 1f;
 
             EffectPool[i] = NGUITools.AddChild(gameObject, Effect);
