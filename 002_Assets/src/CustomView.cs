@@ -119,9 +119,8 @@ public class CustomView : View
 
     private void OnDestroy()
     {
-        // Removal also needs SaveView; a keyed view without it stays in ViewReferences after
-        // destruction.
-        if (SaveView && SaveKeySet)
+        // A keyed view is removed from ViewReferences when it is destroyed.
+        if (SaveKeySet)
         {
             ViewManager.ViewReferences.Remove(SaveKey);
         }
