@@ -135,6 +135,7 @@ public class Debugger : MonoBehaviour
                     Debug.LogWarning(message);
                     break;
                 case DebugLevel.Error:
+                case DebugLevel.Critical:
                     Debug.LogError(message);
                     break;
             }
