@@ -62,7 +62,7 @@ public class Filler : MonoBehaviour
 					newItem.From *= spriteSize;
 					newItem.To *= spriteSize;
 					newItem.Max *= spriteSize;
-					newItem.Val = newItem.From / newItem.Max;
+					newItem.Val = newItem.From;
 					newItem.Sprite.width = Mathf.RoundToInt(newItem.Val);
 				}
 				else
