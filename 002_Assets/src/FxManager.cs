@@ -68,11 +68,15 @@ public partial class FxManager : GameStateAudio
     public override void GameStateChanged(GameState state)
     {
         getWaterfalls();
-        // Waterfalls keep silent except on the base screen with sound on. Even then, getWaterfalls
-        // has already stopped them and nothing here starts them again.
+        // Waterfalls keep silent except on the base screen with sound on. There, after getWaterfalls
+        // has stopped them, they are started again.
         if (!(state == GameState.Base && ShouldPlay()))
         {
             DisableWaterfalls();
+        }
+        else
+        {
+            EnableWaterfalls();
         }
     }
 
