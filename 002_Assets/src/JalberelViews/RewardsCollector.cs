@@ -250,7 +250,7 @@ namespace JalberelViews
 
                 AudioHandler.Instance.FxManager.PlayMoneyRollSound(duration, 0.05f);
 			} else {
-                textMesh.text = reward.Key.Quantity.ToString();
+                textMesh.text = GetDisplayText(reward.Key);
 			}
 
 		    var targetScale = textMesh.transform.localScale;
@@ -260,7 +260,7 @@ namespace JalberelViews
 		    yield return new WaitForSeconds(duration + 0.01f);
 
 		    // Sets the exact final amount, since the rolling text may stop short of it.
-		    textMesh.text = reward.Key.Quantity.ToString();
+		    textMesh.text = GetDisplayText(reward.Key);
 
             // Chains the count-up to the next reward in order. After the last one, a tap is
             // allowed to close.
@@ -346,6 +346,11 @@ namespace JalberelViews
 			FadeOutBackground();
 			Reset();
 		}
+
+	    string GetDisplayText(RewardPresentation reward)
+	    {
+	        return string.IsNullOrEmpty(reward.Text) ? reward.Quantity.ToString() : reward.Text;
+	    }
 
 	    int GetIndexOf(RewardPresentation reward)
 	    {
