@@ -71,7 +71,7 @@ public class PressAndHold : MonoBehaviour
                 _clickRate = _clickRate * 0.7f;
             }
             // Stops repeating once the pointer's last hit is no longer this object.
-            if (UICamera.lastHit.collider.gameObject != gameObject)
+            if (UICamera.lastHit.collider == null || UICamera.lastHit.collider.gameObject != gameObject)
             {
                 _pressed = false;
                 CancelHold();
