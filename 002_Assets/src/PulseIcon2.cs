@@ -43,18 +43,18 @@ public class PulseIcon2 : MonoBehaviour
         var startScale = transform.localScale;
 
         _pulseObject.SetActive(true);
-        _pulseObject.transform.DOScale(startScale * 1.5f, PulseDuration).SetLoops(Loops, LoopType.Restart).SetEase(Ease.OutQuint);
+        _pulseObject.transform.DOScale(startScale * 1.5f, PulseDuration).SetLoops(Loops, LoopType.Restart).SetEase(Ease.OutQuint).SetId(_pulseObject);
 
         switch (SpriteType)
         {
             case ImageType.Sprite:
-                _pulseObject.GetComponent<SpriteRenderer>().DOFade(0f, PulseDuration).SetLoops(Loops, LoopType.Restart);
+                _pulseObject.GetComponent<SpriteRenderer>().DOFade(0f, PulseDuration).SetLoops(Loops, LoopType.Restart).SetId(_pulseObject);
                 break;
             case ImageType.Tk2dSprite:
-                _pulseObject.GetComponent<tk2dSprite>().DOFade(0f, PulseDuration).SetLoops(Loops, LoopType.Restart);
+                _pulseObject.GetComponent<tk2dSprite>().DOFade(0f, PulseDuration).SetLoops(Loops, LoopType.Restart).SetId(_pulseObject);
                 break;
             case ImageType.UiImage:
-                _pulseObject.GetComponent<Image>().DOFade(0f, PulseDuration).SetLoops(Loops, LoopType.Restart);
+                _pulseObject.GetComponent<Image>().DOFade(0f, PulseDuration).SetLoops(Loops, LoopType.Restart).SetId(_pulseObject);
                 break;
         }
     }
@@ -63,12 +63,12 @@ public class PulseIcon2 : MonoBehaviour
     {
         // Kills the clone's tweens and jumps them to their end state, leaving it scaled up and
         // faded.
-        DOTween.KillAll(true, _pulseObject);
+        DOTween.Kill(_pulseObject, true);
     }
 
     public void DeletePulse()
     {
-        DOTween.KillAll(true, _pulseObject);
+        DOTween.Kill(_pulseObject, true);
         // Waits one pulse length before destroying the clone and this component.
         Invoke("DeletePulseFinished", PulseDuration);
     }

@@ -55,12 +55,13 @@ namespace DG.Tweening
             return killed;
         }
 
-        internal static int Kill(object target, bool complete)
+        /// <summary>Kills the tweens whose target or id equals the given object. Returns how many were killed.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
         {
             int killed = 0;
             foreach (Tween t in s_Tweens.ToArray())
             {
-                if (!t.active || !ReferenceEquals(t.target, target)) continue;
+                if (!t.active || !Matches(t, targetOrId)) continue;
                 t.Kill(complete);
                 killed++;
             }
