@@ -232,6 +232,8 @@ public class ResearchView : CustomView
   private void UpdateSpeedUpCost()
   {
     SharedResearchStatus researchStatus = ResearchManager.Instance.GetActiveResearchStatus();
+    if (researchStatus == null)
+      return;
     int now = Server.TimeStamp;
     IGameBalanceHandler gameBalanceHandler = ServiceLocator<IGameBalanceHandler>.Service;
     int timeLeft = GetResearchTimeLeft(researchStatus, now);
@@ -399,10 +401,12 @@ public class ResearchView : CustomView
 
   private void Update()
   {
+#if UNITY_EDITOR
     if (Input.GetKeyUp(KeyCode.A))
       UserObject.MyUser.Gold = 0;
     else if (Input.GetKeyUp(KeyCode.S))
       UserObject.MyUser.Gold = 10000;
+#endif
   }
 
   /// <summary>
@@ -606,8 +610,16 @@ public class ResearchView : CustomView
     StartTimer();
   }
 
-  private void BeginResearchFailed(WelveRix.Network.Response response) =>
+  private void BeginResearchFailed(WelveRix.Network.Response response)
+  {
     _waitingForBeginResearchResponse = false;
+    _isResearching = false;
+    _skillBeingResearched.IsResearching = false;
+    DeactivateSkillBeingResearched();
+    _skillBeingResearched = null;
+    UpdateBeginResearchButton();
+    UpdateViews();
+  }
 
   /// <summary>
   /// The price is recomputed from the server time at success, and that amount is deducted locally.
@@ -647,5 +659,9 @@ public class ResearchView : CustomView
 
   private void SpeedUpResearchFailed(WelveRix.Network.Response response)
   {
+    if (!_isResearching)
+      return;
+    SetValue(() => SpeedUpButton.Disabled, false);
+    InvokeRepeating("UpdateTimer", 0.0f, 1f);
   }
 }

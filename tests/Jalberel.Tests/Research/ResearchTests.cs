@@ -173,6 +173,21 @@ namespace Jalberel.Tests.Research
             Assert.Equal(90f, built.ResultValue, 3);
         }
 
+        [Fact]
+        public void BeginResearch_RefusedByTheServer_LeavesTheViewReadyToBeginAgain()
+        {
+            Assert.True(StartedGame.Start());
+            var view = OpenResearchView();
+            // The metal was spent on the server meanwhile; the client still counts it.
+            foreach (var warehouse in GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].WorldObjects.Where(o => o.ObjectId == (int)GameObjectId.Warehouse)) warehouse.Storage = 50;
+
+            view.BeginResearchClick();
+            var center = World.Instance.CurrentBase.ResearchCenterId;
+            Assert.True(StartedGame.RunUntil(() => GameServer.Current.Log.Contains("POST /research/" + center + "/skill/" + SkillId + " -> 400")));
+            Assert.True(StartedGame.RunUntil(() => !view.BeginResearchButton.Disabled));
+            Assert.False(view.ResearchSkillButtonOverlay.Enabled);
+        }
+
         /// <summary>Begin stays disabled, and a click sends nothing, without the metal or the research center level the level needs.</summary>
         [Theory]
         [InlineData("metal")]
