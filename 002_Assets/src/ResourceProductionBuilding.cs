@@ -124,9 +124,8 @@ public class ResourceProductionBuilding : StorageBuilding
             }
         }
 
-        // Nothing fitted anywhere. This only matches when CurrentAmount is within 0.01 of a whole
-        // number, because remainingResource was floored.
-        if (Math.Abs(remainingResource - CurrentAmount) < 0.01f)
+        // Nothing fitted anywhere.
+        if (deposited <= 0f)
         {
             AlertsManager.Instance.Add(LanguageManager.getText(422), HudAlertType.Info);
             return;
