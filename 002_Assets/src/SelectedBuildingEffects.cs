@@ -89,5 +89,9 @@ public class SelectedBuildingEffects : MonoBehaviour
     public void StopEffect()
     {
         Pulsating = false;
+
+        for (int i = 0; i < _sprites.Length; i++)
+            if(_sprites[i] != null)
+                _sprites[i].color = Color.white;
     }
 }
