@@ -73,6 +73,7 @@ public class ShopContentItem : MonoBehaviour
         Locked.hideInstantly();
         _money.show();
         LockReason.gameObject.SetActive(true);
+        Detail.gameObject.SetActive(false);
         MoneyIcon.enabled = true;
         GoldIcon.enabled = false;
         MoneyBg.spriteName = "buttonGreenWideThinLit";
