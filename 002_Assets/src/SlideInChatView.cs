@@ -79,6 +79,7 @@ public class SlideInChatView : CustomView
 	{
 		var chatMessages = response.DataJToken.ToObject<List<SharedChatMessage>>();
 
+		AllianceChatMessages = new List<Assets.MarkUX.ViewModels.Models.ChatMessagePresentation>(30);
 		AddItemsToList(ref AllianceChatMessages, chatMessages);
 
 		SetChanged(() => AllianceChatMessages);
@@ -88,6 +89,7 @@ public class SlideInChatView : CustomView
 	{
 		var chatMessages = response.DataJToken.ToObject<List<SharedChatMessage>>();
 
+		GlobalChatMessages = new List<Assets.MarkUX.ViewModels.Models.ChatMessagePresentation>(30);
 		AddItemsToList(ref GlobalChatMessages, chatMessages);
 
 		SetChanged(() => GlobalChatMessages);
