@@ -196,9 +196,9 @@ public class TroopMovementNotification : MonoBehaviour
 
     public void UpdatePopupInformation()
     {
-        // An index equal to Count passes this check; it is the later Count > 0 branch that keeps
-        // an empty list from being indexed.
-        if (currentAttackStatusTab == AttackStatus.None || _index > _currentMovementList.Count)
+        // An index past the last entry hides the popup; an empty list passes on to the later
+        // Count > 0 branch, which shows the empty state.
+        if (currentAttackStatusTab == AttackStatus.None || (_index >= _currentMovementList.Count && _currentMovementList.Count > 0))
         {
             HidePopupWindow();
             return;
