@@ -64,7 +64,7 @@ public class TroopsMove : MonoBehaviour
         transform.position = Vector3.Lerp(_origin, _destination, lerpscale);
 		_attackUi.ReadAttack();
 
-		if (Math.Abs(lerpscale) <= 10f && Math.Abs(lerpscale) > 8 && !AudioHandler.Instance.AudioSourceIsPlaying(AttackCountDownAudioSourceId))
+		if (_timeEnd - _timeGame <= 10f && _timeEnd - _timeGame > 8 && !AudioHandler.Instance.AudioSourceIsPlaying(AttackCountDownAudioSourceId))
 		{
 			AudioHandler.Instance.PlayAudio("incoming_attack_player_countdown_sfx", AudioChannel.Music, false, null, 0, AttackCountDownAudioSourceId);
 		}
