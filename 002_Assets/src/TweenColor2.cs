@@ -23,6 +23,10 @@ public class TweenColor2 : MonoBehaviour {
 		_objSprite = gameObject.GetComponent<UISprite>();
 	}
 
+	void OnDisable(){
+		_playing = false;
+	}
+
 	public void StartTween(){
 		if(_playing==true){
 			return;
