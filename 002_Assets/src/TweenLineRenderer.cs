@@ -103,13 +103,14 @@ public class TweenLineRenderer : MonoBehaviour
 
     IEnumerator LerpReverse()
     {
+        var reverseFrom = _progress;
         while (_progress > From)
         {
             if (!gameObject.activeSelf)
                 yield break;
 
             var lrpValue = (Time.time - _startTime) * Rate;
-            _progress = Mathf.Lerp(To, From, lrpValue);
+            _progress = Mathf.Lerp(reverseFrom, From, lrpValue);
             
             EndColor.a = _progress;
             _lRenderer.SetColors(StartColor, EndColor);
