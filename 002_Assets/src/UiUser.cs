@@ -762,7 +762,7 @@ public class UiUser : MonoBehaviour
     {
         for (int i = 0; i < cost.Length; i++)
         {
-            if (cost[i].Currency == Currency.Metal)
+            if (cost[i].Currency == Currency.Oil)
             {
                 UserObject.Instance.UserBaseUiValues.UpdateOilValueUi();
             }
