@@ -546,8 +546,8 @@ public class Units : MonoBehaviour
 
         UpdateSlots();
 
-        // Removes the XP of a single unit, while QueueUnit granted the XP of the whole batch.
-        var xpLoss = SharedGameObjects.Units[cancelUnitItem.Data.ObjectId].Xp;
+        // Removes the XP of the whole batch, matching what QueueUnit granted.
+        var xpLoss = SharedGameObjects.Units[cancelUnitItem.Data.ObjectId].Xp * cancelUnitItem.Amount;
         UserObject.Instance.UserUiValues.UpdateExperience(-xpLoss);
 
         _productionQueue.Remove(cancelUnitItem);
