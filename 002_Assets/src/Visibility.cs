@@ -24,7 +24,7 @@ public class Visibility : MonoBehaviour
 
     public static bool IsBusy
     {
-        get { return Time.time > _visibilityFinishTime; }
+        get { return Time.time < _visibilityFinishTime; }
     }
 
     void Awake()
