@@ -67,6 +67,17 @@ namespace Jalberel.Tests.Client
         }
 
         [Fact]
+        public void Error_reply_to_a_request_the_queue_does_not_hold_shows_the_error()
+        {
+            JObject sent = Send(new GetGameWorldsRequest());
+            double serverTime = _scene.Server.Reply((int)sent["Id"] + 1, HttpStatusCode.InternalServerError);
+
+            Assert.True(ClientScene.PumpUntilReplyHandled(serverTime));
+            Assert.True(ClientScene.Pump(() => _scene.ErrorText != null));
+            Assert.Empty(EngineLoop.LoggedExceptions);
+        }
+
+        [Fact]
         public void Unauthorized_reply_clears_the_session_and_shows_the_fatal_error()
         {
             Server.Instance.SessionHash = "hash-1";

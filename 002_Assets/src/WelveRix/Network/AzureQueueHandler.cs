@@ -207,6 +207,8 @@ public class ClientRequestQueue
 
     private static bool _isWaitingForQueueResponse;
 
+    private static readonly object _queueLock = new object();
+
     public static void Initialize()
     {
         _nextRequestId = 1;
@@ -218,7 +220,11 @@ public class ClientRequestQueue
 
     public static void Clear()
     {
-        _requestQueue.Clear();
+        lock (_queueLock)
+        {
+            _requestQueue.Clear();
+            _isWaitingForQueueResponse = false;
+        }
     }
 
     private static void ReplaceTempIds(ClientRequest request)
@@ -258,57 +264,60 @@ public class ClientRequestQueue
     /// </summary>
     public static int AddItem(ClientRequest request, Action<Response> successAction, Action<Response> failureAction = null, object passedOnObject = null)
     {
-        if (_requestQueue == null)
+        lock (_queueLock)
         {
-            _requestQueue = new List<ClientQueueItem>();
-            _requestsWaitingForResponse = new List<ClientQueueItem>();
+            if (_requestQueue == null)
+            {
+                _requestQueue = new List<ClientQueueItem>();
+                _requestsWaitingForResponse = new List<ClientQueueItem>();
+            }
+
+            // Set https:://host/api/{version}/endpoint
+            request.Endpoint = "/" + GameSettings.LatestApiVersion.Major + request.Endpoint;
+
+            // Set to the current session hash
+            request.SessionHash = Server.Instance.SessionHash;
+
+            // Set the request ID
+            request.Id = _nextRequestId;
+
+            // Set time sent
+            request.TimeSent = Server.TimeStampMs;
+
+            // Checked after the id has been assigned but before the counter moves on, so a rejected
+            // request's id is reused by the next one.
+            if (string.IsNullOrEmpty(request.SessionHash) && request.RequiresSession)
+            {
+                Debugger.Error("No valid session to send this request.", Debugger.LogCategory.Server);
+                throw new System.Security.Authentication.AuthenticationException("No valid session to send this request.");
+            }
+
+            ClientQueueItem queueItem = new ClientQueueItem
+            {
+                TempUniqueId = -_nextRequestId,
+                SuccessAction = successAction,
+                FailureAction = failureAction,
+                PassedOnObject = passedOnObject,
+                SendTime = DateTime.Now,
+                Request = request
+            };
+
+            // Ids grow by one for every request, queued or direct, so temporary ids stay unique within
+            // a session.
+            _nextRequestId++;
+
+            // Add to queue unless MustBeQueued is false
+            if (request.MustBeQueued) _requestQueue.Add(queueItem);
+
+            if (request.MustBeQueued)
+                CheckQueue();
+            else
+            {
+                TrySendToAzureQueue(queueItem);
+            }
+
+            return queueItem.TempUniqueId;
         }
-
-        // Set https:://host/api/{version}/endpoint
-        request.Endpoint = "/" + GameSettings.LatestApiVersion.Major + request.Endpoint;
-
-        // Set to the current session hash
-        request.SessionHash = Server.Instance.SessionHash;
-
-        // Set the request ID
-        request.Id = _nextRequestId;
-
-        // Set time sent
-        request.TimeSent = Server.TimeStampMs;
-
-        // Checked after the id has been assigned but before the counter moves on, so a rejected
-        // request's id is reused by the next one.
-        if (string.IsNullOrEmpty(request.SessionHash) && request.RequiresSession)
-        {
-            Debugger.Error("No valid session to send this request.", Debugger.LogCategory.Server);
-            throw new System.Security.Authentication.AuthenticationException("No valid session to send this request.");
-        }
-
-        ClientQueueItem queueItem = new ClientQueueItem
-        {
-            TempUniqueId = -_nextRequestId,
-            SuccessAction = successAction,
-            FailureAction = failureAction,
-            PassedOnObject = passedOnObject,
-            SendTime = DateTime.Now,
-            Request = request
-        };
-
-        // Ids grow by one for every request, queued or direct, so temporary ids stay unique within
-        // a session.
-        _nextRequestId++;
-
-        // Add to queue unless MustBeQueued is false
-        if (request.MustBeQueued) _requestQueue.Add(queueItem);
-
-        if (request.MustBeQueued)
-            CheckQueue();
-        else
-        {
-            TrySendToAzureQueue(queueItem);
-        }
-
-        return queueItem.TempUniqueId;
     }
 
     private static void CheckQueue()
@@ -391,13 +400,16 @@ public class ClientRequestQueue
     private static void SetRetryTimerForQueueRequest(ClientQueueItem queueItem)
     {
         // Fires once, with no period; the callback runs on a thread-pool thread and touches the
-        // static lists without a lock.
+        // static lists under the queue lock.
         queueItem.Timer = new Timer(obj =>
         {
-            if (queueItem.Timer != null)
-                queueItem.Timer.Dispose();
+            lock (_queueLock)
+            {
+                if (queueItem.Timer != null)
+                    queueItem.Timer.Dispose();
 
-            TrySendToAzureQueue(queueItem);
+                TrySendToAzureQueue(queueItem);
+            }
         }, null, ClientSettings.RequestTimeoutPerRetry[queueItem.Request.RetryCount] * 1000, Timeout.Infinite);
     }
 
@@ -452,81 +464,85 @@ public class ClientRequestQueue
 
     public static void RecieveResponse(Response response)
     {
-        Server.InitializeServerTimeStamp(response.ServerTime);
-
-        var item = GetResponseQueuedItem((int)response.RequestId);
-
-        // Removes the request first so that CheckQueue at the end can send the next queued item.
-        _requestsWaitingForResponse.Remove(item);
-
-        response.QueueItem = item;
-
-        // Prepare a main thread action
-        var azureQueueItemOnMain = new AzureQueueItem { Response = response };
-
-        if (!Debugger.Publish)
+        lock (_queueLock)
         {
-            Debugger.Info(
-            (string.Format("<b>Response for request {0}: {2}</b> in {3}{1}{4}", response.RequestId, Environment.NewLine,
-                (int)response.Code + " " + response.Message, (int)(DateTime.Now - item.SendTime).TotalMilliseconds + "ms total (" + response.TimeTaken + "ms processing)",
-            JsonConvert.SerializeObject(response.DataJToken))), Debugger.LogCategory.Response);
-        }
+            Server.InitializeServerTimeStamp(response.ServerTime);
+
+            var item = GetResponseQueuedItem((int)response.RequestId);
+
+            // Removes the request first so that CheckQueue at the end can send the next queued item.
+            _requestsWaitingForResponse.Remove(item);
+
+            response.QueueItem = item;
+
+            // Prepare a main thread action
+            var azureQueueItemOnMain = new AzureQueueItem { Response = response };
+
+            if (!Debugger.Publish)
+            {
+                Debugger.Info(
+                (string.Format("<b>Response for request {0}: {2}</b> in {3}{1}{4}", response.RequestId, Environment.NewLine,
+                    (int)response.Code + " " + response.Message, (int)(DateTime.Now - item.SendTime).TotalMilliseconds + "ms total (" + response.TimeTaken + "ms processing)",
+                JsonConvert.SerializeObject(response.DataJToken))), Debugger.LogCategory.Response);
+            }
        
 
-        switch (response.Code)
-        {
-            // All good. Do the stuff you wanna do!
-            case HttpStatusCode.OK: // 200, only GET requests return data
-                azureQueueItemOnMain.ItemPayloadAction = response.QueueItem.SuccessAction;
-                RemoveQueueItem(response);
-                break;
-            case HttpStatusCode.Created: // 201
-                azureQueueItemOnMain.ItemPayloadAction = response.QueueItem.SuccessAction;
-                RemoveQueueItem(response);
-                break;
+            switch (response.Code)
+            {
+                // All good. Do the stuff you wanna do!
+                case HttpStatusCode.OK: // 200, only GET requests return data
+                    azureQueueItemOnMain.ItemPayloadAction = response.QueueItem.SuccessAction;
+                    RemoveQueueItem(response);
+                    break;
+                case HttpStatusCode.Created: // 201
+                    azureQueueItemOnMain.ItemPayloadAction = response.QueueItem.SuccessAction;
+                    RemoveQueueItem(response);
+                    break;
 
-            // Not authorized, send to login screen
-            case HttpStatusCode.Unauthorized: // 401
-                Debugger.Warning("Unauthorized, not logged in", Debugger.LogCategory.Server);
-                Server.Instance.SessionHash = null;
-                azureQueueItemOnMain.ItemPayloadAction = RequestFailed(LanguageManager.getText(2826), true, true);
-                break;
+                // Not authorized, send to login screen
+                case HttpStatusCode.Unauthorized: // 401
+                    Debugger.Warning("Unauthorized, not logged in", Debugger.LogCategory.Server);
+                    Server.Instance.SessionHash = null;
+                    azureQueueItemOnMain.ItemPayloadAction = RequestFailed(LanguageManager.getText(2826), true, true);
+                    break;
 
-            // Returns before the timer is disposed and before CheckQueue, so the request's retry
-            // timer still resends it.
-            case HttpStatusCode.RequestTimeout: // 408
+                // Returns before the timer is disposed and before CheckQueue, so the request's retry
+                // timer still resends it.
+                case HttpStatusCode.RequestTimeout: // 408
 
-                // If request times out client side             
-                Debugger.Warning("Request " + response.RequestId + " timed out (" + response.Message + ")", Debugger.LogCategory.Server);
+                    // If request times out client side
+                    Debugger.Warning("Request " + response.RequestId + " timed out (" + response.Message + ")", Debugger.LogCategory.Server);
 
-                return;
+                    return;
 
-            // Leaves ItemPayloadAction empty, so the queued item does nothing; the response only
-            // triggers the game update.
-            case HttpStatusCode.HttpVersionNotSupported: // 505
-                JalberelGame.Instance.UpdateGame();
-                break;
+                // Leaves ItemPayloadAction empty, so the queued item does nothing; the response only
+                // triggers the game update.
+                case HttpStatusCode.HttpVersionNotSupported: // 505
+                    JalberelGame.Instance.UpdateGame();
+                    break;
 
-            // Something went wrong server side
-            default:
-                Debugger.LogResult(response.QueueItem.Request.RequestType, "Request failed: " + response.Code + " " + Enum.GetName(typeof(HttpStatusCode), response.Code) +
-                    " - " + response.Message, Debugger.DebugLevel.Error, Debugger.LogCategory.Server);
+                // Something went wrong server side
+                default:
+                    if (response.QueueItem.Request != null)
+                        Debugger.LogResult(response.QueueItem.Request.RequestType, "Request failed: " + response.Code + " " + Enum.GetName(typeof(HttpStatusCode), response.Code) +
+                            " - " + response.Message, Debugger.DebugLevel.Error, Debugger.LogCategory.Server);
 
-                // Use the action if set, otherwise simply log a generic error message
-                azureQueueItemOnMain.ItemPayloadAction = response.QueueItem.FailureAction ?? RequestFailed("An error occurred: " + response.Message, true);
-                break;
+                    // Use the action if set, otherwise simply log a generic error message
+                    azureQueueItemOnMain.ItemPayloadAction = response.QueueItem.FailureAction ?? RequestFailed("An error occurred: " + response.Message, true);
+                    break;
+            }
+
+            // Dispose the timer, the server responded
+            if (item.Timer != null)
+                item.Timer.Dispose();
+
+
+
+            // Queue anything that needs to run on main
+            NetworkHandler.AzureQueueHandler.QueueActionItemOnMain(azureQueueItemOnMain);
+
+            CheckQueue();
         }
-
-        // Dispose the timer, the server responded
-        if (item.Timer != null)
-            item.Timer.Dispose();
-
-
-
-        // Queue anything that needs to run on main
-        NetworkHandler.AzureQueueHandler.QueueActionItemOnMain(azureQueueItemOnMain);
-
-        CheckQueue();
     }
 
     private static ClientQueueItem GetResponseQueuedItem(int id)
