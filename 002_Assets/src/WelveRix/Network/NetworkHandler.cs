@@ -25,6 +25,7 @@ namespace WelveRix.Network
         public SignalRConnector SignalRConnector;
         [HideInInspector]
         public string HostName = string.Empty;
+        private bool _restoreMappingOnStart;
         void Awake()
         {
             AzureQueueHandler = GetComponent<AzureQueueHandler>();
@@ -87,6 +88,11 @@ namespace WelveRix.Network
                         // drops anything queued before the connection came up.
                         ClientRequestQueue.Initialize();
                     }
+                    if (_restoreMappingOnStart && Instance.IsConnected())
+                    {
+                        _restoreMappingOnStart = false;
+                        AzureQueueHandler.QueueActionItemOnMain(new AzureQueueItem() { ItemAction = SetEventUserId });
+                    }
                 });
             }
             catch (Exception e)
@@ -106,8 +112,8 @@ namespace WelveRix.Network
         /// </summary>
         public void ReConnect()
         {
+            _restoreMappingOnStart = true;
             Initialize();
-            SetEventUserId();
         }
 
         public void OnApplicationQuit()
