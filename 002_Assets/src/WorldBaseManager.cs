@@ -256,6 +256,8 @@ public class WorldBaseManager : MonoBehaviour
             return;
 
         WorldBasePoolItem poolItem = GetAvailablePoolItemSlot();
+        for (int i = 0; i < poolItem.BuildingObjects.Count; i++)
+            poolItem.BuildingObjects[i].HideBuilding();
         poolItem.ClientBase = clientBase;
     }
 
