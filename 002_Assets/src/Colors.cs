@@ -16,13 +16,13 @@ public class Colors : MonoBehaviour
 	//ATTACK REPORT OIL COLOR
 	public static readonly Color AttackReportOil = new Color(255/255f, 255/255f, 255/255f, 1);
 
-	//MONEY GREEN - Top ui money indicator, GITHUB ISSUE 83
+	//MONEY GREEN - Top ui money indicator
 	public static readonly Color MoneyGreen = new Color(0.964f, 1, 0.65f);
 	
-	//GOLD YELLOW - Top ui gold caption, GITHUB ISSUE 83
+	//GOLD YELLOW - Top ui gold caption
 	public static readonly Color GoldYellow = new Color(0.996f, 0.886f, 0.647f);
 
-	//ERROR RED - Error red top right error at the top right, GITHUB ISSUE 83
+	//ERROR RED - Error red top right error at the top right
 	public static readonly Color ErrorRed = new Color(1, 0.545f, 0.545f);
 
 	public static readonly Color SocialUiGreen = new Color(0.73f, 0.83f, 0.14f);
@@ -56,11 +56,11 @@ public class Colors : MonoBehaviour
 	public Color AttackerLootX = AttackerLoot;
 	//ATTACK REPORT OIL COLOR
 	public Color AttackReportOilX = AttackReportOil;
-	//MONEY GREEN - Top ui money indicator, GITHUB ISSUE 83
+	//MONEY GREEN - Top ui money indicator
 	public Color MoneyGreenX = MoneyGreen;
-	//GOLD YELLOW - Top ui gold caption, GITHUB ISSUE 83
+	//GOLD YELLOW - Top ui gold caption
 	public Color GoldYellowX = GoldYellow;
-	//ERROR RED - Error red top right error at the top right, GITHUB ISSUE 83
+	//ERROR RED - Error red top right error at the top right
 	public Color ErrorRedX = ErrorRed;
 	public Color SocialUiGreenX = SocialUiGreen;
 	public Color TroopMoneyColorX = TroopMoneyColor;
@@ -80,11 +80,11 @@ public class Colors : MonoBehaviour
 		//READING ISSUE - LOOTED RESOURCES BY DEFENDER
 		AttackerLootX = AttackerLoot;
 		AttackReportOilX = AttackReportOil;
-		//MONEY GREEN - Top ui money indicator, GITHUB ISSUE 83
+		//MONEY GREEN - Top ui money indicator
 		MoneyGreenX = MoneyGreen;
-		//GOLD YELLOW - Top ui gold caption, GITHUB ISSUE 83
+		//GOLD YELLOW - Top ui gold caption
 		GoldYellowX = GoldYellow;
-		//ERROR RED - Error red top right error at the top right, GITHUB ISSUE 83
+		//ERROR RED - Error red top right error at the top right
 		ErrorRedX = ErrorRed;
 		SocialUiGreenX = SocialUiGreen;
 		TroopMoneyColorX = TroopMoneyColor;
