@@ -109,15 +109,15 @@ public class BaseInteractionPool : MonoBehaviour
     {
         // Received areas are only marked as updated; the bool value is ignored by
         // CachedInformationUpdated.
-        var bla = new Dictionary<Point, bool>();
+        var receivedAreas = new Dictionary<Point, bool>();
         foreach (var area in areas)
         {
-            bla.Add(area.Location, false);
+            receivedAreas.Add(area.Location, false);
         }
 
-        if (bla.Count > 0)
+        if (receivedAreas.Count > 0)
         {
-            CachedInformationUpdated(bla);
+            CachedInformationUpdated(receivedAreas);
         }
     }
 
