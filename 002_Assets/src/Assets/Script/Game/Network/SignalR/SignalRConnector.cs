@@ -93,8 +93,7 @@ namespace Assets.Script.Game.Network.SignalR
                     };
                     Action<object> mainMethod = delegate(object deserializedResponse)
                     {
-                        var deserializedResponse2 = (Response)deserializedResponse;
-                        ClientRequestQueue.RecieveResponse(deserializedResponse2);
+                        ClientRequestQueue.RecieveResponse((Response)deserializedResponse);
                     };
                     Util.RunAndReturnOnMain(backgroundMethod, mainMethod);
                 }
