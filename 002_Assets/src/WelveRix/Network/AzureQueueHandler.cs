@@ -425,16 +425,10 @@ public class ClientRequestQueue
         }
         // Serialisation goes through RunAndReturnOnMain, and the actual hub send is added to the
         // main-thread queue, so sending is spread over later frames.
-        Func<object> asyncAction = () => {
-            string deserializedResponse;
-            {
-                deserializedResponse = JsonConvert.SerializeObject(request);
-            }
-            return deserializedResponse;
-        };
-        Action<object> successAction = (deserializedResponse) =>
+        Func<object> asyncAction = () => JsonConvert.SerializeObject(request);
+        Action<object> successAction = (serializedRequest) =>
         {
-            string jsonAzureRequest = (string)deserializedResponse;
+            string jsonAzureRequest = (string)serializedRequest;
             Action azureAction;
             if (request.MustBeQueued)
             {
