@@ -38,11 +38,11 @@ public class AchievementsView : CustomView
 
         for (int i = 0; i < model.Count; i++)
         {
-            KeyValuePair<int, SharedAchievement> blockData = model.ElementAt(i);
+            KeyValuePair<int, SharedAchievement> achievementEntry = model.ElementAt(i);
             
-            if (blockData.Value.IsDisabled) continue;
+            if (achievementEntry.Value.IsDisabled) continue;
 
-            Achievements.Add(new AchievementPresentation(blockData.Value));    
+            Achievements.Add(new AchievementPresentation(achievementEntry.Value));    
         }
     }
     

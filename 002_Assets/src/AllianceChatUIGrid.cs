@@ -10,18 +10,18 @@ public class AllianceChatUIGrid : UIGrid
     /// </summary>
     protected override void Sort(List<Transform> list)
     {
-        List<Transform> __list = new List<Transform>();
+        List<Transform> sortedRows = new List<Transform>();
 
         // Children are reordered by ascending message time; each child's name must parse as an int
         // index into the alliance channel list.
         foreach (Jalberel.Shared.Models.Shared.SharedChatMessage cm in Chat.ChatMessages[(int)Chat.ChatType.Alliance].OrderBy(x => x.Time))
         {
-            foreach (Transform _transform in list)
+            foreach (Transform row in list)
             {
-                int tmp = int.Parse(_transform.name);
-                if (tmp == Chat.ChatMessages[(int)Chat.ChatType.Alliance].IndexOf(cm))
+                int rowIndex = int.Parse(row.name);
+                if (rowIndex == Chat.ChatMessages[(int)Chat.ChatType.Alliance].IndexOf(cm))
                 {
-                    __list.Add(_transform);
+                    sortedRows.Add(row);
                     break;
                 }
             }
@@ -29,6 +29,6 @@ public class AllianceChatUIGrid : UIGrid
 
         // Children whose index matches no message are dropped from the list.
         list.Clear();
-        list.AddRange(__list);
+        list.AddRange(sortedRows);
     }
 }

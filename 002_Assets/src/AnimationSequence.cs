@@ -306,13 +306,13 @@ public class AnimationSequence : MonoBehaviour
         {
             var sequencePoint = Sequences[index];
             var sequencePointLength = 0f;
-            var hasOverride = 0f;
+            var overrideLength = 0f;
             for (var index1 = 0; index1 < sequencePoint.SequenceEvents.Count; index1++)
             {
                 var sequenceEvent = sequencePoint.SequenceEvents[index1];
-                if (sequenceEvent.OverrideNextStepTime > 0 && sequenceEvent.OverrideNextStepTime > hasOverride)
+                if (sequenceEvent.OverrideNextStepTime > 0 && sequenceEvent.OverrideNextStepTime > overrideLength)
                 {
-                    hasOverride = sequenceEvent.OverrideNextStepTime;
+                    overrideLength = sequenceEvent.OverrideNextStepTime;
                 }
 
                 if (GetLongestTime(sequenceEvent) > sequencePointLength)
@@ -321,9 +321,9 @@ public class AnimationSequence : MonoBehaviour
                 }
             }
 
-            if (hasOverride > 0)
+            if (overrideLength > 0)
             {
-                sequencePointLength = hasOverride;
+                sequencePointLength = overrideLength;
             }
 
             totalLength += sequencePointLength;
@@ -342,10 +342,10 @@ public class AnimationSequence : MonoBehaviour
     /// </summary>
     IEnumerator ProgressIterator()
     {
-        var tempTime = Time.time;
+        var startTime = Time.time;
         while (_playing)
         {
-            ElapsedTime = Mathf.Lerp(0, TotalAnimationTime, (Time.time - tempTime) / TotalAnimationTime);
+            ElapsedTime = Mathf.Lerp(0, TotalAnimationTime, (Time.time - startTime) / TotalAnimationTime);
             yield return new WaitForFixedUpdate();
         }
     }

@@ -19,11 +19,11 @@ public class AttackItemObject : MonoBehaviour
         CountLabel = transform.FindChild("count").GetComponent<TextMeshPro>();
         CountLabel.text = count.ToString();
 
-        UIAtlas mon1Atlas = AtlasDictionary.Instance.SpriteAtlas["unitportraits"];
+        UIAtlas portraitAtlas = AtlasDictionary.Instance.SpriteAtlas["unitportraits"];
         
-        if (mon1Atlas != null)
+        if (portraitAtlas != null)
         {
-            img.atlas = mon1Atlas;
+            img.atlas = portraitAtlas;
             img.spriteName = ((int) type).ToString();
             // A zero width or height means unset in the inspector, so the portrait falls back to
             // 210 by 192.

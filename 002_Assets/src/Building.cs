@@ -87,8 +87,8 @@ public class Building : MonoBehaviour
         if (buildingItem.IsObstacle())
             height = 0.1f;
 
-        var collider = go.transform.FindChild("box/intersection");
-        var boxCollider = collider.GetComponent<BoxCollider>();
+        var intersection = go.transform.FindChild("box/intersection");
+        var boxCollider = intersection.GetComponent<BoxCollider>();
         boxCollider.size = new Vector3((buildingItem.Size().X * 1.28f), height,
             (buildingItem.Size().Y * 1.28f));
 
@@ -141,20 +141,20 @@ public class Building : MonoBehaviour
 
         bo.GridMesh.gameObject.SetActive(false);
 
-        string oname = string.Empty;
+        string selectionSpriteName = string.Empty;
         // The footprint shape picks the selection sprite: square, wider in X, or wider in Y.
-        int wmisH = buildingItem.Size().X - buildingItem.Size().Y;
-        if (wmisH == 0)
-            oname = "obsels";
-        else if (wmisH > 0)
-            oname = "obselu";
+        int widthMinusHeight = buildingItem.Size().X - buildingItem.Size().Y;
+        if (widthMinusHeight == 0)
+            selectionSpriteName = "obsels";
+        else if (widthMinusHeight > 0)
+            selectionSpriteName = "obselu";
         else
-            oname = "obselr";
+            selectionSpriteName = "obselr";
 
         tk2dSprite gridSprite = go.transform.Find("grid").GetComponent<tk2dSprite>();
         bo.GridSprite = gridSprite;
         gridSprite.gameObject.SetActive(false);
-        gridSprite.SetSprite(oname);
+        gridSprite.SetSprite(selectionSpriteName);
         gridSprite.transform.localScale = GraphicalBaseObject.SpriteScale;
 
         SetupBuildingCollider(buildingItem, go);

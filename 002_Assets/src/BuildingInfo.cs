@@ -249,8 +249,8 @@ public class BuildingInfo : MonoBehaviour
         var modifierHandler = ServiceLocator<IModifierHandler>.Service;
         // Time is computed for the next level with one worker, matching the single worker
         // Button.UpgradeBuilding assigns when it starts the upgrade.
-        var fromMod = gameBalance.GetBuildTime(_building.ObjectId, nextLevel, 1, modifierHandler);
-        _time.text = FormatTime.GetTwoMostSignificant((int)fromMod.ResultValue, "Now");
+        var buildTime = gameBalance.GetBuildTime(_building.ObjectId, nextLevel, 1, modifierHandler);
+        _time.text = FormatTime.GetTwoMostSignificant((int)buildTime.ResultValue, "Now");
         _upgradeButton.show();
     }
 

@@ -207,10 +207,10 @@ public class Button : MonoBehaviour
     /// </summary>
     private void UpgradeBuilding()
     {
-        var uiBuildingInfo = GridPlacer.Selected;
-        if (uiBuildingInfo == null || uiBuildingInfo.Item == null)
+        var selectedBuilding = GridPlacer.Selected;
+        if (selectedBuilding == null || selectedBuilding.Item == null)
             return;
-        var building = uiBuildingInfo.Item;
+        var building = selectedBuilding.Item;
         if (building.IsUnderProduction())
             return;
 
@@ -227,11 +227,11 @@ public class Button : MonoBehaviour
         }
 
         var buildingObject = GameObjects.Buildings[building.ObjectId];
-        uiBuildingInfo.UpdateBuildingGraphics(true);
+        selectedBuilding.UpdateBuildingGraphics(true);
 
         if (building.ObjectId == GameObjectId.Refinery)
         {
-            uiBuildingInfo.transform.GetComponent<Refinery>().DestroySmokeParticles();
+            selectedBuilding.transform.GetComponent<Refinery>().DestroySmokeParticles();
         }
 
         // InternalLevel is raised before the build time is computed, so the time is for the level
@@ -242,11 +242,11 @@ public class Button : MonoBehaviour
         
         var gameBalance = ServiceLocator<IGameBalanceHandler>.Service;
         var modifierHandler = ServiceLocator<IModifierHandler>.Service;
-        var fromMod = gameBalance.GetBuildTime(building.ObjectId, building.InternalLevel, building.AssignedWorkers, modifierHandler);
+        var buildTime = gameBalance.GetBuildTime(building.ObjectId, building.InternalLevel, building.AssignedWorkers, modifierHandler);
 
-        building.AvailableFrom = Server.TimeStamp + (int)fromMod.ResultValue;
+        building.AvailableFrom = Server.TimeStamp + (int)buildTime.ResultValue;
 
-        UIBase.SetBuildingHuds(uiBuildingInfo, building.StartTime, building.AvailableFrom, ProgressType.Upgrade);
+        UIBase.SetBuildingHuds(selectedBuilding, building.StartTime, building.AvailableFrom, ProgressType.Upgrade);
 
         var xp = building.Xp();
         UserObject.Instance.UserUiValues.UpdateExperience(xp);
@@ -263,7 +263,7 @@ public class Button : MonoBehaviour
                 World.Instance.CurrentBase.Id,
                 building.Id,
                 building.CurrentLevel() + 1),
-            UpgradeBuildingSuccess, null, uiBuildingInfo);
+            UpgradeBuildingSuccess, null, selectedBuilding);
 
         AudioHandler.Instance.FxManager.PlayOneShot("upgrade_start");
         UserObject.Instance.UserBaseUiValues.UpdateCiviliansUi();

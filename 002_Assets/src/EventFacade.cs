@@ -175,9 +175,9 @@ public class EventFacade
                         "/worlds/:id",
                         serverEvent =>
                         {
-                            var demoRound = JsonConvert.DeserializeObject<SharedGameRound>(serverEvent.Data.ToString());
+                            var gameRound = JsonConvert.DeserializeObject<SharedGameRound>(serverEvent.Data.ToString());
                             // Only the world radius is taken from the round data.
-                            World.Instance.WorldSize = demoRound.WorldRadius;
+                            World.Instance.WorldSize = gameRound.WorldRadius;
                             Debugger.Info("World data changed!", Debugger.LogCategory.EventService);
                         }
                     },

@@ -351,11 +351,11 @@ public class ExplorationManager : MonoBehaviour
     public void UpdateExplorationHud()
     {
         var assignedWorkers = GetAssignedCivilians();
-        var tinyBuilding = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExploringCamp).First();
-        tinyBuilding.Item.AssignedWorkers = assignedWorkers;
-        var building = tinyBuilding.GetHudOfType(ProgressType.Explore);
-        if (building != null)
-            building.CleanUpHud();
+        var exploringCamp = (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.ExploringCamp).First();
+        exploringCamp.Item.AssignedWorkers = assignedWorkers;
+        var hud = exploringCamp.GetHudOfType(ProgressType.Explore);
+        if (hud != null)
+            hud.CleanUpHud();
 
         // The HUD shows the exploring task that ends soonest; non-exploring tasks with an earlier
         // AvailableFrom are skipped by the filter.
@@ -363,8 +363,8 @@ public class ExplorationManager : MonoBehaviour
 
         if (firstTask != null)
         {
-            UIBase.SetBuildingHuds(tinyBuilding, firstTask.StartTime, firstTask.AvailableFrom, ProgressType.Explore);
-            tinyBuilding.UpdateCivilianUi();
+            UIBase.SetBuildingHuds(exploringCamp, firstTask.StartTime, firstTask.AvailableFrom, ProgressType.Explore);
+            exploringCamp.UpdateCivilianUi();
         }
         else
         {
@@ -374,7 +374,7 @@ public class ExplorationManager : MonoBehaviour
 
         // Zero exploring tasks means no workers, so the building's civilian assignment is cleared.
         if(assignedWorkers < 1)
-            tinyBuilding.ClearAssignedCivilians();
+            exploringCamp.ClearAssignedCivilians();
     }
 
     public bool HasCivilianReward(ExplorationTaskPresentation task)

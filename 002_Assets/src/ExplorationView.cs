@@ -565,14 +565,14 @@ public class ExplorationView : CustomView
                     throw new NotImplementedException("Reward type not implemented");
                 }
 
-                var reward2 = new RewardPresentation
+                var rewardPresentation = new RewardPresentation
                 {
                     Text = 0 == reward.Type ? Util.FormatComma((int?)((SharedCurrencyReward)reward).Resource.Amount) : "1",
                     RewardItemSprite = rewardSprite,
                     RewardBackgroundSprite = SpriteManager.Instance.Sprites["reward_standard"],
                 };
 
-                task.RewardsPresentation.Add(reward2);
+                task.RewardsPresentation.Add(rewardPresentation);
             }
         }
     }
@@ -616,13 +616,13 @@ public class ExplorationView : CustomView
         this._speedUpCost = speedUpCost;
         // The button is disabled and the cost turns red when the cost is more than the player's
         // gold.
-        bool stat = speedUpCost.Amount <= UserObject.MyUser.Gold;
-        Color green;
-        ColorUtility.TryParseHtmlString("#FFCC26", out green);
+        bool canAfford = speedUpCost.Amount <= UserObject.MyUser.Gold;
+        Color affordableCostColor;
+        ColorUtility.TryParseHtmlString("#FFCC26", out affordableCostColor);
 
         this.SetValue(() => CostSpeedUp, (int)speedUpCost.Amount);
-        this.SetValue(() => SpeedUpCostColor, stat ? green : Colors.ErrorRed);
-        this.SetValue(() => SpeedUpButton.Disabled, !stat);
+        this.SetValue(() => SpeedUpCostColor, canAfford ? affordableCostColor : Colors.ErrorRed);
+        this.SetValue(() => SpeedUpButton.Disabled, !canAfford);
     }
 
     public void UpdateCivilians(int freeCivilians)

@@ -11,7 +11,7 @@ public class GlobalChatUIGrid : UIGrid
     /// </summary>
     protected override void Sort(List<Transform> list)
     {
-        List<Transform> temp = new List<Transform>();
+        List<Transform> sortedRows = new List<Transform>();
         foreach (SharedChatMessage chatMessage in Chat.ChatMessages[0].OrderBy(x => x.Time))
         {
             // Rows with no matching message are dropped from the list.
@@ -22,12 +22,12 @@ public class GlobalChatUIGrid : UIGrid
                 // row.
                 if (k == Chat.ChatMessages[0].IndexOf(chatMessage))
                 {
-                    temp.Add(trans);
+                    sortedRows.Add(trans);
                     break;
                 }
             }
         }
         list.Clear();
-        list.AddRange(temp);
+        list.AddRange(sortedRows);
     }
 }

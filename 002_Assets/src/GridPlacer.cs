@@ -854,8 +854,8 @@ public class GridPlacer : MonoBehaviour
                 //Gold or resource
                 var modifier = ServiceLocator<IModifierHandler>.Service;
                 var repairCost = _gameBalanceHandler.RepairCosts(Selected.Item.ObjectId, buildingLvl, modifier)[0];
-                var half = _repair.transform.Find("money").gameObject;
-                var price = half.transform.Find("price").gameObject.GetComponent<TextMeshPro>();
+                var moneyDisplay = _repair.transform.Find("money").gameObject;
+                var price = moneyDisplay.transform.Find("price").gameObject.GetComponent<TextMeshPro>();
                 price.text = repairCost.Amount.ToString();
                 // Amount 0 shows text 86 in place of a number.
                 if (repairCost.Amount == 0)
@@ -864,7 +864,7 @@ public class GridPlacer : MonoBehaviour
                 }
                 // Affordability is checked against Warehouse, whatever currency the sprite shows.
                 price.color = repairCost.Amount > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse) ? Color.red : Color.white;
-                half.GetComponent<UISprite>().spriteName = ClientSettings.CurrencySpriteNameMap[repairCost.Currency];
+                moneyDisplay.GetComponent<UISprite>().spriteName = ClientSettings.CurrencySpriteNameMap[repairCost.Currency];
             }
             else
             {
@@ -1009,9 +1009,9 @@ public class GridPlacer : MonoBehaviour
         credits.SetActive(false);
         creditpay.SetActive(false);
         // Only the first cost entry counts, and it is compared with Warehouse.
-        var cost_season1 = Jalberel.Shared.Globals.GameObjects.Obstacles[Selected.Item.ObjectId].Costs[0].Amount;
-        price.text = cost_season1.ToString();
-        if (cost_season1 > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse))
+        var removalCost = Jalberel.Shared.Globals.GameObjects.Obstacles[Selected.Item.ObjectId].Costs[0].Amount;
+        price.text = removalCost.ToString();
+        if (removalCost > World.Instance.CurrentBase.GetResourceAmount(GameObjectId.Warehouse))
         {
             price.color = Color.red;
             var method = new EventDelegate();
@@ -1043,8 +1043,8 @@ public class GridPlacer : MonoBehaviour
         // Resources, XP and removal are applied locally without waiting for the server.
         ClientRequestQueue.AddItem(new RemoveObstacleRequest(World.Instance.CurrentBase.Id, Selected.Item.Id), RemoveObstacleSuccess);
         var description = Jalberel.Shared.Globals.GameObjects.Obstacles[Selected.Item.ObjectId];
-        var cost_season1 = description.Costs[0];
-        World.Instance.CurrentBase.ReduceResources(new[] { cost_season1 }, 1, GoldChangeSource.None);
+        var removalCost = description.Costs[0];
+        World.Instance.CurrentBase.ReduceResources(new[] { removalCost }, 1, GoldChangeSource.None);
         var gameBalanceHandler = ServiceLocator<IGameBalanceHandler>.Service;
         World.Instance.CurrentBase.IncreaseResources(gameBalanceHandler.RemovedObstacleReward(description.Id), 1, GoldChangeSource.None);
         var xp = Jalberel.Shared.Globals.GameObjects.Obstacles[Selected.Item.ObjectId].Xp;

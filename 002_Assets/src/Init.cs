@@ -273,7 +273,7 @@ public partial class Init : MonoBehaviour
         // The argument is an increment, and the speed is that increment per second, so each step
         // takes about one second. For example, 0.2 added at 0.5 moves to 0.7 at 0.2 per second.
         // The target is capped at 1.
-        var tempTo = to;
+        var increment = to;
         to = _loadingBar.fillAmount + to;
         if (to >= 1)
         {
@@ -287,7 +287,7 @@ public partial class Init : MonoBehaviour
             {
                 yield break;
             }
-            _loadingBar.fillAmount = Mathf.MoveTowards(_loadingBar.fillAmount, to, tempTo*Time.deltaTime);
+            _loadingBar.fillAmount = Mathf.MoveTowards(_loadingBar.fillAmount, to, increment*Time.deltaTime);
             yield return new WaitForEndOfFrame();
         }
 

@@ -252,7 +252,7 @@ public class JalberelGame : MonoBehaviour
     {
         // The same random value is used both as the dictionary key and as the AttackUser Id, so
         // the key and the Id always match.
-        int randomReportId = UnityEngine.Random.Range(1, 1000000);
+        int randomUserId = UnityEngine.Random.Range(1, 1000000);
         SharedAttackReport[] reports =
         {
             new SharedAttackReport
@@ -270,10 +270,10 @@ public class JalberelGame : MonoBehaviour
                     Users = new Dictionary<int, AttackUser>()
                     {
                         { 
-                            randomReportId, 
+                            randomUserId, 
                             new AttackUser
                             {
-                                Id = randomReportId,
+                                Id = randomUserId,
                             }
                         }
                     },
