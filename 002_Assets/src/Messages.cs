@@ -102,12 +102,12 @@ public class Messages : MonoBehaviour
 
         // Read cursor into Inbox, separate from the slot index because quest-complete messages are
         // skipped without using a slot.
-        var invisible = 0;
+        var inboxCursor = 0;
 
         // Invites beyond MessageLimit are not drawn, and then this loop does not run.
         for (int i = usedMessages; i < MessageLimit; i++)
         {
-            var inboxMessage = GetNextInboxMessage(ref invisible);
+            var inboxMessage = GetNextInboxMessage(ref inboxCursor);
 
             if (inboxMessage != null)
             {

@@ -34,19 +34,19 @@ public class StorageBuilding : PlayerBuilding
         {
             OwnBase selectedBase = World.Instance.CurrentBase;
 
-            float actualData = selectedBase.GetResourceAmount(BuildingObj.Item.ObjectId);
-            float fakeData = _currentAmount;
+            float resourceTotal = selectedBase.GetResourceAmount(BuildingObj.Item.ObjectId);
+            float previousAmount = _currentAmount;
 
             switch (BuildingObj.Item.ObjectId)
             {
                 case GameObjectId.OilTank:
-                    selectedBase.LastOil = actualData;
+                    selectedBase.LastOil = resourceTotal;
                     break;
                 case GameObjectId.Warehouse:
-                    selectedBase.LastMetal = actualData;
+                    selectedBase.LastMetal = resourceTotal;
                     break;
                 case GameObjectId.FoodSilo:
-                    selectedBase.LastFood = actualData;
+                    selectedBase.LastFood = resourceTotal;
                     break;
             }
             // MaxStorage must already be set, or values get clamped to 0.
@@ -54,7 +54,7 @@ public class StorageBuilding : PlayerBuilding
 
             // The check compares against the old value and the unclamped value, so a write that
             // the clamp changes little can still redraw.
-            if (Math.Abs(fakeData - value) >= 1f)
+            if (Math.Abs(previousAmount - value) >= 1f)
                 UpdateBarsGraphic();
         }
     }

@@ -62,30 +62,30 @@ public class TroopMovement
 
     public void SetUnits(Dictionary<GameObjectId, ClientAttackingItem> units, int baseId, int userId)
     {
-        var calDict = units.ToDictionary(key => key.Key, value => value.Value.Count);
-        SetUnits(calDict, baseId, userId);
+        var countsByType = units.ToDictionary(key => key.Key, value => value.Value.Count);
+        SetUnits(countsByType, baseId, userId);
     }
 
     public void SetUnits(List<ClientWorldObject> units)
     {
-        var calDict = new Dictionary<GameObjectId, int>();
+        var countsByType = new Dictionary<GameObjectId, int>();
         foreach (var worldObject in units)
         {
             // When a unit type repeats, its counts are summed.
-            if (!calDict.ContainsKey(worldObject.ObjectId))
+            if (!countsByType.ContainsKey(worldObject.ObjectId))
             {
-                calDict.Add(worldObject.ObjectId, worldObject.Count);
+                countsByType.Add(worldObject.ObjectId, worldObject.Count);
             }
             else
             {
-                calDict[worldObject.ObjectId] += worldObject.Count;
+                countsByType[worldObject.ObjectId] += worldObject.Count;
             }
         }
 
         var firstUnit = units.FirstOrDefault();
         // An empty list leaves Units unchanged, since baseId and userId come from the first
         // object.
-        if (firstUnit != null) SetUnits(calDict, firstUnit.BaseId, firstUnit.UserId);
+        if (firstUnit != null) SetUnits(countsByType, firstUnit.BaseId, firstUnit.UserId);
     }
 
     public void SetUnits(Dictionary<GameObjectId, int> units, int baseId, int userId)

@@ -86,8 +86,7 @@ public class TweenSpecial : MonoBehaviour
         if (!gameObject.activeSelf)
             return;
 
-        var sadf = UseTweenBridge ? LerpBridge(From, BridgeColor, false) : Lerp(From, To);
-        StartCoroutine(sadf);
+        StartCoroutine(UseTweenBridge ? LerpBridge(From, BridgeColor, false) : Lerp(From, To));
     }
 
     public void PlayReverse(float delay = 0)

@@ -52,8 +52,7 @@ public class TweenSpecialScale : MonoBehaviour
         if (!gameObject.activeSelf)
             return;
 
-        var sadf = UseTweenBridge ? LerpBridge(From, BridgeScale, false) : Lerp(From, To);
-        StartCoroutine(sadf);
+        StartCoroutine(UseTweenBridge ? LerpBridge(From, BridgeScale, false) : Lerp(From, To));
     }
 
     public void PlayReverse(float delay = 0, bool disableAfter = false)

@@ -96,11 +96,11 @@ public class UnitItem : MonoBehaviour
 
     public void UpdateTime()
     {
-        float a = Server.TimeStamp - Data.StartTime;
+        float elapsed = Server.TimeStamp - Data.StartTime;
         // Fraction of the build done, e.g. start 100, ready 200, now 150 gives 0.5; equal start
         // and ready times divide by zero.
-        float b = a / (Data.AvailableFrom - Data.StartTime);
-        fill.fillAmount = b;
+        float progress = elapsed / (Data.AvailableFrom - Data.StartTime);
+        fill.fillAmount = progress;
         time.text = FormatTime.format1(Data.AvailableFrom - Server.TimeStamp);
     }
 

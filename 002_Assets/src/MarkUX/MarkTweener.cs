@@ -163,11 +163,11 @@ namespace MarkUX
             switch (_activeTween.TweenType)
             {
                 case MarkTweenSpecific.GenericRotation:
-                    var rt1 = target as RectTransform;
+                    var rectTransform = target as RectTransform;
 
                     // FastBeyond360 is needed so a 360-degree target turns fully instead of being
                     // taken as no rotation.
-                    rt1.DOLocalRotate(new Vector3(0f, 0f, 360f), duration, RotateMode.FastBeyond360)
+                    rectTransform.DOLocalRotate(new Vector3(0f, 0f, 360f), duration, RotateMode.FastBeyond360)
                         .SetLoops(-1, LoopType.Restart).SetEase(Ease.Linear);
                     break;
             }
@@ -185,9 +185,9 @@ namespace MarkUX
                     FadeIn(target as CustomView, duration);
                     break;
                 case MarkTweenSpecific.GenericRotation:
-                    var rt1 = target as RectTransform;
+                    var rectTransform = target as RectTransform;
 
-                    rt1.DOLocalRotate(new Vector3(0f, 0f, 360f), duration, RotateMode.FastBeyond360);
+                    rectTransform.DOLocalRotate(new Vector3(0f, 0f, 360f), duration, RotateMode.FastBeyond360);
                     break;
             }
         }

@@ -73,8 +73,8 @@ namespace Assets.Tutorial.Scripts
 
             // This is the same object as the selected item, not a copy, so setting Bounds also
             // changes the selected building.
-            var buildingCopy = GridPlacer.Selected.Item;
-            buildingCopy.Bounds = new Bounds(GridPlacer.Instance.StateInfo.NewGridPos.X, GridPlacer.Instance.StateInfo.NewGridPos.Y, Globals.GameObjects.Buildings[buildingCopy.ObjectId].TileSize);
+            var selectedItem = GridPlacer.Selected.Item;
+            selectedItem.Bounds = new Bounds(GridPlacer.Instance.StateInfo.NewGridPos.X, GridPlacer.Instance.StateInfo.NewGridPos.Y, Globals.GameObjects.Buildings[selectedItem.ObjectId].TileSize);
 
             // An Id of 0 means the building has not been built on the server yet, so it is
             // constructed; otherwise only its new position is sent.
@@ -82,12 +82,12 @@ namespace Assets.Tutorial.Scripts
             {
                 World.Instance.CurrentBase.BaseSceneObjects.Add(GridPlacer.Selected);
                 ParticleManager.ConstructEffect.PlayEffect(worldPosition);
-                GridPlacer.Instance.ConstructBuilding(buildingCopy);
-                UIBase.SetBuildingHuds(GridPlacer.Selected, buildingCopy.StartTime, buildingCopy.AvailableFrom, ProgressType.Upgrade);
+                GridPlacer.Instance.ConstructBuilding(selectedItem);
+                UIBase.SetBuildingHuds(GridPlacer.Selected, selectedItem.StartTime, selectedItem.AvailableFrom, ProgressType.Upgrade);
             }
             else
             {
-                ClientRequestQueue.AddItem(new MoveBuildingRequest(buildingCopy),
+                ClientRequestQueue.AddItem(new MoveBuildingRequest(selectedItem),
                     response => { },
                     response => { },
                     GridPlacer.Selected);

@@ -61,18 +61,17 @@ namespace Assets.Tutorial.Scripts
 
         private void Delay1()
         {
-            // Named attack, but it is the popup's build button.
-            var attack = Init.Instance.UiObjectsRoot.FindChild("Unit/selectorPopup/buildButton").gameObject;
+            var buildButton = Init.Instance.UiObjectsRoot.FindChild("Unit/selectorPopup/buildButton").gameObject;
             var cancel = Init.Instance.UiObjectsRoot.FindChild("Unit/selectorPopup/cancelButton").gameObject;
 
-            var attackSettings = new MirroredButtonSettings()
+            var buildButtonSettings = new MirroredButtonSettings()
             {
                 SourceCamera = ActionSourceCamera.NguiCamera,
-                TargetRendererObject = attack,
+                TargetRendererObject = buildButton,
                 AppendedActions = new List<UnityAction> { TutorialManager.Instance.PlaySequenceInvoke },
             };
 
-            MirroredButtonsManager.CreateMirroredButton(attackSettings);
+            MirroredButtonsManager.CreateMirroredButton(buildButtonSettings);
 
             var cancelSettings = new MirroredButtonSettings()
             {

@@ -30,10 +30,10 @@ namespace Assets.Tutorial.Scripts
             // These buttons stay hidden here. Sequence 4_3 shows them again.
             UiUser.HideItems(_bottomMenu);
 
-            var inn =
-                (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType((GameObjectId) 35).First();
-            var query = inn.myHuds.Find(x => x.BarType == ProgressType.Upgrade);
-            var timeLeft = query.GetTimeLeft();
+            var radioTower =
+                (PlayerBuildingObject)World.Instance.CurrentBase.GetBuildingObjectsOfType(GameObjectId.RadioTower).First();
+            var upgradeHud = radioTower.myHuds.Find(x => x.BarType == ProgressType.Upgrade);
+            var timeLeft = upgradeHud.GetTimeLeft();
             // Continuation is scheduled one second before the upgrade ends. With 10 seconds left,
             // it fires at 9.
             TutorialManager.Instance.PerformSequenceAction(ForceContinue, timeLeft - 1.0f);

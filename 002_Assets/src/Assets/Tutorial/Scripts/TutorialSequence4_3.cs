@@ -40,8 +40,8 @@ namespace Assets.Tutorial.Scripts
 
             SetContinueCondition();
 
-            var inn = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType((Jalberel.Shared.Enums.GameObjectId)35)[0];
-            _camScript.goTo(inn.transform.position + new Vector3(), false, 0.0f);
+            var radioTower = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.RadioTower)[0];
+            _camScript.goTo(radioTower.transform.position + new Vector3(), false, 0.0f);
 
             // This shows the same buttons that 4_2 hid, plus the gold display, with no animation.
             UiUser.ShowItems(_bottomMenu, false, 0);

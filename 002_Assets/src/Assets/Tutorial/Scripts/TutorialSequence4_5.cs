@@ -24,8 +24,8 @@ namespace Assets.Tutorial.Scripts
 
             SetContinueCondition();
 
-            var inn = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType((Jalberel.Shared.Enums.GameObjectId)35)[0];
-            TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.World, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.Building), inn.gameObject);
+            var radioTower = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.RadioTower)[0];
+            TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.World, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.Building), radioTower.gameObject);
         }
 
         public void Reset()
@@ -40,7 +40,7 @@ namespace Assets.Tutorial.Scripts
         {
             // The "graph" child is the world renderer the touch area is fitted over. It must exist
             // on the building.
-            GameObject obj = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType((Jalberel.Shared.Enums.GameObjectId)35)[0].transform.FindChild("graph").gameObject;
+            GameObject obj = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.RadioTower)[0].transform.FindChild("graph").gameObject;
 
             var settings = new MirroredButtonSettings
             {
@@ -63,7 +63,7 @@ namespace Assets.Tutorial.Scripts
         {
             // Selection is forced directly instead of being passed through as a real world tap.
             GridPlacer.Instance.ForceSelection(
-                (PlayerBuildingObject)TutorialInstanceMain.StartBase.GetBuildingObjectsOfType((Jalberel.Shared.Enums.GameObjectId)35)[0]);
+                (PlayerBuildingObject)TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(Jalberel.Shared.Enums.GameObjectId.RadioTower)[0]);
             TutorialManager.Instance.PlaySequenceInvoke();
         }
 

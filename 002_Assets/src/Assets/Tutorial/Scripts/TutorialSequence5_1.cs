@@ -42,10 +42,10 @@ namespace Assets.Tutorial.Scripts
         public void SetContinueCondition()
         {
             // This is the time left until the active task becomes available, using server time.
-            var endTime = ViewManager.Instance.Exploration.ActiveTask.AvailableFrom - Server.TimeStamp;
+            var timeLeft = ViewManager.Instance.Exploration.ActiveTask.AvailableFrom - Server.TimeStamp;
             // One extra second is added so the force continue fires after completion. If 5 is
             // left, it fires at 6.
-            TutorialManager.Instance.PerformSequenceAction(ForceContinue, endTime + 1);
+            TutorialManager.Instance.PerformSequenceAction(ForceContinue, timeLeft + 1);
 
             // find button			
 			var buttonObject = ViewManager.ViewReferences["FinishExploreButton"];

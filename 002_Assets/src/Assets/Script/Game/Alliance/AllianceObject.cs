@@ -621,8 +621,8 @@ namespace Assets.Script.Game.Alliance
         {
             var data = UICamera.selectedObject.GetComponent<DataContainer>();
             // The DataContainer holds a pair of (from user id, invite id).
-            var merq = data.GetValue<KeyValuePair<int, int>>();
-            var inviteId = merq.Value;
+            var invitePair = data.GetValue<KeyValuePair<int, int>>();
+            var inviteId = invitePair.Value;
 
             ClientAllianceRequest currentInvite = null;
             var inviteRequests = Messages.Instance.InviteRequests;
@@ -677,9 +677,9 @@ namespace Assets.Script.Game.Alliance
         public void reject_invite()
         {
             var data = UICamera.selectedObject.GetComponent<DataContainer>();
-            var merq = data.GetValue<KeyValuePair<int, int>>();
-            var fromId = merq.Key;
-            var reqId = merq.Value;
+            var invitePair = data.GetValue<KeyValuePair<int, int>>();
+            var fromId = invitePair.Key;
+            var reqId = invitePair.Value;
 
             ClientRequestQueue.AddItem(new ApiRequests.RejectNewAllianceMemberRequest(fromId, reqId) , RejectAllianceInviteRequestSuccess);
             // The invite is removed locally at once, not in the success callback.
@@ -1034,18 +1034,17 @@ namespace Assets.Script.Game.Alliance
 
                 m.FindChild("name").gameObject.GetComponent<TextMeshPro>().text = Recommended[i].Name;
 
-                var typeText = m.FindChild("Type/type");
-                TextMeshPro typetext = typeText.GetComponent<TextMeshPro>();
+                TextMeshPro typeLabel = m.FindChild("Type/type").GetComponent<TextMeshPro>();
                 switch (Recommended[i].Type)
                 {
                     case AllianceType.Open:
-                        typetext.text = LanguageManager.getText(199);
+                        typeLabel.text = LanguageManager.getText(199);
                         break;
                     case AllianceType.ByRequest:
-                        typetext.text = LanguageManager.getText(201);
+                        typeLabel.text = LanguageManager.getText(201);
                         break;
                     default:
-                        typetext.text = LanguageManager.getText(200);
+                        typeLabel.text = LanguageManager.getText(200);
                         break;
                 }
 
@@ -1061,8 +1060,8 @@ namespace Assets.Script.Game.Alliance
                 var decsT = m.FindChild("desc");
                 decsT.GetComponent<TextMeshPro>().text = recommendedAlliance.Text;
 
-                var TransformminiMenu = m.FindChild("minimenu");
-                var data = TransformminiMenu.GetOrAddComponent<DataContainer>();
+                var miniMenu = m.FindChild("minimenu");
+                var data = miniMenu.GetOrAddComponent<DataContainer>();
                 data.SetValue(recommendedAlliance.Id);
 
                 m.parent = _recommendedHolder;
@@ -1098,7 +1097,7 @@ namespace Assets.Script.Game.Alliance
                     Destroy(g.gameObject);
                 }
             }
-            int tempInt = 0;
+            int rowOffsetY = 0;
             var sampleT = _newsHolder.FindChild("requestSample");
 
             int count = 0;
@@ -1131,16 +1130,16 @@ namespace Assets.Script.Game.Alliance
                 // Each item sits below the previous one: 120 units after a message, 180 after a
                 // donate item, e.g. a message then a donate item start at 0 and -120, and the next
                 // starts at -300.
-                m.localPosition = sampleT.localPosition + Vector3.up * tempInt;
+                m.localPosition = sampleT.localPosition + Vector3.up * rowOffsetY;
                 m.localScale = sampleT.localScale;
                 g.name = count.ToString();
                 if (feed.RequestTroops == 0)
                 {
-                    tempInt -= 120;
+                    rowOffsetY -= 120;
                 }
                 else
                 {
-                    tempInt -= 180;
+                    rowOffsetY -= 180;
                 }
                 m.FindChild("message").GetComponent<TextMeshPro>().text = feed.Message;
                 // Time arrives as a string of seconds; the age is server time minus that value. A

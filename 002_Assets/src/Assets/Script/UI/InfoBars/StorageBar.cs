@@ -18,9 +18,9 @@ namespace Assets.Script.UI.InfoBars
             string text = string.Format(label, Mathf.RoundToInt(maxStorage), string.Empty);
             if (isUpgrade)
             {
-                var maxStorage2 = Globals.GameObjects.Buildings[building.ObjectId].MaxStorageAtLevel(building.CurrentLevel() + 1);
+                var maxStorageNextLevel = Globals.GameObjects.Buildings[building.ObjectId].MaxStorageAtLevel(building.CurrentLevel() + 1);
                 // Example: 1000 now and 1500 next level shows "1000 (+500)".
-                text = string.Format(label, Mathf.RoundToInt(maxStorage), "(+" + Mathf.RoundToInt(maxStorage2 - maxStorage) + ")");
+                text = string.Format(label, Mathf.RoundToInt(maxStorage), "(+" + Mathf.RoundToInt(maxStorageNextLevel - maxStorage) + ")");
             }
 
             SetText(text);
