@@ -131,23 +131,23 @@ public class ResearchView : CustomView
     Skills = new List<ResearchSkillPresentation>();
     ResearchSkillImageMapper skillImageMapper = new ResearchSkillImageMapper();
     Dictionary<int, SharedResearchSkill> researchSkillMap = Globals.Research.Skills;
-    for (int index1 = 0; index1 < _buildingMaxLevel; ++index1)
+    for (int levelIndex = 0; levelIndex < _buildingMaxLevel; ++levelIndex)
     {
-      int levelNumber = index1 + 1;
+      int levelNumber = levelIndex + 1;
       bool levelLocked = levelNumber > _buildingLevel;
       UpdateLevelTab(levelNumber, levelLocked);
       // Filters by level index + 1, so column 0 holds the skills that need building level 1.
-      List<KeyValuePair<int, SharedResearchSkill>> list = researchSkillMap.Where(p => p.Value.RequiredBuildingLevel == index1 + 1).ToList();
-      for (int index2 = 0; index2 < list.Count; ++index2)
+      List<KeyValuePair<int, SharedResearchSkill>> list = researchSkillMap.Where(p => p.Value.RequiredBuildingLevel == levelIndex + 1).ToList();
+      for (int skillIndex = 0; skillIndex < list.Count; ++skillIndex)
       {
-        KeyValuePair<int, SharedResearchSkill> keyValuePair = list[index2];
+        KeyValuePair<int, SharedResearchSkill> keyValuePair = list[skillIndex];
         ResearchSkillPresentation skillPresentation =
           new ResearchSkillPresentation(keyValuePair.Value)
           {
             UiOffset = new Margin
             {
-              Left = new ElementSize((float) ((index1 + 1) * 22 + 3), ElementSizeUnit.Elements),
-              Top = new ElementSize(index2 * 15.3f, ElementSizeUnit.Elements),
+              Left = new ElementSize((float) ((levelIndex + 1) * 22 + 3), ElementSizeUnit.Elements),
+              Top = new ElementSize(skillIndex * 15.3f, ElementSizeUnit.Elements),
               Right = new ElementSize(0f, ElementSizeUnit.Elements),
               Bottom = new ElementSize(0f, ElementSizeUnit.Elements)
             },
@@ -166,15 +166,15 @@ public class ResearchView : CustomView
   private void UpdateList()
   {
     Dictionary<int, SharedResearchSkill> researchSkillMap = Globals.Research.Skills;
-    for (int index1 = 0; index1 < _buildingMaxLevel; ++index1)
+    for (int levelIndex = 0; levelIndex < _buildingMaxLevel; ++levelIndex)
     {
-      int levelNumber = index1 + 1;
+      int levelNumber = levelIndex + 1;
       bool levelLocked = levelNumber > _buildingLevel;
       UpdateLevelTab(levelNumber, levelLocked);
-      List<KeyValuePair<int, SharedResearchSkill>> list = researchSkillMap.Where(p => p.Value.RequiredBuildingLevel == index1 + 1).ToList();
-      for (int index2 = 0; index2 < list.Count; ++index2)
+      List<KeyValuePair<int, SharedResearchSkill>> list = researchSkillMap.Where(p => p.Value.RequiredBuildingLevel == levelIndex + 1).ToList();
+      for (int skillIndex = 0; skillIndex < list.Count; ++skillIndex)
       {
-        KeyValuePair<int, SharedResearchSkill> skill = list[index2];
+        KeyValuePair<int, SharedResearchSkill> skill = list[skillIndex];
         ResearchSkillPresentation skillPresentation = Skills
           .First(p => p.Skill.Id == skill.Key);
         UpdateResearchSkillPresentation(skillPresentation, levelLocked);
@@ -237,14 +237,14 @@ public class ResearchView : CustomView
     int now = Server.TimeStamp;
     IGameBalanceHandler gameBalanceHandler = ServiceLocator<IGameBalanceHandler>.Service;
     int timeLeft = GetResearchTimeLeft(researchStatus, now);
-    SharedResource sharedResource1 = gameBalanceHandler.SpeedupCostNeverFree(timeLeft);
-    bool flag = sharedResource1.Amount <= (double) UserObject.MyUser.Gold;
+    SharedResource speedUpCost = gameBalanceHandler.SpeedupCostNeverFree(timeLeft);
+    bool canAffordSpeedUp = speedUpCost.Amount <= (double) UserObject.MyUser.Gold;
     ColorUtility.TryParseHtmlString("#FFCC26", out Color color);
     SetValue(() => CostSpeedUp,
-      (int) sharedResource1.Amount);
-    SetValue(() => SpeedUpCostResourceColor, flag ? Color.white : Colors.ErrorRed);
-    SetValue(() => SpeedUpCostColor, flag ? color : Colors.ErrorRed);
-    SetValue(() => SpeedUpButton.Disabled, !flag);
+      (int) speedUpCost.Amount);
+    SetValue(() => SpeedUpCostResourceColor, canAffordSpeedUp ? Color.white : Colors.ErrorRed);
+    SetValue(() => SpeedUpCostColor, canAffordSpeedUp ? color : Colors.ErrorRed);
+    SetValue(() => SpeedUpButton.Disabled, !canAffordSpeedUp);
   }
 
   /// <summary>
@@ -392,8 +392,8 @@ public class ResearchView : CustomView
     }
     else if (resource.Currency == Currency.Food)
     {
-      int num = (int) World.Instance.CurrentBase.GetResourceAmount(GameObjectId.FoodSilo);
-      SetValue(() => ResourceFoodOrMutagen, Util.FormatComma(num));
+      int food = (int) World.Instance.CurrentBase.GetResourceAmount(GameObjectId.FoodSilo);
+      SetValue(() => ResourceFoodOrMutagen, Util.FormatComma(food));
     }
 
     SetValue(() => ResourceGold, Util.FormatComma(UserObject.MyUser.Gold));
@@ -419,13 +419,13 @@ public class ResearchView : CustomView
       _selectedSkill.IsSelected = false;
     _selectedSkill = skillToSelect;
     _selectedSkill.IsSelected = true;
-    int count = ResearchManager.Instance.GetPointsBySkillId(_selectedSkill.Skill.Id);
-    int num = _selectedSkill.Skill.CostsPerLevel.Count;
+    int points = ResearchManager.Instance.GetPointsBySkillId(_selectedSkill.Skill.Id);
+    int levelCount = _selectedSkill.Skill.CostsPerLevel.Count;
     // Example: 3 levels with 3 points gives index 2, which differs from 3, so the skill is not
     // researchable.
-    int index = count < num ? count : num - 1;
-    _selectedSkillLevelIndex = count < num ? count : num - 1;
-    _isShowingResearchableSkillLevel = index == count;
+    int index = points < levelCount ? points : levelCount - 1;
+    _selectedSkillLevelIndex = points < levelCount ? points : levelCount - 1;
+    _isShowingResearchableSkillLevel = index == points;
     UpdateInfo();
     UpdateBeginResearchButton();
     UpdateViews();
@@ -486,12 +486,12 @@ public class ResearchView : CustomView
       int pointsBySkillId = ResearchManager.Instance.GetPointsBySkillId(_selectedSkill.Skill.Id);
       // Unlocks the skill that lists the completed one as its prerequisite. Only the first such
       // skill is updated.
-      ResearchSkillPresentation skillPresentation1 = Skills.FirstOrDefault(p => p.Prerequisite == completedSkill.Skill);
-      if (skillPresentation1 != null)
+      ResearchSkillPresentation unlockedSkill = Skills.FirstOrDefault(p => p.Prerequisite == completedSkill.Skill);
+      if (unlockedSkill != null)
       {
-        bool levelLocked = skillPresentation1.Skill.RequiredBuildingLevel > _buildingLevel;
-        skillPresentation1.UpdateButtons(levelLocked);
-        skillPresentation1.UpdateConnections();
+        bool levelLocked = unlockedSkill.Skill.RequiredBuildingLevel > _buildingLevel;
+        unlockedSkill.UpdateButtons(levelLocked);
+        unlockedSkill.UpdateConnections();
       }
 
       _isShowingResearchableSkillLevel =

@@ -225,11 +225,11 @@ public class Troops : MonoBehaviour
 		troopMovement.TroopGameObject = newTroops;
 
 		// image of unit type for the moving mesh
-		var spriteRenderer = newTroops.transform.FindChild("FigureOfWar").GetComponent<UISprite>();
-		spriteRenderer.atlas = AtlasDictionary.Instance.SpriteAtlas["figuresofwar"];
-		spriteRenderer.spriteName = "StrategyIcon_" + GetMovementTypeString(troopMovement);
-		spriteRenderer.depth = 10;
-		spriteRenderer.transform.localScale = new Vector3(1, 1, 1);
+		var figureSprite = newTroops.transform.FindChild("FigureOfWar").GetComponent<UISprite>();
+		figureSprite.atlas = AtlasDictionary.Instance.SpriteAtlas["figuresofwar"];
+		figureSprite.spriteName = "StrategyIcon_" + GetMovementTypeString(troopMovement);
+		figureSprite.depth = 10;
+		figureSprite.transform.localScale = new Vector3(1, 1, 1);
 
 		// The marker is copied from the scene quad and grows from its start scale up to 45 through
 		// its tween.
@@ -246,33 +246,33 @@ public class Troops : MonoBehaviour
 		imgTarget.GetComponent<TweenScale>().PlayForward();
 
 		// line renderer on top of the movement
-		LineRenderer component = newTroops.GetComponent<LineRenderer>();
-		component.material = matLine;
-		component.SetPosition(0, new Vector3(worldFrom.x, 190, worldFrom.z));
-		component.SetPosition(1, new Vector3(worldTo.x, 190, worldTo.z));
-		component.SetWidth(4, 4);
+		LineRenderer routeLine = newTroops.GetComponent<LineRenderer>();
+		routeLine.material = matLine;
+		routeLine.SetPosition(0, new Vector3(worldFrom.x, 190, worldFrom.z));
+		routeLine.SetPosition(1, new Vector3(worldTo.x, 190, worldTo.z));
+		routeLine.SetWidth(4, 4);
 
 		// When the line tween finishes, it calls DeleteMovement on the movement's TroopsMove.
-		component.GetComponent<TweenLineRenderer>().OnFinished.target = newTroops.GetComponent<TroopsMove>();
-		component.GetComponent<TweenLineRenderer>().OnFinished.methodName = "DeleteMovement";
-		component.sortingOrder = -1;
+		routeLine.GetComponent<TweenLineRenderer>().OnFinished.target = newTroops.GetComponent<TroopsMove>();
+		routeLine.GetComponent<TweenLineRenderer>().OnFinished.methodName = "DeleteMovement";
+		routeLine.sortingOrder = -1;
 
 		// Only incoming attacks are drawn red. Incoming moves without an attack id and all
 		// outgoing moves use the normal colour.
 		if (troopMovement.IsIncoming && troopMovement.AttackId > 0)
 		{
 			// red
-			component.SetColors(Colors.TroopLineRendererRed, Colors.TroopLineRendererRed);
-			component.GetComponent<TweenLineRenderer>().StartColor = Colors.TroopLineRendererRed;
-			component.GetComponent<TweenLineRenderer>().EndColor = Colors.TroopLineRendererRed;
+			routeLine.SetColors(Colors.TroopLineRendererRed, Colors.TroopLineRendererRed);
+			routeLine.GetComponent<TweenLineRenderer>().StartColor = Colors.TroopLineRendererRed;
+			routeLine.GetComponent<TweenLineRenderer>().EndColor = Colors.TroopLineRendererRed;
 
 			imgTarget.GetComponent<Renderer>().material.mainTexture = _targetTextureRed;
 		}
 		else
 		{
-			component.SetColors(Colors.TroopLineRenderer, Colors.TroopLineRenderer);
-			component.GetComponent<TweenLineRenderer>().StartColor = Colors.TroopLineRenderer;
-			component.GetComponent<TweenLineRenderer>().EndColor = Colors.TroopLineRenderer;
+			routeLine.SetColors(Colors.TroopLineRenderer, Colors.TroopLineRenderer);
+			routeLine.GetComponent<TweenLineRenderer>().StartColor = Colors.TroopLineRenderer;
+			routeLine.GetComponent<TweenLineRenderer>().EndColor = Colors.TroopLineRenderer;
 
 			imgTarget.GetComponent<Renderer>().material.mainTexture = _targetTextureGreen;
 		}
@@ -282,7 +282,7 @@ public class Troops : MonoBehaviour
 		TroopsMove troopsMove = newTroops.GetComponent<TroopsMove>();
 		troopMovement.TroopMoveScript = troopsMove;
 		troopsMove.StartMovement(worldFrom, worldTo, troopMovement, callback);
-		component.GetComponent<TweenLineRenderer>().PlayForward();
+		routeLine.GetComponent<TweenLineRenderer>().PlayForward();
 
 		_troopMovementNotification.UpdatePopupInformation();
 
@@ -470,21 +470,21 @@ public class Troops : MonoBehaviour
 			Point sourcePoint = Map.GridTo2DWorldPos(attack.SourcePoint);
 			Point targetPoint = Map.GridTo2DWorldPos(attack.TargetPoint);
 
-			Vector2 dirNorm = (targetPoint.ToVector2() - sourcePoint.ToVector2());
+			Vector2 direction = (targetPoint.ToVector2() - sourcePoint.ToVector2());
 
-			// angle2 is the sine of the route's angle from the x axis. A level route gives 0, so
+			// routeSine is the sine of the route's angle from the x axis. A level route gives 0, so
 			// radar range has no effect on it, and a vertical route gives 1, so the full radar
 			// range counts.
-			float angle1 = Mathf.Atan(Mathf.Abs(dirNorm.y / dirNorm.x));
-			float angle2 = Mathf.Abs(Mathf.Sin(angle1));
+			float routeAngle = Mathf.Atan(Mathf.Abs(direction.y / direction.x));
+			float routeSine = Mathf.Abs(Mathf.Sin(routeAngle));
 
 			// Worked example: dist 1000, deltaTime 100 and 80 seconds left give curR 0.8. With
-			// radarDistance 200 and angle2 0.5, curDist is 800 - 100 = 700, curPos is 0.7 and
+			// radarDistance 200 and routeSine 0.5, curDist is 800 - 100 = 700, curPos is 0.7 and
 			// curTime is 70. The march then stays hidden for 70 seconds.
 			long dist = Point.Distance(sourcePoint, targetPoint);
 			long deltaTime = attack.ArrivalTime - attack.DepartureTime;
 			double curR = (double)(attack.ArrivalTime - Server.TimeStamp) / deltaTime;
-			double curDist = curR * dist - radarDistance * angle2;
+			double curDist = curR * dist - radarDistance * routeSine;
 			double curPos = curDist / dist;
 			int curTime = (int)(curPos * deltaTime);
 

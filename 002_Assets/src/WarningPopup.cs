@@ -50,8 +50,8 @@ public class WarningPopup : MonoBehaviour
     private void SetAndActivateWarningPopup(string name, int languageId, int refundPercent = 0)
     {
         _currentPopup = Init.Instance.UiObjectsRoot.FindChild(name).gameObject;
-        var yesObject = _currentPopup.FindChild("bg/no");
-        var noObject = _currentPopup.FindChild("bg/yes");
+        var noObject = _currentPopup.FindChild("bg/no");
+        var yesObject = _currentPopup.FindChild("bg/yes");
         var label = _currentPopup.FindChild("label").GetComponent<UILabel>();
 
         // A percent of 0, which includes any modifier below 0.01, skips string.Format and shows
@@ -84,7 +84,7 @@ public class WarningPopup : MonoBehaviour
                 _currentPopup.FindChild("bg/no").GetComponent<UIButtonScale>().OnPress(false);
             },
             SourceCamera = ActionSourceCamera.NguiCamera,
-            TargetRendererObject = yesObject.gameObject,
+            TargetRendererObject = noObject.gameObject,
             RunNguiButton = true
         };
 
@@ -99,7 +99,7 @@ public class WarningPopup : MonoBehaviour
                 _currentPopup.FindChild("bg/yes").GetComponent<UIButtonScale>().OnPress(false);
             },
             SourceCamera = ActionSourceCamera.NguiCamera,
-            TargetRendererObject = noObject.gameObject,
+            TargetRendererObject = yesObject.gameObject,
             RunNguiButton = true
         };
 

@@ -224,7 +224,7 @@ public class WorldBaseManager : MonoBehaviour
     private int GetMostDistantPoolItemIndex()
     {
         Vector3 cameraPos = Init.Instance.mainCamera.transform.position;
-        var poolItemPos = new Vector2(cameraPos.x, cameraPos.z);
+        var cameraPos2D = new Vector2(cameraPos.x, cameraPos.z);
 
         float greatestDistance = 0f;
         int mostDistantPoolItemIndex = 0;
@@ -233,9 +233,9 @@ public class WorldBaseManager : MonoBehaviour
         {
             WorldBasePoolItem poolItem = _poolItems[i];
             Vector3 worldPosition = Map.GridToWorldPos(poolItem.ClientBase.Bounds.Center);
-            var worldPos = new Vector2(worldPosition.x, worldPosition.z);
+            var poolItemPos = new Vector2(worldPosition.x, worldPosition.z);
 
-            float distance = Vector2.Distance(poolItemPos, worldPos);
+            float distance = Vector2.Distance(cameraPos2D, poolItemPos);
             if (distance > greatestDistance)
             {
                 greatestDistance = distance;
