@@ -91,8 +91,7 @@ public static class ResponseParser
         };
         Action<object> main = delegate(object baseList)
         {
-            List<ClientBase> castedList = (List<ClientBase>)baseList;
-            completed(castedList);
+            completed((List<ClientBase>)baseList);
         };
         Util.RunAndReturnOnMain(background, main);
     }
@@ -142,8 +141,7 @@ public static class ResponseParser
         };
         Action<object> main = delegate(object areaList)
         {
-            List<ClientBaseArea> castedList = (List<ClientBaseArea>)areaList;
-            completed(castedList);
+            completed((List<ClientBaseArea>)areaList);
         };
         Util.RunAndReturnOnMain(background, main);
     }

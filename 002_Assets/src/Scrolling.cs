@@ -83,9 +83,9 @@ public class Scrolling : MonoBehaviour {
             return;
 
         if (IsScrolling) {
-            var newPos = _mainCam.ScreenToWorldPoint(UICamera.lastTouchPosition) - _lastPos;
+            var dragOffset = _mainCam.ScreenToWorldPoint(UICamera.lastTouchPosition) - _lastPos;
             if (!LockScroll) {
-                ScrollCamera(newPos);
+                ScrollCamera(dragOffset);
             }
             _lastPos = _mainCam.ScreenToWorldPoint(UICamera.lastTouchPosition);
         }

@@ -133,19 +133,19 @@ public class Search : MonoBehaviour
     {
         for (int index = 0; index < _alliances.Count; index++)
         {
-            ClientAlliance child = _alliances[index];
+            ClientAlliance alliance = _alliances[index];
             GameObject newUi = Instantiate(_sample.gameObject, _sample.position, _sample.rotation) as GameObject;
 
             Transform newDisplayTransform = newUi.transform;
-            newDisplayTransform.Find("name").gameObject.GetComponent<TextMeshPro>().text = child.Name;
+            newDisplayTransform.Find("name").gameObject.GetComponent<TextMeshPro>().text = alliance.Name;
 
             newDisplayTransform.Find("alliIco").gameObject.SetActive(true);
 
             newDisplayTransform.Find("Type").gameObject.SetActive(true);
-            newDisplayTransform.Find("Type/currentType").GetComponent<TextMeshPro>().text = string.Empty + child.Type;
+            newDisplayTransform.Find("Type/currentType").GetComponent<TextMeshPro>().text = string.Empty + alliance.Type;
 
             newDisplayTransform.Find("Members").gameObject.SetActive(true);
-            newDisplayTransform.Find("Members/memberCount").GetComponent<TextMeshPro>().text = child.MemberCount + "/" + child.MaxMembers;
+            newDisplayTransform.Find("Members/memberCount").GetComponent<TextMeshPro>().text = alliance.MemberCount + "/" + alliance.MaxMembers;
 
             newDisplayTransform.parent = _draggable.transform;
             newDisplayTransform.localScale = _sample.localScale;
@@ -157,7 +157,7 @@ public class Search : MonoBehaviour
             Transform button = newDisplayTransform.Find("allianceButton");
             button.gameObject.SetActive(true);
             DataContainer iconData = button.GetOrAddComponent<DataContainer>();
-            iconData.SetValue(child.Id);
+            iconData.SetValue(alliance.Id);
         }
     }
 
@@ -165,11 +165,11 @@ public class Search : MonoBehaviour
     {
         for (int index = 0; index < _bases.Count; index++)
         {
-            ClientBase child = _bases[index];
+            ClientBase clientBase = _bases[index];
             GameObject newUi = Instantiate(_sample.gameObject, _sample.position, _sample.rotation) as GameObject;
 
             Transform newDisplayTransform = newUi.transform;
-            newDisplayTransform.Find("name").gameObject.GetComponent<TextMeshPro>().text = child.Name;
+            newDisplayTransform.Find("name").gameObject.GetComponent<TextMeshPro>().text = clientBase.Name;
 
             newDisplayTransform.parent = _draggable.transform;
             newDisplayTransform.localScale = _sample.localScale;
@@ -179,7 +179,7 @@ public class Search : MonoBehaviour
             GameObject button = newDisplayTransform.Find("baseButton").gameObject;
             // The base's coordinates are stored in the button name as "x,y", and BaseGo later
             // parses them back.
-            button.name = child.X() + "," + child.Y();
+            button.name = clientBase.X() + "," + clientBase.Y();
             button.SetActive(true);
         }
     }
@@ -188,14 +188,14 @@ public class Search : MonoBehaviour
     {
         for (int index = 0; index < _users.Count; index++)
         {
-            ClientUser child = _users[index];
+            ClientUser user = _users[index];
             GameObject newUi = Instantiate(_sample.gameObject, _sample.position, _sample.rotation) as GameObject;
 
             Transform newDisplayTransform = newUi.transform;
-            newDisplayTransform.Find("name").GetComponent<TextMeshPro>().text = child.Name;
+            newDisplayTransform.Find("name").GetComponent<TextMeshPro>().text = user.Name;
 
             newDisplayTransform.Find("playerIco").gameObject.SetActive(true);
-            newDisplayTransform.Find("playerIco/Label").GetComponent<TextMeshPro>().text = child.Level().ToString();
+            newDisplayTransform.Find("playerIco/Label").GetComponent<TextMeshPro>().text = user.Level().ToString();
 
             newDisplayTransform.parent = _draggable.transform;
             newDisplayTransform.localScale = _sample.localScale;
@@ -205,7 +205,7 @@ public class Search : MonoBehaviour
             Transform button = newUi.transform.Find("playerButton");
             button.gameObject.SetActive(true);
             DataContainer iconData = button.GetOrAddComponent<DataContainer>();
-            iconData.SetValue(child.Id);
+            iconData.SetValue(user.Id);
         }
     }
 

@@ -295,7 +295,7 @@ public class ShopView : CustomView
         for (var i = 0; i < shopList.Count; i++)
         {
             var shopListItem = shopList[i];
-            var firstOrDefaultCost = shopListItem.Costs[0].First(x => x.Amount != 0);
+            var firstNonZeroCost = shopListItem.Costs[0].First(x => x.Amount != 0);
 
             var presentation = new ShopInGamePresentation
             {
@@ -303,9 +303,9 @@ public class ShopView : CustomView
                 Name = LanguageManager.getText(shopListItem.NameTextId),
                 Description = LanguageManager.getText(shopListItem.DescrTextId),
                 Type = shopListItem.Id,
-                CostIcon = imageMapper.GetCurrencySprite(firstOrDefaultCost.Currency),
-                CostValue = (int) firstOrDefaultCost.Amount,
-                Cost = Util.FormatComma((int) firstOrDefaultCost.Amount),
+                CostIcon = imageMapper.GetCurrencySprite(firstNonZeroCost.Currency),
+                CostValue = (int) firstNonZeroCost.Amount,
+                Cost = Util.FormatComma((int) firstNonZeroCost.Amount),
                 Amount =
                     GetBuildCount(shopListItem.Id) + " / " +
                     GetMaxBuildingsOfTypeForLevel(shopListItem.Id, UserObject.MyUser.Level()),

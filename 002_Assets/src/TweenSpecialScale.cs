@@ -126,8 +126,8 @@ public class TweenSpecialScale : MonoBehaviour
             yield return null;
         }
         // Continues from the bridge value to the final end point.
-        var toColor = isReverse ? From : To;
-        StartCoroutine(Lerp(_vectorUpdate, toColor));
+        var target = isReverse ? From : To;
+        StartCoroutine(Lerp(_vectorUpdate, target));
         yield return null;
     }
 

@@ -78,8 +78,8 @@ public class UserObject : MonoBehaviour
         _worldObject = GameObject.FindGameObjectWithTag("world").transform;
         _gravelParent = _worldObject.FindChild("Base/Gravel");
         _iconsParent = _worldObject.FindChild("StrategyIcons");
-        var _container = GameObject.FindGameObjectWithTag("container").transform;
-        _coBaseBottom = _container.FindChild("BaseGround");
+        var container = GameObject.FindGameObjectWithTag("container").transform;
+        _coBaseBottom = container.FindChild("BaseGround");
         // The base icon prefab is loaded once here and cloned per base in CreateBaseGroundAndIcon.
         _coBaseIcon = Resources.Load<Transform>("Prefabs/BaseIcon");
     }

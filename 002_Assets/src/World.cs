@@ -305,9 +305,9 @@ public class World : MonoBehaviour
         bool isNewWorld = true;
 
         // Groups positions into 100-unit sections, e.g. _x -50 gives section -1.
-        Vector2 _worldCoords = new Vector2(Mathf.Floor(_x / 100f), Mathf.Floor(_y / 100f));
+        Vector2 worldCoords = new Vector2(Mathf.Floor(_x / 100f), Mathf.Floor(_y / 100f));
 
-        if (_worldReveals.Contains(_worldCoords))
+        if (_worldReveals.Contains(worldCoords))
         {
             isNewWorld = false;
         }
@@ -319,7 +319,7 @@ public class World : MonoBehaviour
             {
                 // A section counts as seen if it falls within a 3x3 block of sections starting at
                 // an earlier one.
-                if (_worldCoords.x >= coords.x && _worldCoords.x <= coords.x + 2 && _worldCoords.y >= coords.y && _worldCoords.y <= coords.y + 2)
+                if (worldCoords.x >= coords.x && worldCoords.x <= coords.x + 2 && worldCoords.y >= coords.y && worldCoords.y <= coords.y + 2)
                 {
                     isNewWorld = false;
                 }
@@ -328,7 +328,7 @@ public class World : MonoBehaviour
         }
 
         if(isNewWorld)
-            _worldReveals.Add(_worldCoords);
+            _worldReveals.Add(worldCoords);
     }
 
     /// <summary>
@@ -352,10 +352,10 @@ public class World : MonoBehaviour
         var user = ((ClientUser)UserObject.MyUser);
         for (int i = 0; i < user.Bases.Count; ++i)
         {
-            OwnBase base_ = user.Bases[i].ToOwnBase();
-            if (base_.BaseInteractionInstance != null)
+            OwnBase ownBase = user.Bases[i].ToOwnBase();
+            if (ownBase.BaseInteractionInstance != null)
             {
-                base_.BaseInteractionInstance.UpdateInfo(base_);
+                ownBase.BaseInteractionInstance.UpdateInfo(ownBase);
             }
         }
         // Per-base icons update first, then the pool refreshes all icons together.

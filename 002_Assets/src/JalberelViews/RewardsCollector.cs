@@ -110,7 +110,7 @@ namespace JalberelViews
 		{
 		    _animationEndedCallback = callback;
 
-            var temp = new List<RewardPresentation>(rewards.Count);
+            var presentations = new List<RewardPresentation>(rewards.Count);
 		    for (var i = 0; i < rewards.Count; i++)
 		    {
 		        var reward = rewards[i];
@@ -135,7 +135,7 @@ namespace JalberelViews
                     quantity = (int) ((SharedCurrencyReward)reward).Resource.Amount;
                 }
 
-		        temp.Add(new RewardPresentation
+		        presentations.Add(new RewardPresentation
 		        {
 		            Text = reward.Type == SharedRewardType.CurrencyReward ? Util.FormatComma(quantity) : "1",
 		            Quantity = quantity,
@@ -144,7 +144,7 @@ namespace JalberelViews
 		        });
 		    }
 
-		    StartCollectAnimation(temp, callback);
+		    StartCollectAnimation(presentations, callback);
 		}
 
 		/// <summary>

@@ -405,15 +405,15 @@ namespace Assets.MarkUX.ViewModels
 
 			string resourceName; 
 			string resourceAmount;
-			Sprite resourceSpriteName;
+			Sprite resourceSprite;
 
-			SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSpriteName);
+			SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSprite);
 
 			SetValue(() => NeutralResourceTile.BaseName, clientResourceTile.Name());
 			SetValue(() => NeutralResourceTile.Coordinates, string.Empty + coordinate.X + "X " + coordinate.Y + "Y");
 			SetValue(() => NeutralResourceTile.Resource, resourceName);
 			SetValue(() => NeutralResourceTile.Amount, resourceAmount);
-			SetValue(() => NeutralResourceTile.ResourceImage, resourceSpriteName);
+			SetValue(() => NeutralResourceTile.ResourceImage, resourceSprite);
 			// Occupying is offered only while the tile still holds some resource.
 			SetValue(() => NeutralResourceTile.CanOccupy, clientResourceTile.Storage[0].Amount > 0f);
 
@@ -441,15 +441,15 @@ namespace Assets.MarkUX.ViewModels
 	        var resourcePerHour = ServiceLocator<IGameBalanceHandler>.Service.ResourceTileCollectSpeedPerHour(clientResourceTile.WorldBaseSize, clientResourceTile.BaseType);
 	        string resourceName;
 	        string resourceAmount;
-	        Sprite resourceSpriteName;
+	        Sprite resourceSprite;
 
-	        SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSpriteName);
+	        SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSprite);
 
 	        SetValue(() => OwnResourceTile.BaseName, clientResourceTile.Name());
 	        SetValue(() => OwnResourceTile.Coordinates, string.Empty + coordinate.X + "X " + coordinate.Y + "Y");
 	        SetValue(() => OwnResourceTile.Remaining, clientResourceTile.Storage[0].Amount);
 	        SetValue(() => OwnResourceTile.Resource, resourceName);
-	        SetValue(() => OwnResourceTile.ResourceImage, resourceSpriteName);
+	        SetValue(() => OwnResourceTile.ResourceImage, resourceSprite);
 	        SetValue(() => OwnResourceTile.GatheringSpeedPerHour, resourcePerHour + "/H");
 
 	        SetValue(() => NoTroopsEnabled, OwnResourceTile.Troops.Count == 0);
@@ -489,9 +489,9 @@ namespace Assets.MarkUX.ViewModels
 
 			string resourceName;
 			string resourceAmount;
-			Sprite resourceSpriteName;
+			Sprite resourceSprite;
 
-			SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSpriteName);
+			SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSprite);
 
 			SetValue(() => AllianceResourceTile.BaseName, clientResourceTile.Name());
 			SetValue(() => AllianceResourceTile.PlayerName, "OCCUPIED BY ALLIANCE");
@@ -499,7 +499,7 @@ namespace Assets.MarkUX.ViewModels
 			SetValue(() => AllianceResourceTile.Coordinates, string.Empty + coordinate.X + "X " + coordinate.Y + "Y");
 			SetValue(() => AllianceResourceTile.Resource, resourceName);
 			SetValue(() => AllianceResourceTile.Amount, resourceAmount);
-			SetValue(() => AllianceResourceTile.ResourceImage, resourceSpriteName);
+			SetValue(() => AllianceResourceTile.ResourceImage, resourceSprite);
 			SetValue(() => AllianceResourceTile.CanOccupy, false);
 
 			SetValue(() => NoTroopsEnabled, AllianceResourceTile.Troops.Count == 0);
@@ -526,9 +526,9 @@ namespace Assets.MarkUX.ViewModels
 
 			string resourceName; 
 			string resourceAmount; 
-			Sprite resourceSpriteName;
+			Sprite resourceSprite;
 
-			SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSpriteName);
+			SetResources(clientResourceTile, out resourceName, out resourceAmount, out resourceSprite);
 
 			SetValue(() => EnemyResourceTile.BaseName, clientResourceTile.Name());
 			SetValue(() => EnemyResourceTile.PlayerName, "OCCUPIED BY ENEMIES");
@@ -536,7 +536,7 @@ namespace Assets.MarkUX.ViewModels
 			SetValue(() => EnemyResourceTile.Coordinates, string.Empty + coordinate.X + "X " + coordinate.Y + "Y");
 			SetValue(() => EnemyResourceTile.Resource, resourceName);
 			SetValue(() => EnemyResourceTile.Amount, resourceAmount);
-			SetValue(() => EnemyResourceTile.ResourceImage, resourceSpriteName);
+			SetValue(() => EnemyResourceTile.ResourceImage, resourceSprite);
 
 			SetValue(() => NoTroopsEnabled, EnemyResourceTile.Troops.Count == 0);
 		}
@@ -546,34 +546,34 @@ namespace Assets.MarkUX.ViewModels
 		/// Only the five filler types are mapped; any other type throws. FirstOrDefault is followed
 		/// by .Amount, so storage must contain the matching currency.
 		/// </summary>
-		private void SetResources(ClientResourceTile clientResourceTile, out string resourceName, out string resourceAmount, out Sprite resourceSpriteName)
+		private void SetResources(ClientResourceTile clientResourceTile, out string resourceName, out string resourceAmount, out Sprite resourceSprite)
 		{
 			switch (clientResourceTile.BaseType)
 			{
 				case BaseType.Meteorite:
 					resourceName = "MUTAGEN";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Mutagen).Amount.ToString();
-					resourceSpriteName = SpriteManager.Instance.Sprites["Mutagen_Small"];
+					resourceSprite = SpriteManager.Instance.Sprites["Mutagen_Small"];
 					break;
 				case BaseType.FoodTile:
 					resourceName = "FOOD";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Food).Amount.ToString();
-					resourceSpriteName = SpriteManager.Instance.Sprites["Food_Small"];
+					resourceSprite = SpriteManager.Instance.Sprites["Food_Small"];
 					break;
 				case BaseType.MetalTile:
 					resourceName = "METAL";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Metal).Amount.ToString();
-					resourceSpriteName = SpriteManager.Instance.Sprites["Money_Small"];
+					resourceSprite = SpriteManager.Instance.Sprites["Money_Small"];
 					break;
 				case BaseType.GoldTile:
 					resourceName = "GOLD";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Gold).Amount.ToString();
-					resourceSpriteName = SpriteManager.Instance.Sprites["Gold"];
+					resourceSprite = SpriteManager.Instance.Sprites["Gold"];
 					break;
 				case BaseType.OilTile:
 					resourceName = "OIL";
 					resourceAmount = clientResourceTile.Storage.FirstOrDefault(p => p.Currency == Currency.Oil).Amount.ToString();
-					resourceSpriteName = SpriteManager.Instance.Sprites["Oil"];
+					resourceSprite = SpriteManager.Instance.Sprites["Oil"];
 					break;
 				default:
 					throw new ArgumentException("Resource tile type not supported");

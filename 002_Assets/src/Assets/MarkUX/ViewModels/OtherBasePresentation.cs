@@ -36,10 +36,10 @@ namespace Assets.MarkUX.ViewModels
 
             for (int index = 0; index < buildingsDict.Count; index++)
             {
-                var key = buildingsDict.ElementAt(index);
+                var entry = buildingsDict.ElementAt(index);
 
                 // Throws if the object id is missing from the building table.
-                var building = Globals.GameObjects.Buildings[key.Key];
+                var building = Globals.GameObjects.Buildings[entry.Key];
 
                 if (building.IsDefenseBuilding())
                 {
@@ -47,7 +47,7 @@ namespace Assets.MarkUX.ViewModels
                     // hidden as "?", with a dark translucent tint.
                     var troops = new TroopPresentation
                     {
-                        Image = SpriteManager.Instance.Sprites[key.Key.ToString()],
+                        Image = SpriteManager.Instance.Sprites[entry.Key.ToString()],
                         Amount = "?",
                         Color = new Color(0.0f, 0.0f, 0.0f, 0.8f),
                     };
