@@ -121,7 +121,7 @@ public class Button : MonoBehaviour
                     return;
                 // Once 4 or fewer time units remain until completion, paying to speed up is
                 // ignored.
-                if ((unitIProducing.AvailableFrom - 4) <= Server.TimeStamp)
+                if ((unitIProducing.AvailableFrom - ClientSettings.SkipSpeedUpTimeLeftSeconds) <= Server.TimeStamp)
                     return;
                 // The price is read back from the button's own label, so the label must hold a
                 // plain integer. Formatting with commas would make Int32.Parse throw.

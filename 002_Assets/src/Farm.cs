@@ -25,7 +25,7 @@ public class Farm : ResourceProductionBuilding
         base.Load();
 
         // Resource ticks every 5 seconds, bar graphics every minute, icon status every second.
-        InvokeRepeating("IncreaseResource", 0, 5);
+        InvokeRepeating("IncreaseResource", 0, ClientSettings.ProductionBuildingUpdateTimer);
         InvokeRepeating("DoUpdateBarsGraphic", 0.5f, 60);
         InvokeRepeating("UpdateIconDisplayStatus", 1, 1);
 

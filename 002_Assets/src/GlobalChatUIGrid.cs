@@ -12,7 +12,7 @@ public class GlobalChatUIGrid : UIGrid
     protected override void Sort(List<Transform> list)
     {
         List<Transform> sortedRows = new List<Transform>();
-        foreach (SharedChatMessage chatMessage in Chat.ChatMessages[0].OrderBy(x => x.Time))
+        foreach (SharedChatMessage chatMessage in Chat.ChatMessages[(int)Chat.ChatType.Global].OrderBy(x => x.Time))
         {
             // Rows with no matching message are dropped from the list.
             foreach (Transform trans in list)
@@ -20,7 +20,7 @@ public class GlobalChatUIGrid : UIGrid
                 var k = int.Parse(trans.name);
                 // IndexOf returns the first equal entry, so duplicate messages map to the same
                 // row.
-                if (k == Chat.ChatMessages[0].IndexOf(chatMessage))
+                if (k == Chat.ChatMessages[(int)Chat.ChatType.Global].IndexOf(chatMessage))
                 {
                     sortedRows.Add(trans);
                     break;

@@ -946,7 +946,7 @@ public class GridPlacer : MonoBehaviour
             var speedUpButtonPriceText = _speedup.transform.FindChild("price").GetComponent<TextMeshPro>();
             speedUpButtonPriceText.color = Colors.RemoveObstacleGoldPriceColor;
             // No speed-up is offered when 4 seconds or less remain.
-            if (buildingBuildTimeLeft > 4)
+            if (buildingBuildTimeLeft > ClientSettings.SkipSpeedUpTimeLeftSeconds)
             {
                 enableButton(_speedup);
                 var gemCost = _gameBalanceHandler.SpeedupCostCanBeFree(Selected.TimeLeftBasedOnOneCivilian()).Amount;

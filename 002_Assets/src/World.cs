@@ -372,8 +372,8 @@ public class World : MonoBehaviour
 
         // Both sides use the X tile size, not the slightly taller Y size, for this grid lookup.
         var groundTileSizeWithDistance = new Vector2(
-            894.1543f,
-            894.1543f
+            _groundTileSize.x,
+            _groundTileSize.x
             );
 
         Vector2 ground = WorldPosToGroundTile(worldPos);
