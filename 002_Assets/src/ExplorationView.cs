@@ -440,8 +440,8 @@ public class ExplorationView : CustomView
         // Both extents are 30% of the map size, keeping pins away from the edges.
         var xExtent = _mapHeight * .30f;
         var yExtent = _mapWidth * .30f;
-        var xStep = (float)(xExtent * 2) / 5;
-        var yStep = (float)(yExtent * 2) / 5;
+        var xStep = xExtent * 2 / 5;
+        var yStep = yExtent * 2 / 5;
         var points = new List<Vector2>();
 
         // The outer loop steps x by yStep and the inner loop steps y by xStep, and each point is

@@ -243,7 +243,7 @@ public class GameInitializer : Server
 
     private void GetOwnUser()
     {
-        ClientRequestQueue.AddItem(new GetUserRequest(((ClientUser) UserObject.MyUser).Id), GetOwnUserSuccess);
+        ClientRequestQueue.AddItem(new GetUserRequest(UserObject.MyUser.Id), GetOwnUserSuccess);
     }
 
     /// <summary>
@@ -364,7 +364,7 @@ public class GameInitializer : Server
         // Only the first start picks the first base as current; later reloads keep the player's
         // selection.
         if (!Init.IsGameStarted)
-            World.Instance.CurrentBase = (OwnBase)((ClientUser)UserObject.MyUser).Bases.First();
+            World.Instance.CurrentBase = (OwnBase)UserObject.MyUser.Bases.First();
 
         UserObject.Instance.SetupBases();
 

@@ -95,11 +95,11 @@ public class GraphicalBaseObject : MonoBehaviour
     private void UpdateGraphImage()
     {
         // Level 0 uses the generic construction sprite for the footprint, for example "c_2x2".
-        if (((ClientWorldObject)Item).CurrentLevel() == 0)
+        if (Item.CurrentLevel() == 0)
         { 
             GraphSprite.SetSprite(
                 SpriteCollectionDictionary.Instance.SpriteCollection["c_1"],
-                "c_" + Item.Size().X + "x" + ((ClientWorldObject)Item).Size().Y
+                "c_" + Item.Size().X + "x" + Item.Size().Y
             );
         }
         else
@@ -118,30 +118,30 @@ public class GraphicalBaseObject : MonoBehaviour
     {
         // base name = BuildingId_base_LevelStr
 
-        string baseName = (int)((ClientWorldObject)Item).ObjectId + "_base_" + (((ClientWorldObject)Item).CurrentLevel() < 10 ? "0" : string.Empty) + ((ClientWorldObject)Item).CurrentLevel() + "_01";
+        string baseName = (int)Item.ObjectId + "_base_" + (Item.CurrentLevel() < 10 ? "0" : string.Empty) + Item.CurrentLevel() + "_01";
         _objectAnimation = GraphSprite.gameObject.GetComponent<tk2dSpriteAnimator>();
         // A "_2" collection marks an animated building with one collection per level.
-        if (SpriteCollectionDictionary.Instance.SpriteCollection.ContainsKey((int)((ClientWorldObject)Item).ObjectId + "_2"))
+        if (SpriteCollectionDictionary.Instance.SpriteCollection.ContainsKey((int)Item.ObjectId + "_2"))
         {
             GraphSprite.SetSprite(
-                SpriteCollectionDictionary.Instance.SpriteCollection[(int)((ClientWorldObject)Item).ObjectId + "_" + ((ClientWorldObject)Item).CurrentLevel()],
+                SpriteCollectionDictionary.Instance.SpriteCollection[(int)Item.ObjectId + "_" + Item.CurrentLevel()],
                 baseName
             );
 
             if (_objectAnimation == null)
                 _objectAnimation = GraphSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
             _objectAnimation.Library = Init.AnimationLibrary;
-            _objectAnimation.Play(Item.ObjectId.ToString().ToLower() + "_" + ((ClientWorldObject)Item).CurrentLevel());
+            _objectAnimation.Play(Item.ObjectId.ToString().ToLower() + "_" + Item.CurrentLevel());
         }
         else
         {
             // Without animation, tries lower levels until a sprite exists, so missing art falls
             // back to the nearest lower level.
-            for (int i = ((ClientWorldObject)Item).CurrentLevel(); i > 0; i--)
+            for (int i = Item.CurrentLevel(); i > 0; i--)
             {
-                var buildingLvlName = (int)((ClientWorldObject)Item).ObjectId + "_base_" + (i < 10 ? "0" : string.Empty) + i + "_01";
+                var buildingLvlName = (int)Item.ObjectId + "_base_" + (i < 10 ? "0" : string.Empty) + i + "_01";
                 if (GraphSprite.SetSprite(
-                SpriteCollectionDictionary.Instance.SpriteCollection[(int)((ClientWorldObject)Item).ObjectId + "_1"],
+                SpriteCollectionDictionary.Instance.SpriteCollection[(int)Item.ObjectId + "_1"],
                 buildingLvlName))
                 {
                     if (_objectAnimation != null)

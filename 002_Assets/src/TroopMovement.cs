@@ -38,7 +38,7 @@ public class TroopMovement
     public bool IsIncoming
     {
         // Throws if TargetBase is null, so moves to a bare map point must not be asked this.
-        get { return ((ClientUser)UserObject.MyUser).Bases.Any(p => p.Id == TargetBase.Id); }
+        get { return UserObject.MyUser.Bases.Any(p => p.Id == TargetBase.Id); }
     }
 
     public void SetId()

@@ -147,7 +147,7 @@ public class WorldBaseManager : MonoBehaviour
 
         // Resource and horde tiles sit at height 100; player ground and wall use 2 and 5. Every
         // type not listed falls to the player-ground case.
-        switch ((BaseType) clientBase.BaseType)
+        switch (clientBase.BaseType)
         {
             case BaseType.Meteorite:
                 poolItem.ZombieHorde.transform.position = new Vector3(pos.x, 100f, pos.z);

@@ -155,7 +155,7 @@ namespace Assets.Tutorial.Scripts
             if (upgradeHud != null)
             {
                 var timeLeft = upgradeHud.GetTimeLeft();
-                TutorialManager.Instance.PerformSequenceAction(ForceContinue, (float)(timeLeft-1));
+                TutorialManager.Instance.PerformSequenceAction(ForceContinue, timeLeft - 1);
             }
 
             TutorialUtilityArrows.AddArrow(TutorialUtilityConstants.ArrowType.Manual, TutorialUtilityArrows.GetOffset(TutorialUtilityArrows.OffsetPresets.CivilianPlusNgui), null, false, 1);

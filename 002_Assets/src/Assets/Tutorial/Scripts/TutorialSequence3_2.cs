@@ -69,7 +69,7 @@ namespace Assets.Tutorial.Scripts {
         private void CreateContinueConditions() {
             // The button is fitted to the dragger's child named graph instead of to the building
             // root.
-            var dragger = ((GraphicalBaseObject) TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0]).transform.FindChild("graph").gameObject;
+            var dragger = TutorialInstanceMain.StartBase.GetBuildingObjectsOfType(GameObjectId.CommandCenter)[0].transform.FindChild("graph").gameObject;
 
             // Create Mirrored Button for Continue Condition
             MirroredButtonSettings mbSetting = new MirroredButtonSettings {

@@ -50,7 +50,7 @@ namespace Assets.Script.UI.InfoBars
         {
             _fill.fillAmount = fillAmount;
             // Setting a fill makes the bar visible, even after Reset or Deactivate.
-            _gameObject.gameObject.SetActive(true);
+            _gameObject.SetActive(true);
         }
 
         public void SetUpgradeFill(float fillAmount)
