@@ -22,7 +22,7 @@ public class InputManager : MonoBehaviour
     private Vector3 _mouseDragStartPosition;
     private Vector3 _mouseDragPosition;
 
-    private float _timeSinceOnDrag;
+    private float _lastDragTime;
     private bool _isDragging;
     /// <summary>
     /// Stays true for 0.1 s after the last frame the button was held, so a tap released right after
@@ -32,7 +32,7 @@ public class InputManager : MonoBehaviour
     {
         get
         {
-            if ((Time.time - _timeSinceOnDrag) < 0.1f)
+            if ((Time.time - _lastDragTime) < 0.1f)
             {
                 return true;
             }
@@ -88,7 +88,7 @@ public class InputManager : MonoBehaviour
         if (_isDragging)
         {
             _mouseDragPosition = Input.mousePosition;
-            _timeSinceOnDrag = Time.time;
+            _lastDragTime = Time.time;
         }
     }
 

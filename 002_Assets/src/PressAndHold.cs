@@ -15,7 +15,7 @@ public class PressAndHold : MonoBehaviour
     private float _clickRate;
 
     private UIDragScrollView _scrollViewItem;
-    private bool _scrollView = false;
+    private bool _isInScrollView = false;
 
     void Awake()
     {
@@ -23,7 +23,7 @@ public class PressAndHold : MonoBehaviour
         if (GetComponent<UIDragScrollView>() != null)
         {
             _scrollViewItem = GetComponent<UIDragScrollView>();
-            _scrollView = true;
+            _isInScrollView = true;
         }
     }
 
@@ -55,7 +55,7 @@ public class PressAndHold : MonoBehaviour
         _holdTime = Time.time - _startTime;
 
         //see if scroll view is dragging - end function events if so
-        if (_scrollView && _scrollViewItem.scrollView.isDragging)
+        if (_isInScrollView && _scrollViewItem.scrollView.isDragging)
         {
             // This resets only the hold time; it does not clear _pressed, so repeats can continue
             // if the check below passes.

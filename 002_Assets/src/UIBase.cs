@@ -24,8 +24,8 @@ public class UIBase : MonoBehaviour
 
     private TMPro.TextMeshPro _baseName;
     private TMPro.TextMeshPro _workerLabel;
-    private TMPro.TextMeshPro _workerPopupLabel1;
-    private TMPro.TextMeshPro _workerPopupLabel2;
+    private TMPro.TextMeshPro _idleWorkersLabel;
+    private TMPro.TextMeshPro _workersInBaseLabel;
 
     /// <summary>
     /// Start this instance.
@@ -52,8 +52,8 @@ public class UIBase : MonoBehaviour
         _foodStorageCapacityLabel = _resourcesUiObject.FindChild("FoodInformation/bg/storageCapacity").GetComponent<TMPro.TextMeshPro>();
 
         _workerLabel = _resourcesUiObject.FindChild("workerCountBG/workerLabel").GetComponent<TMPro.TextMeshPro>();
-        _workerPopupLabel1 = _resourcesUiObject.FindChild("WorkerInformation/bg/idleWorkers").GetComponent<TMPro.TextMeshPro>();
-        _workerPopupLabel2 = _resourcesUiObject.FindChild("WorkerInformation/bg/workersInBase").GetComponent<TMPro.TextMeshPro>();
+        _idleWorkersLabel = _resourcesUiObject.FindChild("WorkerInformation/bg/idleWorkers").GetComponent<TMPro.TextMeshPro>();
+        _workersInBaseLabel = _resourcesUiObject.FindChild("WorkerInformation/bg/workersInBase").GetComponent<TMPro.TextMeshPro>();
 
         filler = Init.Instance.UiObjectsRoot.parent.FindChild("Filler").GetComponent<Filler>();
         _baseName = Init.Instance.UiObjectsRoot.FindChild("BaseListPanel/baseCLONE/baseName").GetComponent<TMPro.TextMeshPro>();
@@ -194,8 +194,8 @@ public class UIBase : MonoBehaviour
 
         // Shown as free/total, for example 3 free of 10 reads "3/10".
         _workerLabel.text = freeCivilians + "/" + World.Instance.CurrentBase.Civilians.Count;
-        _workerPopupLabel1.text = string.Format(LanguageManager.getText(2936), freeCivilians, World.Instance.CurrentBase.Civilians.Count);
-        _workerPopupLabel2.text = string.Format(LanguageManager.getText(2937), World.Instance.CurrentBase.GetMaxCivilianCapacity());
+        _idleWorkersLabel.text = string.Format(LanguageManager.getText(2936), freeCivilians, World.Instance.CurrentBase.Civilians.Count);
+        _workersInBaseLabel.text = string.Format(LanguageManager.getText(2937), World.Instance.CurrentBase.GetMaxCivilianCapacity());
         // The free worker count is also passed to exploration so it uses the same number the bar
         // shows.
         ExplorationManager.Instance.UpdateCivilians(freeCivilians);

@@ -30,7 +30,7 @@ public class UIFollowTarget : MonoBehaviour
     private float nextVisible;
     private Vector3 pos;
     private float fixer;
-    List<Visibility> isHolder = new List<Visibility>();
+    List<Visibility> holderVisibilities = new List<Visibility>();
 
     void Awake()
     {
@@ -43,7 +43,7 @@ public class UIFollowTarget : MonoBehaviour
                 // Children whose name contains "Level" are left out of the Visibility list.
                 if (!holder.transform.GetChild(i).name.Contains("Level"))
                 {
-                    isHolder.Add(holder.transform.GetChild(i).GetComponent<Visibility>());
+                    holderVisibilities.Add(holder.transform.GetChild(i).GetComponent<Visibility>());
                 }
                 holder.transform.GetChild(i).GetComponent<TweenPosition>();
             }

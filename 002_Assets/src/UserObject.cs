@@ -36,8 +36,8 @@ public class UserObject : MonoBehaviour
     private Transform _gravelParent;
     private Transform _iconsParent;
 
-    private Transform _coBaseBottom;
-    private Transform _coBaseIcon;
+    private Transform _baseGroundTemplate;
+    private Transform _baseIconPrefab;
     /// <summary>
     /// The first instance to wake becomes Instance; a later duplicate only logs an error and stays
     /// alive without replacing it.
@@ -79,9 +79,9 @@ public class UserObject : MonoBehaviour
         _gravelParent = _worldObject.FindChild("Base/Gravel");
         _iconsParent = _worldObject.FindChild("StrategyIcons");
         var container = GameObject.FindGameObjectWithTag("container").transform;
-        _coBaseBottom = container.FindChild("BaseGround");
+        _baseGroundTemplate = container.FindChild("BaseGround");
         // The base icon prefab is loaded once here and cloned per base in CreateBaseGroundAndIcon.
-        _coBaseIcon = Resources.Load<Transform>("Prefabs/BaseIcon");
+        _baseIconPrefab = Resources.Load<Transform>("Prefabs/BaseIcon");
     }
 
     public void loadBaseUI()
@@ -161,7 +161,7 @@ public class UserObject : MonoBehaviour
         var height = Mathf.Abs(theBase.Bounds.Min.Y - theBase.Bounds.Max.Y) + 1;
         var point = Map.GridToWorldPos(theBase.Bounds.Center);
         // Bottom base ground gravel
-        var bottomBase = Instantiate(_coBaseBottom, Vector3.zero, _coBaseBottom.rotation) as Transform;
+        var bottomBase = Instantiate(_baseGroundTemplate, Vector3.zero, _baseGroundTemplate.rotation) as Transform;
         bottomBase.name = theBase.BaseType + "_" + theBase.Id + "_" + theBase.X() + "x" + theBase.Y();
         bottomBase.SetParent(_gravelParent);
         bottomBase.position = point;
@@ -181,7 +181,7 @@ public class UserObject : MonoBehaviour
         // The wall prefab is scaled on x and y rather than x and z, so its depth axis is y.
         wallObject.transform.localScale = new Vector3(width + 1, height + 1, 1);
 
-        var baseIcon = Instantiate(_coBaseIcon, Vector3.zero, _coBaseIcon.rotation) as Transform;
+        var baseIcon = Instantiate(_baseIconPrefab, Vector3.zero, _baseIconPrefab.rotation) as Transform;
         baseIcon.name = "baseicon_" + theBase.Id;
         baseIcon.SetParent(_iconsParent);
         baseIcon.position = point;

@@ -46,7 +46,7 @@ public class World : MonoBehaviour
     private Transform _groundParent;
 
     /// <summary>The template ground tile at the world's center.</summary>
-    private Transform _coGround;
+    private Transform _groundTemplate;
 
     /// <summary>The camera controller script.</summary>
     private Cam _camScript;
@@ -123,7 +123,7 @@ public class World : MonoBehaviour
         _groundParent = _worldObject.FindChild("Ground");
         // The tile at the center is the template cloned for every other tile, so it must stay in
         // the scene.
-        _coGround = _groundParent.FindChild("ground_0x0").transform;
+        _groundTemplate = _groundParent.FindChild("ground_0x0").transform;
         _camScript = Init.Instance.mainCamera.gameObject.GetComponent<Cam>();
     }
 
@@ -160,7 +160,7 @@ public class World : MonoBehaviour
 
             // Each clone is placed at its grid cell times the tile size, e.g. (1, -1) goes to x
             // 894.15, z -895.46.
-            Transform newTile = Instantiate(_coGround, Vector3.zero, _coGround.rotation) as Transform;
+            Transform newTile = Instantiate(_groundTemplate, Vector3.zero, _groundTemplate.rotation) as Transform;
 
             newTile.name = String.Format("ground_{0}x{1}", tileToSpawn.x, tileToSpawn.y);
             newTile.parent = _groundParent;

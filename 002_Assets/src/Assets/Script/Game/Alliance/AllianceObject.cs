@@ -44,11 +44,11 @@ namespace Assets.Script.Game.Alliance
         #endregion
 
         #region editor panel
-        private UIToggle _type0;
-        private UIToggle _type1;
-        private UIToggle _type2;
-        private UIInput aname;
-        private UIInput desc;
+        private UIToggle _openToggle;
+        private UIToggle _byRequestToggle;
+        private UIToggle _closedToggle;
+        private UIInput _nameInput;
+        private UIInput _descriptionInput;
         #endregion
 
         #region main panel
@@ -139,11 +139,11 @@ namespace Assets.Script.Game.Alliance
             _minLevelSlider = allianceEditorTransform.FindChild("grid/line3/minLevelSlider").GetComponent<UISlider>();
             _buttonCreate = allianceEditorTransform.FindChild("create").GetComponent<Visibility>();
             _buttonEdit = allianceEditorTransform.FindChild("edit").GetComponent<Visibility>();
-            aname = allianceEditorTransform.FindChild("grid/line1/value1").GetComponent<UIInput>();
-            desc = allianceEditorTransform.FindChild("grid/line4/value2").GetComponent<UIInput>();
-            _type0 = allianceEditorTransform.FindChild("grid/line2/open").GetComponent<UIToggle>();
-            _type1 = allianceEditorTransform.FindChild("grid/line2/byrequest").GetComponent<UIToggle>();
-            _type2 = allianceEditorTransform.FindChild("grid/line2/closed").GetComponent<UIToggle>();
+            _nameInput = allianceEditorTransform.FindChild("grid/line1/value1").GetComponent<UIInput>();
+            _descriptionInput = allianceEditorTransform.FindChild("grid/line4/value2").GetComponent<UIInput>();
+            _openToggle = allianceEditorTransform.FindChild("grid/line2/open").GetComponent<UIToggle>();
+            _byRequestToggle = allianceEditorTransform.FindChild("grid/line2/byrequest").GetComponent<UIToggle>();
+            _closedToggle = allianceEditorTransform.FindChild("grid/line2/closed").GetComponent<UIToggle>();
 
             _allianceProfileVisibility = allianceProfileTransform.GetComponent<Visibility>();
             _name = allianceProfileTransform.FindChild("info/name").GetComponent<TextMeshPro>();
@@ -227,31 +227,31 @@ namespace Assets.Script.Game.Alliance
             _allianceEditorVisibility.show();
             _buttonCreate.hide();
             _buttonEdit.show();
-            aname.value = UserObject.MyUser.Alliance.Name;
-            desc.value = UserObject.MyUser.Alliance.Text;
+            _nameInput.value = UserObject.MyUser.Alliance.Name;
+            _descriptionInput.value = UserObject.MyUser.Alliance.Text;
             // All three toggles are cleared first so exactly one ends up set; an alliance type
             // outside these three leaves all of them off.
-            _type0.value = false;
-            _type1.value = false;
-            _type2.value = false;
+            _openToggle.value = false;
+            _byRequestToggle.value = false;
+            _closedToggle.value = false;
             if (UserObject.MyUser.Alliance.Type == AllianceType.Open)
             {
-                _type0.value = true;
+                _openToggle.value = true;
             }
             else if (UserObject.MyUser.Alliance.Type == AllianceType.ByRequest)
             {
-                _type1.value = true;
+                _byRequestToggle.value = true;
             }
             else if (UserObject.MyUser.Alliance.Type == AllianceType.InviteOnly)
             {
-                _type2.value = true;
+                _closedToggle.value = true;
             }
             // The name cannot be edited on an existing alliance, so its input collider is switched
             // off. InitializeCreate switches it back on.
-            aname.GetComponent<BoxCollider>().enabled = false;
+            _nameInput.GetComponent<BoxCollider>().enabled = false;
 
-            aname.value = UserObject.MyUser.Alliance.Name;
-            aname.label.text = UserObject.MyUser.Alliance.Name;
+            _nameInput.value = UserObject.MyUser.Alliance.Name;
+            _nameInput.label.text = UserObject.MyUser.Alliance.Name;
 
             // Slider value is a 0..1 fraction of the maximum required level; e.g. a required level
             // of 10 with a maximum of 20 puts the slider at 0.5. A maximum of zero gives a
@@ -276,13 +276,13 @@ namespace Assets.Script.Game.Alliance
 
             _allianceEditorVisibility.show();
 
-            aname.GetComponent<BoxCollider>().enabled = true;
-            aname.value = string.Empty;
-            desc.value = string.Empty;
+            _nameInput.GetComponent<BoxCollider>().enabled = true;
+            _nameInput.value = string.Empty;
+            _descriptionInput.value = string.Empty;
 
             // Placeholder texts are shown while the inputs are empty.
-            aname.label.text = LanguageManager.getText(213);
-            desc.label.text = LanguageManager.getText(214);
+            _nameInput.label.text = LanguageManager.getText(213);
+            _descriptionInput.label.text = LanguageManager.getText(214);
         }
 
 
@@ -385,18 +385,18 @@ namespace Assets.Script.Game.Alliance
                 return;
             }
             // Both bounds are inclusive; names of exactly the minimum or maximum length pass.
-            if (aname.value.Length < GameSettings.MinAllianceNameLength || aname.value.Length > GameSettings.MaxAllianceNameLength)
+            if (_nameInput.value.Length < GameSettings.MinAllianceNameLength || _nameInput.value.Length > GameSettings.MaxAllianceNameLength)
             {
                 AlertsManager.Instance.Add(LanguageManager.getText(212), HudAlertType.Info);
                 return;
             }
             // The open type is the fallback when neither of the other toggles is on.
             var aType = AllianceType.Open;
-            if (_type1.value)
+            if (_byRequestToggle.value)
             {
                 aType = AllianceType.ByRequest;
             }
-            else if (_type2.value)
+            else if (_closedToggle.value)
             {
                 aType = AllianceType.InviteOnly;
             }
@@ -412,8 +412,8 @@ namespace Assets.Script.Game.Alliance
                     MaxMembers = GameSettings.AllianceDefaultMaxMembers
                 };
             }
-            tempAlliance.Name = aname.value;
-            tempAlliance.Text = desc.value;
+            tempAlliance.Name = _nameInput.value;
+            tempAlliance.Text = _descriptionInput.value;
             tempAlliance.RequiredLevel = (int)rate;
             tempAlliance.Type = aType;
             // Create and edit share this handler; which request is sent depends only on whether
