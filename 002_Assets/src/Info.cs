@@ -109,13 +109,13 @@ public class Info : MonoBehaviour
         var sharedUnit = GameObjects.Units[_unitId];
         var mod = ServiceLocator<IModifierHandler>.Service;
         // The cast drops any fractional part of the production time.
-        var timeSpan = ServiceLocator<IGameBalanceHandler>.Service.UnitProductionTime(_unitId, mod).ResultValue;
+        var productionSeconds = ServiceLocator<IGameBalanceHandler>.Service.UnitProductionTime(_unitId, mod).ResultValue;
         _title.SetText(_unitId.ToString());
         _description.SetText(_unitId.ToString());
 
         _movingSpeed.SetText(string.Format(LanguageManager.getText(185), sharedUnit.Speed));
         _slotCost.SetText(string.Format(LanguageManager.getText(433), sharedUnit.Slots));
-        _trainingTime.SetText(string.Format(LanguageManager.getText(186), FormatTime.GetTwoMostSignificant((int) timeSpan, "Now")));
+        _trainingTime.SetText(string.Format(LanguageManager.getText(186), FormatTime.GetTwoMostSignificant((int) productionSeconds, "Now")));
         _capacity.SetText(string.Format(LanguageManager.getText(432),sharedUnit.CarryCapacity));
 
         var newAtlas = AtlasDictionary.Instance.SpriteAtlas["unitinfo1"];

@@ -161,7 +161,7 @@ public class UIFollowTarget : MonoBehaviour
             // The offset grows as the camera zooms in: orthographic size 100 gives 110, or 50 for
             // zombies.
             var distanceFromCenter = 160 - (gameCamera.orthographicSize / 2);
-            var pushlefttwotiles = 0f;
+            var playerBaseOffsetY = 0f;
             if (isZombie)
             {
                 distanceFromCenter = 100f - (gameCamera.orthographicSize / 2);
@@ -180,11 +180,11 @@ public class UIFollowTarget : MonoBehaviour
                 // e.g. size 100 gives 100.
                 if (target.GetComponent<BaseInteraction>().TheBase.BaseType == BaseType.PlayerBase)
                 {
-                    pushlefttwotiles = (300 - gameCamera.orthographicSize) * 0.5f;
+                    playerBaseOffsetY = (300 - gameCamera.orthographicSize) * 0.5f;
                 }
 
                 pos.x = Mathf.FloorToInt(pos.x) - gameCamera.orthographicSize * 0.5f;
-                pos.y = Mathf.FloorToInt(pos.y) - 35 - (gameCamera.orthographicSize * 0.2f) - pushlefttwotiles;
+                pos.y = Mathf.FloorToInt(pos.y) - 35 - (gameCamera.orthographicSize * 0.2f) - playerBaseOffsetY;
 
             }
 

@@ -256,8 +256,8 @@ namespace Assets.Script.Game.Alliance
             // Slider value is a 0..1 fraction of the maximum required level; e.g. a required level
             // of 10 with a maximum of 20 puts the slider at 0.5. A maximum of zero gives a
             // division by zero in float, so the slider would receive infinity or NaN.
-            var curretLevel = (float)UserObject.MyUser.Alliance.RequiredLevel / GameSettings.MaximumMinimumRequiredAllianceLevel;
-            _minLevelSlider.value = curretLevel;
+            var requiredLevelFraction = (float)UserObject.MyUser.Alliance.RequiredLevel / GameSettings.MaximumMinimumRequiredAllianceLevel;
+            _minLevelSlider.value = requiredLevelFraction;
         }
 
         public void InitializeCreate()
@@ -1144,8 +1144,8 @@ namespace Assets.Script.Game.Alliance
                 m.FindChild("message").GetComponent<TextMeshPro>().text = feed.Message;
                 // Time arrives as a string of seconds; the age is server time minus that value. A
                 // non-numeric value makes int.Parse throw.
-                int num = Server.TimeStamp - int.Parse(feed.Time);
-                m.FindChild("time").GetComponent<TextMeshPro>().text = FormatTime.format2(num);
+                int age = Server.TimeStamp - int.Parse(feed.Time);
+                m.FindChild("time").GetComponent<TextMeshPro>().text = FormatTime.format2(age);
                 g.SetActive(true);
             }
         }
