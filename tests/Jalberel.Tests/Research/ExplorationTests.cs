@@ -200,8 +200,8 @@ namespace Jalberel.Tests.Research
             // The server completes the task and tells the client so.
             status["IsCompleted"] = true;
             GameServer.PushEvent(UserObject.MyUser.Id, "PUT", "/achievements/1/tasks/1", null);
-            Assert.True(StartedGame.RunUntil(() => badge.activeSelf));
-            Assert.Equal("1", badge.GetComponent<TMPro.TextMeshPro>().text);
+            // The badge shows from the start, empty, until the statuses are read: its count is what is waited for.
+            Assert.True(StartedGame.RunUntil(() => badge.activeSelf && badge.GetComponent<TMPro.TextMeshPro>().text == "1"));
             int gold = UserObject.MyUser.Gold;
 
             // The HUD's achievements button, then the reward button of the achievement's row (its Id holds the achievement's).
