@@ -21,8 +21,10 @@ namespace Jalberel.Tests.Research
 
         private static JObject ServerStatus => ServerUser.Research.OfType<JObject>().Single(s => (int)s["ResearchSkillId"] == SkillId);
 
-        private static float ServerMetal => GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].WorldObjects
-            .Where(o => o.ObjectId == (int)GameObjectId.Warehouse).Sum(o => o.Storage);
+        private static System.Collections.Generic.IEnumerable<WorldObjectRecord> ServerWarehouses => GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].WorldObjects
+            .Where(o => o.ObjectId == (int)GameObjectId.Warehouse);
+
+        private static float ServerMetal => ServerWarehouses.Sum(o => o.Storage);
 
         /// <summary>Selects the research center and opens its view, as the building's research button does.</summary>
         private static ResearchView OpenResearchView()
@@ -179,7 +181,7 @@ namespace Jalberel.Tests.Research
             Assert.True(StartedGame.Start());
             var view = OpenResearchView();
             // The metal was spent on the server meanwhile; the client still counts it.
-            foreach (var warehouse in GameServer.Current.State.Bases[World.Instance.CurrentBase.Id].WorldObjects.Where(o => o.ObjectId == (int)GameObjectId.Warehouse)) warehouse.Storage = 50;
+            foreach (var warehouse in ServerWarehouses) warehouse.Storage = 50;
 
             view.BeginResearchClick();
             var center = World.Instance.CurrentBase.ResearchCenterId;
