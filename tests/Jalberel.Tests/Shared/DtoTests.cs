@@ -170,11 +170,12 @@ namespace Jalberel.Tests.Shared
         [Fact]
         public void MergeSumsPerCurrency()
         {
-            var merged = SharedResource.MergeResources(
-                new List<SharedResource> { Res(Currency.Oil, 10), Res(Currency.Food, 1) },
-                new List<SharedResource> { Res(Currency.Oil, 5), Res(Currency.Gold, 2) });
+            var resources = new List<SharedResource> { Res(Currency.Oil, 10), Res(Currency.Food, 1) };
+            var merged = SharedResource.MergeResources(resources, new List<SharedResource> { Res(Currency.Oil, 5), Res(Currency.Gold, 2) });
 
             Assert.Equal(new[] { Res(Currency.Oil, 15), Res(Currency.Food, 1), Res(Currency.Gold, 2) }, merged);
+            // The caller's list is left as it was, so merging it again does not count the added resources twice.
+            Assert.Equal(new[] { Res(Currency.Oil, 10), Res(Currency.Food, 1) }, resources);
         }
 
         [Theory]
@@ -193,6 +194,17 @@ namespace Jalberel.Tests.Shared
         public void ClearZerosAmountsKeepingCurrencies()
         {
             Assert.Equal(new[] { Res(Currency.Oil, 0), Res(Currency.Gold, 0) }, SharedResource.Clear(new[] { Res(Currency.Oil, 3), Res(Currency.Gold, 4) }));
+        }
+
+        [Fact]
+        public void GameWorldsWithoutARoundCompareWithoutThrowing()
+        {
+            Func<SharedGameRound, SharedGameWorld> world = round => new SharedGameWorld { Id = "world1", GameRound = round };
+
+            Assert.True(world(null).Equals(world(null)));
+            Assert.False(world(null).Equals(world(new SharedGameRound { Id = 1 })));
+            Assert.False(world(new SharedGameRound { Id = 1 }).Equals(world(null)));
+            Assert.True(world(new SharedGameRound { Id = 1 }).Equals(world(new SharedGameRound { Id = 1 })));
         }
     }
 }

@@ -12,16 +12,15 @@ namespace Jalberel.Shared.Models.Shared {
             if (this == other) {
                 return true;
             }
-            // GameRound is dereferenced without a null check, so a world with no round throws
-            // here.
+            // A world with no round equals only another world with no round.
             return this.Id == a.Id && this.DefaultLanguage == a.DefaultLanguage
                                    && this.Currency == a.Currency && this.Country == a.Country
-                                   && this.IsDev == a.IsDev && this.GameRound.Id == a.GameRound.Id
-                                   && this.GameRound.Num == a.GameRound.Num
-                                   && this.GameRound.GameWorldId == a.GameRound.GameWorldId
-                                   && this.GameRound.WorldRadius == a.GameRound.WorldRadius
-                                   && this.GameRound.StartDate == a.GameRound.StartDate
-                                   && this.GameRound.EndDate == a.GameRound.EndDate;
+                                   && this.IsDev == a.IsDev && this.GameRound?.Id == a.GameRound?.Id
+                                   && this.GameRound?.Num == a.GameRound?.Num
+                                   && this.GameRound?.GameWorldId == a.GameRound?.GameWorldId
+                                   && this.GameRound?.WorldRadius == a.GameRound?.WorldRadius
+                                   && this.GameRound?.StartDate == a.GameRound?.StartDate
+                                   && this.GameRound?.EndDate == a.GameRound?.EndDate;
         }
 
         public string Id;

@@ -32,10 +32,8 @@ namespace Jalberel.Shared.Models.Shared {
         /// </summary>
         public static List<SharedResource> MergeResources(List<SharedResource> resources, List<SharedResource> resourcesToAdd) {
             var dictionary = new Dictionary<Currency, float>();
-            // This appends resourcesToAdd to the caller's resources list, so the input list grows
-            // as a side effect.
-            resources.AddRange(resourcesToAdd);
-            foreach(var resource in resources) {
+            // Both lists are read as they are; neither is changed.
+            foreach(var resource in resources.Concat(resourcesToAdd)) {
                 if (!dictionary.ContainsKey(resource.Currency)) {
                     dictionary.Add(resource.Currency, resource.Amount);
                 } else {
