@@ -149,9 +149,9 @@ namespace UnityPlayer
             }
 
             // The sprites SpriteManager's ExecuteInEdit lists (art assets; blank here): the rewards' currencies, the
-            // civilian and the reward background, the exploration view's buttons and pins; the buildings and units by their object id names (the base popups' troops).
+            // civilian and the reward background, the exploration view's buttons and pins.
             var spriteList = objects["SpriteManager"].GetComponent<ExecuteInEdit>();
-            foreach (string id in Enum.GetNames(typeof(Jalberel.Shared.Enums.Currency)).Concat(new[] { "Civilian", "reward_standard", "Gold Button Small", "ButtonGreen", "explore_regular", "explore_special", "explore_special2" }).Concat(Enum.GetNames(typeof(Jalberel.Shared.Enums.GameObjectId))))
+            foreach (string id in Enum.GetNames(typeof(Jalberel.Shared.Enums.Currency)).Concat(new[] { "Civilian", "reward_standard", "Gold Button Small", "ButtonGreen", "explore_regular", "explore_special", "explore_special2" }))
             {
                 spriteList.SpriteIds.Add(id);
                 spriteList.Sprites.Add(new Sprite { name = id });

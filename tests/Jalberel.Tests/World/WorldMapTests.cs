@@ -210,6 +210,8 @@ namespace Jalberel.Tests.WorldMap
             Assert.True(StartedGame.RunUntil(() => popup.EnemyBase.PlayerName == "Raider"));
             Assert.Equal(1, Logged("GET /bases/" + raider.Id + " -> 200"));
             Assert.Equal("Raider Camp", popup.EnemyBase.BaseName);
+            // Its guard tower, with the count hidden.
+            Assert.Equal("?", Assert.Single(popup.EnemyBase.Troops).Amount);
             Assert.True(popup.EnemyBaseRegion.Enabled);
             Assert.False(popup.LoadingRegion.Enabled);
 

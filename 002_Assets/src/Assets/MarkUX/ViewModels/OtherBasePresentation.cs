@@ -43,11 +43,11 @@ namespace Assets.MarkUX.ViewModels
 
                 if (building.IsDefenseBuilding())
                 {
-                    // The sprite is keyed by the object id's name. The real count is deliberately
-                    // hidden as "?", with a dark translucent tint.
+                    // The sprite is keyed by the numeric object id, as for the own base's troops. The
+                    // real count is deliberately hidden as "?", with a dark translucent tint.
                     var troops = new TroopPresentation
                     {
-                        Image = SpriteManager.Instance.Sprites[entry.Key.ToString()],
+                        Image = SpriteManager.Instance.Sprites[((int) entry.Key).ToString()],
                         Amount = "?",
                         Color = new Color(0.0f, 0.0f, 0.0f, 0.8f),
                     };
