@@ -72,6 +72,12 @@ public class ClientBaseRepository
             if (_lookup.ContainsKey(clientBase.Id))
             {
                 var item = _items[_lookup[clientBase.Id]];
+                // The copy cached before leaves its area, which the base may have moved out of.
+                var previousArea = WorldArea.GetArea(item.Item.X(), item.Item.Y());
+                if (_areas.ContainsKey(previousArea))
+                {
+                    _areas[previousArea].ClientBases.Remove(item.Item);
+                }
                 item.Item = clientBase;
                 item.LastRetrieved = Server.TimeStamp;
 

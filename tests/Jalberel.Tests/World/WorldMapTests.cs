@@ -144,6 +144,15 @@ namespace Jalberel.Tests.WorldMap
             Assert.True(StartedGame.RunUntil(() => second != null));
             Assert.NotEmpty(second);
             Assert.DoesNotContain(second, a => a.Location.Equals(new Point(1, 1)));
+
+            // The raider's base moved into area (2, 1); fetched again (as its popup does), it leaves area (1, 1).
+            raider.Bounds.Min.X += 100;
+            raider.Bounds.Max.X += 100;
+            ClientBase moved = null;
+            Repository.ForceGetClientBase(raider.Id, b => moved = b);
+            Assert.True(StartedGame.RunUntil(() => moved != null));
+            Assert.DoesNotContain(Repository.GetBasesInAreaFromCache(new Point(1, 1)), b => b.Id == raider.Id);
+            Assert.Contains(Repository.GetBasesInAreaFromCache(new Point(2, 1)), b => b.Id == raider.Id);
         }
 
         [Fact]
