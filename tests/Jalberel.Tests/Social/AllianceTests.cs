@@ -73,6 +73,8 @@ namespace Jalberel.Tests.Social
         {
             Start(withEmbassy: true);
             var id = CreateAlliance("Iron Wolves");
+            // The slider's members tab.
+            Alliance.OpenMembers();
             Press("~/Alliance/allianceProfile/edit");
             Find("~/Alliance/allianceEditor/grid/line4/value2").GetComponent<UIInput>().value = "Night raids only";
             Press("~/Alliance/allianceEditor/edit");
@@ -80,6 +82,9 @@ namespace Jalberel.Tests.Social
             Assert.Equal("Night raids only", (string)State.Alliances[id]["Text"]);
             Assert.Equal("Iron Wolves", (string)State.Alliances[id]["Name"]);
             Assert.Equal("Night raids only", UserObject.MyUser.Alliance.Text);
+            // The member's members tab and alliance chat button stay as they were.
+            Assert.True(Find("~/Alliance/allianceSlider/slider/tabs/members").activeSelf);
+            Assert.True(Find("~/Alliance/allianceSlider/slider/tabs/chat/buttons/alliance").GetComponent<UnityEngine.Collider>().enabled);
         }
 
         [Fact]

@@ -330,10 +330,10 @@ namespace Assets.Script.Game.Alliance
 
         public void UpdateTheScreen()
         {
-            if (UserObject.MyUser.HasAlliance)
+            if (!UserObject.MyUser.HasAlliance)
             {
-                // With an alliance, the members or news tab is closed and the alliance chat button
-                // loses its collider.
+                // Without an alliance, the members or news tab is closed and the alliance chat
+                // button loses its collider.
                 if (_membersObject.activeSelf || _newsObject.activeSelf)
                 {
                     _allianceButton.GetComponent<Collider>().enabled = false;
