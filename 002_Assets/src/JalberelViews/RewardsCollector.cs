@@ -20,7 +20,7 @@ namespace JalberelViews
 	{
 		/// <summary>
 		/// Caps how many rewards one collection can show; AnimateReward indexes the pool by
-		/// collected count, so a seventh reward runs past the array.
+		/// collected count, so rewards past the sixth are not shown.
 		/// </summary>
 		const int PoolSize = 6;
 
@@ -155,7 +155,7 @@ namespace JalberelViews
 		{
 			_rewards = rewards;
 			_animationEndedCallback = callback;
-			_totalRewardsCount = _rewards.Count;
+			_totalRewardsCount = Math.Min(_rewards.Count, PoolSize);
 
 			var uncollectedReward = GetUncollectedReward();
 			if (uncollectedReward != null)
@@ -286,7 +286,7 @@ namespace JalberelViews
 
 		RewardPresentation GetUncollectedReward()
 		{
-			for (var i = 0; i < _rewards.Count; i++) 
+			for (var i = 0; i < _totalRewardsCount; i++) 
 			{
 				var reward = _rewards[i];
 				if (!reward.IsCollected)

@@ -191,6 +191,31 @@ namespace Jalberel.Tests.Research
         }
 
         [Fact]
+        public void CollectAchievementReward_OfMoreRewardsThanTheCollectorHasRows_EndsOnATap()
+        {
+            // Six civilians beside the task's gold: seven rewards, one more than the collector's six rows.
+            var data = JObject.Parse(ServerState.DefaultGameDataJson());
+            var rewards = (JArray)data["Assets"]["Achievements"]["1"]["Tasks"][0]["Rewards"];
+            for (var i = 0; i < 6; i++)
+            {
+                rewards.Add(new JObject { ["Type"] = (int)Jalberel.Shared.Models.Shared.RewardType.CivilianReward, ["Count"] = 1 });
+            }
+            Assert.True(StartedGame.Start(data.ToString()));
+            GameServer.Current.State.Users[UserObject.MyUser.Id].Achievements.OfType<JObject>()
+                .Single(s => (int)s["AchievementId"] == 1 && (int)s["Level"] == 1)["IsCompleted"] = true;
+            AchievementsManager.Instance.Initialize();
+            StartedGame.RunFrames(10);
+
+            AchievementsManager.Instance.CollectReward(1, 1);
+            // Once every row has popped and counted up, a tap closes the collector.
+            var collector = Object.FindObjectOfType<JalberelViews.RewardsCollector>();
+            var state = typeof(JalberelViews.RewardsCollector).GetField("_collectionState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.True(StartedGame.RunUntil(() => (CollectionState)state.GetValue(collector) == CollectionState.ShowingCollect));
+            Jalberel.Tests.Input.TapInput.Tap(Vector3.zero);
+            Assert.True(StartedGame.RunUntil(() => (CollectionState)state.GetValue(collector) == CollectionState.None));
+        }
+
+        [Fact]
         public void AchievementCompletedByAnEvent_ItsRewardIsClaimedFromItsView()
         {
             Assert.True(StartedGame.Start());
