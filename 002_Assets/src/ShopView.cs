@@ -249,8 +249,8 @@ public class ShopView : CustomView
         if (CurrentTab == ShopTab.Packages)
         {
             // Products do not change between visits, so re-entering the IAP tab reuses the list
-            // already built.
-            if (_previousTab == ShopTab.Packages)
+            // already built, unless it was built empty before the store was initialized.
+            if (_previousTab == ShopTab.Packages && ShopContentItems.Count > 0)
                 return;
 
             var iapData = UpdateIAPList();

@@ -127,6 +127,29 @@ namespace Jalberel.Tests.Shop
         }
 
         [Fact]
+        public void TheGoldTab_OpenedBeforeTheStoreIsReady_ListsTheItemsWhenOpenedAgainOnceItIs()
+        {
+            Assert.True(StartedGame.Start());
+            var shop = OpenShop(false);
+            // The store has not answered its initialization yet.
+            IAPManager.IsInitialized = false;
+            try
+            {
+                MarkupTaps.TapShopCategory(6);
+            }
+            finally
+            {
+                IAPManager.IsInitialized = true;
+            }
+            Assert.True(shop.IapView);
+            Assert.Empty(shop.ShopContentItems);
+
+            shop.BackToCategories();
+            MarkupTaps.TapShopCategory(6);
+            Assert.Equal(Store.GooglePlayItems.Length, shop.ShopContentItems.Count);
+        }
+
+        [Fact]
         public void PickingABuilding_HandsItToTheGridPlacerToPlace()
         {
             Assert.True(StartedGame.Start());
