@@ -85,13 +85,15 @@ public class AnimationSequence : MonoBehaviour
 
     /// <summary>
     /// Cancels waiting event coroutines, the progress coroutine and the pending NextSequenceDelay
-    /// invoke. Tweens, animation and audio already started keep going.
+    /// invoke. Tweens, animation and audio already started keep going. The next forward run
+    /// starts again at the first step.
     /// </summary>
     public void StopSequence()
     {
         StopAllCoroutines();
         CancelInvoke();
         _playing = false;
+        CurrentSequence = 0;
     }
 
     /// <summary>
