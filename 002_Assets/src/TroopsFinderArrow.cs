@@ -46,9 +46,9 @@ public class TroopsFinderArrow : MonoBehaviour
     {
         _followingTroops = true;
         _troopMovement = movement;
-        // Marks the arrow as shown, so the next update skips the reveal check and goes straight to
+        // Shows the arrow, so the next update skips the reveal check and goes straight to
         // pointing.
-        _isVisible = true;
+        ToggleOn();
     }
 
     public void StopArrowUpdate()
