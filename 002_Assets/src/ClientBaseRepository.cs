@@ -72,12 +72,8 @@ public class ClientBaseRepository
             if (_lookup.ContainsKey(clientBase.Id))
             {
                 var item = _items[_lookup[clientBase.Id]];
-                // The copy cached before leaves its area, which the base may have moved out of.
+                // The copy cached before lies in its own area, which the base may have moved out of.
                 var previousArea = WorldArea.GetArea(item.Item.X(), item.Item.Y());
-                if (_areas.ContainsKey(previousArea))
-                {
-                    _areas[previousArea].ClientBases.Remove(item.Item);
-                }
                 item.Item = clientBase;
                 item.LastRetrieved = Server.TimeStamp;
 
@@ -92,14 +88,14 @@ public class ClientBaseRepository
                     _areas.Add(area, newArea);
                 }
 
-                var areaItems = _areas[area].ClientBases;
+                var areaItems = _areas[previousArea].ClientBases;
                 // At most one entry with the same id is replaced. Searching from the end finds the
                 // newest copy first.
                 for (int i = areaItems.Count - 1; i >= 0; i--)
                 {
                     if (areaItems[i].Id == clientBase.Id)
                     {
-                        _areas[area].ClientBases.Remove(areaItems[i]);
+                        areaItems.Remove(areaItems[i]);
                         break;
                     }
                 }
