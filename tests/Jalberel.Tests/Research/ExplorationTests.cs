@@ -171,15 +171,22 @@ namespace Jalberel.Tests.Research
             Assert.False(ExplorationManager.Instance.HasCompletedTasks);
         }
 
-        [Fact]
-        public void CollectAchievementReward_AddsTheGoldOfACompletedTask()
+        /// <summary>The server's status of achievement 1's first task, completed there and read again by the client.</summary>
+        private static JObject CompleteTheFirstAchievementTask()
         {
-            Assert.True(StartedGame.Start());
             var status = GameServer.Current.State.Users[UserObject.MyUser.Id].Achievements.OfType<JObject>()
                 .Single(s => (int)s["AchievementId"] == 1 && (int)s["Level"] == 1);
             status["IsCompleted"] = true;
             AchievementsManager.Instance.Initialize();
             StartedGame.RunFrames(10);
+            return status;
+        }
+
+        [Fact]
+        public void CollectAchievementReward_AddsTheGoldOfACompletedTask()
+        {
+            Assert.True(StartedGame.Start());
+            var status = CompleteTheFirstAchievementTask();
             int gold = UserObject.MyUser.Gold;
 
             AchievementsManager.Instance.CollectReward(1, 1);
@@ -201,10 +208,7 @@ namespace Jalberel.Tests.Research
                 rewards.Add(new JObject { ["Type"] = (int)Jalberel.Shared.Models.Shared.RewardType.CivilianReward, ["Count"] = 1 });
             }
             Assert.True(StartedGame.Start(data.ToString()));
-            GameServer.Current.State.Users[UserObject.MyUser.Id].Achievements.OfType<JObject>()
-                .Single(s => (int)s["AchievementId"] == 1 && (int)s["Level"] == 1)["IsCompleted"] = true;
-            AchievementsManager.Instance.Initialize();
-            StartedGame.RunFrames(10);
+            CompleteTheFirstAchievementTask();
 
             AchievementsManager.Instance.CollectReward(1, 1);
             // Once every row has popped and counted up, a tap closes the collector.
